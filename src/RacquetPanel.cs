@@ -1,0 +1,429 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using CompilerGenerated;
+
+/// <summary>
+/// Side-panel screen listing racquets; a tile's buy button either equips an owned racquet or starts
+/// a store purchase, and purchase and restore results come back through the store signals.
+/// </summary>
+[Serializable]
+public class RacquetPanel : SideViewContainer
+{
+  public AttributePanel attributePanel;
+
+  public GameObject attributePanelWithBackground;
+
+  public float attributePanelInitialPosition;
+
+  public tk2dSprite arrowIcon;
+
+  public tk2dUIItem restorePurchasesButton;
+
+  private CenteredList menu;
+
+  private System.Collections.Generic.List<RacquetTileData> _menuItems;
+
+  private RacquetTileData inUseData;
+
+  private tk2dUIScrollableArea scrollArea;
+
+  private RacquetItemRenderer purchasedTileRenderer;
+
+  private bool restoreInProgress;
+
+  private RacquetTileData selectedItemData;
+
+
+  public RacquetPanel() : base()
+  {
+    // Local x the attribute panel is snapped to on prepare and slid back to when the panel closes.
+    this.attributePanelInitialPosition = -24;
+  }
+
+  public override void prepare()
+  {
+    var panel = this;
+
+    base.prepare();
+    // The store manager is read just below, so the app is initialised first when it is still
+    // missing.
+    if (RuntimeServices.EqualityOperator(app.storeManager, null)) app.init();
+    this.menuSideBar.setBackMenu(SideBarBackMenu.MainMenu);
+    this.runBasicAnimation = false;
+    this.scrollArea = ((tk2dUIScrollableArea)(STUtils.createObject("Components/ScrollArea", typeof(tk2dUIScrollableArea))));
+    ((UnityEngine.Object)((UnityEngine.Component)this.scrollArea).gameObject).name = "ScrollArea";
+    ((UnityEngine.Component)this.scrollArea).transform.parent = ((UnityEngine.Component)this).gameObject.transform;
+    ((UnityEngine.Component)this.restorePurchasesButton).transform.parent = ((UnityEngine.Component)this.scrollArea).transform;
+    ((UnityEngine.Component)this.restorePurchasesButton).transform.localPosition = new UnityEngine.Vector3((float)1, ((float)-13.21f), (float)-5);
+    // When more than one AttributePanel exists in the scene, this panel's own pair is hidden and
+    // the second one found is used instead; with the background cleared, later code skips its
+    // placement and animation.
+    var _racquetPanelTransitionPanelsArray = UnityEngine.Object.FindObjectsOfType<AttributePanel>();
+    if (!RuntimeServices.EqualityOperator(_racquetPanelTransitionPanelsArray, null) && _racquetPanelTransitionPanelsArray.Length > 1)
+    {
+      this.attributePanelWithBackground.SetActive(false);
+      ((UnityEngine.Component)this.attributePanel).gameObject.SetActive(false);
+      this.attributePanelWithBackground = null;
+      this.attributePanel = _racquetPanelTransitionPanelsArray[1];
+    }
+    var scrollAreaPosition = ((UnityEngine.Component)this.scrollArea).transform.localPosition;
+    // Scroll area y drops 15 units per saved menu position, so position 0 gives 135 and position 3
+    // gives 90.
+    scrollAreaPosition.y = ((float)(135 - app.storeManager.settingsStore.retrieve("racquetMenuPosition") * 15));
+    ((UnityEngine.Component)this.scrollArea).transform.localPosition = scrollAreaPosition;
+    if ((UnityEngine.Object)this.attributePanelWithBackground != (UnityEngine.Object)null)
+    {
+      scrollAreaPosition = this.attributePanelWithBackground.transform.localPosition;
+      scrollAreaPosition.x = this.attributePanelInitialPosition;
+      this.attributePanelWithBackground.transform.localPosition = scrollAreaPosition;
+    }
+    this.menu = new CenteredList(((UnityEngine.Component)this.scrollArea).gameObject);
+    // Runs after the menu exists because setMenuData fills it and may scroll it to the saved
+    // index.
+    panel.setMenuData();
+  }
+
+  public override void start()
+  {
+    var panel = this;
+
+    base.start();
+    ((SignalBase)this.menu.itemRendererChanged).add((ICallable)new RacquetRendererPairCallable(this.displayRacquetInfo));
+    ((SignalBase)this.menuSideBar.onSideBarClosePressed).add((ICallable)new VoidCallable(this.onSideCloseButtonPressed));
+    // Shows the stats of the tile the list starts on before any item change has been signalled.
+    this.attributePanel.setData(this.menu.currentItem.getData());
+    for (int i = 0; i < this.menu.itemRenderers.Count; i++)
+    {
+      RacquetItemRenderer tile = (RacquetItemRenderer)this.menu.itemRenderers[i];
+      ((SignalBase)tile.buy).add((ICallable)new RacquetRendererCallable(this.buyButtonPressed));
+    }
+    // Slides the list in to x 12.35 with the attribute panel moving to the origin; false makes the
+    // tween end in menuAnimationCompleted.
+    panel.animateObjects(UnityEngine.Vector3.zero, new UnityEngine.Vector3(12.35f, (float)0, (float)0), false);
+    if ((bool)this.restorePurchasesButton) this.restorePurchasesButton.OnClick += this.onRestorePurchasesButtonPress;
+    // Cleared on every start so a restore begun in an earlier session does not make purchases look
+    // like restores.
+    this.restoreInProgress = false;
+    ((SignalBase)app.storeManager.purchaseStore.onItemPurchased).add((ICallable)new PurchaseStateCallable(onRacquetPurchaseCallBack));
+  }
+
+  /// <summary>
+  /// Removes the same handlers start added; app is checked before reaching the store because the
+  /// panel can stop while the app is being torn down.
+  /// </summary>
+  public override void stop()
+  {
+    ((SignalBase)this.menu.itemRendererChanged).remove((ICallable)new RacquetRendererPairCallable(this.displayRacquetInfo));
+    ((SignalBase)this.menuSideBar.onSideBarClosePressed).remove((ICallable)new VoidCallable(this.onSideCloseButtonPressed));
+    for (int i = 0; i < this.menu.itemRenderers.Count; i++)
+    {
+      RacquetItemRenderer tile = (RacquetItemRenderer)this.menu.itemRenderers[i];
+      ((SignalBase)tile.buy).remove((ICallable)new RacquetRendererCallable(this.buyButtonPressed));
+    }
+    if ((bool)this.restorePurchasesButton) this.restorePurchasesButton.OnClick -= this.onRestorePurchasesButtonPress;
+    base.stop();
+    this.restoreInProgress = false;
+    if ((UnityEngine.Object)app != (UnityEngine.Object)null) ((SignalBase)app.storeManager.purchaseStore.onItemPurchased).remove((ICallable)new PurchaseStateCallable(onRacquetPurchaseCallBack));
+  }
+
+  public override void OnDestroy()
+  {
+    this.dispose();
+  }
+
+  public override void dispose()
+  {
+    if (this.menu != null)
+    {
+      this.menu.dispose();
+      this.menu = null;
+    }
+    if (this._menuItems != null)
+    {
+      this._menuItems.Clear();
+      this._menuItems = null;
+    }
+    if ((bool)this.scrollArea) this.scrollArea = null;
+    if (this.inUseData != null) this.inUseData = null;
+    base.dispose();
+  }
+
+  /// <summary>
+  /// Tints the character's bat with the focused tile's colours so the racquet is previewed before
+  /// buying.
+  /// </summary>
+  public override void displayRacquetInfo(RacquetItemRenderer oldRenderer, RacquetItemRenderer newRenderer)
+  {
+    var tileData = (RacquetTileData)newRenderer.getData();
+    if ((UnityEngine.Object)this.character != (UnityEngine.Object)null)
+    {
+      this.character.batHighColor = tileData.highColor;
+      this.character.batLowColor = tileData.lowColor;
+    }
+    this.attributePanel.setData(tileData);
+  }
+
+  /// <summary>
+  /// Both tweens share the side bar's duration and delay so panel and list move together; only the
+  /// list tween calls back, by method name on this object.
+  /// </summary>
+  private void animateObjects(UnityEngine.Vector3 attributePanelPosition, UnityEngine.Vector3 scrollAreaPosition, bool isCloseAnimation)
+  {
+    if ((UnityEngine.Object)this.attributePanelWithBackground != (UnityEngine.Object)null)
+    {
+      Hashtable parametrs = new Hash();
+      parametrs.Add("position", attributePanelPosition);
+      parametrs.Add("time", MenuSideBar.animationDuration);
+      parametrs.Add("delay", MenuSideBar.animationDelay);
+      parametrs.Add("islocal", true);
+      parametrs.Add("easetype", "linear");
+      parametrs.Add("looptype", "none");
+      var hashtable = (Hashtable)parametrs;
+      iTween.MoveTo(this.attributePanelWithBackground, hashtable);
+    }
+    var scrollAreaObject = ((UnityEngine.Component)this.scrollArea).gameObject;
+    Hashtable paramPara = new Hash();
+    paramPara.Add("position", scrollAreaPosition);
+    paramPara.Add("time", MenuSideBar.animationDuration);
+    paramPara.Add("delay", MenuSideBar.animationDelay);
+    paramPara.Add("islocal", true);
+    paramPara.Add("oncompletetarget", ((UnityEngine.Component)this).gameObject);
+    // These strings are method names; renaming either method breaks the tween callback.
+    paramPara.Add("oncomplete", !isCloseAnimation ? "menuAnimationCompleted" : "loadPreviousMenu");
+    paramPara.Add("easetype", "linear");
+    paramPara.Add("looptype", "none");
+    var hashtablePara = (Hashtable)paramPara;
+    iTween.MoveTo(scrollAreaObject, hashtablePara);
+  }
+
+  /// <summary>
+  /// Runs as the close tween's callback, so the previous menu only loads after the slide-out ends.
+  /// </summary>
+  private void loadPreviousMenu()
+  {
+    this.menuSideBar.loadPreviousMenu();
+    UnityEngine.Object.Destroy((UnityEngine.Object)((UnityEngine.Component)this).gameObject);
+  }
+
+  private void menuAnimationCompleted()
+  {
+  }
+
+  /// <summary>
+  /// The handler removes itself because it is added again on each restore press.
+  /// </summary>
+  private void onPurchasesRestoredCallBack(bool success)
+  {
+    var panel = this;
+    UnityEngine.Debug.Log(RuntimeServices.op_Addition("onPurchasesRestoredCallBack success: ", success));
+    ((SignalBase)app.storeManager.purchaseStore.onPurchasesRestored).remove((ICallable)new BoolCallable(onPurchasesRestoredCallBack));
+    if (success) panel.refreshAfterRestoredItem();
+    else
+    {
+      panel.setErrorPopupBgElements();
+      app.messagePopup.show(StringsStore.Get("iapPurchasesNotRestored"));
+    }
+  }
+
+  /// <summary>
+  /// The flag stays set so that item success signals arriving during the restore refresh tiles
+  /// instead of equipping a racquet.
+  /// </summary>
+  public override void onRestorePurchasesButtonPress()
+  {
+    this.restoreInProgress = true;
+    ((SignalBase)app.storeManager.purchaseStore.onPurchasesRestored).add((ICallable)new BoolCallable(this.onPurchasesRestoredCallBack));
+    app.storeManager.purchaseStore.restorePurchases("racquets");
+  }
+
+  private void setMenuData()
+  {
+    var racquetMenuPosition = (int)app.storeManager.settingsStore.retrieve("racquetMenuPosition");
+    this.menu.setData((TileData[])this.menuItems.ToArray());
+    // Position 0 is the default, and indexes outside the list are ignored so a stale saved value
+    // cannot scroll past the end.
+    if (racquetMenuPosition > 0 && racquetMenuPosition < this.menuItems.Count) this.menu.scrollToIndexInstantly(racquetMenuPosition);
+  }
+
+  /// <summary>
+  /// Puts back the equipped racquet's colours and stats, undoing any preview, then slides the list
+  /// out to x 40 and loads the previous menu once the tween ends.
+  /// </summary>
+  private void onSideCloseButtonPressed()
+  {
+    var panel = this;
+    var playerRacquet = app.storeManager.configStore.retrieveRacquet(app.storeManager.accountStore.retrievePlayerAvatar().racquet);
+    ((UnityEngine.Component)this).gameObject.transform.parent = ((UnityEngine.Component)GameObject.FindObjectOfType<ViewContainer>()).gameObject.transform;
+    ((UnityEngine.Component)this.arrowIcon).gameObject.SetActive(false);
+    this.character.batHighColor = playerRacquet.highlightColour;
+    this.character.batLowColor = playerRacquet.lowlightColour;
+    var scrollAreaPosition = ((UnityEngine.Component)this.scrollArea).transform.localPosition;
+    var attributePanelPosition = UnityEngine.Vector3.zero;
+    if ((UnityEngine.Object)this.attributePanelWithBackground != (UnityEngine.Object)null)
+    {
+      attributePanelPosition = this.attributePanelWithBackground.transform.localPosition;
+      attributePanelPosition.x = this.attributePanelInitialPosition;
+    }
+    this.attributePanel.setData(RacquetTileData.racquetToRacquetTile(playerRacquet));
+    scrollAreaPosition.x = 40;
+    panel.animateObjects(attributePanelPosition, scrollAreaPosition, true);
+  }
+
+  /// <summary>
+  /// Rebuilt flags on every read: the equipped racquet is bought and in use, others are bought only
+  /// if the store reports them purchased. The list is filled only on first read, so later reads
+  /// update the flags of fresh tiles not kept in it and return the stored list.
+  /// </summary>
+  public override System.Collections.Generic.List<RacquetTileData> menuItems
+  {
+    get
+    {
+      var items = app.storeManager.configStore.retrieveAllRacquets();
+      var playerAvatar = app.storeManager.accountStore.retrievePlayerAvatar();
+      bool isInitialMenu = false;
+      this.inUseData = null;
+      if (this._menuItems == null)
+      {
+        this._menuItems = new System.Collections.Generic.List<RacquetTileData>();
+        isInitialMenu = true;
+      }
+      for (int i = 0; i < items.Count; i++)
+      {
+        RacquetTileData dTile = RacquetTileData.racquetToRacquetTile(items[i]);
+        if (isInitialMenu) this._menuItems.Add(dTile);
+        if (dTile.id.Equals(playerAvatar.racquet))
+        {
+          dTile.bought = true;
+          dTile.inUse = true;
+          this.inUseData = dTile;
+        }
+        else
+        {
+          if (app.storeManager.purchaseStore.isPurchased((string)RuntimeServices.Coerce(dTile.id, typeof(string))))
+          {
+            dTile.bought = true;
+            dTile.inUse = false;
+          }
+          else
+          {
+            dTile.bought = false;
+            dTile.inUse = false;
+          }
+        }
+      }
+      return this._menuItems;
+    }
+  }
+
+  /// <summary>
+  /// Equips selectedItemData, saves it locally and posts it to the avatar service, then swaps the
+  /// button labels between the old and new racquet.
+  /// </summary>
+  private void selectRacquet()
+  {
+    var selectedRacquetTile = this.selectedItemData;
+    var selectedRacquetPos = this.menu.currentPosition;
+    // Stored position drops by one when the centred tile is not the chosen one.
+    if (selectedRacquetPos > 0) selectedRacquetPos -= (((this.menu.currentItem as RacquetItemRenderer).tileData.id.Equals(selectedRacquetTile.id)) ? 0 : 1);
+    var playerAvatar = app.storeManager.accountStore.retrievePlayerAvatar();
+    playerAvatar.racquet = (string)RuntimeServices.Coerce(selectedRacquetTile.id, typeof(string));
+    playerAvatar.syncRequired = true;
+    app.storeManager.settingsStore.store("racquetMenuPosition", (double)selectedRacquetPos);
+    app.storeManager.accountStore.savePlayerAvatar(playerAvatar);
+    app.storeManager.avatarService.postAvatar(playerAvatar);
+    selectedRacquetTile.inUse = true;
+    // inUseData must still hold the previous racquet here; it is swapped to the new one only after
+    // the labels are updated.
+    this.inUseData.inUse = false;
+    for (int i = 0; i < this.menu.itemRenderers.Count; i++)
+    {
+      RacquetItemRenderer tile = (RacquetItemRenderer)this.menu.itemRenderers[i];
+      if (tile.tileData.id.Equals(this.inUseData.id)) tile.price.text = StringsStore.Get("fcSelectButton");
+      else if (tile.tileData.id.Equals(selectedRacquetTile.id)) tile.price.text = StringsStore.Get("inUse");
+    }
+    this.inUseData = selectedRacquetTile;
+  }
+
+  /// <summary>
+  /// Marks tiles the store now reports purchased, leaving owned tiles untouched; it never equips
+  /// anything.
+  /// </summary>
+  private void refreshAfterRestoredItem()
+  {
+    for (int i = 0; i < this.menu.itemRenderers.Count; i++)
+    {
+      RacquetItemRenderer racquetTile = (RacquetItemRenderer)this.menu.itemRenderers[i];
+      if (racquetTile.tileData.bought)
+      {
+        continue;
+      }
+      if (app.storeManager.purchaseStore.isPurchased((string)RuntimeServices.Coerce(racquetTile.tileData.id, typeof(string))))
+      {
+        racquetTile.price.text = StringsStore.Get("fcSelectButton");
+        racquetTile.tileData.bought = true;
+        UnityEngine.Debug.Log(RuntimeServices.op_Addition("Item marked as bought after restore: ", racquetTile.tileData.id));
+      }
+    }
+  }
+
+  /// <summary>
+  /// Success during a restore only refreshes tiles; otherwise the purchase counts as a new buy,
+  /// which equips the racquet, completes the achievement and logs it. Cancelled shows no message.
+  /// </summary>
+  private void onRacquetPurchaseCallBack(PurchaseManager.PurchaseState status, string IapId)
+  {
+    var panel = this;
+    UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("onRacquetPurchaseCallBack: ", IapId), " - restoreInProgress: "), this.restoreInProgress));
+    if (status == PurchaseManager.PurchaseState.Success)
+    {
+      if (this.restoreInProgress) panel.refreshAfterRestoredItem();
+      else
+      {
+        panel.selectRacquet();
+        app.storeManager.achievementService.achievementComplete("com.garteno.sticktennistour.swag");
+        this.logPurchase("Racquet", IapId);
+      }
+    }
+    else
+    {
+      this.logPurchaseFailed("Racquet", IapId, status);
+      panel.setErrorPopupBgElements();
+      if (status == PurchaseManager.PurchaseState.Failed) app.messagePopup.show(StringsStore.Get("iapFailedError"));
+      else if (status == PurchaseManager.PurchaseState.Item_Not_Found) app.messagePopup.show(StringsStore.Get("iapItemNotFoundError"));
+      else if (status == PurchaseManager.PurchaseState.Error) app.messagePopup.show(StringsStore.Get("iapInternalError"));
+      else if (status == PurchaseManager.PurchaseState.Item_already_purchased) app.messagePopup.show(StringsStore.Get("restorePurchasedItemOnBuyPressed"));
+      else if (status == PurchaseManager.PurchaseState.Cancelled)
+      {
+      }
+    }
+  }
+
+  /// <summary>
+  /// The chosen tile is saved first because selectRacquet and the later purchase callback read it.
+  /// The in-use racquet does nothing, an owned one is equipped at once, and anything else starts a
+  /// store purchase.
+  /// </summary>
+  public override void buyButtonPressed(RacquetItemRenderer racquetItemRenderer)
+  {
+    var panel = this;
+    var racquetTile = racquetItemRenderer.tileData;
+    this.selectedItemData = racquetTile;
+    if (racquetTile.bought && racquetTile.inUse) return;
+    if (racquetTile.bought) panel.selectRacquet();
+    else
+    {
+      // A direct buy is not a restore, so success must equip the racquet.
+      this.restoreInProgress = false;
+      this.purchasedTileRenderer = racquetItemRenderer;
+      app.storeManager.purchaseStore.purchaseItem((string)RuntimeServices.Coerce(racquetTile.id, typeof(string)));
+    }
+  }
+
+  private void setErrorPopupBgElements()
+  {
+  }
+}

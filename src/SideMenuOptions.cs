@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// Entries of the side menu.
+/// </summary>
+[Serializable]
+public enum SideMenuOptions
+{
+  Energy,
+  Racquets,
+  Shoes,
+  Customize
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections;
+
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+/// <summary>
+/// Wraps one XML fetch and reports it through exactly one of complete, notChanged or failed,
+/// guarded by done so a late callback cannot fire a second signal.
+/// </summary>
+[Serializable]
+public class XmlRequest {
+    public Signal1 complete;
+    public Signal0 notChanged;
+    public Signal0 failed;
+
+    public bool done;
+
+    public XmlRequest()
+    {
+        complete = new Signal1(typeof(Boo.Lang.Hash));
+        notChanged = new Signal0();
+        failed = new Signal0();
+    }
+
+    public virtual void load(string url, string method)
+    {
+    }
+
+    public virtual void load(string url, string method, DateTime time)
+    {
+        done = false;
+        Hashtable headers = new Hashtable();
+        headers["User-Agent"] = "StickTennis " + AppConfig.platform + " " + "2.1.1";
+        headers["Accept"] = "application/xml,text/xml";
+        // DateTime is a value type, so this comparison with null does not skip the header;
+        // If-Modified-Since is sent for every time passed in, including the default value.
+        if (time.CompareTo(null) != 0)
+            headers["If-Modified-Since"] = httpDate.mt(time);
+        SSDownloadManager.Instance().Download(url, finishLoad, headers);
+    }
+
+    void finishLoad(WWW www)
+    {
+        // Ignores the download once a status check has already settled the request as not changed
+        // or failed.
+        if (!done)
+        {
+            done = true;
+            // An empty body still counts as completion and dispatches null, so listeners of
+            // complete must handle a null hash.
+            if (!string.IsNullOrEmpty(www.data))
+            {
+                try
+                {
+                    XMLParser xMLParser = new XMLParser();
+                    Boo.Lang.Hash hash = xMLParser.Parse(www.data);
+                    complete.dispatch(hash);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e);
+                    failed.dispatch();
+                }
+            }
+            else
+            {
+                complete.dispatch(null);
+            }
+        }
+    }
+
+    void httpStatus(WWW www)
+    {
+        XmlRequest _self_ = this;
+        // The STATUS header holds the status line, such as "HTTP/1.1 304 Not Modified", so the
+        // code sits in the second space-separated field; a missing field leaves result at 0 and
+        // counts as a failure.
+        string[] array = www.responseHeaders["STATUS"].Split(" "[0]);
+        int result = 0;
+        if (array.Length > 1)
+            int.TryParse(array[1], out result);
+        if (result == 304)
+            _self_.fileNotChanged();
+        else if (result < 200 || result >= 300)
+            _self_.loadFailed(www);
+    }
+
+    void fileNotChanged()
+    {
+        done = true;
+        notChanged.dispatch();
+    }
+
+    void loadFailed(WWW www)
+    {
+        if (!done)
+        {
+            done = true;
+            failed.dispatch();
+        }
+    }
+}
