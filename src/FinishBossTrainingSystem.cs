@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PlayerIOClient;
 using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
-using fptraining;
 
 /// <summary>
 /// Drives the end-of-match screens after a training boss match: a win/loss message with the

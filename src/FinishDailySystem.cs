@@ -5,8 +5,6 @@ using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
-using PlayerIOClient;
-using fptraining;
 
 /// <summary>
 /// Drives the end-of-match screens after a daily challenge: the scorecard, with a dominator pack

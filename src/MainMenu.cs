@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using STQueryString;
-using STServicesData;
-using STEncryptedPrefs;
 using LitJson;
-using UI;
-using Core;
 
 using UnityEngine;
 

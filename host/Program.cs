@@ -1,0 +1,79 @@
+// The host: does Unity's part and no more. It registers the scenes, loads "Splash", runs frames
+// and carries out the commands it reads, one a line.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityStandIn;
+
+namespace Host
+{
+	public static class GameHost
+	{
+		/// <summary>Each scene the game loads, with the components of its root object.</summary>
+		static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>
+		{
+		};
+
+		/// <summary>Registers the scenes, loads "Splash" and runs the first frame.</summary>
+		public static void Start()
+		{
+			Runtime.Reset();
+			foreach (var scene in scenes) Runtime.RegisterScene(scene.Key, scene.Value);
+			Application.LoadLevel("Splash");
+			Runtime.Frame();
+		}
+
+		/// <summary>Carries out one command and says what it did.</summary>
+		public static string Execute(string line)
+		{
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) return "";
+			try
+			{
+				switch (words[0])
+				{
+					case "wait":
+						float seconds = float.Parse(words[1], CultureInfo.InvariantCulture);
+						Runtime.Wait(seconds);
+						return "waited " + seconds + " s";
+					case "tap":
+						Driver.Tap(words[1]);
+						return "tapped " + words[1];
+					case "type":
+						string text = string.Join(" ", words.Skip(2));
+						Driver.Type(words[1], text);
+						return "typed '" + text + "' into " + words[1];
+					case "swipe":
+						float[] p = words.Skip(1).Take(4).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+						Driver.Swipe(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]));
+						return "swiped";
+					case "show":
+						return "scene: " + Application.loadedLevelName + "\n" + string.Join("\n", Driver.VisibleTexts());
+					case "quit":
+						Runtime.quitRequested = true;
+						return "quit";
+					default:
+						return "unknown command: " + words[0];
+				}
+			}
+			catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+			{
+				return "error: " + e.Message;
+			}
+		}
+	}
+
+	public static class Program
+	{
+		public static void Main()
+		{
+			GameHost.Start();
+			Runtime.Wait(1f);
+			string line;
+			while (!Runtime.quitRequested && (line = Console.ReadLine()) != null)
+				Console.WriteLine(GameHost.Execute(line));
+		}
+	}
+}

@@ -1,0 +1,447 @@
+// Stand-in for the Unity engine's player loop: the objects of the scene, the frame loop in fixed
+// game time, coroutines, Invoke timers, destruction, scene loading and blank placeholders for
+// prefabs and assets. Lives in a namespace of its own so it clashes with no game class name.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace UnityStandIn
+{
+	public static class Runtime
+	{
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		static readonly List<GameObject> objects = new List<GameObject>();
+		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		static readonly List<Timer> timers = new List<Timer>();
+		static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
+		static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
+		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+		static string pendingLevel;
+		static bool inFrame;
+
+		public static string loadedLevelName { get; private set; } = "";
+		internal static float levelLoadTime;
+		public static bool quitRequested;
+		public static readonly List<string> openedUrls = new List<string>();
+		/// <summary>Every line Debug printed, and the exceptions the loop caught and logged.</summary>
+		public static readonly List<string> log = new List<string>();
+		public static readonly List<Exception> exceptions = new List<Exception>();
+		public static bool echo = true;
+
+		class Timer { public MonoBehaviour owner; public string method; public float at, repeat; }
+
+		/// <summary>Forgets every object, scene and timer, and starts game time at zero.</summary>
+		public static void Reset()
+		{
+			objects.Clear(); coroutines.Clear(); timers.Clear(); toDestroy.Clear(); scenes.Clear(); assets.Clear();
+			log.Clear(); exceptions.Clear(); openedUrls.Clear(); Input.touches_.Clear(); Input.keysDown.Clear();
+			PlayerPrefs.Reset(); Caching.cached.Clear();
+			pendingLevel = null; loadedLevelName = ""; quitRequested = false; inFrame = false;
+			Time.time = 0; Time.frameCount = 0; levelLoadTime = 0;
+		}
+
+		public static void RegisterScene(string name, params Type[] rootComponents) { scenes[name] = rootComponents; }
+
+		internal static void Print(string prefix, object message)
+		{
+			string line = prefix + (message == null ? "Null" : message.ToString());
+			lock (log) log.Add(line);
+			if (echo) Console.WriteLine(line);
+		}
+
+		internal static void Register(GameObject go) { objects.Add(go); }
+		public static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed).ToArray(); }
+
+		internal static GameObject Find(string name)
+		{
+			string path = name.TrimStart('/');
+			string[] parts = path.Split('/');
+			foreach (GameObject go in SceneObjects())
+			{
+				if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
+				Transform t = go.transform;
+				bool match = true;
+				for (int i = parts.Length - 2; i >= 0 && match; i--) { t = t.parent; match = t != null && t.name == parts[i]; }
+				if (match && (!name.StartsWith("/") || t.parent == null)) return go;
+			}
+			return null;
+		}
+
+		public static Type FindType(string name)
+		{
+			if (types.TryGetValue(name, out Type found)) return found;
+			found = AppDomain.CurrentDomain.GetAssemblies()
+				.Where(a => !a.IsDynamic && !a.FullName.StartsWith("System") && !a.FullName.StartsWith("Microsoft"))
+				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+				.FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
+			return types[name] = found;
+		}
+
+		internal static MethodInfo Method(Type type, string name)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				MethodInfo m = t.GetMethods(Any | BindingFlags.DeclaredOnly).Where(x => x.Name == name).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+				if (m != null) return m;
+			}
+			return null;
+		}
+
+		/// <summary>Calls a message method (Awake, Update, OnDestroy, ...) if the component has one,
+		/// logging what it throws as Unity does.</summary>
+		public static object Call(Component c, string name, params object[] args)
+		{
+			MethodInfo m = c is MonoBehaviour ? Method(c.GetType(), name) : null;
+			if (m == null) return null;
+			ParameterInfo[] ps = m.GetParameters();
+			object[] a = ps.Length == 0 ? null : ps.Select((p, i) => args != null && i < args.Length ? args[i] : p.DefaultValue is DBNull ? null : p.DefaultValue).ToArray();
+			try { return m.Invoke(c, a); }
+			catch (TargetInvocationException e) { Fail(e.InnerException); return null; }
+		}
+
+		static void Fail(Exception e)
+		{
+			exceptions.Add(e);
+			Debug.LogException(e);
+		}
+
+		internal static bool Send(GameObject go, string method, object value)
+		{
+			bool any = false;
+			foreach (Component c in go.components.ToArray())
+			{
+				if (c.destroyed || Method(c.GetType(), method) == null) continue;
+				any = true;
+				Call(c, method, value);
+			}
+			return any;
+		}
+
+		// ---- components and activation ----
+
+		internal static Component AddComponent(GameObject go, Type type, bool awake)
+		{
+			if (type == null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) throw new ArgumentException("Can't add component " + type);
+			if (type == typeof(Transform)) return go.transform;
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				if (go.GetComponent(r.m_Type0) == null && !r.m_Type0.IsAbstract) AddComponent(go, r.m_Type0, awake);
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.gameObject = go;
+			go.components.Add(c);
+			if (awake && go.activeInHierarchy) Wake(c);
+			return c;
+		}
+
+		static void Wake(Component c)
+		{
+			if (!(c is MonoBehaviour mb) || mb.awoken || c.destroyed) return;
+			mb.awoken = true;
+			Call(mb, "Awake");
+			if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
+		}
+
+		internal static void ActiveChanged(GameObject go, bool nowActive)
+		{
+			foreach (Component c in go.components.ToArray())
+			{
+				if (!(c is MonoBehaviour mb) || c.destroyed) continue;
+				if (nowActive) { if (!mb.awoken) Wake(mb); else if (mb.enabled) Call(mb, "OnEnable"); }
+				else
+				{
+					if (mb.enabled && mb.awoken) Call(mb, "OnDisable");
+					StopCoroutines(mb, x => true);
+				}
+			}
+			foreach (Transform child in go.transform)
+				if (child.gameObject.activeSelf) ActiveChanged(child.gameObject, nowActive);
+		}
+
+		// ---- the frame loop ----
+
+		/// <summary>Runs one frame: Start, Update, coroutines, Invoke timers, LateUpdate,
+		/// end-of-frame coroutines, a pending level load and destruction. Game time advances 1/60 s.</summary>
+		public static void Frame()
+		{
+			inFrame = true;
+			Time.time += Time.frameStep;
+			Time.frameCount++;
+			try
+			{
+				foreach (MonoBehaviour mb in Live())
+				{
+					if (mb.started || !Alive(mb)) continue;
+					mb.started = true;
+					if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine, "Start");
+				}
+				foreach (MonoBehaviour mb in Live()) if (mb.started && Alive(mb)) Call(mb, "Update");
+				StepCoroutines(false);
+				foreach (Timer t in timers.ToArray())
+				{
+					if (Time.time < t.at || !timers.Contains(t)) continue;
+					if (t.repeat > 0) t.at += t.repeat; else timers.Remove(t);
+					if (!t.owner.destroyed) Call(t.owner, t.method);
+				}
+				foreach (MonoBehaviour mb in Live()) if (mb.started && Alive(mb)) Call(mb, "LateUpdate");
+				StepCoroutines(true);
+			}
+			finally { inFrame = false; }
+			if (pendingLevel != null) { string level = pendingLevel; pendingLevel = null; DoLoadLevel(level); }
+			foreach (var d in toDestroy.ToArray())
+				if (d.Value <= Time.time) { toDestroy.Remove(d); DestroyNow(d.Key); }
+			Input.touches_.Clear();
+			Input.keysDown.Clear();
+		}
+
+		public static void Frames(int count) { for (int i = 0; i < count && !quitRequested; i++) Frame(); }
+		/// <summary>Runs frames for that many seconds of game time.</summary>
+		public static void Wait(float seconds) { Frames(Mathf.CeilToInt(seconds / Time.frameStep)); }
+
+		static MonoBehaviour[] Live()
+		{
+			return SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(Alive).ToArray();
+		}
+		static bool Alive(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy && !mb.gameObject.destroyed; }
+
+		/// <summary>Sends a message (OnApplicationPause, OnApplicationQuit, ...) to every behaviour.</summary>
+		public static void Broadcast(string message, params object[] args)
+		{
+			foreach (MonoBehaviour mb in Live()) Call(mb, message, args);
+		}
+
+		// ---- coroutines and timers ----
+
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		{
+			if (routine == null) return null;
+			Coroutine co = new Coroutine { owner = owner, methodName = methodName };
+			co.stack.Add(routine);
+			coroutines.Add(co);
+			Step(co);
+			return co;
+		}
+
+		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+		{
+			foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner && which(c)).ToArray()) { co.done = true; coroutines.Remove(co); }
+		}
+
+		static void StepCoroutines(bool endOfFrame)
+		{
+			foreach (Coroutine co in coroutines.ToArray())
+			{
+				if (co.done) continue;
+				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; coroutines.Remove(co); continue; }
+				object w = co.waitingOn;
+				if ((w is WaitForEndOfFrame) != endOfFrame) continue;
+				if (w is float at && Time.time < at) continue;
+				if (w is Coroutine inner && !inner.done) continue;
+				Step(co);
+			}
+		}
+
+		static void Step(Coroutine co)
+		{
+			co.waitingOn = null;
+			while (co.stack.Count > 0)
+			{
+				IEnumerator top = co.stack[co.stack.Count - 1];
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Fail(e); more = false; co.stack.Clear(); }
+				if (!more) { co.stack.Remove(top); continue; }
+				object y = top.Current;
+				if (y is IEnumerator nested) { co.stack.Add(nested); continue; }
+				if (y is WaitForSeconds ws) co.waitingOn = Time.time + ws.seconds;
+				else if (y is Coroutine inner) { if (inner.done) continue; co.waitingOn = inner; }
+				else co.waitingOn = y;
+				return;
+			}
+			co.done = true;
+			coroutines.Remove(co);
+		}
+
+		internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
+		{
+			timers.Add(new Timer { owner = owner, method = method, at = Time.time + delay, repeat = repeat });
+		}
+		internal static void CancelInvoke(MonoBehaviour owner, string method) { timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method)); }
+		internal static bool IsInvoking(MonoBehaviour owner, string method) { return timers.Any(t => t.owner == (object)owner && (method == null || t.method == method)); }
+
+		// ---- destruction ----
+
+		internal static void ScheduleDestroy(Object obj, float delay)
+		{
+			if (!ReferenceEquals(obj, null)) toDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+		}
+
+		internal static void DestroyNow(Object obj)
+		{
+			if (ReferenceEquals(obj, null) || obj.destroyed) return;
+			if (obj is GameObject go)
+			{
+				foreach (Transform child in go.transform) DestroyNow(child.gameObject);
+				foreach (Component c in go.components.ToArray().Reverse()) if (!(c is Transform)) DestroyNow(c);
+				go.transform.parent = null;
+				go.destroyed = true;
+				go.transform.destroyed = true;
+				objects.Remove(go);
+			}
+			else if (obj is Transform t) DestroyNow(t.gameObject);
+			else if (obj is Component c)
+			{
+				if (c is MonoBehaviour mb)
+				{
+					if (mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable");
+					if (mb.awoken) Call(mb, "OnDestroy");
+					StopCoroutines(mb, x => true);
+					CancelInvoke(mb, null);
+				}
+				c.destroyed = true;
+				c.gameObject.components.Remove(c);
+			}
+			else obj.destroyed = true;
+		}
+
+		// ---- scenes ----
+
+		internal static void LoadLevel(string name)
+		{
+			if (inFrame) pendingLevel = name; else DoLoadLevel(name);
+		}
+
+		static void DoLoadLevel(string name)
+		{
+			if (!scenes.TryGetValue(name, out Type[] rootTypes))
+			{
+				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
+			foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad)) DestroyNow(go);
+			loadedLevelName = name;
+			levelLoadTime = Time.time;
+			var built = new List<Component>();
+			GameObject root = new GameObject(name + "Controller", true) { placeholder = true };
+			foreach (Type t in rootTypes) built.Add(AddComponent(root, t, false));
+			foreach (Component c in built.ToArray()) Wire(c, built, 0);
+			foreach (Component c in built) Wake(c);
+		}
+
+		/// <summary>Builds and wakes a blank child named name under parent, as the editor would have
+		/// made it.</summary>
+		internal static GameObject Placeholder(string name, Transform parent)
+		{
+			GameObject go = new GameObject(name, true) { placeholder = true };
+			go.transform.SetParent(parent, false);
+			return go;
+		}
+
+		/// <summary>Fills each still-null public or [SerializeField] field of Component or GameObject
+		/// type with a blank child named after the field, carrying that component.</summary>
+		static void Wire(Component c, List<Component> built, int depth)
+		{
+			if (depth > 3 || c is Transform) return;
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
+					Type ft = f.FieldType;
+					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+					if (f.GetValue(c) is Object existing && existing) continue;
+					GameObject child = c.transform.Find(f.Name) is Transform tr && tr ? tr.gameObject : null;
+					if (child == null) { child = new GameObject(f.Name, c.gameObject.activeInHierarchy || true) { placeholder = true }; child.transform.SetParent(c.transform, false); }
+					if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
+					Component value = child.GetComponent(ft);
+					if (value == null)
+					{
+						value = AddComponent(child, ft, false);
+						built.Add(value);
+						Wire(value, built, depth + 1);
+					}
+					f.SetValue(c, value);
+				}
+			}
+		}
+
+		// ---- assets and instantiation ----
+
+		static readonly Dictionary<string, Type> assetFolders = new Dictionary<string, Type> { { "Audio", typeof(AudioClip) }, { "Textures", typeof(Texture2D) } };
+
+		internal static Object LoadAsset(string path, Type type)
+		{
+			string last = path.Substring(path.LastIndexOf('/') + 1);
+			if (last.Contains(".")) return null;
+			if (type == typeof(Object) && assetFolders.TryGetValue(path.Split('/')[0], out Type folderType)) type = folderType;
+			string key = type.FullName + ":" + path;
+			if (assets.TryGetValue(key, out Object cached)) return cached;
+			Object asset;
+			if (type == typeof(Object) || type == typeof(GameObject))
+			{
+				GameObject prefab = new GameObject(last, false) { placeholder = true };
+				Type component = FindType(last);
+				if (component != null)
+				{
+					var built = new List<Component> { AddComponent(prefab, component, false) };
+					Wire(built[0], built, 0);
+				}
+				asset = prefab;
+			}
+			else if (typeof(Component).IsAssignableFrom(type)) asset = ((GameObject)LoadAsset(path, typeof(GameObject))).GetComponent(type);
+			else if (type == typeof(Texture2D)) asset = new Texture2D(2, 2);
+			else asset = (Object)Activator.CreateInstance(type, true);
+			if (asset != null) asset.name = last;
+			return assets[key] = asset;
+		}
+
+		internal static Object Clone(Object original)
+		{
+			if (original is GameObject go)
+			{
+				var map = new Dictionary<Object, Object>();
+				GameObject copy = CloneTree(go, null, map);
+				copy.name = go.name + "(Clone)";
+				foreach (var pair in map.ToArray()) if (pair.Value is Component c && !(c is Transform)) Remap(c, map);
+				foreach (Object o in map.Values) if (o is Component c) Wake(c);
+				return copy;
+			}
+			if (original is Component comp) return ((GameObject)Clone(comp.gameObject)).GetComponent(comp.GetType());
+			if (ReferenceEquals(original, null)) throw new ArgumentException("The Object you want to instantiate is null.");
+			return (Object)typeof(object).GetMethod("MemberwiseClone", Any).Invoke(original, null);
+		}
+
+		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
+		{
+			GameObject copy = new GameObject(source.name, true) { placeholder = source.placeholder, tag = source.tag };
+			map[source] = copy;
+			map[source.transform] = copy.transform;
+			copy.transform.SetParent(parent, false);
+			copy.transform.localPosition = source.transform.localPosition;
+			copy.transform.localRotation = source.transform.localRotation;
+			copy.transform.localScale = source.transform.localScale;
+			if (!source.activeSelf) copy.SetActive(false);
+			foreach (Component c in source.components)
+			{
+				if (c is Transform || c.destroyed) continue;
+				Component cc = AddComponent(copy, c.GetType(), false);
+				map[c] = cc;
+				for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly)) if (!f.IsInitOnly) f.SetValue(cc, f.GetValue(c));
+				if (c is Behaviour b) ((Behaviour)cc).enabled = b.enabled;
+			}
+			foreach (Transform child in source.transform) CloneTree(child.gameObject, copy.transform, map);
+			return copy;
+		}
+
+		static void Remap(Component c, Dictionary<Object, Object> map)
+		{
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped);
+		}
+	}
+}
