@@ -252,7 +252,7 @@ public class App : MonoBehaviour {
         }
     }
 
-    public virtual void checkInternetAvailability(Boo.Lang.ICallable externalCallback) {
+    public virtual void checkInternetAvailability(System.Action<bool> externalCallback) {
         NetAvailabiltyService.netAvailable.addOnce(externalCallback);
         netAvailabiltyService.checkIsNetworkReachable();
     }
@@ -1820,7 +1820,7 @@ public class App : MonoBehaviour {
         English, 
         French, 
         Spanish, 
-        BrazilianPortuguese, 
+        Portuguese, 
         German, 
         Italian
     }

@@ -95,7 +95,7 @@ public class ClothesPanel : SideViewContainer {
 		if (this.app != null) this.app.storeManager.purchaseStore.onItemPurchased.remove(new SignalCallable(new Action<PurchaseManager.PurchaseState, string>(this.onClothesPurchaseCallBack)));
 	}
 
-	public override void OnDestroy() {
+	public virtual void OnDestroy() {
 		this.dispose();
 	}
 
@@ -181,7 +181,7 @@ public class ClothesPanel : SideViewContainer {
 		// Puts back the avatar snapshot so a tried-on but unselected item is not left on the
 		// character.
 		this.character.setConfig(this.avatar);
-		this.animateOutOfSidebar(27f, "menuAnimationCompleted");
+		this.animateOutOfSidebar(27, "menuAnimationCompleted");
 	}
 
 	private void menuAnimationCompleted() {

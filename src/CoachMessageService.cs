@@ -311,7 +311,7 @@ public class CoachMessageService
 					coachMessageAction = EmailActions.SHOE_STORE.ToString();
 				}
 			} else if (coachMessageAction != null && coachMessageAction.Equals(EmailActions.LOGIN.ToString())) {
-				Player playerData = app.storeManager.accountStore.retrievePlayer();
+				PlayerAccount playerData = app.storeManager.accountStore.retrievePlayer();
 				// Login prompts are shown only to anonymous players.
 				if(!playerData.isAnonymous) 
 				{

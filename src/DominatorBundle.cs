@@ -20,7 +20,7 @@ public class DominatorBundle : PromotionBundleBase {
 	return pack;
 	}
 
-	public override void start() {
+	protected override void start() {
 	// Purchase id depends on the player's gender, M_ or F_ then DominatorPack, and is set before
 	// base.start.
 	this.purcahseId = (!PromotionBundleBase.isFemale() ? "M" : "F") + "_DominatorPack";

@@ -17,7 +17,7 @@ public class ElitePackBundle : PromotionBundleBase{
 		return thisPackBundle;
 	}
 	
-	public override void start() {
+	protected override void start() {
 		// The purchase ID depends on the player's gender, for example "F_ElitePack".
 		purcahseId = (isFemale() ? "F" : "M") + "_ElitePack";
 		// purcahseId must be set before base.start runs. setData comes after it.

@@ -278,7 +278,7 @@ public class GameViewBase : ViewContainer
 		}
 	}
 
-	protected override void handleBackButton()
+	public override void handleBackButton()
 	{
 		game.handleBackButton();
 	}

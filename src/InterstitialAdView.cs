@@ -54,7 +54,7 @@ public class InterstitialAdView : ViewContainer
 		return Convert.ToSingle((DateTime.UtcNow - _timeInterstitialRequested).TotalSeconds);
 	}
 
-	protected override void handleBackButton()
+	public override void handleBackButton()
 	{
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using Boo.Lang;
 using UnityEngine;
 
 /// <summary>
@@ -250,7 +251,7 @@ public class LoginSelection : ViewContainer
 		removeListeners();
 	}
 
-	public override void onCreateAccountFailed(STPlayer player)
+	public override void onCreateAccountFailed(String error)
 	{
 		app.hideServerWaitIndicator();
 		start();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 
+using Boo.Lang;
 using UnityEngine;
 
 [Serializable]
@@ -631,7 +632,7 @@ public class MainMenu : ViewContainer
 	/// is active, otherwise the exhibition. Slot 1 is the tour. An optional third slot is practice
 	/// or promo.
 	/// </summary>
-	public override List<MainMenuTileData> menuItems
+	public virtual List<MainMenuTileData> menuItems
 	{
 		get {
 			if (_menuItems == null)

@@ -74,7 +74,7 @@ public class NetAvailabiltyService {
 	}
 
 	private IEnumerator sendGetRequest() {
-		var www = new WWW("http://www.ping-host.example/ping.php");
+		var www = new WWW(AppConfig.serverDomain() + "ping.php");
 		m_pingTimeStarted = Time.realtimeSinceStartup;
 		bool timeout = false;
 		// Polls once per frame until the request finishes, errors, or exceeds PingTimeoutSeconds.

@@ -130,7 +130,7 @@ public class RacquetPanel : SideViewContainer
     if ((UnityEngine.Object)app != (UnityEngine.Object)null) ((SignalBase)app.storeManager.purchaseStore.onItemPurchased).remove((ICallable)new PurchaseStateCallable(onRacquetPurchaseCallBack));
   }
 
-  public override void OnDestroy()
+  public virtual void OnDestroy()
   {
     this.dispose();
   }
@@ -156,7 +156,7 @@ public class RacquetPanel : SideViewContainer
   /// Tints the character's bat with the focused tile's colours so the racquet is previewed before
   /// buying.
   /// </summary>
-  public override void displayRacquetInfo(RacquetItemRenderer oldRenderer, RacquetItemRenderer newRenderer)
+  public virtual void displayRacquetInfo(RacquetItemRenderer oldRenderer, RacquetItemRenderer newRenderer)
   {
     var tileData = (RacquetTileData)newRenderer.getData();
     if ((UnityEngine.Object)this.character != (UnityEngine.Object)null)
@@ -233,7 +233,7 @@ public class RacquetPanel : SideViewContainer
   /// The flag stays set so that item success signals arriving during the restore refresh tiles
   /// instead of equipping a racquet.
   /// </summary>
-  public override void onRestorePurchasesButtonPress()
+  public virtual void onRestorePurchasesButtonPress()
   {
     this.restoreInProgress = true;
     ((SignalBase)app.storeManager.purchaseStore.onPurchasesRestored).add((ICallable)new BoolCallable(this.onPurchasesRestoredCallBack));
@@ -278,7 +278,7 @@ public class RacquetPanel : SideViewContainer
   /// if the store reports them purchased. The list is filled only on first read, so later reads
   /// update the flags of fresh tiles not kept in it and return the stored list.
   /// </summary>
-  public override System.Collections.Generic.List<RacquetTileData> menuItems
+  public virtual System.Collections.Generic.List<RacquetTileData> menuItems
   {
     get
     {
@@ -407,7 +407,7 @@ public class RacquetPanel : SideViewContainer
   /// The in-use racquet does nothing, an owned one is equipped at once, and anything else starts a
   /// store purchase.
   /// </summary>
-  public override void buyButtonPressed(RacquetItemRenderer racquetItemRenderer)
+  public virtual void buyButtonPressed(RacquetItemRenderer racquetItemRenderer)
   {
     var panel = this;
     var racquetTile = racquetItemRenderer.tileData;

@@ -113,9 +113,9 @@ public class RankingSceneController : ViewContainer
 			{
 				this.socialController = new SocialController();
 			}
-			this.socialController.onPostLogin += new Action<SocialService, object>(postLoginhandler);
-			this.socialController.onStart += new Action( this.start );
-			this.socialController.onStop += new Action( this.stop );
+			this.socialController.onPostLogin.add(new Action<SocialService, object>(postLoginhandler));
+			this.socialController.onStart.add(new Action( this.start ));
+			this.socialController.onStop.add(new Action( this.stop ));
 			this.socialController.socialServiceButtonClick( this.facebookService, this.app );
 			this.removeSocialListeners();
 		}
@@ -128,9 +128,9 @@ public class RankingSceneController : ViewContainer
 	{
 		if ( this.socialController != null )
 		{
-			this.socialController.onStart -= new Action( this.start );
-			this.socialController.onStop -= new Action( this.stop );
-			this.socialController.onPostLogin -= new Action<SocialService, object>( postLoginhandler );
+			this.socialController.onStart.remove(new Action( this.start ));
+			this.socialController.onStop.remove(new Action( this.stop ));
+			this.socialController.onPostLogin.remove(new Action<SocialService, object>( postLoginhandler ));
 		}
 		this.app.hideServerWaitIndicator();
 		bool isAnonymous = false;
@@ -376,14 +376,14 @@ public class RankingSceneController : ViewContainer
 		}
 		if ( this.socialController != null )
 		{
-			this.socialController.onPostLogin -= new Action<SocialService, object>(postLoginhandler);
-			this.socialController.onStart -= new Action( this.start );
-			this.socialController.onStop -= new Action( this.stop );
+			this.socialController.onPostLogin.remove(new Action<SocialService, object>(postLoginhandler));
+			this.socialController.onStart.remove(new Action( this.start ));
+			this.socialController.onStop.remove(new Action( this.stop ));
 			this.socialController.dispose();
 			this.socialController = null;
 		}
 	}
-	public override List<RankTileData> menuItems
+	public virtual List<RankTileData> menuItems
 	{
 		get
 		{

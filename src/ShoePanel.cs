@@ -133,7 +133,7 @@ public class ShoePanel : SideViewContainer
         if(app != null) app.storeManager.purchaseStore.onItemPurchased.remove(onShoePurchaseCallBack);
     }
 
-    public override void displayShoeInfo(ShoeItemRenderer oldRenderer, ShoeItemRenderer newRenderer)
+    public virtual void displayShoeInfo(ShoeItemRenderer oldRenderer, ShoeItemRenderer newRenderer)
     {
         ShoeTileData data = newRenderer.getData() as ShoeTileData;
         setData(data);
@@ -225,7 +225,7 @@ public class ShoePanel : SideViewContainer
         }
     }
     
-    public override void onRestorePurchasesButtonPress()
+    public virtual void onRestorePurchasesButtonPress()
     {
         // Purchase callbacks that arrive during a restore only refresh the tiles. They never
         // select or log a purchase.
@@ -239,7 +239,7 @@ public class ShoePanel : SideViewContainer
     /// inUse are recomputed from the avatar and purchase store on every read. inUseData is reset
     /// and stays null if no shoe matches the avatar.
     /// </summary>
-    public override List<ShoeTileData> menuItems
+    public virtual List<ShoeTileData> menuItems
     {
         get 
         {

@@ -41,9 +41,9 @@ public class SideMenuTrainingOptions : MonoBehaviour
     }
     
     /// Garbage Collection
-    public override void OnDestroy() { stop(); }
+    public virtual void OnDestroy() { stop(); }
 
-    public override void start()
+    public virtual void start()
     {
         app = App.Instance();
         menuSideBar = GameObject.FindObjectOfType<MenuSideBar>();
@@ -83,7 +83,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
         }
     }
     
-    public override void stop()
+    public virtual void stop()
     {
         energyButton.OnClick -= onEnergyButtonPressed;
         rankingsButton.OnClick -= onRankingsButtonPressed;
@@ -143,7 +143,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
         iTween.MoveTo(gameObject, parameters);
     }
     
-    public override void slideIn()
+    public virtual void slideIn()
     {
         //this line of code may need to be dynamic eventually to adjust for play on different screen sizes
         Hashtable parameters = new Hashtable()
@@ -243,7 +243,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
         speakerIcon.SetSprite(!isTurnedOn ? "speaker_off" : "speaker_on");
     }
     
-    public override bool isUserCompletedTraining()
+    public virtual bool isUserCompletedTraining()
     {
         var level = (int)App.Instance().storeManager.progressStore.getCurrentTrainingLevel();
         // Training level 0 means training has not been finished.

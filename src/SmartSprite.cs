@@ -24,11 +24,11 @@ public class SmartSprite : MonoBehaviour
         this.onLoaded = new Signal0();
     }
     
-    public override void Awake() {
+    public virtual void Awake() {
         spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
     }
     
-    public override void load(string imageURL, string silhouetteId) {
+    public virtual void load(string imageURL, string silhouetteId) {
         // Mark texture as not loaded for new URLs
         if (string.IsNullOrEmpty(this.imageURL) || this.imageURL != imageURL)
             isTextureSet = false;
@@ -47,7 +47,7 @@ public class SmartSprite : MonoBehaviour
         }
     }
 
-    public override void onImageLoaded(string imageId, Texture2D texture) {
+    public virtual void onImageLoaded(string imageId, Texture2D texture) {
         // The downloader broadcasts to all sprites, so images for other URLs are ignored.
         if (ImageDownloader.imageId(imageURL) == imageId)
         {
@@ -71,10 +71,10 @@ public class SmartSprite : MonoBehaviour
         return sprite;
     }
     
-    public override void OnDestroy() {
+    public virtual void OnDestroy() {
         ImageDownloader.onImageLoaded.remove(this.onImageLoaded);
         this.onLoaded.removeAll();
     }
     
-    public override void Main() {}
+    public virtual void Main() {}
 }

@@ -14,11 +14,11 @@ public class Spinner : MonoBehaviour
         this.timePeriod = 1;
     }
     
-    public override void Start()
+    public virtual void Start()
     {
     }
     
-    public override void FixedUpdate()
+    public virtual void FixedUpdate()
     {
         float angle = transform.eulerAngles.z;
         // With fixedDeltaTime at 0.02 and a period of 1, this is 7.2 degrees per step.
@@ -33,7 +33,7 @@ public class Spinner : MonoBehaviour
     /// <summary>
     /// Resets the rotation so the icon starts upright next time.
     /// </summary>
-    public override void OnDisable()
+    public virtual void OnDisable()
     {
         float angle = 0;
         Vector3 angles = transform.eulerAngles;

@@ -33,13 +33,19 @@ namespace UnityEngine
 		public byte[] EncodeToPNG() { return new byte[0]; }
 		public void Apply() { }
 	}
-	public class Sprite : Object { public Texture2D texture { get; set; } }
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; set; }
+		public Rect rect { get; set; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { texture = texture, rect = rect }; }
+	}
 	public class Material : Object
 	{
 		public Material() { }
 		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
+		public Vector2 mainTextureOffset { get; set; }
 	}
 	public class Mesh : Object { public Vector3[] vertices { get; set; } = new Vector3[0]; }
 	public class TextAsset : Object { public string text { get; set; } = ""; public byte[] bytes { get; set; } = new byte[0]; }

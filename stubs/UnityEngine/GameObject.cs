@@ -183,5 +183,6 @@ namespace UnityEngine
 	{
 		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type); }
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(string className) { return CreateInstance(Runtime.FindType(className, typeof(ScriptableObject))); }
 	}
 }

@@ -58,7 +58,10 @@ namespace UnityEngine
 				if (type == typeof(GameObject)) { found.Add(go); continue; }
 				found.AddRange(go.components.Where(c => !c.destroyed && type.IsInstanceOfType(c)));
 			}
-			return found.ToArray();
+			// As in Unity, the array's element type is the type asked for.
+			Array typed = Array.CreateInstance(type, found.Count);
+			for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+			return (Object[])typed;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 	}

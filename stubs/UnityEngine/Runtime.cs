@@ -72,14 +72,17 @@ namespace UnityStandIn
 			return null;
 		}
 
-		public static Type FindType(string name)
+		public static Type FindType(string name) { return FindType(name, typeof(Component)); }
+
+		/// <summary>The class of that name (plain or full) of the game or a stand-in, of the kind asked for.</summary>
+		public static Type FindType(string name, Type kind)
 		{
-			if (types.TryGetValue(name, out Type found)) return found;
+			if (types.TryGetValue(kind.Name + ":" + name, out Type found)) return found;
 			found = AppDomain.CurrentDomain.GetAssemblies()
 				.Where(a => !a.IsDynamic && !a.FullName.StartsWith("System") && !a.FullName.StartsWith("Microsoft"))
 				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-				.FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
-			return types[name] = found;
+				.FirstOrDefault(t => (t.Name == name || t.FullName == name) && kind.IsAssignableFrom(t) && !t.IsAbstract);
+			return types[kind.Name + ":" + name] = found;
 		}
 
 		internal static MethodInfo Method(Type type, string name)
@@ -132,9 +135,28 @@ namespace UnityStandIn
 				if (go.GetComponent(r.m_Type0) == null && !r.m_Type0.IsAbstract) AddComponent(go, r.m_Type0, awake);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = go;
+			Serialize(c);
 			go.components.Add(c);
-			if (awake && go.activeInHierarchy) Wake(c);
+			if (!awake) return c;
+			// On an object the stand-in built for a scene or a prefab, the editor would have wired it.
+			var built = new List<Component> { c };
+			if (go.placeholder) Wire(c, built, 0);
+			if (go.activeInHierarchy) foreach (Component b in built) Wake(b);
 			return c;
+		}
+
+		/// <summary>Unity's serialization leaves no serialized array, list or string null.</summary>
+		static void Serialize(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(c) != null) continue;
+					Type ft = f.FieldType;
+					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (ft == typeof(string)) f.SetValue(c, "");
+				}
 		}
 
 		static void Wake(Component c)
@@ -375,14 +397,16 @@ namespace UnityStandIn
 		internal static Object LoadAsset(string path, Type type)
 		{
 			string last = path.Substring(path.LastIndexOf('/') + 1);
-			if (last.Contains(".")) return null;
 			if (type == typeof(Object) && assetFolders.TryGetValue(path.Split('/')[0], out Type folderType)) type = folderType;
+			// A name with an extension left in it is a text file (file.json.txt in Unity's folder).
+			if (type == typeof(Object) && last.Contains(".")) type = typeof(TextAsset);
 			string key = type.FullName + ":" + path;
 			if (assets.TryGetValue(key, out Object cached)) return cached;
 			Object asset;
 			if (type == typeof(Object) || type == typeof(GameObject))
 			{
 				GameObject prefab = new GameObject(last, false) { placeholder = true };
+				AddComponent(prefab, typeof(BoxCollider), false);
 				Type component = FindType(last);
 				if (component != null)
 				{
@@ -393,7 +417,18 @@ namespace UnityStandIn
 			}
 			else if (typeof(Component).IsAssignableFrom(type)) asset = ((GameObject)LoadAsset(path, typeof(GameObject))).GetComponent(type);
 			else if (type == typeof(Texture2D)) asset = new Texture2D(2, 2);
-			else asset = (Object)Activator.CreateInstance(type, true);
+			else
+			{
+				// A ScriptableObject whose data ships as Resources/<path>.json gets its public fields
+				// from it; the file's "m_Script" names the class, as a Unity asset file does.
+				string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+				var data = typeof(ScriptableObject).IsAssignableFrom(type) && System.IO.File.Exists(file) ? System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(file)).RootElement : default;
+				if (data.ValueKind == System.Text.Json.JsonValueKind.Object && data.TryGetProperty("m_Script", out var script) && FindType(script.GetString(), type) is Type named) type = named;
+				asset = (Object)Activator.CreateInstance(type, true);
+				if (data.ValueKind == System.Text.Json.JsonValueKind.Object)
+					foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+						if (data.TryGetProperty(f.Name, out var value)) f.SetValue(asset, System.Text.Json.JsonSerializer.Deserialize(value, f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+			}
 			if (asset != null) asset.name = last;
 			return assets[key] = asset;
 		}
@@ -430,18 +465,40 @@ namespace UnityStandIn
 				Component cc = AddComponent(copy, c.GetType(), false);
 				map[c] = cc;
 				for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly)) if (!f.IsInitOnly) f.SetValue(cc, f.GetValue(c));
+					foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly)) if (Copied(f)) f.SetValue(cc, Copy(f.GetValue(c)));
 				if (c is Behaviour b) ((Behaviour)cc).enabled = b.enabled;
 			}
 			foreach (Transform child in source.transform) CloneTree(child.gameObject, copy.transform, map);
 			return copy;
 		}
 
+		/// <summary>What Unity's Instantiate carries over: serialized fields of values, strings, engine
+		/// objects and arrays or lists of them; the rest keeps what the constructor made.</summary>
+		static bool Copied(FieldInfo f)
+		{
+			if (f.IsInitOnly || f.IsStatic || f.IsNotSerialized) return false;
+			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && f.DeclaringType.Namespace != "UnityEngine") return false;
+			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t);
+		}
+		static object Copy(object value)
+		{
+			if (value is Array a) return a.Clone();
+			if (value is IList list && value.GetType().IsGenericType) return Activator.CreateInstance(value.GetType(), list);
+			return value;
+		}
+
 		static void Remap(Component c, Dictionary<Object, Object> map)
 		{
 			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped);
+				{
+					object v = f.IsInitOnly ? null : f.GetValue(c);
+					if (v is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped);
+					else if (v is IList items)
+						for (int i = 0; i < items.Count; i++)
+							if (items[i] is Object e && map.TryGetValue(e, out Object m)) items[i] = m;
+				}
 		}
 	}
 }

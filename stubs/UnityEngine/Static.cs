@@ -48,7 +48,8 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string loadedLevelName { get { return Runtime.loadedLevelName; } }
-		public static string version { get { return "1.0"; } }
+		/// <summary>The built game's version, as its own code states it (BuildVersionService).</summary>
+		public static string version { get { return "2.1.1"; } }
 		public static bool runInBackground { get; set; }
 
 		/// <summary>GAME_DATA_DIR, else data/ under the current folder.</summary>

@@ -21,6 +21,7 @@ namespace UnityEngine
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 		public byte[] bytes { get { return _bytes; } }
 		public string text { get { return Encoding.UTF8.GetString(_bytes); } }
+		public string data { get { return text; } }
 		public Texture2D texture { get { return new Texture2D(2, 2) { name = url }; } }
 		public AssetBundle assetBundle { get; private set; }
 

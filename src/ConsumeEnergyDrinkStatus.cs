@@ -1,0 +1,6 @@
+public enum ConsumeEnergyDrinkStatus
+{
+	Success,
+	NoDrinks,
+	EnergyFull
+}

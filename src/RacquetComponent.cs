@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The racquet a player entity plays with.
+/// </summary>
+[Serializable]
+public class RacquetComponent : MonoBehaviour
+{
+	public Racquet racquet;
+}

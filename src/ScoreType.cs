@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class ScoreType
+{
+	public const string sets = "sets";
+
+	public const string games = "games";
+
+	public const string points = "points";
+}

@@ -1,0 +1,105 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The user's keyboard input during a match, for desktop play and testing: space asks for the serve
+/// toss, and an arrow key is a swipe that way. Otherwise it answers as UserTouchControl does: the
+/// swipe is kept until reset and hits when the ball is reported hittable in the same frame.
+/// </summary>
+[Serializable]
+public class UserKeyboardControl : MonoBehaviour, UserControl
+{
+	/// <summary>How long, in pixels at scale 1, the swipe an arrow key makes is.</summary>
+	[NonSerialized]
+	public const float swipeLength = 100;
+
+	// The arrow keys by their key codes, which the engine stand-in's KeyCode does not name.
+	private const KeyCode upArrow = (KeyCode)273;
+	private const KeyCode downArrow = (KeyCode)274;
+	private const KeyCode rightArrow = (KeyCode)275;
+	private const KeyCode leftArrow = (KeyCode)276;
+
+	private bool attached;
+	private bool touched;
+	private bool swiped;
+	private Vector2 direction;
+	private int hittableFrame = -1;
+
+	public virtual void Update()
+	{
+		if (!attached)
+			return;
+		if (Input.GetKeyDown(KeyCode.Space))
+			touched = true;
+		if (Input.GetKeyDown(leftArrow))
+			swipe(new Vector2(-1, 0));
+		else if (Input.GetKeyDown(rightArrow))
+			swipe(new Vector2(1, 0));
+		else if (Input.GetKeyDown(upArrow))
+			swipe(new Vector2(0, 1));
+		else if (Input.GetKeyDown(downArrow))
+			swipe(new Vector2(0, -1));
+	}
+
+	private void swipe(Vector2 way)
+	{
+		touched = true;
+		swiped = true;
+		direction = way * (swipeLength * (float)ScreenSize.scale);
+	}
+
+	public virtual void attach()
+	{
+		attached = true;
+	}
+
+	public virtual void detach()
+	{
+		attached = false;
+	}
+
+	public virtual void reset()
+	{
+		touched = false;
+		swiped = false;
+		direction = Vector2.zero;
+	}
+
+	public virtual void ballIsHittable()
+	{
+		hittableFrame = Time.frameCount;
+	}
+
+	public virtual bool isHit()
+	{
+		return swiped && hittableFrame == Time.frameCount;
+	}
+
+	public virtual bool tossBall()
+	{
+		bool toss = touched;
+		touched = false;
+		return toss;
+	}
+
+	public virtual bool wouldHit()
+	{
+		return swiped;
+	}
+
+	public virtual bool wouldToss()
+	{
+		return touched;
+	}
+
+	public virtual Vector2 swipeDirection()
+	{
+		return direction;
+	}
+
+	public virtual object isAttached
+	{
+		[Boo.Lang.DuckTyped]
+		get { return attached; }
+	}
+}

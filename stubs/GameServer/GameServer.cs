@@ -1,0 +1,399 @@
+// Stand-in for the game's own server: a small HttpListener on 127.0.0.1 answering the requests the
+// game's Server class sends (JSON over POST to "api/<call>"), from accounts, players, results,
+// daily challenges and friends kept in memory, and serving the static files (language and player
+// databases, promos, version lists) from a folder for every other GET; a database missing there
+// is built from its SQL script (NAME.sql), the form the bundled databases ship in.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServerStandIn
+{
+	public class GameServer : IDisposable
+	{
+		class Account { public string password; public string playerId; }
+
+		readonly object gate = new object();
+		readonly string staticFolder;
+		HttpListener listener;
+		Thread loop;
+		int nextPlayer = 1;
+
+		// What the game reads back, kept in memory.
+		readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, JsonObject> players = new Dictionary<string, JsonObject>();
+		readonly Dictionary<string, string> devices = new Dictionary<string, string>();
+		readonly Dictionary<string, string> socialIds = new Dictionary<string, string>();
+		readonly Dictionary<string, HashSet<string>> follows = new Dictionary<string, HashSet<string>>();
+		readonly Dictionary<string, Dictionary<string, JsonObject>> trainingResults = new Dictionary<string, Dictionary<string, JsonObject>>();
+		readonly Dictionary<string, Dictionary<string, JsonObject>> liveEventResults = new Dictionary<string, Dictionary<string, JsonObject>>();
+		readonly Dictionary<string, Dictionary<string, JsonObject>> tourResults = new Dictionary<string, Dictionary<string, JsonObject>>();
+		readonly List<JsonObject> dailyChallenges = new List<JsonObject>();
+
+		/// <summary>E-mail addresses a password reset was asked for, in order.</summary>
+		public readonly List<string> passwordResets = new List<string>();
+		/// <summary>The calls answered, in order ("api/login", "ping.php", ...).</summary>
+		public readonly List<string> requests = new List<string>();
+
+		public string BaseAddress { get; private set; }
+
+		/// <summary>staticFolder: where GETs other than the API are read from (none when null).</summary>
+		public GameServer(string staticFolder = null)
+		{
+			this.staticFolder = staticFolder;
+			string daily = staticFolder == null ? null : Path.Combine(staticFolder, "dailyChallenges.json");
+			if (daily != null && File.Exists(daily))
+				foreach (JsonNode c in JsonNode.Parse(File.ReadAllText(daily)).AsArray()) dailyChallenges.Add(c.AsObject());
+		}
+
+		public static int FreePort()
+		{
+			var l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		public void Start(int port) { Start("http://127.0.0.1:" + port + "/"); }
+
+		/// <summary>Starts listening at a base address such as "http://127.0.0.1:5080/".</summary>
+		public void Start(string baseAddress)
+		{
+			BaseAddress = baseAddress.EndsWith("/") ? baseAddress : baseAddress + "/";
+			listener = new HttpListener();
+			listener.Prefixes.Add(BaseAddress);
+			listener.Start();
+			loop = new Thread(Serve) { IsBackground = true, Name = "GameServer" };
+			loop.Start();
+		}
+
+		public void Stop()
+		{
+			if (listener == null) return;
+			listener.Close();
+			listener = null;
+		}
+
+		public void Dispose() { Stop(); }
+
+		/// <summary>Adds a daily challenge (a JSON object with at least "matchId") to those offered.</summary>
+		public void AddDailyChallenge(string json)
+		{
+			lock (gate) dailyChallenges.Add(JsonNode.Parse(json).AsObject());
+		}
+
+		/// <summary>The stored player with that id, as JSON, or null.</summary>
+		public string Player(string playerId)
+		{
+			lock (gate) return players.TryGetValue(playerId ?? "", out JsonObject p) ? p.ToJsonString() : null;
+		}
+
+		void Serve()
+		{
+			HttpListener l = listener;
+			while (l.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = l.GetContext(); }
+				catch (Exception) { return; }
+				try { Answer(context); }
+				catch (Exception e) { Console.WriteLine("GameServer: " + e.Message); }
+				finally { context.Response.Close(); }
+			}
+		}
+
+		void Answer(HttpListenerContext context)
+		{
+			string path = context.Request.Url.AbsolutePath.TrimStart('/');
+			string prefix = new Uri(BaseAddress).AbsolutePath.TrimStart('/');
+			if (path.StartsWith(prefix)) path = path.Substring(prefix.Length);
+			lock (gate) requests.Add(path);
+			if (path == "ping.php") { Send(context, 200, "text/plain", Encoding.UTF8.GetBytes("ok")); return; }
+			if (path.StartsWith("api/"))
+			{
+				string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+				JsonObject request = string.IsNullOrWhiteSpace(body) ? new JsonObject() : JsonNode.Parse(body).AsObject();
+				JsonObject answer;
+				lock (gate) answer = Call(path.Substring(4), request);
+				Send(context, answer == null ? 404 : 200, "application/json", Encoding.UTF8.GetBytes((answer ?? Error("unknownCall", path)).ToJsonString()));
+				return;
+			}
+			SendFile(context, path);
+		}
+
+		/// <summary>A file of the folder; a database NAME missing there is built from NAME.sql, the form
+		/// the game's bundled databases ship in.</summary>
+		void SendFile(HttpListenerContext context, string path)
+		{
+			string file = staticFolder == null ? null : Path.GetFullPath(Path.Combine(staticFolder, Uri.UnescapeDataString(path)));
+			bool script = file != null && !File.Exists(file) && File.Exists(file + ".sql");
+			if (file == null || !file.StartsWith(Path.GetFullPath(staticFolder)) || !(File.Exists(file) || script))
+			{
+				Send(context, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
+				return;
+			}
+			if (script) file += ".sql";
+			DateTime modified = File.GetLastWriteTimeUtc(file);
+			modified = modified.AddTicks(-(modified.Ticks % TimeSpan.TicksPerSecond));
+			context.Response.Headers["Last-Modified"] = modified.ToString("R");
+			string since = context.Request.Headers["If-Modified-Since"];
+			if (since != null && DateTime.TryParse(since, null, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out DateTime sinceTime) && modified <= sinceTime)
+			{
+				Send(context, 304, "text/plain", new byte[0]);
+				return;
+			}
+			Send(context, 200, "application/octet-stream", script ? Database(file) : File.ReadAllBytes(file));
+		}
+
+		static byte[] Database(string sqlFile)
+		{
+			string db = Path.Combine(Path.GetTempPath(), "gameserver-" + Guid.NewGuid().ToString("N") + ".db");
+			using (var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + db + ";Pooling=False"))
+			{
+				connection.Open();
+				var command = connection.CreateCommand();
+				command.CommandText = File.ReadAllText(sqlFile);
+				command.ExecuteNonQuery();
+			}
+			byte[] bytes = File.ReadAllBytes(db);
+			File.Delete(db);
+			return bytes;
+		}
+
+		static void Send(HttpListenerContext context, int status, string type, byte[] bytes)
+		{
+			context.Response.StatusCode = status;
+			context.Response.ContentType = type;
+			context.Response.ContentLength64 = bytes.Length;
+			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+		}
+
+		// ---- the API ----
+
+		static JsonObject Error(string code, string message)
+		{
+			return new JsonObject { ["error"] = code, ["message"] = message };
+		}
+
+		static JsonObject Saved() { return new JsonObject { ["saved"] = true }; }
+
+		static string Text(JsonObject o, string key)
+		{
+			JsonNode n = o[key];
+			return n == null ? "" : n.GetValueKind() == System.Text.Json.JsonValueKind.String ? n.GetValue<string>() : n.ToJsonString();
+		}
+
+		static double Num(JsonNode n)
+		{
+			string text = n == null ? "" : n.GetValueKind() == System.Text.Json.JsonValueKind.Number ? n.ToJsonString() : n.ToString();
+			return double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : 0;
+		}
+
+		static JsonObject Copy(JsonNode node) { return node == null ? null : JsonNode.Parse(node.ToJsonString()).AsObject(); }
+
+		JsonObject PlayerAnswer(string playerId) { return new JsonObject { ["player"] = Copy(players[playerId]) }; }
+
+		string NewPlayer(bool anonymous, string firstName, string lastName)
+		{
+			string id = "p" + nextPlayer++;
+			string display = (firstName + " " + lastName).Trim();
+			players[id] = new JsonObject
+			{
+				["playerId"] = id, ["firstName"] = firstName, ["lastName"] = lastName,
+				["displayName"] = display == "" ? "Player " + id : display, ["isAnonymous"] = anonymous,
+			};
+			return id;
+		}
+
+		/// <summary>Signs in to an existing player: the player itself when nobody is signed in,
+		/// "linked" when it is the one signed in, a conflict carrying it otherwise.</summary>
+		JsonObject SignInTo(string playerId, string current)
+		{
+			if (current == "" || !players.ContainsKey(current)) return PlayerAnswer(playerId);
+			if (current == playerId) return new JsonObject { ["linked"] = true };
+			JsonObject conflict = Error("conflict", "This account belongs to another player.");
+			conflict["player"] = Copy(players[playerId]);
+			return conflict;
+		}
+
+		/// <summary>A player as a friend of me: id, names, and whether me follows them.</summary>
+		JsonObject Friend(string me, string id)
+		{
+			JsonObject p = players[id];
+			return new JsonObject
+			{
+				["playerId"] = id, ["displayName"] = Text(p, "displayName"), ["firstName"] = Text(p, "firstName"), ["lastName"] = Text(p, "lastName"),
+				["following"] = follows.TryGetValue(me, out var set) && set.Contains(id),
+			};
+		}
+
+		Dictionary<string, JsonObject> Results(Dictionary<string, Dictionary<string, JsonObject>> all, string playerId)
+		{
+			if (!all.TryGetValue(playerId, out var r)) all[playerId] = r = new Dictionary<string, JsonObject>();
+			return r;
+		}
+
+		JsonObject Call(string call, JsonObject q)
+		{
+			string me = Text(q, "playerId");
+			bool known = players.ContainsKey(me);
+			switch (call)
+			{
+				case "deviceLogin":
+				{
+					string device = Text(q, "deviceId");
+					if (!devices.TryGetValue(device, out string id) || !players.ContainsKey(id)) devices[device] = id = NewPlayer(true, "", "");
+					return PlayerAnswer(id);
+				}
+				case "login":
+				{
+					if (!accounts.TryGetValue(Text(q, "email"), out Account a)) return Error("unknownEmail", "No account uses this e-mail address.");
+					if (a.password != Text(q, "password")) return Error("wrongPassword", "Wrong password.");
+					return SignInTo(a.playerId, me);
+				}
+				case "createAccount":
+				{
+					string email = Text(q, "email");
+					if (accounts.ContainsKey(email)) return Error("emailTaken", "This e-mail address is already registered.");
+					bool link = known;
+					string id = link ? me : NewPlayer(false, "", "");
+					accounts[email] = new Account { password = Text(q, "password"), playerId = id };
+					players[id]["email"] = email;
+					players[id]["isAnonymous"] = false;
+					return link ? new JsonObject { ["linked"] = true } : PlayerAnswer(id);
+				}
+				case "resetPassword":
+				{
+					string email = Text(q, "email");
+					if (!accounts.ContainsKey(email)) return Error("unknownEmail", "No account uses this e-mail address.");
+					passwordResets.Add(email);
+					return new JsonObject { ["sent"] = true };
+				}
+				case "socialLogin":
+				{
+					string key = Text(q, "service") + ":" + Text(q, "socialId");
+					if (socialIds.TryGetValue(key, out string id) && players.ContainsKey(id)) return SignInTo(id, me);
+					socialIds[key] = id = known ? me : NewPlayer(false, Text(q, "firstName"), Text(q, "lastName"));
+					players[id]["isAnonymous"] = false;
+					return known ? new JsonObject { ["linked"] = true } : PlayerAnswer(id);
+				}
+			}
+			if (!known) return Error("unknownPlayer", "Unknown player.");
+			JsonObject player = players[me];
+			switch (call)
+			{
+				case "getAvatar":
+					return player["avatar"] == null ? new JsonObject() : new JsonObject { ["avatar"] = Copy(player["avatar"]) };
+				case "saveAvatar":
+					player["avatar"] = Copy(q["avatar"]);
+					return Saved();
+				case "updateName":
+					player["firstName"] = Text(q, "firstName");
+					player["lastName"] = Text(q, "lastName");
+					player["displayName"] = (Text(q, "firstName") + " " + Text(q, "lastName")).Trim();
+					return Saved();
+				case "updateCoach":
+				case "updateBuildVersion":
+				case "saveWildCards":
+				case "saveTokens":
+				case "saveEnergyDrinks":
+				case "registerPush":
+					foreach (var kv in q) if (kv.Key != "playerId") player[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
+					return Saved();
+				case "trainingResults":
+					return new JsonObject { ["results"] = new JsonArray(Results(trainingResults, me).Values.Select(r => (JsonNode)Copy(r)).ToArray()) };
+				case "submitTrainingResult":
+					Results(trainingResults, me)[Text(q["result"].AsObject(), "matchId")] = Copy(q["result"]);
+					return Saved();
+				case "dailyEvents":
+				{
+					var done = Results(liveEventResults, me);
+					var open = dailyChallenges.Where(c => !done.ContainsKey(Text(c, "matchId"))).Select(c => (JsonNode)Copy(c)).ToArray();
+					if (open.Length > 0) return new JsonObject { ["events"] = new JsonArray(open) };
+					return new JsonObject { ["secondsToNext"] = (long)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds + 1 };
+				}
+				case "submitLiveEvent":
+				case "forfeitLiveEvent":
+				{
+					JsonObject result = Copy(q["result"]);
+					string matchId = Text(result, "matchId");
+					if (!dailyChallenges.Any(c => Text(c, "matchId") == matchId)) return Error("timeout", "This challenge is over.");
+					var done = Results(liveEventResults, me);
+					if (done.ContainsKey(matchId)) return Error("conflict", "A result for this challenge is in already.");
+					done[matchId] = result;
+					result["totalPlayers"] = liveEventResults.Values.Count(r => r.ContainsKey(matchId));
+					result["state"] = call == "forfeitLiveEvent" ? "forfeited" : "submitted";
+					return new JsonObject { ["result"] = Copy(result) };
+				}
+				case "tournamentResults":
+					return new JsonObject { ["results"] = new JsonArray(Results(tourResults, me).Values.Select(r => (JsonNode)Copy(r)).ToArray()) };
+				case "submitTournamentResult":
+				{
+					JsonObject result = Copy(q["result"]);
+					string key = Text(result, "seasonId") + "/" + Text(result, "tournamentId");
+					var done = Results(tourResults, me);
+					if (done.TryGetValue(key, out JsonObject earlier))
+					{
+						JsonObject conflict = Error("conflict", "A result for this tournament is in already.");
+						conflict["result"] = Copy(earlier);
+						return conflict;
+					}
+					done[key] = result;
+					return new JsonObject { ["result"] = Copy(result) };
+				}
+				case "resetTour":
+					Results(tourResults, me).Clear();
+					return Saved();
+				case "validatePurchase":
+					return new JsonObject { ["valid"] = Text(q, "receipt") != "" && Text(q, "productId") != "" };
+				case "searchFriends":
+				{
+					string text = Text(q, "email");
+					var found = accounts.Where(a => text != "" && a.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0 && a.Value.playerId != me && players.ContainsKey(a.Value.playerId));
+					return new JsonObject { ["friends"] = new JsonArray(found.Select(a => (JsonNode)Friend(me, a.Value.playerId)).ToArray()) };
+				}
+				case "followFriends":
+				{
+					if (!follows.TryGetValue(me, out var set)) follows[me] = set = new HashSet<string>();
+					string service = Text(q, "service");
+					foreach (JsonNode n in q["ids"].AsArray())
+					{
+						string id = n.GetValue<string>();
+						if (service != "garteno") socialIds.TryGetValue(service + ":" + id, out id);
+						if (id != null && id != me && players.ContainsKey(id)) set.Add(id);
+					}
+					return Saved();
+				}
+				case "followedFriends":
+				{
+					var set = follows.TryGetValue(me, out var s) ? s : new HashSet<string>();
+					return new JsonObject { ["friends"] = new JsonArray(set.Select(id => (JsonNode)Friend(me, id)).ToArray()) };
+				}
+				case "friendRanks":
+				{
+					var ids = new List<string> { me };
+					if (follows.TryGetValue(me, out var set)) ids.AddRange(set);
+					var rows = ids.Select(id => new JsonObject { ["playerId"] = id, ["displayName"] = Text(players[id], "displayName"), ["rank"] = Rank(id) })
+						.OrderBy(r => Num(r["rank"]) == 0 ? double.MaxValue : Num(r["rank"])).Select(r => (JsonNode)r).ToArray();
+					return new JsonObject { ["week"] = (int)((DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalDays / 7), ["players"] = new JsonArray(rows) };
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The rank of a player's latest tournament result; 0 before any.</summary>
+		int Rank(string playerId)
+		{
+			var latest = Results(tourResults, playerId).Values
+				.OrderByDescending(r => Num(r["seasonId"])).ThenByDescending(r => Num(r["tournamentId"])).FirstOrDefault();
+			return latest == null ? 0 : (int)Num(latest["rank"]);
+		}
+	}
+}
