@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using GameServerStandIn;
 using UnityEngine;
 using UnityStandIn;
 
@@ -14,13 +15,54 @@ namespace Host
 		/// <summary>Each scene the game loads, with the components of its root object.</summary>
 		static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>
 		{
+			{ "Splash", new[] { typeof(StickTennis), typeof(Splash) } },
+			{ "LoginSelection", new[] { typeof(LoginSelection) } },
+			{ "Gartenologin", new[] { typeof(GartenologinController) } },
+			{ "GartenoCreateAccount", new[] { typeof(GartenoCreateAccountController) } },
+			{ "ResetPasswordScene", new[] { typeof(ResetPasswordSceneController) } },
+			{ "MainMenu", new[] { typeof(MainMenu) } },
+			{ "PreMatch", new[] { typeof(PreMatchView) } },
+			{ "TennisScene", new[] { typeof(GameView) } },
+			{ "PracticeGameView", new[] { typeof(GameView) } },
+			{ "TutorialView", new[] { typeof(TutorialView) } },
+			{ "TutorialGameView", new[] { typeof(TutorialGameView) } },
+			{ "RestartGameView", new[] { typeof(RestartGameView) } },
+			{ "RankingScene", new[] { typeof(RankingSceneController) } },
+			{ "SettingsMenu", new[] { typeof(SettingsMenu) } },
+			{ "SelectLanguage", new[] { typeof(SelectLanguageController) } },
+			{ "UpdateGame", new[] { typeof(UpdateGame) } },
+			{ "InterstitialAdView", new[] { typeof(InterstitialAdView) } },
+			{ "AnonymousLogin", new[] { typeof(TemplateSceneController) } },
+			{ "AboutMenu", new[] { typeof(TemplateSceneController) } },
+			{ "LaunchScene", new[] { typeof(TemplateSceneController) } },
 		};
 
-		/// <summary>Registers the scenes, loads "Splash" and runs the first frame.</summary>
-		public static void Start()
+		/// <summary>Objects of a scene that the game finds by name, beside its root.</summary>
+		static readonly Dictionary<string, Dictionary<string, Type[]>> sceneObjects = new Dictionary<string, Dictionary<string, Type[]>>
+		{
+			{ "MainMenu", new Dictionary<string, Type[]> { { "MenuSideBar", new[] { typeof(MenuSideBar) } }, { "Scroller", new Type[0] }, { "CharacterTransform", new Type[0] } } },
+			{ "PreMatch", new Dictionary<string, Type[]> { { "MenuSideBar", new[] { typeof(MenuSideBar) } } } },
+		};
+
+		static GameServer server;
+
+		/// <summary>Registers the scenes, starts the game-server stand-in at GAME_SERVER's address
+		/// when asked (the program does; a test starts its own), loads "Splash" and runs the first
+		/// frame.</summary>
+		public static void Start(bool startServer)
 		{
 			Runtime.Reset();
-			foreach (var scene in scenes) Runtime.RegisterScene(scene.Key, scene.Value);
+			foreach (var scene in scenes)
+			{
+				Runtime.RegisterScene(scene.Key, scene.Value);
+				if (sceneObjects.TryGetValue(scene.Key, out var objects))
+					foreach (var o in objects) Runtime.RegisterSceneObject(scene.Key, o.Key, o.Value);
+			}
+			if (startServer && server == null)
+			{
+				server = new GameServer(Application.streamingAssetsPath);
+				server.Start(AppConfig.serverDomain());
+			}
 			Application.LoadLevel("Splash");
 			Runtime.Frame();
 		}
@@ -50,7 +92,8 @@ namespace Host
 						Driver.Swipe(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]));
 						return "swiped";
 					case "show":
-						return "scene: " + Application.loadedLevelName + "\n" + string.Join("\n", Driver.VisibleTexts());
+						ViewContainer view = UnityEngine.Object.FindObjectOfType<App>() ? App.Instance().currentView : null;
+						return "scene: " + Application.loadedLevelName + "\nview: " + (view ? view.name : "none") + "\n" + string.Join("\n", Driver.VisibleTexts());
 					case "quit":
 						Runtime.quitRequested = true;
 						return "quit";
@@ -69,7 +112,7 @@ namespace Host
 	{
 		public static void Main()
 		{
-			GameHost.Start();
+			GameHost.Start(true);
 			Runtime.Wait(1f);
 			string line;
 			while (!Runtime.quitRequested && (line = Console.ReadLine()) != null)

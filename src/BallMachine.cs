@@ -13,6 +13,7 @@ public class BallMachine : MonoBehaviour
 {
 	public List<Delivery> deliveries;
 	public int next;
+	[NonSerialized]
 	public double countdown = -1;
 	public string label = "idle";
 

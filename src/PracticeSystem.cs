@@ -222,9 +222,19 @@ public class PracticeSystem : MonoBehaviour
 			countdown = attemptDelay;
 	}
 
+	/// <summary>
+	/// Ends the drill. Its result goes on the players' Score records, which the finish screens and
+	/// the score handler read: the player's points are the good shots, the other side's the
+	/// attempts missed (in a rally drill, the rallies lost), and the match goes to the player when
+	/// the drill is passed.
+	/// </summary>
 	private void finish()
 	{
 		end();
+		participants.player1.score.points = practice.score;
+		participants.player2.score.points = practice.rally ? practice.attempts : practice.attempts - practice.score;
+		participants.player1.score.won = practice.passed;
+		participants.player2.score.won = !practice.passed;
 		participants.player1.events.matchWon = practice.passed;
 		participants.player1.events.matchLost = !practice.passed;
 		if (drillOver != null)

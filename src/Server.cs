@@ -518,7 +518,7 @@ public class Server
 	{
 		List<MemberInfo> list = new List<MemberInfo>();
 		foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
-			if (!field.IsInitOnly && !field.IsNotSerialized)
+			if (!field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false))
 				list.Add(field);
 		foreach (PropertyInfo property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
 			if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)

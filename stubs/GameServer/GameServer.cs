@@ -22,7 +22,6 @@ namespace GameServerStandIn
 		readonly object gate = new object();
 		readonly string staticFolder;
 		HttpListener listener;
-		Thread loop;
 		int nextPlayer = 1;
 
 		// What the game reads back, kept in memory.
@@ -70,8 +69,7 @@ namespace GameServerStandIn
 			listener = new HttpListener();
 			listener.Prefixes.Add(BaseAddress);
 			listener.Start();
-			loop = new Thread(Serve) { IsBackground = true, Name = "GameServer" };
-			loop.Start();
+			new Thread(Serve) { IsBackground = true, Name = "GameServer" }.Start();
 		}
 
 		public void Stop()

@@ -13,6 +13,8 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
 		internal bool placeholder;
+		internal bool prefab;
+		internal bool asset;
 		bool _active = true;
 
 		public GameObject() : this("New Game Object") { }
@@ -27,7 +29,7 @@ namespace UnityEngine
 			Transform t = new Transform();
 			t.gameObject = this;
 			components.Add(t);
-			if (inScene) Runtime.Register(this);
+			if (inScene) Runtime.Register(this); else asset = true;
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
@@ -60,7 +62,14 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(string className) { return AddComponent(Runtime.FindType(className)); }
 
-		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
+		/// <summary>On a blank prefab (or a copy of one), the component the game asks for is the one
+		/// the editor would have put there: it is added when first asked for.</summary>
+		public Component GetComponent(Type type)
+		{
+			Component found = components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+			if (found == null && prefab && !type.IsAbstract && typeof(Component).IsAssignableFrom(type)) found = AddComponent(type);
+			return found;
+		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
 		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }

@@ -19,6 +19,7 @@ namespace UnityStandIn
 		static readonly List<Timer> timers = new List<Timer>();
 		static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
+		static readonly Dictionary<string, Dictionary<string, Type[]>> sceneObjects = new Dictionary<string, Dictionary<string, Type[]>>();
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static string pendingLevel;
@@ -38,7 +39,7 @@ namespace UnityStandIn
 		/// <summary>Forgets every object, scene and timer, and starts game time at zero.</summary>
 		public static void Reset()
 		{
-			objects.Clear(); coroutines.Clear(); timers.Clear(); toDestroy.Clear(); scenes.Clear(); assets.Clear();
+			objects.Clear(); coroutines.Clear(); timers.Clear(); toDestroy.Clear(); scenes.Clear(); sceneObjects.Clear(); assets.Clear();
 			log.Clear(); exceptions.Clear(); openedUrls.Clear(); Input.touches_.Clear(); Input.keysDown.Clear();
 			PlayerPrefs.Reset(); Caching.cached.Clear();
 			pendingLevel = null; loadedLevelName = ""; quitRequested = false; inFrame = false;
@@ -46,6 +47,12 @@ namespace UnityStandIn
 		}
 
 		public static void RegisterScene(string name, params Type[] rootComponents) { scenes[name] = rootComponents; }
+		/// <summary>Another root object of a scene, one that the game finds by name.</summary>
+		public static void RegisterSceneObject(string scene, string objectName, params Type[] components)
+		{
+			if (!sceneObjects.ContainsKey(scene)) sceneObjects[scene] = new Dictionary<string, Type[]>();
+			sceneObjects[scene][objectName] = components;
+		}
 
 		internal static void Print(string prefix, object message)
 		{
@@ -141,7 +148,7 @@ namespace UnityStandIn
 			// On an object the stand-in built for a scene or a prefab, the editor would have wired it.
 			var built = new List<Component> { c };
 			if (go.placeholder) Wire(c, built, 0);
-			if (go.activeInHierarchy) foreach (Component b in built) Wake(b);
+			if (go.activeInHierarchy && !go.asset) foreach (Component b in built) Wake(b);
 			return c;
 		}
 
@@ -349,6 +356,12 @@ namespace UnityStandIn
 			var built = new List<Component>();
 			GameObject root = new GameObject(name + "Controller", true) { placeholder = true };
 			foreach (Type t in rootTypes) built.Add(AddComponent(root, t, false));
+			if (sceneObjects.TryGetValue(name, out var others))
+				foreach (var o in others)
+				{
+					GameObject go = new GameObject(o.Key, true) { placeholder = true };
+					foreach (Type t in o.Value) built.Add(AddComponent(go, t, false));
+				}
 			foreach (Component c in built.ToArray()) Wire(c, built, 0);
 			foreach (Component c in built) Wake(c);
 		}
@@ -357,7 +370,7 @@ namespace UnityStandIn
 		/// made it.</summary>
 		internal static GameObject Placeholder(string name, Transform parent)
 		{
-			GameObject go = new GameObject(name, true) { placeholder = true };
+			GameObject go = new GameObject(name, !parent.gameObject.asset) { placeholder = true };
 			go.transform.SetParent(parent, false);
 			return go;
 		}
@@ -376,7 +389,7 @@ namespace UnityStandIn
 					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
 					if (f.GetValue(c) is Object existing && existing) continue;
 					GameObject child = c.transform.Find(f.Name) is Transform tr && tr ? tr.gameObject : null;
-					if (child == null) { child = new GameObject(f.Name, c.gameObject.activeInHierarchy || true) { placeholder = true }; child.transform.SetParent(c.transform, false); }
+					if (child == null) child = Placeholder(f.Name, c.transform);
 					if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
 					Component value = child.GetComponent(ft);
 					if (value == null)
@@ -405,7 +418,7 @@ namespace UnityStandIn
 			Object asset;
 			if (type == typeof(Object) || type == typeof(GameObject))
 			{
-				GameObject prefab = new GameObject(last, false) { placeholder = true };
+				GameObject prefab = new GameObject(last, false) { placeholder = true, prefab = true };
 				AddComponent(prefab, typeof(BoxCollider), false);
 				Type component = FindType(last);
 				if (component != null)
@@ -451,7 +464,7 @@ namespace UnityStandIn
 
 		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			GameObject copy = new GameObject(source.name, true) { placeholder = source.placeholder, tag = source.tag };
+			GameObject copy = new GameObject(source.name, true) { placeholder = source.placeholder, prefab = source.prefab, tag = source.tag };
 			map[source] = copy;
 			map[source.transform] = copy.transform;
 			copy.transform.SetParent(parent, false);
