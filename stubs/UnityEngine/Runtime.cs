@@ -39,6 +39,8 @@ namespace UnityStandIn
 		/// <summary>Forgets every object, scene and timer, and starts game time at zero.</summary>
 		public static void Reset()
 		{
+			// What a previous run made counts as destroyed, so the game's singletons are made anew.
+			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); coroutines.Clear(); timers.Clear(); toDestroy.Clear(); scenes.Clear(); sceneObjects.Clear(); assets.Clear();
 			log.Clear(); exceptions.Clear(); openedUrls.Clear(); Input.touches_.Clear(); Input.keysDown.Clear();
 			PlayerPrefs.Reset(); Caching.cached.Clear();
