@@ -15,7 +15,7 @@ namespace Host
 		/// <summary>Each scene the game loads, with the components of its root object.</summary>
 		static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>
 		{
-			{ "Splash", new[] { typeof(StickTennis), typeof(Splash) } },
+			{ "Splash", new[] { typeof(Splash) } },
 			{ "LoginSelection", new[] { typeof(LoginSelection) } },
 			{ "Gartenologin", new[] { typeof(GartenologinController) } },
 			{ "GartenoCreateAccount", new[] { typeof(GartenoCreateAccountController) } },
@@ -24,10 +24,21 @@ namespace Host
 			{ "PreMatch", new[] { typeof(PreMatchView) } },
 			{ "TennisScene", new[] { typeof(GameView) } },
 			{ "PracticeGameView", new[] { typeof(GameView) } },
+			{ "PracticeIntroduction", new[] { typeof(PracticeIntroductionController) } },
 			{ "TutorialView", new[] { typeof(TutorialView) } },
 			{ "TutorialGameView", new[] { typeof(TutorialGameView) } },
 			{ "RestartGameView", new[] { typeof(RestartGameView) } },
-			{ "RankingScene", new[] { typeof(RankingSceneController) } },
+			{ "RankingScene", new[] { typeof(RankingSceneController), typeof(GetSeasonNumber) } },
+			{ "TourMenu", new[] { typeof(TourMenuController) } },
+			{ "TourScheduleMenu", new[] { typeof(TourScheduleMenuController) } },
+			{ "TourSelectionMenu", new[] { typeof(TemplateSceneController) } },
+			{ "ChangeTourMenu", new[] { typeof(TemplateSceneController) } },
+			{ "ChangeNameScreen", new[] { typeof(TemplateSceneController) } },
+			{ "DrawView", new[] { typeof(DrawViewController) } },
+			{ "TournamentEndView", new[] { typeof(TournamentEndViewController) } },
+			{ "DailyIntroductionView", new[] { typeof(DailyIntroductionViewController) } },
+			{ "FriendsScene", new[] { typeof(FriendsSceneController) } },
+			{ "TrophyCabinet", new[] { typeof(TrophyCabinetController) } },
 			{ "SettingsMenu", new[] { typeof(SettingsMenu) } },
 			{ "SelectLanguage", new[] { typeof(SelectLanguageController) } },
 			{ "UpdateGame", new[] { typeof(UpdateGame) } },
@@ -35,13 +46,23 @@ namespace Host
 			{ "AnonymousLogin", new[] { typeof(TemplateSceneController) } },
 			{ "AboutMenu", new[] { typeof(TemplateSceneController) } },
 			{ "LaunchScene", new[] { typeof(TemplateSceneController) } },
+			{ "ChangeAppearanceScene", new[] { typeof(ChangeAppearanceSceneController) } },
+			{ "PracticeMenu", new[] { typeof(TemplateSceneController) } },
 		};
 
 		/// <summary>Objects of a scene that the game finds by name, beside its root.</summary>
 		static readonly Dictionary<string, Dictionary<string, Type[]>> sceneObjects = new Dictionary<string, Dictionary<string, Type[]>>
 		{
+			// The start component lives beside the splash, not on it: App destroys the splash's object.
+			{ "Splash", new Dictionary<string, Type[]> { { "StickTennis", new[] { typeof(StickTennis) } } } },
 			{ "MainMenu", new Dictionary<string, Type[]> { { "MenuSideBar", new[] { typeof(MenuSideBar) } }, { "Scroller", new Type[0] }, { "CharacterTransform", new Type[0] } } },
 			{ "PreMatch", new Dictionary<string, Type[]> { { "MenuSideBar", new[] { typeof(MenuSideBar) } } } },
+			{ "RankingScene", new Dictionary<string, Type[]> { { "RankTable", new Type[0] }, { "HelpButton", new[] { typeof(tk2dUIItem) } } } },
+			{ "FriendsScene", new Dictionary<string, Type[]> { { "EmailInput", new[] { typeof(tk2dUITextInput) } }, { "SearchButton", new[] { typeof(tk2dUIItem) } } } },
+			{ "LoginSelection", new Dictionary<string, Type[]> { { "FacebookButton", new[] { typeof(tk2dUIItem) } }, { "GameCenterButton", new[] { typeof(tk2dUIItem) } }, { "GooglePlusButton", new[] { typeof(tk2dUIItem) } }, { "GarteNoButton", new[] { typeof(tk2dUIItem) } }, { "AnonymousButton", new[] { typeof(tk2dUIItem) } } } },
+			{ "Gartenologin", new Dictionary<string, Type[]> { { "SignInButton", new[] { typeof(tk2dUIItem) } }, { "ForgotPasswordButton", new[] { typeof(tk2dUIItem) } }, { "CreateAccountButton", new[] { typeof(tk2dUIItem) } }, { "EmailInput", new[] { typeof(tk2dUITextInput) } }, { "PasswordInput", new[] { typeof(tk2dUITextInput) } } } },
+			{ "GartenoCreateAccount", new Dictionary<string, Type[]> { { "CreateAccountButton", new[] { typeof(tk2dUIItem) } }, { "EmailInput", new[] { typeof(tk2dUITextInput) } }, { "PasswordInput", new[] { typeof(tk2dUITextInput) } } } },
+			{ "ResetPasswordScene", new Dictionary<string, Type[]> { { "EmailInput", new[] { typeof(tk2dUITextInput) } }, { "ResetPasswordButton", new[] { typeof(tk2dUIItem) } } } },
 		};
 
 		static GameServer server;
@@ -58,6 +79,15 @@ namespace Host
 				if (sceneObjects.TryGetValue(scene.Key, out var objects))
 					foreach (var o in objects) Runtime.RegisterSceneObject(scene.Key, o.Key, o.Value);
 			}
+			// Left empty in the editor: the view makes its confirmation popup when the field is null.
+			Runtime.unwired.Add("ResetPasswordSceneController.confirmatonMessage");
+			// The rating popup's prefab holds no App (a scene object): the popup takes the running one.
+			Runtime.unwired.Add("RatingMessagePopup.app");
+			// The appearance pickers' dots are linked in a ring in the scene; the view builds them.
+			foreach (string ring in new[] { "CustomizeAppearanceControl.firstDot", "CustomizeAppearanceDot.next", "CustomizeAppearanceDot.prev" })
+				Runtime.unwired.Add(ring);
+			// The side bar's panels find the player's character under "CharacterTransform", in PreMatch too.
+			Runtime.wiredNames["PreMatchView.playerTransform"] = "CharacterTransform";
 			if (startServer && server == null)
 			{
 				server = new GameServer(Application.streamingAssetsPath);

@@ -16,19 +16,23 @@ public class AccountStore
 
 	private PlayerAccount _playerAccount;
 
+	private PlayerAccount localPlayer;
+
 	private bool loaded;
 
 	/// <summary>
-	/// The user's attributes once training bonuses are applied (TrainingService sets it).
+	/// The user's attributes once training bonuses are applied (TrainingService sets it); until it
+	/// has, TrainingService works them out afresh on each read.
 	/// </summary>
 	public virtual PlayerConfig userConfig
 	{
-		get { return (playerAccount != null) ? playerAccount.userConfig : null; }
-		set
+		get
 		{
-			if (playerAccount != null)
-				playerAccount.userConfig = value;
+			if (playerAccount.userConfig == null && storeManager != null && storeManager.trainingService != null)
+				return storeManager.trainingService.enhancePlayerAttributes(null);
+			return playerAccount.userConfig;
 		}
+		set { playerAccount.userConfig = value; }
 	}
 
 	public AccountStore(StoreManager storeManager)
@@ -62,9 +66,29 @@ public class AccountStore
 	}
 
 	/// <summary>
-	/// The signed-in player, or null.
+	/// The signed-in player; before anyone signs in (the first run's tutorial), a local player with
+	/// no id and a plain avatar, kept in memory only.
 	/// </summary>
 	public virtual PlayerAccount playerAccount
+	{
+		get
+		{
+			if (signedIn != null)
+				return signedIn;
+			if (localPlayer == null)
+			{
+				localPlayer = new PlayerAccount();
+				localPlayer.playerId = string.Empty;
+				localPlayer.avatar = new STAvatar();
+			}
+			return localPlayer;
+		}
+	}
+
+	/// <summary>
+	/// The signed-in player, or null.
+	/// </summary>
+	private PlayerAccount signedIn
 	{
 		get
 		{
@@ -79,7 +103,7 @@ public class AccountStore
 
 	public virtual PlayerAccount isLoggedIn()
 	{
-		return playerAccount;
+		return signedIn;
 	}
 
 	public virtual PlayerAccount retrievePlayer()
@@ -89,7 +113,7 @@ public class AccountStore
 
 	public virtual STAvatar retrievePlayerAvatar()
 	{
-		return (playerAccount != null) ? playerAccount.avatar : null;
+		return playerAccount.avatar;
 	}
 
 	private PlayerAccount load()
@@ -138,7 +162,7 @@ public class AccountStore
 	/// </summary>
 	public virtual void savePlayer(STPlayer player)
 	{
-		PlayerAccount previous = playerAccount;
+		PlayerAccount previous = signedIn;
 		PlayerAccount account = new PlayerAccount();
 		account.playerId = player.playerId;
 		account.displayName = player.displayName;
@@ -188,7 +212,7 @@ public class AccountStore
 
 	public virtual void markPlayerOfflineAnonymous(bool anonymous, bool offline, bool garteNo)
 	{
-		PlayerAccount account = playerAccount;
+		PlayerAccount account = signedIn;
 		if (account == null)
 		{
 			account = new PlayerAccount();
@@ -224,7 +248,7 @@ public class AccountStore
 
 	private void updateAccount(Action<PlayerAccount> change)
 	{
-		PlayerAccount account = playerAccount;
+		PlayerAccount account = signedIn;
 		if (account == null)
 			return;
 		change(account);
@@ -236,7 +260,7 @@ public class AccountStore
 	/// </summary>
 	public virtual void savePlayerAvatar(STAvatar avatar)
 	{
-		PlayerAccount account = playerAccount;
+		PlayerAccount account = signedIn;
 		if (account == null || avatar == null)
 			return;
 		account.avatar = avatar;
@@ -248,10 +272,10 @@ public class AccountStore
 	public virtual void markAvatarSyncingRequired(bool required)
 	{
 		STAvatar avatar = retrievePlayerAvatar();
-		if (avatar == null)
+		if (avatar == null || signedIn == null)
 			return;
 		avatar.syncRequired = required;
-		saveAvatar(playerAccount.playerId, avatar);
+		saveAvatar(signedIn.playerId, avatar);
 	}
 
 	/// <summary>
@@ -259,7 +283,7 @@ public class AccountStore
 	/// </summary>
 	public virtual STAvatar loadAvatarFromDb(string gender)
 	{
-		return (playerAccount != null) ? loadAvatar(playerAccount.playerId, gender) : null;
+		return (signedIn != null) ? loadAvatar(signedIn.playerId, gender) : null;
 	}
 
 	/// <summary>
@@ -267,7 +291,7 @@ public class AccountStore
 	/// </summary>
 	public virtual void switchAvatar(bool female)
 	{
-		PlayerAccount account = playerAccount;
+		PlayerAccount account = signedIn;
 		if (account == null)
 			return;
 		account.playerGender = female ? "female" : "male";
@@ -322,16 +346,16 @@ public class AccountStore
 
 	public virtual void insertFollowedPlayer(STFriend friend)
 	{
-		if (playerAccount == null || friend == null)
+		if (signedIn == null || friend == null)
 			return;
 		query("REPLACE INTO followedPlayers (playerId, friendId, displayName, firstName, lastName, rank) VALUES (:playerId, :friendId, :displayName, " +
-			":firstName, :lastName, :rank)", ":playerId", playerAccount.playerId ?? string.Empty, ":friendId", friend.playerId,
+			":firstName, :lastName, :rank)", ":playerId", signedIn.playerId ?? string.Empty, ":friendId", friend.playerId,
 			":displayName", friend.displayName, ":firstName", friend.firstName, ":lastName", friend.lastName, ":rank", friend.rank);
 	}
 
 	public virtual void deletePlayerWithPlayerId(string playerId)
 	{
-		if (playerAccount != null && playerAccount.playerId == playerId)
+		if (signedIn != null && signedIn.playerId == playerId)
 			return;
 		query("DELETE FROM players WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty);
 		query("DELETE FROM avatars WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty);
@@ -347,6 +371,7 @@ public class AccountStore
 		query("DELETE FROM avatars");
 		query("DELETE FROM followedPlayers");
 		_playerAccount = null;
+		localPlayer = null;
 		loaded = true;
 	}
 
@@ -356,7 +381,7 @@ public class AccountStore
 	/// </summary>
 	public virtual void reset()
 	{
-		PlayerAccount account = playerAccount;
+		PlayerAccount account = signedIn;
 		if (account == null)
 			return;
 		query("DELETE FROM avatars WHERE playerId = :playerId", ":playerId", account.playerId ?? string.Empty);

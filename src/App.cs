@@ -840,7 +840,7 @@ public class App : MonoBehaviour {
             this.splash.loadProgress = Mathf.Lerp(0.7f, 0.95f, counter/expectedDuration);
             yield return null;
         }
-        this.splash.loadProgress = 1;
+        this.splash.loadProgress = 1f;
         yield return null;
     }
 
@@ -1471,7 +1471,7 @@ public class App : MonoBehaviour {
         postSplashView = new Hashtable();
         postSplashView["view"] = "MainMenu";
         this.loadLevelUnderSplash();
-        splash.appReady();
+        if (splash) splash.appReady();
 
     }
 

@@ -73,8 +73,8 @@ public class AppConfig
 	/// <summary>
 	/// Game item id to store product id. Racquets, shoes and clothes are sold under the prefix
 	/// and their id in lower case (the prefix PromotionBundleBase gives its packs); the energy
-	/// tiles map to the three energy packs; the promotion packs are asked for by their store id,
-	/// which maps to itself. The free standard items are not sold.
+	/// tiles map to the three energy packs; a promotion pack, asked for as M_ or F_ and its name
+	/// ("M_Propack"), maps to its pack for that gender. The free standard items are not sold.
 	/// </summary>
 	[NonSerialized]
 	public static readonly Hashtable IAPIds = makeIAPIds();
@@ -100,10 +100,11 @@ public class AppConfig
 		ids["energyPack3"] = storePrefix + "energy_pack_1";
 		ids["energyPack6"] = storePrefix + "energy_pack_2";
 		ids["energyPack20"] = storePrefix + "energy_pack_3";
-		foreach (string pack in new string[] { "pro_pack_", "elite_pack_", "dominator_pack_", "beacher_pack_" })
+		string[] packs = { "Propack", "pro_pack_", "ElitePack", "elite_pack_", "DominatorPack", "dominator_pack_", "BeacherPack", "beacher_pack_" };
+		for (int i = 0; i < packs.Length; i += 2)
 		{
-			ids[storePrefix + pack + "m"] = storePrefix + pack + "m";
-			ids[storePrefix + pack + "f"] = storePrefix + pack + "f";
+			ids["M_" + packs[i]] = storePrefix + packs[i + 1] + "m";
+			ids["F_" + packs[i]] = storePrefix + packs[i + 1] + "f";
 		}
 		return ids;
 	}

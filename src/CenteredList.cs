@@ -153,6 +153,8 @@ public class CenteredList
 			renderer = new GameObject("Tile").AddComponent<ItemRenderer>();
 		}
 		renderer.setData(data);
+		// Named after its tile, so each tile can be found (and tapped) by path.
+		if (data.id is string id && id.Length > 0) renderer.name = id;
 		return renderer;
 	}
 

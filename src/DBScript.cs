@@ -51,7 +51,8 @@ public class DBScript
 		SqliteDatabase db = new SqliteDatabase(temp);
 		try
 		{
-			db.ExecuteNonQuery(File.ReadAllText(script));
+			// One transaction: a commit a statement makes the build take seconds.
+			db.ExecuteNonQuery("BEGIN;\n" + File.ReadAllText(script) + "\nCOMMIT;");
 		}
 		finally
 		{

@@ -1034,16 +1034,15 @@ public class MainMenu : ViewContainer
 	}
 	
 	private void checkForPushNotificationSceneSwitch(){
-		// Each recognised push target opens its view. Any other value clears the stored target.
+		// The stored target is cleared as it is read, so it opens its view once (not again on the way back).
 		string SceneAfterSplash = app.postSplashViewSetByPushNotificationHandler;
+		app.postSplashViewSetByPushNotificationHandler = null;
 		if(SceneAfterSplash == "dailyChallengeInfo"){
 			playCurrentDailyChallengeMatch();
 		} else if (SceneAfterSplash == "drawScreen"){
 			playCurrentTourMatch();
 		} else if (SceneAfterSplash == "friendRank"){	
 			app.pushView("FriendsScene",new Hash());
-		} else {
-			app.postSplashViewSetByPushNotificationHandler = null;	
 		}
 	}
 	

@@ -31,8 +31,7 @@ public class MinVersionService
 		this.minVersionsRequest = null;
 	}
 	
-	[System.NonSerialized]
-	private static readonly string minVersionsUrl = Boo.Lang.Runtime.RuntimeServices.op_Addition(AppConfig.staticConfigsDomain(), "minVersions.json");
+	private static string minVersionsUrl { get { return Boo.Lang.Runtime.RuntimeServices.op_Addition(AppConfig.staticConfigsDomain(), "minVersions.json"); } }
 	
 	/// <summary>
 	/// Only one download runs at a time; a call during a download is ignored and still gets that

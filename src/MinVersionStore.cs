@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The lowest app versions the server allows for each part of the game (key "tour", "training",
-/// "live"), kept in settings.db. A part with no minimum is open.
+/// "live"), kept in settings.db. A part with no minimum is open. They are fetched anew from the
+/// server (MinVersionService) each time the store is made.
 /// </summary>
 [Serializable]
 public class MinVersionStore
@@ -13,10 +14,14 @@ public class MinVersionStore
 
 	private SqliteDatabase _connection;
 
+	private MinVersionService service;
+
 	public MinVersionStore(SettingsStore settingsStore)
 	{
 		this.settingsStore = settingsStore;
 		query("CREATE TABLE IF NOT EXISTS minVersions ( id TEXT PRIMARY KEY, version TEXT )");
+		service = new MinVersionService(this);
+		service.getMinVersionDetails();
 	}
 
 	private SqliteDatabase connection
@@ -95,6 +100,7 @@ public class MinVersionStore
 
 	public virtual void dispose()
 	{
+		service.dispose();
 		if (_connection != null)
 		{
 			_connection.Close();

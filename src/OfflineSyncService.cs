@@ -6,7 +6,8 @@ using UnityEngine;
 /// Sends the server what was changed while it could not be reached: wild cards, tokens, energy
 /// drinks, the build version, the coach, the avatar, the display name, the push registration and
 /// the results not yet synced. allDataSynced reports, once every counted sync has answered,
-/// whether all of them went through (false at once while offline).
+/// whether all of them went through (false at once while offline; asked before the first net
+/// check has answered, it waits for that answer).
 /// </summary>
 [Serializable]
 public class OfflineSyncService
@@ -46,6 +47,22 @@ public class OfflineSyncService
 		if (account == null || string.IsNullOrEmpty(account.playerId))
 		{
 			allDataSynced.dispatch(true);
+			return;
+		}
+		if (!NetAvailabiltyService.isInitialized())
+		{
+			// Asked at the start, before the first net check has answered: syncs once it has.
+			Action<bool> checkedNet = null;
+			checkedNet = delegate(bool available)
+			{
+				NetAvailabiltyService.netAvailable.remove(checkedNet);
+				waiting.RemoveAll(w => w.Value == (Delegate)checkedNet);
+				syncingAll = false;
+				syncAllData();
+			};
+			waiting.Add(new KeyValuePair<Signal1, Delegate>(NetAvailabiltyService.netAvailable, checkedNet));
+			NetAvailabiltyService.netAvailable.add(checkedNet);
+			syncingAll = true;
 			return;
 		}
 		if (!NetAvailabiltyService.isAvailable())

@@ -32,5 +32,6 @@ public class TemplateSceneController : ViewContainer
 
     public override void handleBackButton()
     {
+        app.popView();
     }
 }

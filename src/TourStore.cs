@@ -369,6 +369,33 @@ public class TourStore
 	}
 
 	/// <summary>
+	/// Makes and keeps the player's draw in the tour (of tour.seasonId): its first round holds
+	/// 2^totalRounds places, the tour players in calendar order with the player at a random place.
+	/// </summary>
+	public virtual TourDrawStatus createDrawStatus(Tour tour)
+	{
+		TourDrawStatus status = new TourDrawStatus();
+		status.tournamentId = tour.matchId;
+		status.seasonId = tour.seasonId;
+		status.totalRounds = tour.totalRounds;
+		for (int i = 0; i < tour.totalRounds; i++)
+			status.rounds.Add(new List<DrawNode>());
+		int places = 1 << tour.totalRounds;
+		int you = UnityEngine.Random.Range(0, places);
+		status.isPlayerInUpperHalf = you < places / 2;
+		List<PlayerConfig> players = new List<PlayerConfig>(opponents.Values);
+		for (int position = 0, next = 0; position < places; position++)
+		{
+			SeedConfig seed = new SeedConfig();
+			seed.isYou = position == you;
+			seed.player = seed.isYou ? accountStore.playerAccount.toPlayerConfig() : players[next++ % players.Count];
+			status.rounds[0].Add(new DrawNode(seed));
+		}
+		storeDrawStatus(tour, status);
+		return status;
+	}
+
+	/// <summary>
 	/// Drops the draws of the tournament in every season.
 	/// </summary>
 	public virtual void deleteDrawStatus(string matchId)

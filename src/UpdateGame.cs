@@ -14,10 +14,12 @@ public class UpdateGame : ViewContainer
 	public override void start()
 	{
 		base.start();
+		updateButton.OnClick += onUpdateButton;
 	}
 
 	public override void stop()
 	{
+		updateButton.OnClick -= onUpdateButton;
 		base.stop();
 	}
 

@@ -27,6 +27,11 @@ public class GameRun : IDisposable
 		server.Start(GameServer.FreePort());
 		Environment.SetEnvironmentVariable("GAME_SERVER", server.BaseAddress);
 		Runtime.echo = false;
+		// The game's statics start as in a new process: nobody signed in, the network not checked yet.
+		Server.clearUrls();
+		NetAvailabiltyService.netAvailable.removeAll();
+		foreach (string field in new[] { "_isAvailable", "_isInitialized" })
+			typeof(NetAvailabiltyService).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		GameHost.Start(false);
 	}
 

@@ -37,6 +37,8 @@ namespace GameServerStandIn
 
 		/// <summary>E-mail addresses a password reset was asked for, in order.</summary>
 		public readonly List<string> passwordResets = new List<string>();
+		/// <summary>Files served in place of the folder's, by path ("minVersions.json"), as a test sets them.</summary>
+		public readonly Dictionary<string, string> files = new Dictionary<string, string>();
 		/// <summary>The calls answered, in order ("api/login", "ping.php", ...).</summary>
 		public readonly List<string> requests = new List<string>();
 
@@ -130,6 +132,11 @@ namespace GameServerStandIn
 		/// the game's bundled databases ship in.</summary>
 		void SendFile(HttpListenerContext context, string path)
 		{
+			string text;
+			lock (gate) files.TryGetValue(path, out text);
+			if (text != null) { Send(context, 200, "application/octet-stream", Encoding.UTF8.GetBytes(text)); return; }
+			// The language databases (languages/en.db) are the scripts the game bundles at the folder's root.
+			if (path.StartsWith("languages/")) path = path.Substring("languages/".Length);
 			string file = staticFolder == null ? null : Path.GetFullPath(Path.Combine(staticFolder, Uri.UnescapeDataString(path)));
 			bool script = file != null && !File.Exists(file) && File.Exists(file + ".sql");
 			if (file == null || !file.StartsWith(Path.GetFullPath(staticFolder)) || !(File.Exists(file) || script))
@@ -142,7 +149,8 @@ namespace GameServerStandIn
 			modified = modified.AddTicks(-(modified.Ticks % TimeSpan.TicksPerSecond));
 			context.Response.Headers["Last-Modified"] = modified.ToString("R");
 			string since = context.Request.Headers["If-Modified-Since"];
-			if (since != null && DateTime.TryParse(since, null, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out DateTime sinceTime) && modified <= sinceTime)
+			// As HTTP has it, a date later than the server's time is invalid and ignored.
+			if (since != null && DateTime.TryParse(since, null, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out DateTime sinceTime) && modified <= sinceTime && sinceTime <= DateTime.UtcNow)
 			{
 				Send(context, 304, "text/plain", new byte[0]);
 				return;
@@ -157,7 +165,7 @@ namespace GameServerStandIn
 			{
 				connection.Open();
 				var command = connection.CreateCommand();
-				command.CommandText = File.ReadAllText(sqlFile);
+				command.CommandText = "BEGIN;\n" + File.ReadAllText(sqlFile) + "\nCOMMIT;";
 				command.ExecuteNonQuery();
 			}
 			byte[] bytes = File.ReadAllBytes(db);
@@ -313,7 +321,9 @@ namespace GameServerStandIn
 				case "dailyEvents":
 				{
 					var done = Results(liveEventResults, me);
-					var open = dailyChallenges.Where(c => !done.ContainsKey(Text(c, "matchId"))).Select(c => (JsonNode)Copy(c)).ToArray();
+					// Open: not played by this player and not ended (an "endTime" in Unix seconds, where given).
+					double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+					var open = dailyChallenges.Where(c => !done.ContainsKey(Text(c, "matchId")) && (c["endTime"] == null || Num(c["endTime"]) > now)).Select(c => (JsonNode)Copy(c)).ToArray();
 					if (open.Length > 0) return new JsonObject { ["events"] = new JsonArray(open) };
 					return new JsonObject { ["secondsToNext"] = (long)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds + 1 };
 				}

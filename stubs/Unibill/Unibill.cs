@@ -67,6 +67,12 @@ namespace Unibill
 		/// <summary>Nothing is ever refunded, so this event is never raised.</summary>
 		public static event Action<PurchasableItem> onPurchaseRefunded { add { } remove { } }
 
+		// A new run of the game (UnityStandIn.Runtime.Reset) brings its own listeners.
+		static Unibiller()
+		{
+			UnityStandIn.Runtime.resetting += () => { onBillerReady = null; onTransactionsRestored = null; onPurchaseFailed = null; onPurchaseCompleteEvent = null; };
+		}
+
 		/// <summary>Reports the biller ready at once.</summary>
 		public static void Initialise()
 		{

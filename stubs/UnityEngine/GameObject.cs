@@ -108,7 +108,16 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public static GameObject Find(string name) { return Runtime.Find(name); }
-		public static GameObject FindWithTag(string tag) { return Runtime.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
+		/// <summary>A tag names art the editor placed (the fade prefab's tagged sprite); where no object
+		/// carries it, a blank placeholder kept across loads does, with the SpriteRenderer such art has.</summary>
+		public static GameObject FindWithTag(string tag)
+		{
+			GameObject found = Runtime.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
+			if (found != null || tag == "Untagged") return found;
+			found = new GameObject(tag, true) { placeholder = true, tag = tag, keepOnLoad = true };
+			found.AddComponent<SpriteRenderer>();
+			return found;
+		}
 		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Runtime.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 	}

@@ -34,7 +34,11 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+			if (go == null) return;
+			// Unity keeps root objects only: a blank child made for an editor reference (App, the
+			// dynamic background) stands for an object of its own, so it leaves its scene's root.
+			if (go.placeholder && go.transform.parent != null) go.transform.SetParent(null, false);
+			go.transform.root.gameObject.keepOnLoad = true;
 		}
 
 		public static Object Instantiate(Object original) { return Runtime.Clone(original); }

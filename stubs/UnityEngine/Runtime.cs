@@ -36,10 +36,16 @@ namespace UnityStandIn
 
 		class Timer { public MonoBehaviour owner; public string method; public float at, repeat; }
 
+		/// <summary>Raised by Reset: other stand-ins forget what the previous run's game left with them.</summary>
+		public static event Action resetting;
+
 		/// <summary>Forgets every object, scene and timer, and starts game time at zero.</summary>
 		public static void Reset()
 		{
-			// What a previous run made counts as destroyed, so the game's singletons are made anew.
+			if (resetting != null) resetting();
+			// What a previous run made counts as destroyed, so the game's singletons are made anew;
+			// each behaviour gets its OnDestroy, as at quit, so it leaves no handler on a static event.
+			foreach (GameObject go in objects.ToArray()) foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); coroutines.Clear(); timers.Clear(); toDestroy.Clear(); scenes.Clear(); sceneObjects.Clear(); assets.Clear();
 			log.Clear(); exceptions.Clear(); openedUrls.Clear(); Input.touches_.Clear(); Input.keysDown.Clear();
@@ -78,7 +84,10 @@ namespace UnityStandIn
 				for (int i = parts.Length - 2; i >= 0 && match; i--) { t = t.parent; match = t != null && t.name == parts[i]; }
 				if (match && (!name.StartsWith("/") || t.parent == null)) return go;
 			}
-			return null;
+			// A path under an object the stand-in built (a scene object, a prefab's copy) reaches the
+			// blank child the editor would have made there.
+			GameObject top = parts.Length > 1 ? Find(parts[0]) : null;
+			return top != null && top.placeholder ? top.transform.Find(string.Join("/", parts.Skip(1))).gameObject : null;
 		}
 
 		public static Type FindType(string name) { return FindType(name, typeof(Component)); }
@@ -142,7 +151,7 @@ namespace UnityStandIn
 			if (type == typeof(Transform)) return go.transform;
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (go.GetComponent(r.m_Type0) == null && !r.m_Type0.IsAbstract) AddComponent(go, r.m_Type0, awake);
-			Component c = (Component)Activator.CreateInstance(type, true);
+			Component c = Make(type);
 			c.gameObject = go;
 			Serialize(c);
 			go.components.Add(c);
@@ -152,6 +161,18 @@ namespace UnityStandIn
 			if (go.placeholder) Wire(c, built, 0);
 			if (go.activeInHierarchy && !go.asset) foreach (Component b in built) Wake(b);
 			return c;
+		}
+
+		/// <summary>A new component. As Unity does, a class with no parameterless constructor is made
+		/// without its own: the nearest base class's runs.</summary>
+		static Component Make(Type type)
+		{
+			if (type.GetConstructor(Any, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
+			object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			Type b = type.BaseType;
+			while (b.GetConstructor(Any, null, Type.EmptyTypes, null) == null) b = b.BaseType;
+			b.GetConstructor(Any, null, Type.EmptyTypes, null).Invoke(c, null);
+			return (Component)c;
 		}
 
 		/// <summary>Unity's serialization leaves no serialized array, list or string null.</summary>
@@ -372,13 +393,22 @@ namespace UnityStandIn
 		/// made it.</summary>
 		internal static GameObject Placeholder(string name, Transform parent)
 		{
-			GameObject go = new GameObject(name, !parent.gameObject.asset) { placeholder = true };
+			// Under a prefab's blank art, a blank child carries what the game asks of it, as the prefab does.
+			GameObject go = new GameObject(name, !parent.gameObject.asset) { placeholder = true, prefab = parent.gameObject.prefab };
 			go.transform.SetParent(parent, false);
 			return go;
 		}
 
 		/// <summary>Fills each still-null public or [SerializeField] field of Component or GameObject
 		/// type with a blank child named after the field, carrying that component.</summary>
+		/// <summary>Fields ("Class.field") the editor left empty because the game fills them itself
+		/// (a popup it makes from its prefab when the field is null); the host names them.</summary>
+		public static readonly HashSet<string> unwired = new HashSet<string>();
+
+		/// <summary>Fields ("Class.field") whose object the scene names otherwise (the game finds it by
+		/// that name too); the host names them.</summary>
+		public static readonly Dictionary<string, string> wiredNames = new Dictionary<string, string>();
+
 		static void Wire(Component c, List<Component> built, int depth)
 		{
 			if (depth > 3 || c is Transform) return;
@@ -387,12 +417,15 @@ namespace UnityStandIn
 				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
+					if (unwired.Contains(t.Name + "." + f.Name)) continue;
 					Type ft = f.FieldType;
 					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
 					if (f.GetValue(c) is Object existing && existing) continue;
-					GameObject child = c.transform.Find(f.Name) is Transform tr && tr ? tr.gameObject : null;
-					if (child == null) child = Placeholder(f.Name, c.transform);
-					if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
+					string name = wiredNames.TryGetValue(t.Name + "." + f.Name, out string named) ? named : f.Name;
+					GameObject child = c.transform.Find(name) is Transform tr && tr ? tr.gameObject : null;
+					if (child == null) child = Placeholder(name, c.transform);
+					// A blank object held as a GameObject carries what the game asks of it, as a prefab's does.
+					if (ft == typeof(GameObject)) { child.prefab = true; f.SetValue(c, child); continue; }
 					Component value = child.GetComponent(ft);
 					if (value == null)
 					{

@@ -1,0 +1,133 @@
+using System;
+using Host;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+/// <summary>Job 8 (the main menu: tiles, side bar, energy display, push-notification routing),
+/// job 17 (customising the player) and job 18 (energy).</summary>
+public class MenuTests
+{
+	static bool On(string view) { return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller" && v.enabled; }
+
+	/// <summary>A player the server made, past the tutorial, the name and the look, started again
+	/// over the same data (after <paramref name="before"/> changed it): the main menu.</summary>
+	static StoreManager AtMainMenu(GameRun run, Action<StoreManager> before = null)
+	{
+		Assert.True(run.WaitFor(() => On("TutorialGameView")));
+		STPlayer player = null;
+		Server.sendDeviceLogin("menus-device", new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
+		Assert.True(run.WaitFor(() => player != null));
+		player.avatar = new STAvatar { racquet = "standard", clothes = "M_F_standard", shoes = "stickBasic" };
+		StoreManager stores = App.Instance().storeManager;
+		stores.accountStore.savePlayer(player);
+		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
+			stores.settingsStore.store(done, 1);
+		if (before != null) before(stores);
+		GameHost.Start(false);
+		Assert.True(run.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+		return App.Instance().storeManager;
+	}
+
+	static void Do(GameRun run, params string[] commands)
+	{
+		foreach (string command in commands)
+			Assert.DoesNotContain("error", run.Do(command));
+	}
+
+	[Fact]
+	public void MainMenuShowsItsTilesAndATileTapPushesItsView()
+	{
+		using (var run = new GameRun())
+		{
+			AtMainMenu(run);
+			string shown = run.Do("show");
+			Assert.Contains("Scroller/contentContainer/menuExhibition/title: Park Showdown", shown);
+			Assert.Contains("Scroller/contentContainer/menuTour/title: Next event:", shown);
+			Assert.Contains("MainMenuController/heartEnergyBar/valueText: 100", shown);
+			Do(run, "tap Scroller/contentContainer/menuExhibition/uiItem", "wait 2");
+			Assert.True(On("PreMatch"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	/// <summary>The target is read once: back from it, the main menu stays.</summary>
+	[Fact]
+	public void PushNotificationRoutesToItsViewOnce()
+	{
+		using (var run = new GameRun())
+		{
+			StoreManager stores = AtMainMenu(run);
+			stores.pushNotificationManager.notificationReceived("friendRank");
+			Assert.True(run.WaitFor(() => On("FriendsScene")));
+			Do(run, "wait 1", "tap FriendsSceneController/backButton", "wait 3");
+			Assert.True(On("MainMenu"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	/// <summary>From the side bar: an unpaid racquet stays locked, bought ones (a test's own
+	/// purchases) are put on, and the appearance picker changes the playing hand.</summary>
+	[Fact]
+	public void ChoosingKitRacquetShoesAndLookChangesTheStoredAvatar()
+	{
+		using (var run = new GameRun())
+		{
+			StoreManager stores = AtMainMenu(run);
+			foreach (string item in new[] { "sI135", "stickSpeed", "M_2" })
+			{
+				Unibill.Unibiller.recordPurchaseForTest((string)AppConfig.IAPIds[item], "{\"json\":\"paid\",\"signature\":\"signed\"}");
+				Assert.True(run.WaitFor(() => stores.purchaseStore.isPurchased(item)));
+			}
+			const string bar = "MenuSideBar/", menu = bar + "SideMenuTrainingOptions(Clone)/";
+			Do(run, "tap " + bar + "openButton", "tap " + menu + "racquetButton", "wait 1",
+				"tap " + bar + "RacquetPanel(Clone)/ScrollArea/contentContainer/cheetah/buyButton");
+			Assert.Equal("standard", stores.accountStore.retrievePlayerAvatar().racquet);
+			Assert.Contains("cheetah/price: Buy", run.Do("show"));
+			Do(run, "tap " + bar + "RacquetPanel(Clone)/ScrollArea/contentContainer/sI135/buyButton", "tap " + bar + "closeButton", "wait 1",
+				"tap " + menu + "shoeButton", "wait 1", "tap " + bar + "ShoePanel(Clone)/ScrollArea/contentContainer/stickSpeed/buyButton", "tap " + bar + "closeButton", "wait 1",
+				"tap " + menu + "customizeButton", "wait 1", "tap " + bar + "ChangeAppearancePanel(Clone)/clothesButton", "wait 1",
+				"tap " + bar + "ClothesPanel(Clone)/ScrollArea/contentContainer/M_2/button", "tap " + bar + "closeButton", "wait 1",
+				"tap " + bar + "ChangeAppearancePanel(Clone)/appearanceButton", "wait 2",
+				"tap ChangeAppearanceSceneController/handControl/nextbutton", "tap ChangeAppearanceSceneController/backButton", "wait 2");
+			Assert.True(On("MainMenu"));
+			STAvatar avatar = stores.accountStore.retrievePlayerAvatar();
+			Assert.Equal(new object[] { "sI135", "stickSpeed", "M_2", true }, new object[] { avatar.racquet, avatar.shoes, avatar.clothes, avatar.leftHanded });
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	/// <summary>Below the energy a tour asks for, the tour tile brings up the warning; its button
+	/// drinks the player's drink, which fills the energy, and the tour goes on to its draw.</summary>
+	[Fact]
+	public void LowEnergyWarnsAndADrinkFillsTheEnergy()
+	{
+		using (var run = new GameRun())
+		{
+			StoreManager stores = AtMainMenu(run, s => { s.settingsStore.store("userEnergy", 10); s.energyManagerService.AwardEnergyDrinks(1); });
+			Assert.Contains("heartEnergyBar/valueText: 10", run.Do("show"));
+			Do(run, "tap Scroller/contentContainer/menuTour/uiItem");
+			string shown = run.Do("show");
+			Assert.Contains("energyWarningPopupGO/warningMessageText: Your energy is low.", shown);
+			Assert.Contains("energyWarningPopupGO/energyBuyButtonText: Use now", shown);
+			Do(run, "tap MainMenuController/energyWarningPopupGO/energyBuyButton", "wait 2");
+			Assert.Equal(100, stores.energyManagerService.getCurrentUserEnergy());
+			Assert.Equal(0, stores.energyManagerService.getCurrentUserEnergyDrinkCount());
+			Assert.True(On("DrawView"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	/// <summary>At 40 energy speeds lose 6% and times (reaction, follow-through) grow 6%.</summary>
+	[Fact]
+	public void EnergyImpactLowersSpeedsAndLengthensTimes()
+	{
+		using (var run = new GameRun())
+		{
+			Assert.True(run.WaitFor(() => On("TutorialGameView")));
+			App.Instance().storeManager.settingsStore.store("userEnergy", 40);
+			PlayerConfig player = EnergyImpactManager.calculateEnergyImpactOnPlayer(new PlayerConfig { runSpeed = 10, reactionTime = 10, accuracy = 5 });
+			Assert.Equal(new[] { 9.4, 10.6, 4.7 }, new[] { Math.Round(player.runSpeed, 6), Math.Round(player.reactionTime, 6), Math.Round(player.accuracy, 6) });
+		}
+	}
+}

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+/// <summary>Job 9 (the tutorial: the scripted hitting lesson and the tutorial match) and job 10
+/// (the practice drills), run from the host.</summary>
+public class PracticeTests
+{
+	static bool On(string view) { return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller" && v.prepared && v.enabled; }
+	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	/// <summary>A run whose random draws (the accuracy roll that may send a shot into the net) are
+	/// the same each time.</summary>
+	static GameRun Run()
+	{
+		var run = new GameRun();
+		UnityEngine.Random.seed = 1;
+		return run;
+	}
+
+	/// <summary>Signs in a player the server made, one who has finished the tutorial and is offered
+	/// a practice drill on the main menu (timing-novice, the first, as the first seven levels are
+	/// not unlocked for this player), then starts the game again over the same data.</summary>
+	static void StartWithADrillOffered(GameRun run)
+	{
+		Assert.True(run.WaitFor(() => On("TutorialGameView")));
+		STPlayer player = null;
+		Server.sendDeviceLogin("drills-device", new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
+		Assert.True(run.WaitFor(() => player != null));
+		player.avatar = new STAvatar();
+		StoreManager stores = App.Instance().storeManager;
+		stores.accountStore.savePlayer(player);
+		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted", "showAttributeEnhancingTrainingLevel" })
+			stores.settingsStore.store(done, 1);
+		stores.settingsStore.store("unlockInitial7TrainingLevel", 0);
+		GameHost.Start(false);
+		Assert.True(run.WaitFor(() => On("MainMenu") && !Find<Splash>()));
+	}
+
+	/// <summary>From the main menu's practice tile, through the drill's introduction, into the drill.</summary>
+	static PracticeComponent StartDrill(GameRun run)
+	{
+		StartWithADrillOffered(run);
+		run.Do("tap Scroller/contentContainer/menuPractice/uiItem");
+		Assert.True(run.WaitFor(() => On("PracticeIntroduction")));
+		run.Do("tap PracticeIntroduction(Clone)/continueButton");
+		Assert.True(run.WaitFor(() => Find<PracticeSystem>() is PracticeSystem drill && drill.playing));
+		Assert.Equal("timing-novice", App.Instance().currentView.matchId);
+		return Find<PracticeComponent>();
+	}
+
+	/// <summary>Swipes up the screen as a player watching the ball would: so that the swipe, five
+	/// frames long, ends as the ball meets the racquet's sweet spot (a ball coming the player's way
+	/// within the racquet's best reach, a tossed ball at the smash sweet spot's height). Waits for
+	/// that ball, or for stop; false when stopped first.</summary>
+	static bool SwipeAtTheBall(GameRun run, Func<bool> stop)
+	{
+		HitUser user = Find<HitUser>();
+		Player me = user.GetComponent<Player>();
+		Point3d at = user.GetComponent<Position>().point;
+		double reach = user.GetComponent<RacquetComponent>().racquet.optimalReach;
+		Assert.True(run.WaitFor(() => stop() || me.ball.state.inPlay && me.ball.state.isActive && (HitAiSystem.isTossed(me, me.ball.state)
+			? me.ball.state.velocity.z > 0 && me.ball.positionInFive.point.z >= GameConfig.smashSweetSpot.z - 0.5
+			: HitAiSystem.canPlay(me, me.ball.state, me.ball.position) && HitSystem.reachDistance(at, me.ball.positionInFive.point) <= reach)));
+		if (stop())
+			return false;
+		run.Do("swipe 568 150 568 450");
+		run.WaitFor(() => stop() || !me.ball.state.inPlay);
+		return true;
+	}
+
+	[Fact]
+	public void TimingDrillIsPassedBySwipesThatMeetTheBallAtTheSweetSpot()
+	{
+		using (var run = Run())
+		{
+			PracticeComponent drill = StartDrill(run);
+			while (SwipeAtTheBall(run, () => drill.finished)) { }
+			Assert.True(drill.passed);
+			Assert.Equal(2, drill.attempts);
+			run.Do("wait 3");
+			Assert.Contains("PracticeHud/Score: 2/2", run.Do("show"));
+			run.Do("tap ScorecardEndFiveSet(Clone)/continueButton");
+			Assert.True(run.WaitFor(() => On("MainMenu")));
+			BestResultPractice best = App.Instance().storeManager.progressStore.retrievePractice("timing-novice");
+			Assert.True(best.complete);
+			Assert.False(best.syncRequired);
+			Assert.Contains("api/submitTrainingResult", run.server.requests);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void TimingDrillLeftAloneRunsOutOfAttemptsAndIsOfferedAgain()
+	{
+		using (var run = Run())
+		{
+			PracticeComponent drill = StartDrill(run);
+			Assert.True(run.WaitFor(() => drill.finished, 200));
+			Assert.False(drill.passed);
+			Assert.Equal(0, drill.score);
+			Assert.Equal(PracticeConfig.noviceTimingMaxAttempts, drill.attempts);
+			run.Do("wait 3");
+			run.Do("tap ScorecardEndFiveSet(Clone)/continueButton");
+			Assert.True(run.WaitFor(() => On("MainMenu")));
+			BestResultPractice best = App.Instance().storeManager.progressStore.retrievePractice("timing-novice");
+			Assert.False(best.complete);
+			Assert.Equal(1, best.attempts);
+			Assert.DoesNotContain("api/submitTrainingResult", run.server.requests);
+			Assert.True(GameObject.Find("Scroller/contentContainer/menuPractice"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	/// <summary>The lesson as TutorialService would start a view: pushed over the first run's view.
+	/// The player reads each prompt and swipes as it says.</summary>
+	[Fact]
+	public void LessonIsPlayedToItsEndByAnsweringEachPromptWithItsSwipe()
+	{
+		using (var run = Run())
+		{
+			Assert.True(run.WaitFor(() => On("TutorialGameView")));
+			App.Instance().pushView("TutorialView");
+			Assert.True(run.WaitFor(() => On("TutorialView")));
+			run.Do("tap TipTutorial(Clone)");
+			var titles = new List<string>();
+			while (run.WaitFor(() => !On("TutorialView") || Find<TutorialInstruction>() is TutorialInstruction p && p.gameObject.activeInHierarchy) && On("TutorialView"))
+			{
+				run.Do("wait 0.3");
+				string[] shown = run.Do("show").Split('\n');
+				titles.Add(shown.First(l => l.StartsWith("TutorialInstruction(Clone)/messageb: ")).Split(": ")[1]);
+				string prompt = shown.First(l => l.StartsWith("TutorialInstruction(Clone)/message: "));
+				run.Do(prompt.Contains("Touch") ? "swipe 568 320 568 322" : prompt.Contains("right") ? "swipe 400 320 700 320"
+					: prompt.Contains("left") ? "swipe 700 320 400 320" : "swipe 568 450 568 150");
+			}
+			Assert.Equal(new[] { "Toss", "Serve", "Hit left", "Drop shot" }, titles);
+			Assert.True(App.Instance().isTutorialCompleted());
+			Assert.True(run.WaitFor(() => On("TutorialGameView")));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void TutorialMatchWonWithAcesMovesTheTutorialOn()
+	{
+		using (var run = Run())
+		{
+			Assert.True(run.WaitFor(() => On("TutorialGameView") && Find<EmailMessagePopup>()));
+			run.Do("tap EmailMessagePopup(Clone)/actionButton");
+			while (SwipeAtTheBall(run, () => Find<EmailMessagePopup>())) { }
+			Assert.Contains("messageText: Great hitting!", run.Do("show"));
+			Assert.True(App.Instance().storeManager.progressStore.retrievePractice("tutorial1").complete);
+			run.Do("tap EmailMessagePopup(Clone)/actionButton");
+			Assert.True(run.WaitFor(() => On("TutorialGameView") && App.Instance().currentView.matchId == "tutorial2-assisted"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	class GameChoice : GameViewBase { public TennisGame For(MatchConfig match) { return createTennisGame(match); } }
+
+	/// <summary>Service drills and the rally (level-2) timing drills play on the full engine, the
+	/// other drills against the ball machine; boss and tutorial matches are full matches.</summary>
+	[Theory]
+	[InlineData("service-novice", "practice", typeof(Practice))]
+	[InlineData("timing-novice-2", "practice", typeof(Practice))]
+	[InlineData("timing-novice", "practice", typeof(BallMachineGame))]
+	[InlineData("placement-novice-2", "practice", typeof(BallMachineGame))]
+	[InlineData("boss-novice", "practice", typeof(Tennis))]
+	[InlineData("tutorial1", "tutorial", typeof(Tennis))]
+	public void GameViewPlaysEachMatchOnItsGame(string id, string gameMode, Type game)
+	{
+		MatchConfig match = new MatchConfig();
+		match.id = id;
+		match.gameMode = gameMode;
+		Assert.Equal(game, new GameChoice().For(match).GetType());
+	}
+}

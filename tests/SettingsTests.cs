@@ -1,0 +1,241 @@
+using System;
+using System.Linq;
+using Host;
+using Unibill;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+/// <summary>Jobs 19 and 23 to 27: purchases over the unpaid billing stand-in, settings and
+/// language, coach messages, update checks, ads and downloads.</summary>
+public class SettingsTests
+{
+	static bool On(string view) { return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller" && v.enabled; }
+
+	/// <summary>A player the server made, past the tutorial, the name and the look, started again
+	/// over the same data (after `before`): the main menu.</summary>
+	static App AtMainMenu(GameRun run, Action<StoreManager> before = null)
+	{
+		Assert.True(run.WaitFor(() => On("TutorialGameView")));
+		STPlayer player = null;
+		Server.sendDeviceLogin("settings-device", new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
+		Assert.True(run.WaitFor(() => player != null));
+		player.avatar = new STAvatar { racquet = "standard", clothes = "M_F_standard", shoes = "stickBasic" };
+		StoreManager stores = App.Instance().storeManager;
+		stores.accountStore.savePlayer(player);
+		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
+			stores.settingsStore.store(done, 1);
+		if (before != null) before(stores);
+		GameHost.Start(false);
+		Assert.True(run.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+		run.Do("wait 1"); // the transition ends
+		return App.Instance();
+	}
+
+	static void Go(GameRun run, params string[] taps)
+	{
+		foreach (string tap in taps) { Assert.StartsWith("tapped", run.Do("tap " + tap)); run.Do("wait 2"); }
+	}
+
+	[Fact]
+	public void UnpaidPurchaseGrantsNothingAndATestPurchaseIsVerifiedAndGranted()
+	{
+		using (var run = new GameRun())
+		{
+			PurchaseManager purchases = AtMainMenu(run).storeManager.purchaseStore;
+			var states = new System.Collections.Generic.List<PurchaseManager.PurchaseState>();
+			purchases.onItemPurchased.add((Action<PurchaseManager.PurchaseState, string>)((state, id) => states.Add(state)));
+			bool restored = false;
+			purchases.onPurchasesRestored.add((Action<bool>)(ok => restored = ok));
+			purchases.purchaseItem("cheetah");
+			purchases.restorePurchases("racquets");
+			run.Do("wait 1");
+			Assert.Equal(new[] { PurchaseManager.PurchaseState.Failed }, states);
+			Assert.True(restored);
+			Assert.False(purchases.isPurchased("cheetah") || purchases.hasPurchasedAnything());
+			try
+			{
+				// The pro pack: its racquet, shoes and kit.
+				Unibiller.recordPurchaseForTest((string)AppConfig.IAPIds["M_Propack"], "{\"json\":\"order-1\",\"signature\":\"signed\"}");
+				Assert.True(run.WaitFor(() => states.Count == 2, 5));
+			}
+			finally { Unibiller.clearTransactions(); }
+			Assert.Contains("api/validatePurchase", run.server.requests);
+			Assert.Equal(PurchaseManager.PurchaseState.Success, states[1]);
+			Assert.True(purchases.isPurchased("cheetah") && purchases.isPurchased("stickReact") && purchases.isPurchased("M_4"));
+			Assert.False(purchases.isPurchased("ultimaGS5"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AReceiptTheServerRejectsGrantsNothingAndOffersARetry()
+	{
+		using (var run = new GameRun())
+		{
+			PurchaseManager purchases = AtMainMenu(run).storeManager.purchaseStore;
+			try { Unibiller.recordPurchaseForTest((string)AppConfig.IAPIds["cheetah"], "{\"json\":\"\",\"signature\":\"\"}"); }
+			finally { Unibiller.clearTransactions(); }
+			run.Do("wait 1");
+			Assert.False(purchases.isPurchased("cheetah"));
+			Assert.Contains("OkContinue(Clone)/okButtonText: " + StringsStore.Get("receiptVerificationRetry"), run.Do("show"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void SoundToggleIsStoredAndTheLanguageSwitchChangesTheShownStrings()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			Go(run, "MenuSideBar/openButton");
+			double sound = app.storeManager.settingsStore.retrieve("soundToggle");
+			Go(run, "MenuSideBar/SideMenuTrainingOptions(Clone)/soundButton");
+			Assert.Equal(1 - sound, app.storeManager.settingsStore.retrieve("soundToggle"));
+			Assert.Contains("dailyChallengeTimer: Next challenge in", run.Do("show"));
+			Go(run, "MenuSideBar/SideMenuTrainingOptions(Clone)/settingsButton", "SettingsMenuController/languageButton",
+				"SelectLanguageController/french", "SelectLanguageController/backButton", "SettingsMenuController/backButton");
+			Assert.True(On("MainMenu"));
+			Assert.Contains("dailyChallengeTimer: Prochain défi dans", run.Do("show"));
+			Assert.Equal(1, app.storeManager.settingsStore.retrieve("appLanguageIndex"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void NotificationsTurnOffAboutGoesBackAndTheRatingPromptSendsFeedbackMail()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			Go(run, "MenuSideBar/openButton", "MenuSideBar/SideMenuTrainingOptions(Clone)/settingsButton",
+				"SettingsMenuController/notificationsButton", "OkContinue(Clone)/okButton");
+			Assert.Equal(0, app.storeManager.settingsStore.retrieve("pushNotificationStatus"));
+			Assert.Contains("\"pushPlayerId\":\"\"", run.server.Player(app.storeManager.accountStore.retrievePlayer().playerId));
+			Go(run, "SettingsMenuController/disclaimerButton");
+			Assert.True(On("AboutMenu"));
+			Go(run, "AboutMenuController/backButton", "SettingsMenuController/backButton");
+			app.checkAndDisplayRatingPrompt();
+			Go(run, "RatingMessagePopup(Clone)/noButton", "RatingMessagePopup(Clone)/feedbackButton");
+			Assert.True(On("MainMenu"));
+			Assert.StartsWith("mailto:", Runtime.openedUrls.Single());
+			Assert.Equal(1, app.storeManager.settingsStore.retrieve("timesRatingShown"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void ACoachMessageIsShownAndItsActionOpensTheSchedule()
+	{
+		using (var run = new GameRun())
+		{
+			AtMainMenu(run, stores => stores.settingsStore.store("shouldShowSeasonCompleteMessage", 1));
+			string shown = run.Do("show");
+			Assert.Contains("EmailMessagePopup(Clone)/fromText: Coach Sam", shown);
+			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("NewSeasonMessage"), shown);
+			Go(run, "EmailMessagePopup(Clone)/actionButton");
+			Assert.True(run.WaitFor(() => On("TourScheduleMenu")));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AMinimumVersionAboveTheBuildsBlocksPracticeWithTheUpdatePrompt()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run, stores => run.server.files["minVersions.json"] =
+				"[{\"store\":\"apple\",\"minVersion\":{}},{\"store\":\"google\",\"minVersion\":{\"training\":\"9.0\",\"tour\":\"2.1.1\"}}]");
+			Assert.True(run.WaitFor(() => !app.storeManager.minVersionStore.isPracticeModeEnabled, 5));
+			Assert.True(app.storeManager.minVersionStore.isTourModeEnabled);
+			// A player below the first training level: the tour tile offers practice instead.
+			app.storeManager.settingsStore.store("tutorialCompleted", 0);
+			app.storeManager.trainingService.progressFetch.dispatch(true);
+			app.storeManager.settingsStore.store("tutorialCompleted", 1);
+			Go(run, "Scroller/contentContainer/menuTour/uiItem", "TourLockedOverlay(Clone)/okButton");
+			Assert.True(On("UpdateGame"));
+			Go(run, "UpdateGameController/updateButton", "UpdateGameController/backButton");
+			Assert.StartsWith("market://", Runtime.openedUrls.Single());
+			Assert.True(run.WaitFor(() => On("MainMenu")));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AnUpgradeFromAnOldBuildGivesItsDrinksAndSendsTheNewVersion()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run, stores => stores.settingsStore.storeString("userBuildVersion", "2.0.2"));
+			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("freeDrinksOnUpdateMsg").Replace("%%NUM%%", "2"), run.Do("show"));
+			Assert.Equal(2, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+			Assert.Equal("2.1.1", app.storeManager.settingsStore.retrieveString("userBuildVersion"));
+			Assert.True(run.WaitFor(() => (run.server.Player(app.storeManager.accountStore.retrievePlayer().playerId) ?? "").Contains("\"buildVersion\":\"2.1.1\""), 5));
+			Assert.Equal(1, app.storeManager.settingsStore.retrieve("toursDownloadDisabled"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AnInterstitialThatFillsNothingLetsTheGameGoOn()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run, stores => stores.settingsStore.store("matchesPlayed", 1));
+			app.pushView("SettingsMenu"); // in place of the match
+			run.Do("wait 3"); System.IO.File.WriteAllLines("/tmp/settings-work/dbg.txt", Runtime.log);
+			Assert.True(run.WaitFor(() => On("SettingsMenu")));
+			bool completed = false;
+			app.onInterstitialRequestCompleted.add((Action)(() => completed = true));
+			var match = new MatchConfig { id = "exhibition1", gameMode = "exhibition" };
+			app.blockingRequestInterstitialForMatch(match);
+			Assert.True(completed);
+			app.endMatch(true, false, match);
+			Assert.True(run.WaitFor(() => On("MainMenu")));
+			Assert.Equal(2, app.storeManager.settingsStore.retrieve("matchesPlayed"));
+			Assert.Contains("MoPub stand-in: no ad filled for YOUR_MOPUB_EXHIBITION_AD_UNIT_ID", Runtime.log);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void DownloaderFetchesAServedFileAndReportsAMissingOneFailed()
+	{
+		using (var run = new GameRun())
+		{
+			run.server.files["notes.txt"] = "served text";
+			object got = null;
+			bool failed = false;
+			var downloader = new Downloader();
+			downloader.complete.add((Action<object>)(o => got = o));
+			downloader.download(AppConfig.staticConfigsDomain() + "notes.txt");
+			var missing = new Downloader();
+			missing.failed.add((Action)(() => failed = true));
+			missing.download(AppConfig.staticConfigsDomain() + "missing.txt");
+			Assert.True(run.WaitFor(() => got != null && failed, 5));
+			Assert.Equal("served text", got);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void APromoFromTheServerBecomesAMainMenuTile()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run, stores =>
+			{
+				run.server.files["promos.json"] = "[{\"campaign\":\"spring\",\"colour\":\"FF0000\",\"images\":{\"en\":\"" + AppConfig.staticConfigsDomain() +
+					"spring.png\"},\"link\":\"market://details?id=spring\",\"redirects\":false,\"startTime\":0,\"endTime\":2000000000}]";
+				stores.settingsStore.store("promosDownloaded", 0);
+			});
+			Assert.True(run.WaitFor(() => app.storeManager.promoStore.retrieveCurrent() != null, 5));
+			app.pushView("SettingsMenu");
+			Go(run, "SettingsMenuController/backButton");
+			Assert.True(On("MainMenu") && GameObject.Find("Scroller/contentContainer/menuPromo"));
+			Assert.Contains("spring.png", run.server.requests);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+}

@@ -1,0 +1,121 @@
+using System;
+using Host;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+/// <summary>Job 1 (the start: splash, then the first-run view or the main menu) and job 28 (going
+/// to the background and back).</summary>
+public class StartTests
+{
+	static bool On(string view) { return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller"; }
+
+	/// <summary>Signs in a player the server made, as one who has finished the tutorial, chosen a
+	/// look and a name, then starts the game again over the same data.</summary>
+	static void StartSignedIn(GameRun run)
+	{
+		Assert.True(run.WaitFor(() => On("TutorialGameView")));
+		STPlayer player = null;
+		Server.sendDeviceLogin("start-device", new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
+		Assert.True(run.WaitFor(() => player != null));
+		player.avatar = new STAvatar();
+		StoreManager stores = App.Instance().storeManager;
+		stores.accountStore.savePlayer(player);
+		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
+			stores.settingsStore.store(done, 1);
+		GameHost.Start(false);
+		Assert.True(run.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+	}
+
+	[Fact]
+	public void FirstRunGoesFromTheSplashToTheTutorial()
+	{
+		using (var run = new GameRun())
+		{
+			Assert.True(run.WaitFor(() => On("TutorialGameView")));
+			run.Do("wait 2");
+			string shown = run.Do("show");
+			Assert.Contains("scene: TutorialGameView", shown);
+			Assert.Contains("Welcome! Let's learn to play.", shown);
+			Assert.False(UnityEngine.Object.FindObjectOfType<Splash>());
+			Assert.Null(App.Instance().storeManager.accountStore.isLoggedIn());
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void SignedInPlayerStartsOnTheMainMenu()
+	{
+		using (var run = new GameRun())
+		{
+			StartSignedIn(run);
+			string shown = run.Do("show");
+			Assert.Contains("view: MainMenuController", shown);
+			Assert.Contains("playerName: PLAYER P", shown);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void NobodySignedInAfterTheTutorialStartsOnTheTourSelection()
+	{
+		using (var run = new GameRun())
+		{
+			Assert.True(run.WaitFor(() => On("TutorialGameView")));
+			App.Instance().storeManager.settingsStore.store("tutorialCompleted", 1);
+			GameHost.Start(false);
+			Assert.True(run.WaitFor(() => On("TourSelectionMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void MainMenuGoesToTheBackgroundAndBack()
+	{
+		using (var run = new GameRun())
+		{
+			StartSignedIn(run);
+			PushNotificationManager notifications = App.Instance().storeManager.pushNotificationManager;
+			Runtime.Broadcast("OnApplicationPause", true);
+			Assert.Contains("OnApplicationPause( True ) ", Runtime.log); // the start component outlives the splash
+			Assert.NotEmpty(notifications.scheduled);
+			Runtime.Broadcast("OnApplicationPause", false);
+			run.Do("wait 1");
+			Assert.Empty(notifications.scheduled);
+			Assert.True(On("MainMenu"));
+			// The stores closed in the background open again on use.
+			App.Instance().storeManager.accountStore.updatePlayerCoach("Pro");
+			Assert.Equal("Pro", App.Instance().storeManager.accountStore.isLoggedIn().coach);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void BackgroundDuringTheSplashDoesNotStopTheStart()
+	{
+		using (var run = new GameRun())
+		{
+			Runtime.Broadcast("OnApplicationPause", true);
+			Runtime.Broadcast("OnApplicationPause", false);
+			Assert.True(run.WaitFor(() => On("TutorialGameView")));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void FirstRunWithoutTheServerStillStarts()
+	{
+		using (var run = new GameRun())
+		{
+			run.server.Stop();
+			Assert.True(run.WaitFor(() => On("TutorialGameView")));
+			Assert.False(NetAvailabiltyService.isAvailable());
+			Assert.Empty(Runtime.exceptions);
+			// The game keeps the net's state in statics: it is brought back for the tests after.
+			run.server.Start(run.server.BaseAddress);
+			run.Do("wait 6");
+			App.Instance().netAvailabiltyService.checkIsNetworkReachable();
+			Assert.True(run.WaitFor(NetAvailabiltyService.isAvailable));
+		}
+	}
+}

@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+/// <summary>Tour, daily challenge, exhibition, rankings, friends and trophies, from the host.</summary>
+public class TourTests
+{
+	/// <summary>Past the start with the tutorial done, signed in as a new player with an avatar, at the main menu.</summary>
+	static App AtMainMenu(GameRun run)
+	{
+		Shown(run);
+		App app = App.Instance();
+		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
+			app.storeManager.settingsStore.store(done, 1);
+		STPlayer player = null;
+		Signal1 ok = new Signal1(typeof(object));
+		ok.add(new Action<object>(p => player = (STPlayer)p));
+		Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, ok, new Signal1(typeof(string)), new Signal1(typeof(object)));
+		run.WaitFor(() => player != null);
+		player.avatar = new STAvatar();
+		app.signInCompletedSuccessfully(player);
+		Shown(run);
+		Assert.IsType<MainMenu>(app.currentView);
+		return app;
+	}
+
+	/// <summary>Runs until the view pushed last is on screen and its transition over.</summary>
+	static void Shown(GameRun run)
+	{
+		run.WaitFor(() => App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.prepared && v.enabled && !(v is Splash));
+		run.Do("wait 1");
+	}
+
+	static void Select(GameRun run, string tile)
+	{
+		Assert.StartsWith("tapped", run.Do("tap Scroller/contentContainer/" + tile + "/uiItem"));
+		Shown(run);
+	}
+
+	/// <summary>From PreMatch: plays, gives the match up from the pause screen and goes past the scorecard.</summary>
+	static void PlayAndForfeit(GameRun run)
+	{
+		run.Do("tap PreMatchController/playButton");
+		Shown(run);
+		run.Do("tap TennisSceneController/backButton");
+		Assert.StartsWith("tapped", run.Do("tap ForfeitDialogue(Clone)/forfeitButton"));
+		run.Do("wait 5");
+		run.Do("tap ScorecardEndFiveSet(Clone)/continueButton");
+		Shown(run);
+	}
+
+	static string[] Texts(GameRun run, string under)
+	{
+		return run.Do("show").Split('\n').Where(l => l.Contains(under)).Select(l => l.Substring(l.LastIndexOf('/') + 1)).ToArray();
+	}
+
+	[Fact]
+	public void ChoosingTheTourShowsItsDrawAndAForfeitEndsItWithAResult()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			Select(run, "menuTour");
+			Assert.Contains("roundIntro: First round, best of 1 set(s). Win to earn 10 points.", Texts(run, "DrawPanel(Clone)"));
+			TourDrawStatus draw = app.storeManager.tourStore.retrieveDrawStatus(app.storeManager.tourStore.retrieveTour(0, "1"));
+			Assert.Equal(32, draw.rounds[0].Count);
+			Assert.Single(draw.rounds[0], n => n.player.isYou);
+
+			run.Do("tap DrawPanel(Clone)/play");
+			Shown(run);
+			PlayAndForfeit(run);
+			Assert.IsType<TournamentEndViewController>(app.currentView);
+			Assert.Contains("api/submitTournamentResult", run.server.requests);
+			app.pushView("TourMenu");
+			Shown(run);
+			string[] tiles = Texts(run, "scroller/contentContainer/");
+			Assert.Equal(new[] { "title: Riverside Open", "tournamentNo: 1", "pointsLabel: POINTS WON :", "points: 10", "result: Lose", "title: Harbour Classic", "tournamentNo: 2", "points: 360", "buttonText: Play now" }, tiles.Take(9));
+			Assert.Empty(Runtime.exceptions.Where(e => !e.StackTrace.Contains("RacquetTileData")));
+		}
+	}
+
+	[Fact]
+	public void TheDailyIntroShowsTheFetchedChallengeAndItsForfeitIsRecorded()
+	{
+		using (var run = new GameRun())
+		{
+			uint now = timestamp.now();
+			run.server.AddDailyChallenge("{\"matchId\":\"daily1\",\"title\":\"Baseline duel\",\"description\":\"Win one set.\",\"backgroundColour\":\"3A7D44\",\"opponentId\":\"m01\"," +
+				"\"venueId\":\"park\",\"numberOfSets\":1,\"startTime\":" + (now - 60) + ",\"endTime\":" + (now + 3600) + "}");
+			App app = AtMainMenu(run);
+			Select(run, "menuDailyChallenge");
+			Assert.Equal(new[] { "description: Win one set.", "title: Baseline duel" }, Texts(run, "DailyIntroduction(Clone)"));
+			run.Do("tap DailyIntroduction(Clone)/continueButton");
+			Shown(run);
+			PlayAndForfeit(run);
+			Assert.Contains("api/forfeitLiveEvent", run.server.requests);
+			Assert.Null(app.storeManager.dailyService.getActiveDailyEvent());
+		}
+	}
+
+	[Fact]
+	public void TheExhibitionOfferedIsPlayedAndTheNextOneOffered()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			ExhibitionMatch offered = app.storeManager.exhibitionService.retrieveUserExhibitionMatch();
+			Assert.Contains("title: " + offered.title, Texts(run, "contentContainer/menuExhibition/"));
+			Select(run, "menuExhibition");
+			PlayAndForfeit(run);
+			Assert.Equal(1, app.storeManager.settingsStore.retrieve("exhibitionMatchCount"));
+			Assert.NotEqual(offered.matchId, app.storeManager.exhibitionService.retrieveUserExhibitionMatch().matchId);
+		}
+	}
+
+	[Fact]
+	public void TheRankingTableShowsTheStoredRanksAndTheGraph()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			app.storeManager.progressStore.storeTournamentResults(new List<TournamentResult> {
+				new TournamentResult { seasonId = 1, tournamentId = 1, result = 1, points = 20, cumlativePoints = 20, rank = 40 } });
+			app.storeManager.playerTourRankStore.storeTourRanks(new Dictionary<int, object> {
+				{ 1, new List<TournamentResult> { new TournamentResult { playerId = "m01", seasonId = 1, tournamentId = 1, result = 5, points = 360, cumlativePoints = 360 } } } });
+			app.pushView("RankingScene");
+			Shown(run);
+			Assert.Equal(new[] { "displayName: Alex Moreau", "points: 360 pts", "rank: 1", "displayName: PLAYER P1", "points: 20 pts", "rank: 40" }, Texts(run, "RankTable/Scroller/contentContainer/"));
+			run.Do("tap RankingSceneController/detailsButton");
+			Assert.Equal(new[] { "title: 1", "greenLineLegendText: 1" }, Texts(run, "GraphPopup/"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AFriendIsFoundByEmailAndFollowed()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			new HttpClient().PostAsync(run.server.BaseAddress + "api/createAccount", new StringContent("{\"email\":\"ann@example.com\",\"password\":\"pw\"}")).Wait();
+			app.pushView("FriendsScene");
+			Shown(run);
+			run.Do("type EmailInput ann@example");
+			run.Do("tap SearchButton");
+			Assert.Equal(new[] { "number: 1", "displayName: Player p2" }, Texts(run, "contentContainer/p2/"));
+			run.Do("tap SearchFriends(Clone)/FriendsTablePopup/Scroller/contentContainer/p2/followButton");
+			app.popView();
+			Shown(run);
+			Assert.Contains("api/followFriends", run.server.requests);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void ATrophyWonShowsItsDetail()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			app.storeManager.progressStore.storeTournamentResults(new List<TournamentResult> {
+				new TournamentResult { seasonId = 1, tournamentId = 2, result = 5, points = 360, cumlativePoints = 360, rank = 20 },
+				new TournamentResult { seasonId = 1, tournamentId = 1, result = 3, points = 90, cumlativePoints = 90, rank = 30 } });
+			app.pushView("TrophyCabinet");
+			Shown(run);
+			run.Do("tap TrophyCabinetController/scroller/contentContainer/TrophyTile(Clone)");
+			Assert.Contains("trophyEvent: Harbour Classic", Texts(run, "detailPanel"));
+			Assert.Single(Texts(run, "TrophyTile(Clone)/time"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void BelowTrainingLevelOneTheTourIsLockedAndSendsToTraining()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			// The tutorial's matches are done but it is not marked complete: training level 0.
+			app.storeManager.settingsStore.store("tutorialCompleted", 0);
+			foreach (MatchConfig match in app.storeManager.playersStore.retrieveModePlayer("tutorial", "youMale"))
+				app.storeManager.progressStore.storePractice(new BestResultPractice { matchId = match.id, complete = true });
+			app.popToMainMenu();
+			Shown(run);
+			Select(run, "menuTour");
+			Assert.IsType<MainMenu>(app.currentView);
+			Assert.StartsWith("tapped", run.Do("tap TourLockedOverlay(Clone)/okButton"));
+			Assert.Contains(app.getPreviousView(1), new[] { "PracticeMenu", "UpdateGame" });
+		}
+	}
+
+	[Fact]
+	public void ADrawAtTheFinalShowsTheLastFourAndStepsBackToTheSemiFinal()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			Tour tour = app.storeManager.tourStore.retrieveTour(0, "1");
+			TourDrawStatus draw = app.storeManager.tourStore.createDrawStatus(tour);
+			for (; draw.currentRound < TourProgress.Round.F(draw.totalRounds); draw.currentRound++)
+				draw.rounds[draw.currentRound + 1] = draw.rounds[draw.currentRound].Where((n, i) => i % 2 == 0)
+					.Select((n, i) => draw.rounds[draw.currentRound][2 * i + 1].player.isYou ? draw.rounds[draw.currentRound][2 * i + 1] : n).ToList();
+			app.storeManager.tourStore.storeDrawStatus(tour, draw);
+			app.popToMainMenu();
+			Shown(run);
+			Select(run, "menuTour");
+			Assert.Contains("roundName: Final", Texts(run, "DrawPanel"));
+			run.Do("tap DrawPanel2Sided(Clone)/prevRound");
+			Assert.Contains("roundName: Semi-final", Texts(run, "DrawPanel"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AResultTheServerHadAlreadyReplacesTheOneOnTheTourTile()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			string player = app.storeManager.accountStore.retrievePlayer().playerId;
+			new HttpClient().PostAsync(run.server.BaseAddress + "api/submitTournamentResult", new StringContent("{\"playerId\":\"" + player +
+				"\",\"result\":{\"seasonId\":0,\"tournamentId\":1,\"result\":2,\"points\":45,\"cumlativePoints\":45,\"rank\":50}}")).Wait();
+			app.storeManager.progressStore.storeTournamentResults(new List<TournamentResult> {
+				new TournamentResult { seasonId = 0, tournamentId = 1, result = 0, points = 10, cumlativePoints = 10, rank = 60, syncRequired = true } });
+			app.pushView("TourMenu");
+			Shown(run);
+			Assert.Contains("points: 45", Texts(run, "contentContainer/1/"));
+			TournamentResult kept = app.storeManager.progressStore.getPlayerCurrentTourStats().Single();
+			Assert.Equal(new[] { 45, 50 }, new[] { kept.points, kept.rank });
+			Assert.False(kept.syncRequired);
+		}
+	}
+
+	[Fact]
+	public void WildCardsLeftBecomeDrinksAtSignInAndTheServerIsToldThereAreNone()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			SettingsStore settings = app.storeManager.settingsStore;
+			settings.store("tokensAndWildCardCompensated", 0);
+			settings.store("tokensAndWildCardCompensationRequested", 0);
+			((PurchaseStoreEncryptedDb)app.storeManager.purchaseStore.getPurchaseStore()).storeSetting("WildCardsForTournament", 2);
+			int drinks = app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount();
+			app.signInCompletedSuccessfully((STPlayer)app.storeManager.accountStore.retrievePlayer(), false);
+			run.Do("wait 1");
+			Assert.Equal(drinks + 12, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+			Assert.Contains("\"wildCards\":0", run.server.Player(app.storeManager.accountStore.retrievePlayer().playerId));
+			Assert.False(app.storeManager.wildCardService.isSyncRequired);
+			Assert.Equal(1, settings.retrieve("tokensAndWildCardCompensated"));
+		}
+	}
+
+	[Fact]
+	public void TheSeasonsLastTourEndsWithTheSeasonPopup()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			app.storeManager.progressStore.storeTournamentResults(new List<TournamentResult> {
+				new TournamentResult { seasonId = 3, tournamentId = 27, result = 5, points = 800, cumlativePoints = 2000, rank = 12 } });
+			app.popToMainMenu();
+			Shown(run);
+			Select(run, "menuTour");
+			run.Do("tap DrawPanel(Clone)/play");
+			Shown(run);
+			PlayAndForfeit(run);
+			Assert.Equal(new[] { "titleText: Redcliff International", "rankText: 12", "pointsText: 2025", "trophiesText: 1" }, Texts(run, "RankUpdated(Clone)"));
+			run.Do("tap RankUpdated(Clone)/newSeasonButton");
+			Shown(run);
+			Assert.IsType<MainMenu>(app.currentView);
+		}
+	}
+}
