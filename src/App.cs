@@ -1471,7 +1471,7 @@ public class App : MonoBehaviour {
         postSplashView = new Hashtable();
         postSplashView["view"] = "MainMenu";
         this.loadLevelUnderSplash();
-        if (splash) splash.appReady();
+        splash.appReady();
 
     }
 

@@ -100,6 +100,8 @@ public class AppConfig
 		ids["energyPack3"] = storePrefix + "energy_pack_1";
 		ids["energyPack6"] = storePrefix + "energy_pack_2";
 		ids["energyPack20"] = storePrefix + "energy_pack_3";
+		foreach (string coach in new string[] { Id.semiProCoachId, Id.proCoachId, Id.expertCoachId })
+			ids[coach] = storePrefix + "coach_" + coach.ToLower();
 		string[] packs = { "Propack", "pro_pack_", "ElitePack", "elite_pack_", "DominatorPack", "dominator_pack_", "BeacherPack", "beacher_pack_" };
 		for (int i = 0; i < packs.Length; i += 2)
 		{

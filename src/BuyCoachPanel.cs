@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The side panel offering the next coach: the Hire button moves the player up to that coach and
-/// closes the panel. Closing goes back to the energy panel.
+/// The side panel offering the next coach: the Hire button buys that coach, moves the player up to
+/// it once bought, and closes the panel. Closing goes back to the energy panel.
 /// </summary>
 [Serializable]
 public class BuyCoachPanel : SideViewContainer
@@ -41,10 +41,19 @@ public class BuyCoachPanel : SideViewContainer
 		base.stop();
 	}
 
+	/// <summary>The coach is bought: the upgrade follows only a purchase that succeeds.</summary>
 	private void onHireButtonPressed()
 	{
 		hireButton.OnClick -= onHireButtonPressed;
-		app.storeManager.coachService.updatePlayerCoach();
+		app.storeManager.purchaseStore.onItemPurchased.add(new Action<PurchaseManager.PurchaseState, string>(onCoachPurchased));
+		app.storeManager.purchaseStore.purchaseItem(coach.tier);
+	}
+
+	private void onCoachPurchased(PurchaseManager.PurchaseState state, string productId)
+	{
+		app.storeManager.purchaseStore.onItemPurchased.remove(new Action<PurchaseManager.PurchaseState, string>(onCoachPurchased));
+		if (state == PurchaseManager.PurchaseState.Success)
+			app.storeManager.coachService.updatePlayerCoach();
 		onSideCloseButtonPressed();
 	}
 

@@ -5,6 +5,7 @@ using Host;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static GameRun;
 
 /// <summary>Job 11 (a boss training match and its finish screens), job 12's end (PreMatch, play,
 /// finish screens, scorecard, back to the menu) and job 13 (a match cut off mid-way resumes at its
@@ -12,26 +13,17 @@ using Xunit;
 public class FinishTests
 {
 	/// <summary>The view is on screen: loaded, prepared and started by the view transition.</summary>
-	static bool On(string view) { return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller" && v.prepared && v.enabled; }
-
 	/// <summary>Signs in a player the server made, with a look, done with the tutorial and with the
 	/// first six drills (the novice boss comes next, offered on the main menu), then starts again.</summary>
 	static void StartSignedIn(GameRun run)
 	{
-		Assert.True(run.WaitFor(() => On("TutorialGameView")));
-		STPlayer player = null;
-		Server.sendDeviceLogin("finish-device", new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
-		Assert.True(run.WaitFor(() => player != null));
-		player.avatar = new STAvatar { racquet = "standard" };
-		StoreManager stores = App.Instance().storeManager;
-		stores.accountStore.savePlayer(player);
-		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted", "showAttributeEnhancingTrainingLevel" })
-			stores.settingsStore.store(done, 1);
-		stores.settingsStore.store("unlockInitial7TrainingLevel", 0);
-		foreach (MatchConfig drill in stores.playersStore.retrievePartialMatch("practice", "youMale").Take(6))
-			stores.progressStore.storePractice(new BestResultPractice { matchId = drill.id, attempts = 1, complete = true });
-		GameHost.Start(false);
-		Assert.True(run.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+		run.StartSignedIn(stores =>
+		{
+			stores.settingsStore.store("showAttributeEnhancingTrainingLevel", 1);
+			stores.settingsStore.store("unlockInitial7TrainingLevel", 0);
+			foreach (MatchConfig drill in stores.playersStore.retrievePartialMatch("practice", "youMale").Take(6))
+				stores.progressStore.storePractice(new BestResultPractice { matchId = drill.id, attempts = 1, complete = true });
+		});
 	}
 
 	/// <summary>Ends the next point as UpdatePlaySystem does, won by the user or the opponent, once

@@ -37,6 +37,32 @@ public class GameRun : IDisposable
 
 	public string Do(string command) { return GameHost.Execute(command); }
 
+	/// <summary>True when that view is the current one, prepared and running.</summary>
+	public static bool On(string view)
+	{
+		return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller" && v.prepared && v.enabled;
+	}
+
+	/// <summary>From a first run: signs in a player the server made, past the tutorial, the name and
+	/// the look (the standard kit), lets <paramref name="before"/> change the stores, then starts
+	/// the game again over the same data and waits for the main menu.</summary>
+	public StoreManager StartSignedIn(Action<StoreManager> before = null)
+	{
+		Xunit.Assert.True(WaitFor(() => On("TutorialGameView")));
+		STPlayer player = null;
+		Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
+		Xunit.Assert.True(WaitFor(() => player != null));
+		player.avatar = new STAvatar { racquet = "standard", clothes = "M_F_standard", shoes = "stickBasic" };
+		StoreManager stores = App.Instance().storeManager;
+		stores.accountStore.savePlayer(player);
+		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
+			stores.settingsStore.store(done, 1);
+		if (before != null) before(stores);
+		GameHost.Start(false);
+		Xunit.Assert.True(WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+		return App.Instance().storeManager;
+	}
+
 	/// <summary>Runs frames until the condition holds or the game time runs out.</summary>
 	public bool WaitFor(Func<bool> condition, float seconds = 30f)
 	{

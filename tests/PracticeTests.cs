@@ -5,12 +5,12 @@ using Host;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static GameRun;
 
 /// <summary>Job 9 (the tutorial: the scripted hitting lesson and the tutorial match) and job 10
 /// (the practice drills), run from the host.</summary>
 public class PracticeTests
 {
-	static bool On(string view) { return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller" && v.prepared && v.enabled; }
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
 	/// <summary>A run whose random draws (the accuracy roll that may send a shot into the net) are
@@ -27,18 +27,11 @@ public class PracticeTests
 	/// not unlocked for this player), then starts the game again over the same data.</summary>
 	static void StartWithADrillOffered(GameRun run)
 	{
-		Assert.True(run.WaitFor(() => On("TutorialGameView")));
-		STPlayer player = null;
-		Server.sendDeviceLogin("drills-device", new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
-		Assert.True(run.WaitFor(() => player != null));
-		player.avatar = new STAvatar();
-		StoreManager stores = App.Instance().storeManager;
-		stores.accountStore.savePlayer(player);
-		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted", "showAttributeEnhancingTrainingLevel" })
-			stores.settingsStore.store(done, 1);
-		stores.settingsStore.store("unlockInitial7TrainingLevel", 0);
-		GameHost.Start(false);
-		Assert.True(run.WaitFor(() => On("MainMenu") && !Find<Splash>()));
+		run.StartSignedIn(stores =>
+		{
+			stores.settingsStore.store("showAttributeEnhancingTrainingLevel", 1);
+			stores.settingsStore.store("unlockInitial7TrainingLevel", 0);
+		});
 	}
 
 	/// <summary>From the main menu's practice tile, through the drill's introduction, into the drill.</summary>

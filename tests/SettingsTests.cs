@@ -5,30 +5,17 @@ using Unibill;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static GameRun;
 
 /// <summary>Jobs 19 and 23 to 27: purchases over the unpaid billing stand-in, settings and
 /// language, coach messages, update checks, ads and downloads.</summary>
 public class SettingsTests
 {
-	static bool On(string view) { return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller" && v.enabled; }
-
-	/// <summary>A player the server made, past the tutorial, the name and the look, started again
-	/// over the same data (after `before`): the main menu.</summary>
+	/// <summary>A player at the main menu (GameRun.StartSignedIn), its transition over.</summary>
 	static App AtMainMenu(GameRun run, Action<StoreManager> before = null)
 	{
-		Assert.True(run.WaitFor(() => On("TutorialGameView")));
-		STPlayer player = null;
-		Server.sendDeviceLogin("settings-device", new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
-		Assert.True(run.WaitFor(() => player != null));
-		player.avatar = new STAvatar { racquet = "standard", clothes = "M_F_standard", shoes = "stickBasic" };
-		StoreManager stores = App.Instance().storeManager;
-		stores.accountStore.savePlayer(player);
-		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
-			stores.settingsStore.store(done, 1);
-		if (before != null) before(stores);
-		GameHost.Start(false);
-		Assert.True(run.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
-		run.Do("wait 1"); // the transition ends
+		run.StartSignedIn(before);
+		run.Do("wait 1");
 		return App.Instance();
 	}
 
@@ -45,13 +32,13 @@ public class SettingsTests
 			PurchaseManager purchases = AtMainMenu(run).storeManager.purchaseStore;
 			var states = new System.Collections.Generic.List<PurchaseManager.PurchaseState>();
 			purchases.onItemPurchased.add((Action<PurchaseManager.PurchaseState, string>)((state, id) => states.Add(state)));
-			bool restored = false;
+			bool? restored = null;
 			purchases.onPurchasesRestored.add((Action<bool>)(ok => restored = ok));
 			purchases.purchaseItem("cheetah");
 			purchases.restorePurchases("racquets");
 			run.Do("wait 1");
 			Assert.Equal(new[] { PurchaseManager.PurchaseState.Failed }, states);
-			Assert.True(restored);
+			Assert.False(restored.Value);
 			Assert.False(purchases.isPurchased("cheetah") || purchases.hasPurchasedAnything());
 			try
 			{
@@ -184,8 +171,8 @@ public class SettingsTests
 		{
 			App app = AtMainMenu(run, stores => stores.settingsStore.store("matchesPlayed", 1));
 			app.pushView("SettingsMenu"); // in place of the match
-			run.Do("wait 3"); System.IO.File.WriteAllLines("/tmp/settings-work/dbg.txt", Runtime.log);
-			Assert.True(run.WaitFor(() => On("SettingsMenu")));
+			run.Do("wait 2");
+			Assert.True(On("SettingsMenu"));
 			bool completed = false;
 			app.onInterstitialRequestCompleted.add((Action)(() => completed = true));
 			var match = new MatchConfig { id = "exhibition1", gameMode = "exhibition" };
@@ -232,6 +219,7 @@ public class SettingsTests
 			});
 			Assert.True(run.WaitFor(() => app.storeManager.promoStore.retrieveCurrent() != null, 5));
 			app.pushView("SettingsMenu");
+			run.Do("wait 2");
 			Go(run, "SettingsMenuController/backButton");
 			Assert.True(On("MainMenu") && GameObject.Find("Scroller/contentContainer/menuPromo"));
 			Assert.Contains("spring.png", run.server.requests);

@@ -3,30 +3,12 @@ using Host;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static GameRun;
 
 /// <summary>Job 1 (the start: splash, then the first-run view or the main menu) and job 28 (going
 /// to the background and back).</summary>
 public class StartTests
 {
-	static bool On(string view) { return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller"; }
-
-	/// <summary>Signs in a player the server made, as one who has finished the tutorial, chosen a
-	/// look and a name, then starts the game again over the same data.</summary>
-	static void StartSignedIn(GameRun run)
-	{
-		Assert.True(run.WaitFor(() => On("TutorialGameView")));
-		STPlayer player = null;
-		Server.sendDeviceLogin("start-device", new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
-		Assert.True(run.WaitFor(() => player != null));
-		player.avatar = new STAvatar();
-		StoreManager stores = App.Instance().storeManager;
-		stores.accountStore.savePlayer(player);
-		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
-			stores.settingsStore.store(done, 1);
-		GameHost.Start(false);
-		Assert.True(run.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
-	}
-
 	[Fact]
 	public void FirstRunGoesFromTheSplashToTheTutorial()
 	{
@@ -48,7 +30,7 @@ public class StartTests
 	{
 		using (var run = new GameRun())
 		{
-			StartSignedIn(run);
+			run.StartSignedIn();
 			string shown = run.Do("show");
 			Assert.Contains("view: MainMenuController", shown);
 			Assert.Contains("playerName: PLAYER P", shown);
@@ -74,7 +56,7 @@ public class StartTests
 	{
 		using (var run = new GameRun())
 		{
-			StartSignedIn(run);
+			run.StartSignedIn();
 			PushNotificationManager notifications = App.Instance().storeManager.pushNotificationManager;
 			Runtime.Broadcast("OnApplicationPause", true);
 			Assert.Contains("OnApplicationPause( True ) ", Runtime.log); // the start component outlives the splash

@@ -100,11 +100,11 @@ namespace Unibill
 			if (onPurchaseFailed != null) onPurchaseFailed(new PurchaseFailedEvent(item, "USER_CANCELLED", "The stand-in store takes no payment"));
 		}
 
-		/// <summary>Finds no earlier purchase and reports the restore done.</summary>
+		/// <summary>Finds no earlier purchase: nothing is restored, so the restore reports no success.</summary>
 		public static void restoreTransactions()
 		{
 			Debug.Log("Unibill stand-in: restore found no purchases");
-			if (onTransactionsRestored != null) onTransactionsRestored(true);
+			if (onTransactionsRestored != null) onTransactionsRestored(false);
 		}
 
 		/// <summary>Forgets every recorded purchase and receipt.</summary>
