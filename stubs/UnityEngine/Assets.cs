@@ -22,15 +22,12 @@ namespace UnityEngine
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public class AsyncOperation : YieldInstruction { public bool isDone { get { return true; } } public float progress { get { return 1f; } } }
 
 	public class AudioClip : Object { public float length { get { return 0f; } } }
 	public class Texture : Object { public int width { get; set; } public int height { get; set; } }
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-		public byte[] EncodeToPNG() { return new byte[0]; }
 		public void Apply() { }
 	}
 	public class Sprite : Object
@@ -47,7 +44,7 @@ namespace UnityEngine
 		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
 	}
-	public class Mesh : Object { public Vector3[] vertices { get; set; } = new Vector3[0]; }
+	public class Mesh : Object { }
 	public class TextAsset : Object { public string text { get; set; } = ""; public byte[] bytes { get; set; } = new byte[0]; }
 
 	public class Renderer : Component
@@ -56,8 +53,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public int sortingOrder { get; set; }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; }
@@ -66,24 +61,17 @@ namespace UnityEngine
 		public Vector3[] positions = new Vector3[0];
 		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetWidth(float start, float end) { }
-		public void SetColors(Color start, Color end) { }
-		public bool useWorldSpace { get; set; }
 	}
-	public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
+	public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); }
 	public class Collider : Component { public bool enabled { get; set; } = true; }
 	public class BoxCollider : Collider { public Vector3 size { get; set; } = Vector3.one; public Vector3 center { get; set; } }
 	public class TextMesh : Component, UnityStandIn.IShowsText { public string text { get; set; } = ""; public Color color { get; set; } = Color.white; string UnityStandIn.IShowsText.ShownText { get { return text; } } }
-	public class Camera : Behaviour { public static Camera main { get { return UnityEngine.Object.FindObjectOfType<Camera>(); } } }
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; }
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }

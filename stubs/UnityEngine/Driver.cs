@@ -56,7 +56,6 @@ namespace UnityStandIn
 			}
 		}
 
-		public static void PressKey(KeyCode key) { Input.keysDown.Add(key); Runtime.Frame(); }
 
 		/// <summary>The path of each active object that shows a text, with the text.</summary>
 		public static List<string> VisibleTexts()

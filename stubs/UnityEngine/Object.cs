@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags { get; set; }
 
 		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 		public static bool operator ==(Object a, Object b)
@@ -26,7 +25,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object other ? this == other : (o == null && destroyed); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return GetHashCode(); }
 
 		public static void Destroy(Object obj) { Runtime.ScheduleDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float delay) { Runtime.ScheduleDestroy(obj, delay); }

@@ -26,7 +26,6 @@ namespace UnityStandIn
 		static bool inFrame;
 
 		public static string loadedLevelName { get; private set; } = "";
-		internal static float levelLoadTime;
 		public static bool quitRequested;
 		public static readonly List<string> openedUrls = new List<string>();
 		/// <summary>Every line Debug printed, and the exceptions the loop caught and logged.</summary>
@@ -49,9 +48,9 @@ namespace UnityStandIn
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); coroutines.Clear(); timers.Clear(); toDestroy.Clear(); scenes.Clear(); sceneObjects.Clear(); assets.Clear();
 			log.Clear(); exceptions.Clear(); openedUrls.Clear(); Input.touches_.Clear(); Input.keysDown.Clear();
-			PlayerPrefs.Reset(); Caching.cached.Clear();
+			Caching.cached.Clear();
 			pendingLevel = null; loadedLevelName = ""; quitRequested = false; inFrame = false;
-			Time.time = 0; Time.frameCount = 0; levelLoadTime = 0;
+			Time.time = 0; Time.frameCount = 0;
 		}
 
 		public static void RegisterScene(string name, params Type[] rootComponents) { scenes[name] = rootComponents; }
@@ -375,7 +374,6 @@ namespace UnityStandIn
 			}
 			foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad)) DestroyNow(go);
 			loadedLevelName = name;
-			levelLoadTime = Time.time;
 			var built = new List<Component>();
 			GameObject root = new GameObject(name + "Controller", true) { placeholder = true };
 			foreach (Type t in rootTypes) built.Add(AddComponent(root, t, false));

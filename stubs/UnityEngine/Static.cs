@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Time, Debug, Application, Resources, Screen, SystemInfo, Input,
-// PlayerPrefs and Caching. Game time is the frame loop's: a fixed 1/60 s a frame.
+// and Caching. Game time is the frame loop's: a fixed 1/60 s a frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,15 +14,12 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get { return frameStep; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup { get { return time; } }
-		public static float timeSinceLevelLoad { get { return time - Runtime.levelLoadTime; } }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Runtime.Print("", message); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Runtime.Print("Warning: ", message); }
@@ -43,14 +40,12 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string loadedLevelName { get { return Runtime.loadedLevelName; } }
 		/// <summary>The built game's version, as its own code states it (BuildVersionService).</summary>
 		public static string version { get { return "2.1.1"; } }
-		public static bool runInBackground { get; set; }
 
 		/// <summary>GAME_DATA_DIR, else data/ under the current folder.</summary>
 		public static string persistentDataPath
@@ -62,9 +57,7 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static string temporaryCachePath { get { string d = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(d); return d; } }
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 
 		public static void LoadLevel(string name) { Runtime.LoadLevel(name); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); Runtime.openedUrls.Add(url); }
@@ -87,16 +80,11 @@ namespace UnityEngine
 		public static int width { get; set; } = 1136;
 		public static int height { get; set; } = 640;
 		public static float dpi { get { return 326f; } }
-		public static bool sleepTimeout { get; set; }
 	}
 
 	public static class SystemInfo
 	{
 		public static DeviceType deviceType { get { return DeviceType.Handheld; } }
-		public static string deviceModel { get { return "StandIn"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static int systemMemorySize { get { return 2048; } }
 		/// <summary>A fixed identifier for this data folder, kept in it.</summary>
 		public static string deviceUniqueIdentifier
 		{
@@ -128,52 +116,10 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		public static int touchCount { get { return touches_.Count; } }
 		public static Touch[] touches { get { return touches_.ToArray(); } }
-		public static Touch GetTouch(int index) { return touches_[index]; }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return touches_.Any(t => t.phase == TouchPhase.Began); }
 		public static bool GetMouseButtonUp(int button) { return touches_.Any(t => t.phase == TouchPhase.Ended); }
-		public static bool GetMouseButton(int button) { return touches_.Count > 0; }
 		public static Vector3 mousePosition { get { return touches_.Count > 0 ? (Vector3)touches_[0].position : Vector3.zero; } }
-		public static bool multiTouchEnabled { get; set; }
-	}
-
-	/// <summary>PlayerPrefs kept in a file of the data folder.</summary>
-	public static class PlayerPrefs
-	{
-		static Dictionary<string, string> values;
-		static string File_ { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
-		static Dictionary<string, string> Values
-		{
-			get
-			{
-				if (values == null)
-				{
-					values = new Dictionary<string, string>();
-					if (File.Exists(File_))
-						foreach (string line in File.ReadAllLines(File_))
-						{
-							int i = line.IndexOf('\t');
-							if (i > 0) values[Uri.UnescapeDataString(line.Substring(0, i))] = Uri.UnescapeDataString(line.Substring(i + 1));
-						}
-				}
-				return values;
-			}
-		}
-		internal static void Reset() { values = null; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
-		public static string GetString(string key, string def = "") { return Values.TryGetValue(key, out string v) ? v : def; }
-		public static int GetInt(string key, int def = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : def; }
-		public static float GetFloat(string key, float def = 0f) { return Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : def; }
-		public static void SetString(string key, string value) { Values[key] = value; Save(); }
-		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-		public static void SetFloat(string key, float value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static void Save()
-		{
-			File.WriteAllLines(File_, Values.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value)));
-		}
 	}
 
 	/// <summary>The asset-bundle cache: versions of bundles fetched through WWW.LoadFromCacheOrDownload.</summary>
@@ -182,6 +128,5 @@ namespace UnityEngine
 		internal static readonly HashSet<string> cached = new HashSet<string>();
 		public static bool ready { get { return true; } }
 		public static bool IsVersionCached(string url, int version) { return cached.Contains(url + "#" + version); }
-		public static bool CleanCache() { cached.Clear(); return true; }
 	}
 }

@@ -80,7 +80,6 @@ namespace UnityEngine
 			return www;
 		}
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
 		public void Dispose() { }
 	}
 
@@ -88,7 +87,6 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		internal byte[] data;
-		public Object mainAsset { get { return Resources.Load(name); } }
 		public Object Load(string assetName) { return Resources.Load(assetName); }
 		public Object Load(string assetName, Type type) { return Resources.Load(assetName, type); }
 		public Object LoadAsset(string assetName, Type type) { return Resources.Load(assetName, type); }

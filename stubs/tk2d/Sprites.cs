@@ -14,8 +14,6 @@ public class tk2dSpriteCollectionData : Object
 {
 	readonly List<tk2dSpriteDefinition> definitions = new List<tk2dSpriteDefinition>();
 
-	public tk2dSpriteDefinition[] spriteDefinitions { get { return definitions.ToArray(); } }
-
 	/// <summary>The id of the sprite of that name; the art is blank, so any name is a sprite.</summary>
 	public int GetSpriteIdByName(string name)
 	{
@@ -65,7 +63,6 @@ public class tk2dTextMesh : MonoBehaviour, UnityStandIn.IShowsText
 	public string text = "";
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
-	public int maxChars = 16;
 
 	/// <summary>Applies the changes to the mesh; with nothing drawn there is nothing to do.</summary>
 	public void Commit() { }
