@@ -68,8 +68,8 @@ namespace Host
 		static GameServer server;
 
 		/// <summary>Registers the scenes, starts the game-server stand-in at GAME_SERVER's address
-		/// when asked (the program does; a test starts its own), loads "Splash" and runs the first
-		/// frame.</summary>
+		/// when asked and that address is this machine's (the program asks; a test starts its own),
+		/// loads "Splash" and runs the first frame.</summary>
 		public static void Start(bool startServer)
 		{
 			Runtime.Reset();
@@ -88,7 +88,8 @@ namespace Host
 				Runtime.unwired.Add(ring);
 			// The side bar's panels find the player's character under "CharacterTransform", in PreMatch too.
 			Runtime.wiredNames["PreMatchView.playerTransform"] = "CharacterTransform";
-			if (startServer && server == null)
+			// A GAME_SERVER on another machine is that server: the stand-in serves this machine only.
+			if (startServer && server == null && new Uri(AppConfig.serverDomain()).IsLoopback)
 			{
 				server = new GameServer(Application.streamingAssetsPath);
 				server.Start(AppConfig.serverDomain());

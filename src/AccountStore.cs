@@ -12,7 +12,7 @@ public class AccountStore
 {
 	private StoreManager storeManager;
 
-	private SqliteDatabase _connection;
+	private readonly StoreDatabase db = new StoreDatabase(StoreConfig.accountDb);
 
 	private PlayerAccount _playerAccount;
 
@@ -38,31 +38,13 @@ public class AccountStore
 	public AccountStore(StoreManager storeManager)
 	{
 		this.storeManager = storeManager;
-		query("CREATE TABLE IF NOT EXISTS players ( playerId TEXT PRIMARY KEY, loggedIn INTEGER, displayName TEXT, firstName TEXT, lastName TEXT, " +
+		db.query("CREATE TABLE IF NOT EXISTS players ( playerId TEXT PRIMARY KEY, loggedIn INTEGER, displayName TEXT, firstName TEXT, lastName TEXT, " +
 			"buildVersion TEXT, installedVersion TEXT, coach TEXT, playerGender TEXT, isAnonymous INTEGER, isOffline INTEGER, isGarteNo INTEGER, " +
 			"switchTourSyncRequired INTEGER, displayNameSyncRequired INTEGER )");
-		query("CREATE TABLE IF NOT EXISTS avatars ( playerId TEXT, gender TEXT, clothes TEXT, racquet TEXT, shoes TEXT, syncRequired INTEGER, " +
+		db.query("CREATE TABLE IF NOT EXISTS avatars ( playerId TEXT, gender TEXT, clothes TEXT, racquet TEXT, shoes TEXT, syncRequired INTEGER, " +
 			"female INTEGER, leftHanded INTEGER, twoHandedBackhand INTEGER, hairStyle TEXT, headGear TEXT, skinColour TEXT, hairColour TEXT, " +
 			"hatColour TEXT, kitColour TEXT, kitSecondaryColour TEXT, racquetLowColour TEXT, racquetHighColour TEXT, PRIMARY KEY (playerId, gender) )");
-		query("CREATE TABLE IF NOT EXISTS followedPlayers ( playerId TEXT, friendId TEXT, displayName TEXT, firstName TEXT, lastName TEXT, rank INTEGER, PRIMARY KEY (playerId, friendId) )");
-	}
-
-	private SqliteDatabase connection
-	{
-		get
-		{
-			if (_connection == null)
-				_connection = new SqliteDatabase(STCommon.connectionString + StoreConfig.accountDb);
-			return _connection;
-		}
-	}
-
-	private DataTable query(string sql, params object[] nameValues)
-	{
-		Hashtable parameters = new Hashtable();
-		for (int i = 0; i + 1 < nameValues.Length; i += 2)
-			parameters[nameValues[i]] = nameValues[i + 1];
-		return connection.ExecuteQuery(sql, parameters);
+		db.query("CREATE TABLE IF NOT EXISTS followedPlayers ( playerId TEXT, friendId TEXT, displayName TEXT, firstName TEXT, lastName TEXT, rank INTEGER, PRIMARY KEY (playerId, friendId) )");
 	}
 
 	/// <summary>
@@ -118,7 +100,7 @@ public class AccountStore
 
 	private PlayerAccount load()
 	{
-		DataTable table = query("SELECT * FROM players WHERE loggedIn = 1");
+		DataTable table = db.query("SELECT * FROM players WHERE loggedIn = 1");
 		if (table.Rows.Count == 0)
 			return null;
 		DataRow row = table.Rows[0];
@@ -144,8 +126,8 @@ public class AccountStore
 
 	private void savePlayerRow(PlayerAccount account)
 	{
-		query("UPDATE players SET loggedIn = 0");
-		query("REPLACE INTO players (playerId, loggedIn, displayName, firstName, lastName, buildVersion, installedVersion, coach, playerGender, " +
+		db.query("UPDATE players SET loggedIn = 0");
+		db.query("REPLACE INTO players (playerId, loggedIn, displayName, firstName, lastName, buildVersion, installedVersion, coach, playerGender, " +
 			"isAnonymous, isOffline, isGarteNo, switchTourSyncRequired, displayNameSyncRequired) VALUES (:playerId, 1, :displayName, :firstName, " +
 			":lastName, :buildVersion, :installedVersion, :coach, :playerGender, :isAnonymous, :isOffline, :isGarteNo, :switchTourSyncRequired, " +
 			":displayNameSyncRequired)",
@@ -304,8 +286,8 @@ public class AccountStore
 	private STAvatar loadAvatar(string playerId, string gender)
 	{
 		DataTable table = (gender == null)
-			? query("SELECT * FROM avatars WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty)
-			: query("SELECT * FROM avatars WHERE playerId = :playerId AND gender = :gender", ":playerId", playerId ?? string.Empty, ":gender", gender);
+			? db.query("SELECT * FROM avatars WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty)
+			: db.query("SELECT * FROM avatars WHERE playerId = :playerId AND gender = :gender", ":playerId", playerId ?? string.Empty, ":gender", gender);
 		if (table.Rows.Count == 0)
 			return null;
 		DataRow row = table.Rows[0];
@@ -331,7 +313,7 @@ public class AccountStore
 
 	private void saveAvatar(string playerId, STAvatar avatar)
 	{
-		query("REPLACE INTO avatars (playerId, gender, clothes, racquet, shoes, syncRequired, female, leftHanded, twoHandedBackhand, hairStyle, " +
+		db.query("REPLACE INTO avatars (playerId, gender, clothes, racquet, shoes, syncRequired, female, leftHanded, twoHandedBackhand, hairStyle, " +
 			"headGear, skinColour, hairColour, hatColour, kitColour, kitSecondaryColour, racquetLowColour, racquetHighColour) VALUES (:playerId, " +
 			":gender, :clothes, :racquet, :shoes, :syncRequired, :female, :leftHanded, :twoHandedBackhand, :hairStyle, :headGear, :skinColour, " +
 			":hairColour, :hatColour, :kitColour, :kitSecondaryColour, :racquetLowColour, :racquetHighColour)",
@@ -348,7 +330,7 @@ public class AccountStore
 	{
 		if (signedIn == null || friend == null)
 			return;
-		query("REPLACE INTO followedPlayers (playerId, friendId, displayName, firstName, lastName, rank) VALUES (:playerId, :friendId, :displayName, " +
+		db.query("REPLACE INTO followedPlayers (playerId, friendId, displayName, firstName, lastName, rank) VALUES (:playerId, :friendId, :displayName, " +
 			":firstName, :lastName, :rank)", ":playerId", signedIn.playerId ?? string.Empty, ":friendId", friend.playerId,
 			":displayName", friend.displayName, ":firstName", friend.firstName, ":lastName", friend.lastName, ":rank", friend.rank);
 	}
@@ -357,9 +339,9 @@ public class AccountStore
 	{
 		if (signedIn != null && signedIn.playerId == playerId)
 			return;
-		query("DELETE FROM players WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty);
-		query("DELETE FROM avatars WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty);
-		query("DELETE FROM followedPlayers WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty);
+		db.query("DELETE FROM players WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty);
+		db.query("DELETE FROM avatars WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty);
+		db.query("DELETE FROM followedPlayers WHERE playerId = :playerId", ":playerId", playerId ?? string.Empty);
 	}
 
 	/// <summary>
@@ -367,9 +349,9 @@ public class AccountStore
 	/// </summary>
 	public virtual void flush()
 	{
-		query("DELETE FROM players");
-		query("DELETE FROM avatars");
-		query("DELETE FROM followedPlayers");
+		db.query("DELETE FROM players");
+		db.query("DELETE FROM avatars");
+		db.query("DELETE FROM followedPlayers");
 		_playerAccount = null;
 		localPlayer = null;
 		loaded = true;
@@ -384,7 +366,7 @@ public class AccountStore
 		PlayerAccount account = signedIn;
 		if (account == null)
 			return;
-		query("DELETE FROM avatars WHERE playerId = :playerId", ":playerId", account.playerId ?? string.Empty);
+		db.query("DELETE FROM avatars WHERE playerId = :playerId", ":playerId", account.playerId ?? string.Empty);
 		account.avatar = null;
 		account.userConfig = null;
 		account.switchTourSyncRequired = false;
@@ -396,10 +378,6 @@ public class AccountStore
 	/// </summary>
 	public virtual void dispose()
 	{
-		if (_connection != null)
-		{
-			_connection.Close();
-			_connection = null;
-		}
+		db.close();
 	}
 }

@@ -9,7 +9,13 @@ public class ActivityIndicator : MonoBehaviour
 {
 	public static ActivityIndicator create()
 	{
-		ActivityIndicator indicator = (ActivityIndicator)STUtils.createObject("Components/ActivityIndicator", typeof(ActivityIndicator));
+		return create<ActivityIndicator>("Components/ActivityIndicator");
+	}
+
+	/// <summary>A hidden spinner of type T from the prefab.</summary>
+	protected static T create<T>(string prefab) where T : ActivityIndicator
+	{
+		T indicator = (T)STUtils.createObject(prefab, typeof(T));
 		indicator.gameObject.SetActive(false);
 		return indicator;
 	}

@@ -21,4 +21,23 @@ public class CommonPlayerConfig
 	public Color kitSecondaryColour;
 	public Color racquetLowColour;
 	public Color racquetHighColour;
+
+	/// <summary>
+	/// Copies the looks into the other config.
+	/// </summary>
+	public virtual void copyAppearanceTo(CommonPlayerConfig other)
+	{
+		other.female = female;
+		other.leftHanded = leftHanded;
+		other.twoHandedBackhand = twoHandedBackhand;
+		other.hairStyle = hairStyle;
+		other.headGear = headGear;
+		other.skinColour = skinColour;
+		other.hairColour = hairColour;
+		other.hatColour = hatColour;
+		other.kitColour = kitColour;
+		other.kitSecondaryColour = kitSecondaryColour;
+		other.racquetLowColour = racquetLowColour;
+		other.racquetHighColour = racquetHighColour;
+	}
 }

@@ -24,7 +24,7 @@ public class ConfigStore
 
 	private StoreManager storeManager;
 
-	private SqliteDatabase _connection;
+	private readonly StoreDatabase db = new StoreDatabase(StoreConfig.configDb);
 
 	private Downloader downloader;
 
@@ -40,24 +40,11 @@ public class ConfigStore
 		get { return STCommon.connectionString + StoreConfig.configDb; }
 	}
 
-	private SqliteDatabase connection
-	{
-		get
-		{
-			if (_connection == null)
-				_connection = new SqliteDatabase(databasePath);
-			return _connection;
-		}
-	}
-
 	private DataTable query(string sql, params object[] nameValues)
 	{
-		Hashtable parameters = new Hashtable();
-		for (int i = 0; i + 1 < nameValues.Length; i += 2)
-			parameters[nameValues[i]] = nameValues[i + 1];
 		try
 		{
-			return connection.ExecuteQuery(sql, parameters);
+			return db.query(sql, nameValues);
 		}
 		catch (SqliteException e)
 		{
@@ -223,10 +210,6 @@ public class ConfigStore
 
 	public virtual void dispose()
 	{
-		if (_connection != null)
-		{
-			_connection.Close();
-			_connection = null;
-		}
+		db.close();
 	}
 }

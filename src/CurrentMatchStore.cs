@@ -19,9 +19,7 @@ public class CurrentMatchStore
 
 	private DataTable query(string sql, params object[] nameValues)
 	{
-		Hashtable parameters = new Hashtable();
-		for (int i = 0; i + 1 < nameValues.Length; i += 2)
-			parameters[nameValues[i]] = nameValues[i + 1];
+		Hashtable parameters = StoreDatabase.parameters(nameValues);
 		SqliteDatabase db = new SqliteDatabase(databasePath);
 		try
 		{

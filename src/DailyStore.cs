@@ -14,31 +14,13 @@ public class DailyStore
 
 	private EventsStore eventsStore;
 
-	private SqliteDatabase _connection;
+	private readonly StoreDatabase db = new StoreDatabase(StoreConfig.dailyDb);
 
 	public DailyStore(AccountStore accountStore, EventsStore eventsStore)
 	{
 		this.accountStore = accountStore;
 		this.eventsStore = eventsStore;
-		query("CREATE TABLE IF NOT EXISTS dailyEvents ( matchId TEXT, gender TEXT, startTime INTEGER, endTime INTEGER, json TEXT, PRIMARY KEY (matchId, gender) )");
-	}
-
-	private SqliteDatabase connection
-	{
-		get
-		{
-			if (_connection == null)
-				_connection = new SqliteDatabase(STCommon.connectionString + StoreConfig.dailyDb);
-			return _connection;
-		}
-	}
-
-	private DataTable query(string sql, params object[] nameValues)
-	{
-		Hashtable parameters = new Hashtable();
-		for (int i = 0; i + 1 < nameValues.Length; i += 2)
-			parameters[nameValues[i]] = nameValues[i + 1];
-		return connection.ExecuteQuery(sql, parameters);
+		db.query("CREATE TABLE IF NOT EXISTS dailyEvents ( matchId TEXT, gender TEXT, startTime INTEGER, endTime INTEGER, json TEXT, PRIMARY KEY (matchId, gender) )");
 	}
 
 	private string gender
@@ -54,7 +36,7 @@ public class DailyStore
 	{
 		foreach (DailyMatchChallenge daily in events)
 		{
-			query("REPLACE INTO dailyEvents (matchId, gender, startTime, endTime, json) VALUES (:matchId, :gender, :startTime, :endTime, :json)",
+			db.query("REPLACE INTO dailyEvents (matchId, gender, startTime, endTime, json) VALUES (:matchId, :gender, :startTime, :endTime, :json)",
 				":matchId", daily.matchId, ":gender", string.IsNullOrEmpty(daily.gender) ? gender : daily.gender, ":startTime", (long)daily.startTime,
 				":endTime", (long)daily.endTime, ":json", daily.json);
 		}
@@ -71,22 +53,22 @@ public class DailyStore
 	public virtual DailyMatchChallenge getActiveDailyEvent()
 	{
 		long now = timestamp.now();
-		return first(query("SELECT json FROM dailyEvents WHERE gender = :gender AND startTime <= :now AND endTime > :now ORDER BY startTime",
+		return first(db.query("SELECT json FROM dailyEvents WHERE gender = :gender AND startTime <= :now AND endTime > :now ORDER BY startTime",
 			":gender", gender, ":now", now));
 	}
 
 	public virtual DailyMatchChallenge retrieveDailyEvent(string matchId)
 	{
-		return first(query("SELECT json FROM dailyEvents WHERE matchId = :matchId AND gender = :gender", ":matchId", matchId, ":gender", gender));
+		return first(db.query("SELECT json FROM dailyEvents WHERE matchId = :matchId AND gender = :gender", ":matchId", matchId, ":gender", gender));
 	}
 
 	public virtual void deleteMatch(string matchId, string gender)
 	{
-		query("DELETE FROM dailyEvents WHERE matchId = :matchId AND gender = :gender", ":matchId", matchId, ":gender", gender ?? this.gender);
+		db.query("DELETE FROM dailyEvents WHERE matchId = :matchId AND gender = :gender", ":matchId", matchId, ":gender", gender ?? this.gender);
 	}
 
 	public virtual void deleteExpiredDailyEvents()
 	{
-		query("DELETE FROM dailyEvents WHERE endTime <= :now", ":now", (long)timestamp.now());
+		db.query("DELETE FROM dailyEvents WHERE endTime <= :now", ":now", (long)timestamp.now());
 	}
 }

@@ -6,14 +6,8 @@ using UnityEngine;
 /// with the tile.
 /// </summary>
 [Serializable]
-public class EnergyDrinkItemRenderer : ItemRenderer
+public class EnergyDrinkItemRenderer : BuyItemRenderer<EnergyDrinkTileData>
 {
-	public override float length { get { return 15f; } }
-
-	public readonly Signal1 buy = new Signal1(typeof(EnergyDrinkItemRenderer));
-
-	public EnergyDrinkTileData tileData;
-	public tk2dUIItem buyButton;
 	public tk2dTextMesh quantity;
 	public tk2dTextMesh price;
 
@@ -33,30 +27,6 @@ public class EnergyDrinkItemRenderer : ItemRenderer
 		}
 		quantity.text = "x" + drinks;
 		price.text = App.Instance().storeManager.purchaseStore.getLocalizedProductPriceWithoutCountryName((string)tileData.id);
-		// Removed first, so a tile given data again still raises one buy a tap.
-		buyButton.OnClick -= onBuyClick;
-		buyButton.OnClick += onBuyClick;
-	}
-
-	public override void setData(TileData data)
-	{
-		tileData = data as EnergyDrinkTileData;
-		prepareTile();
-	}
-
-	public override TileData getData()
-	{
-		return tileData;
-	}
-
-	private void onBuyClick()
-	{
-		buy.dispatch(this);
-	}
-
-	public override void OnDestroy()
-	{
-		if (buyButton) buyButton.OnClick -= onBuyClick;
-		tileData = null;
+		listenToBuyButton();
 	}
 }

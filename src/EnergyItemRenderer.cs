@@ -6,14 +6,8 @@ using UnityEngine;
 /// buy with the tile.
 /// </summary>
 [Serializable]
-public class EnergyItemRenderer : ItemRenderer
+public class EnergyItemRenderer : BuyItemRenderer<EnergyTileData>
 {
-	public override float length { get { return 15f; } }
-
-	public readonly Signal1 buy = new Signal1(typeof(EnergyItemRenderer));
-
-	public EnergyTileData tileData;
-	public tk2dUIItem buyButton;
 	public tk2dTextMesh title;
 
 	public static Component create(TileData data)
@@ -37,30 +31,6 @@ public class EnergyItemRenderer : ItemRenderer
 			title.text = StringsStore.Get("energyWatchVideoMessage");
 			break;
 		}
-		// Removed first, so a tile given data again still raises one buy a tap.
-		buyButton.OnClick -= onBuyClick;
-		buyButton.OnClick += onBuyClick;
-	}
-
-	public override void setData(TileData data)
-	{
-		tileData = data as EnergyTileData;
-		prepareTile();
-	}
-
-	public override TileData getData()
-	{
-		return tileData;
-	}
-
-	private void onBuyClick()
-	{
-		buy.dispatch(this);
-	}
-
-	public override void OnDestroy()
-	{
-		if (buyButton) buyButton.OnClick -= onBuyClick;
-		tileData = null;
+		listenToBuyButton();
 	}
 }

@@ -10,21 +10,11 @@ public class EventsStore
 {
 	private AccountStore accountStore;
 
-	private SqliteDatabase _connection;
+	private readonly StoreDatabase db = new StoreDatabase(StoreConfig.playerEventsDb);
 
 	public EventsStore(AccountStore accountStore)
 	{
 		this.accountStore = accountStore;
-	}
-
-	private SqliteDatabase connection
-	{
-		get
-		{
-			if (_connection == null)
-				_connection = new SqliteDatabase(STCommon.connectionString + StoreConfig.playerEventsDb);
-			return _connection;
-		}
 	}
 
 	/// <summary>
@@ -32,10 +22,7 @@ public class EventsStore
 	/// </summary>
 	public virtual DataTable query(string sql, params object[] nameValues)
 	{
-		Hashtable parameters = new Hashtable();
-		for (int i = 0; i + 1 < nameValues.Length; i += 2)
-			parameters[nameValues[i]] = nameValues[i + 1];
-		return connection.ExecuteQuery(sql, parameters);
+		return db.query(sql, nameValues);
 	}
 
 	/// <summary>
@@ -49,10 +36,6 @@ public class EventsStore
 
 	public virtual void dispose()
 	{
-		if (_connection != null)
-		{
-			_connection.Close();
-			_connection = null;
-		}
+		db.close();
 	}
 }

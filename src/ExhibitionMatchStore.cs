@@ -111,14 +111,4 @@ public class ExhibitionMatchStore
 		}
 		return matches;
 	}
-
-	public virtual ExhibitionMatch retrieveExhibitionMatch(string matchId)
-	{
-		foreach (ExhibitionMatch match in retrieveExhibitionMatches())
-		{
-			if (match.matchId == matchId)
-				return match;
-		}
-		return null;
-	}
 }

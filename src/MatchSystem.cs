@@ -94,12 +94,7 @@ public class MatchSystem : MonoBehaviour
 		Participants participants = node.participants;
 		if (raised)
 		{
-			foreach (PlayerEntityWrapper player in new PlayerEntityWrapper[] { participants.server, participants.receiver })
-			{
-				player.events.startServe = false;
-				player.events.prepareServe = false;
-				player.events.prepareReceiveServe = false;
-			}
+			lowerServeEvents(participants);
 			raised = false;
 		}
 		watchShots(participants);
@@ -197,10 +192,25 @@ public class MatchSystem : MonoBehaviour
 		return node.events.pointWonServer || node.events.pointWonReceiver;
 	}
 
-	private void startPoint()
+	/// <summary>
+	/// Lowers the serve events raised when a point starts, a frame after.
+	/// </summary>
+	public static void lowerServeEvents(Participants participants)
 	{
-		Participants participants = node.participants;
-		PointState point = node.point;
+		foreach (PlayerEntityWrapper player in new PlayerEntityWrapper[] { participants.server, participants.receiver })
+		{
+			player.events.startServe = false;
+			player.events.prepareServe = false;
+			player.events.prepareReceiveServe = false;
+		}
+	}
+
+	/// <summary>
+	/// Sets a point up afresh: the point state, the ball, the turn to hit and both players, who
+	/// serve and receive from the given service side.
+	/// </summary>
+	public static void resetPoint(Participants participants, PointState point, int side)
+	{
 		point.bounce = false;
 		point.bounceCount = 0;
 		point.hitNet = false;
@@ -221,7 +231,6 @@ public class MatchSystem : MonoBehaviour
 		ball.isActive = false;
 		ball.velocity.reset(0, 0, 0);
 
-		int side = ScoreRules.serviceSide(participants);
 		foreach (PlayerEntityWrapper player in new PlayerEntityWrapper[] { participants.server, participants.receiver })
 		{
 			player.state.serviceSide = side;
@@ -234,6 +243,12 @@ public class MatchSystem : MonoBehaviour
 			if (reaction)
 				reaction.isReacting = false;
 		}
+	}
+
+	private void startPoint()
+	{
+		Participants participants = node.participants;
+		resetPoint(participants, node.point, ScoreRules.serviceSide(participants));
 		participants.server.state.isServing = true;
 		participants.receiver.state.isServing = false;
 		participants.receiver.state.secondServe = false;

@@ -12,49 +12,31 @@ public class MinVersionStore
 {
 	private SettingsStore settingsStore;
 
-	private SqliteDatabase _connection;
+	private readonly StoreDatabase db = new StoreDatabase(StoreConfig.settingsDb);
 
 	private MinVersionService service;
 
 	public MinVersionStore(SettingsStore settingsStore)
 	{
 		this.settingsStore = settingsStore;
-		query("CREATE TABLE IF NOT EXISTS minVersions ( id TEXT PRIMARY KEY, version TEXT )");
+		db.query("CREATE TABLE IF NOT EXISTS minVersions ( id TEXT PRIMARY KEY, version TEXT )");
 		service = new MinVersionService(this);
 		service.getMinVersionDetails();
 	}
 
-	private SqliteDatabase connection
-	{
-		get
-		{
-			if (_connection == null)
-				_connection = new SqliteDatabase(STCommon.connectionString + StoreConfig.settingsDb);
-			return _connection;
-		}
-	}
-
-	private DataTable query(string sql, params object[] nameValues)
-	{
-		Hashtable parameters = new Hashtable();
-		for (int i = 0; i + 1 < nameValues.Length; i += 2)
-			parameters[nameValues[i]] = nameValues[i + 1];
-		return connection.ExecuteQuery(sql, parameters);
-	}
-
 	public virtual void clear()
 	{
-		query("DELETE FROM minVersions");
+		db.query("DELETE FROM minVersions");
 	}
 
 	public virtual void store(string id, string version)
 	{
-		query("REPLACE INTO minVersions (id, version) VALUES (:id, :version)", ":id", id, ":version", version);
+		db.query("REPLACE INTO minVersions (id, version) VALUES (:id, :version)", ":id", id, ":version", version);
 	}
 
 	public virtual string retrieve(string id)
 	{
-		DataTable table = query("SELECT version FROM minVersions WHERE id = :id", ":id", id);
+		DataTable table = db.query("SELECT version FROM minVersions WHERE id = :id", ":id", id);
 		return (table.Rows.Count == 0) ? null : DBScript.toStr(table.Rows[0]["version"]);
 	}
 
@@ -101,10 +83,6 @@ public class MinVersionStore
 	public virtual void dispose()
 	{
 		service.dispose();
-		if (_connection != null)
-		{
-			_connection.Close();
-			_connection = null;
-		}
+		db.close();
 	}
 }

@@ -77,18 +77,7 @@ public class PlayerConfig : CommonPlayerConfig
 	/// </summary>
 	public virtual void copyTo(PlayerConfig other)
 	{
-		other.female = female;
-		other.leftHanded = leftHanded;
-		other.twoHandedBackhand = twoHandedBackhand;
-		other.hairStyle = hairStyle;
-		other.headGear = headGear;
-		other.skinColour = skinColour;
-		other.hairColour = hairColour;
-		other.hatColour = hatColour;
-		other.kitColour = kitColour;
-		other.kitSecondaryColour = kitSecondaryColour;
-		other.racquetLowColour = racquetLowColour;
-		other.racquetHighColour = racquetHighColour;
+		copyAppearanceTo(other);
 		other.id = id;
 		other.fullName = fullName;
 		other.shortName = shortName;

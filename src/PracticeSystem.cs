@@ -105,12 +105,7 @@ public class PracticeSystem : MonoBehaviour
 			return;
 		if (raised)
 		{
-			foreach (PlayerEntityWrapper player in new PlayerEntityWrapper[] { participants.server, participants.receiver })
-			{
-				player.events.startServe = false;
-				player.events.prepareServe = false;
-				player.events.prepareReceiveServe = false;
-			}
+			MatchSystem.lowerServeEvents(participants);
 			raised = false;
 		}
 		if (attemptOpen)
@@ -248,43 +243,12 @@ public class PracticeSystem : MonoBehaviour
 	{
 		if (practice.rally)
 			practice.score = 0;
-		point.bounce = false;
-		point.bounceCount = 0;
-		point.hitNet = false;
-		point.hitNetAndOver = false;
-		point.serveHitNetAndOver = false;
-		point.outOfBounds = false;
-		point.playerSwungAtBall = false;
-		point.winner = false;
-		point.pointCompleteState = 0;
-		point.pointCompleteCountdown = 0;
-		point.pointCompleteAnimated = false;
-
 		PlayerEntityWrapper server = participants.server;
 		PlayerEntityWrapper receiver = participants.receiver;
-		participants.toHit = server;
-		participants.lastHitBy = receiver;
-		Ball ball = participants.ball.state;
-		ball.bounces = 0;
-		ball.inPlay = false;
-		ball.isActive = false;
-		ball.velocity.reset(0, 0, 0);
-
 		BallMachine machine = server.entity.GetComponent<BallMachine>();
-		int side = serviceSide(server, machine);
-		foreach (PlayerEntityWrapper player in new PlayerEntityWrapper[] { server, receiver })
-		{
-			player.state.serviceSide = side;
-			player.state.hitBall = false;
-			player.state.secondServe = false;
-			player.state.approachingNet = false;
-			Running running = player.entity.GetComponent<Running>();
-			if (running)
-				running.isRunning = false;
-			Reaction reaction = player.entity.GetComponent<Reaction>();
-			if (reaction)
-				reaction.isReacting = false;
-		}
+		MatchSystem.resetPoint(participants, point, serviceSide(server, machine));
+		server.state.secondServe = false;
+		receiver.state.secondServe = false;
 		receiver.state.isServing = false;
 		if (machine && !server.entity.GetComponent<HitAi>())
 		{

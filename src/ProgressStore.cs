@@ -27,37 +27,19 @@ public class ProgressStore
 
 	private SettingsStore settingsStore;
 
-	private SqliteDatabase _connection;
+	private readonly StoreDatabase db = new StoreDatabase(StoreConfig.progressDb);
 
 	public ProgressStore(AccountStore accountStore, SettingsStore settingsStore)
 	{
 		this.accountStore = accountStore;
 		this.settingsStore = settingsStore;
-		query("CREATE TABLE IF NOT EXISTS practice ( matchId TEXT PRIMARY KEY, gender TEXT, attempts INTEGER, complete INTEGER, stars INTEGER, " +
+		db.query("CREATE TABLE IF NOT EXISTS practice ( matchId TEXT PRIMARY KEY, gender TEXT, attempts INTEGER, complete INTEGER, stars INTEGER, " +
 			"playerPoints INTEGER, playerSets INTEGER, playerWon INTEGER, opponentPoints INTEGER, opponentSets INTEGER, opponentWon INTEGER, " +
 			"hasScore INTEGER, syncRequired INTEGER )");
-		query("CREATE TABLE IF NOT EXISTS dailyResults ( matchId TEXT, gender TEXT, eventType TEXT, isForfeited INTEGER, state TEXT, " +
+		db.query("CREATE TABLE IF NOT EXISTS dailyResults ( matchId TEXT, gender TEXT, eventType TEXT, isForfeited INTEGER, state TEXT, " +
 			"totalPlayers INTEGER, syncRequired INTEGER, playerScore INTEGER, opponentScore INTEGER, won INTEGER, PRIMARY KEY (matchId, gender) )");
-		query("CREATE TABLE IF NOT EXISTS tourStats ( playerId TEXT, seasonId INTEGER, tournamentId INTEGER, gender TEXT, result INTEGER, " +
+		db.query("CREATE TABLE IF NOT EXISTS tourStats ( playerId TEXT, seasonId INTEGER, tournamentId INTEGER, gender TEXT, result INTEGER, " +
 			"points INTEGER, cumlativePoints INTEGER, rank INTEGER, syncRequired INTEGER, PRIMARY KEY (playerId, seasonId, tournamentId) )");
-	}
-
-	private SqliteDatabase connection
-	{
-		get
-		{
-			if (_connection == null)
-				_connection = new SqliteDatabase(STCommon.connectionString + StoreConfig.progressDb);
-			return _connection;
-		}
-	}
-
-	private DataTable query(string sql, params object[] nameValues)
-	{
-		Hashtable parameters = new Hashtable();
-		for (int i = 0; i + 1 < nameValues.Length; i += 2)
-			parameters[nameValues[i]] = nameValues[i + 1];
-		return connection.ExecuteQuery(sql, parameters);
 	}
 
 	private string gender
@@ -88,7 +70,7 @@ public class ProgressStore
 			return 0;
 		bool female = gender == "female";
 		int level = 1;
-		foreach (DataRow row in query("SELECT matchId FROM practice WHERE complete = 1").Rows)
+		foreach (DataRow row in db.query("SELECT matchId FROM practice WHERE complete = 1").Rows)
 		{
 			string id = (string)row["matchId"];
 			if (GameModes.isBoss(id) && GameModes.isFemale(id) == female)
@@ -124,7 +106,7 @@ public class ProgressStore
 	/// </summary>
 	public virtual BestResultPractice retrievePractice(string matchId)
 	{
-		DataTable table = query("SELECT * FROM practice WHERE matchId = :matchId", ":matchId", matchId);
+		DataTable table = db.query("SELECT * FROM practice WHERE matchId = :matchId", ":matchId", matchId);
 		return (table.Rows.Count == 0) ? null : readPractice(table.Rows[0]);
 	}
 
@@ -134,7 +116,7 @@ public class ProgressStore
 	public virtual Hashtable retrieveAllPractice()
 	{
 		Hashtable all = new Hashtable();
-		foreach (DataRow row in query("SELECT * FROM practice").Rows)
+		foreach (DataRow row in db.query("SELECT * FROM practice").Rows)
 		{
 			BestResultPractice result = readPractice(row);
 			all[result.matchId] = result;
@@ -148,7 +130,7 @@ public class ProgressStore
 	public virtual Dictionary<string, bool> retrieveWonPractice()
 	{
 		Dictionary<string, bool> won = new Dictionary<string, bool>();
-		foreach (DataRow row in query("SELECT matchId, complete FROM practice").Rows)
+		foreach (DataRow row in db.query("SELECT matchId, complete FROM practice").Rows)
 			won[(string)row["matchId"]] = DBScript.toBool(row["complete"]);
 		return won;
 	}
@@ -156,7 +138,7 @@ public class ProgressStore
 	public virtual void storePractice(BestResultPractice result)
 	{
 		bool hasScore = result.playerScore != null && result.opponentScore != null;
-		query("REPLACE INTO practice (matchId, gender, attempts, complete, stars, playerPoints, playerSets, playerWon, opponentPoints, opponentSets, " +
+		db.query("REPLACE INTO practice (matchId, gender, attempts, complete, stars, playerPoints, playerSets, playerWon, opponentPoints, opponentSets, " +
 			"opponentWon, hasScore, syncRequired) VALUES (:matchId, :gender, :attempts, :complete, :stars, :playerPoints, :playerSets, :playerWon, " +
 			":opponentPoints, :opponentSets, :opponentWon, :hasScore, :syncRequired)",
 			":matchId", result.matchId, ":gender", gender, ":attempts", result.attempts, ":complete", result.complete, ":stars", result.stars,
@@ -168,7 +150,7 @@ public class ProgressStore
 
 	public virtual void markPracticeSynced(string matchId, bool syncRequired)
 	{
-		query("UPDATE practice SET syncRequired = :syncRequired WHERE matchId = :matchId", ":syncRequired", syncRequired, ":matchId", matchId);
+		db.query("UPDATE practice SET syncRequired = :syncRequired WHERE matchId = :matchId", ":syncRequired", syncRequired, ":matchId", matchId);
 	}
 
 	/// <summary>
@@ -194,7 +176,7 @@ public class ProgressStore
 	/// </summary>
 	public virtual LiveEventResult retrieveDailyResult(string matchId)
 	{
-		DataTable table = query("SELECT * FROM dailyResults WHERE matchId = :matchId AND gender = :gender", ":matchId", matchId, ":gender", gender);
+		DataTable table = db.query("SELECT * FROM dailyResults WHERE matchId = :matchId AND gender = :gender", ":matchId", matchId, ":gender", gender);
 		if (table.Rows.Count == 0)
 			return null;
 		DataRow row = table.Rows[0];
@@ -218,7 +200,7 @@ public class ProgressStore
 		{
 			if (string.IsNullOrEmpty(result.gender))
 				result.gender = gender;
-			query("REPLACE INTO dailyResults (matchId, gender, eventType, isForfeited, state, totalPlayers, syncRequired, playerScore, opponentScore, " +
+			db.query("REPLACE INTO dailyResults (matchId, gender, eventType, isForfeited, state, totalPlayers, syncRequired, playerScore, opponentScore, " +
 				"won) VALUES (:matchId, :gender, :eventType, :isForfeited, :state, :totalPlayers, :syncRequired, :playerScore, :opponentScore, :won)",
 				":matchId", result.matchId, ":gender", result.gender, ":eventType", result.eventType, ":isForfeited", result.isForfeited,
 				":state", result.state, ":totalPlayers", result.totalPlayers, ":syncRequired", result.syncRequired,
@@ -231,7 +213,7 @@ public class ProgressStore
 	/// </summary>
 	public virtual void deleteSyncedDailyResult(string matchId, string gender)
 	{
-		query("DELETE FROM dailyResults WHERE matchId = :matchId AND gender = :gender", ":matchId", matchId, ":gender", gender ?? this.gender);
+		db.query("DELETE FROM dailyResults WHERE matchId = :matchId AND gender = :gender", ":matchId", matchId, ":gender", gender ?? this.gender);
 	}
 
 	/// <summary>
@@ -242,7 +224,7 @@ public class ProgressStore
 	{
 		foreach (TournamentResult result in results)
 		{
-			query("REPLACE INTO tourStats (playerId, seasonId, tournamentId, gender, result, points, cumlativePoints, rank, syncRequired) VALUES (" +
+			db.query("REPLACE INTO tourStats (playerId, seasonId, tournamentId, gender, result, points, cumlativePoints, rank, syncRequired) VALUES (" +
 				":playerId, :seasonId, :tournamentId, :gender, :result, :points, :cumlativePoints, :rank, :syncRequired)",
 				":playerId", result.playerId ?? playerId, ":seasonId", result.seasonId, ":tournamentId", result.tournamentId,
 				":gender", result.gender ?? gender, ":result", result.result, ":points", result.points, ":cumlativePoints", result.cumlativePoints,
@@ -275,7 +257,7 @@ public class ProgressStore
 	/// </summary>
 	public virtual List<TournamentResult> getPlayerCurrentTourStats()
 	{
-		List<TournamentResult> list = readTourStats(query("SELECT * FROM tourStats WHERE playerId = :playerId ORDER BY seasonId DESC, tournamentId DESC",
+		List<TournamentResult> list = readTourStats(db.query("SELECT * FROM tourStats WHERE playerId = :playerId ORDER BY seasonId DESC, tournamentId DESC",
 			":playerId", playerId));
 		return (list.Count == 0) ? null : list;
 	}
@@ -286,12 +268,12 @@ public class ProgressStore
 	/// </summary>
 	public virtual Dictionary<int, object> getPlayerLastTwoSeasonsStats()
 	{
-		DataTable latest = query("SELECT MAX(seasonId) AS seasonId FROM tourStats WHERE playerId = :playerId", ":playerId", playerId);
+		DataTable latest = db.query("SELECT MAX(seasonId) AS seasonId FROM tourStats WHERE playerId = :playerId", ":playerId", playerId);
 		int season = DBScript.toInt(latest.Rows[0]["seasonId"]);
 		Dictionary<int, object> stats = new Dictionary<int, object>();
 		for (int i = 0; i < 2; i++)
 		{
-			stats[i] = readTourStats(query("SELECT * FROM tourStats WHERE playerId = :playerId AND seasonId = :seasonId ORDER BY tournamentId",
+			stats[i] = readTourStats(db.query("SELECT * FROM tourStats WHERE playerId = :playerId AND seasonId = :seasonId ORDER BY tournamentId",
 				":playerId", playerId, ":seasonId", season - i));
 		}
 		return stats;
@@ -300,21 +282,21 @@ public class ProgressStore
 	public virtual List<string> getAllPlayerIdsFromTourStats()
 	{
 		List<string> ids = new List<string>();
-		foreach (DataRow row in query("SELECT DISTINCT playerId FROM tourStats").Rows)
+		foreach (DataRow row in db.query("SELECT DISTINCT playerId FROM tourStats").Rows)
 			ids.Add(DBScript.toStr(row["playerId"]));
 		return ids;
 	}
 
 	public virtual void updatePlayerIdFromTourStats(string oldPlayerId, string newPlayerId)
 	{
-		query("UPDATE tourStats SET playerId = :newPlayerId WHERE playerId = :oldPlayerId", ":newPlayerId", newPlayerId, ":oldPlayerId", oldPlayerId);
+		db.query("UPDATE tourStats SET playerId = :newPlayerId WHERE playerId = :oldPlayerId", ":newPlayerId", newPlayerId, ":oldPlayerId", oldPlayerId);
 	}
 
 	public virtual void updateGenderInAllTables(string gender)
 	{
-		query("UPDATE practice SET gender = :gender", ":gender", gender);
-		query("UPDATE dailyResults SET gender = :gender", ":gender", gender);
-		query("UPDATE tourStats SET gender = :gender", ":gender", gender);
+		db.query("UPDATE practice SET gender = :gender", ":gender", gender);
+		db.query("UPDATE dailyResults SET gender = :gender", ":gender", gender);
+		db.query("UPDATE tourStats SET gender = :gender", ":gender", gender);
 	}
 
 	/// <summary>
@@ -322,9 +304,9 @@ public class ProgressStore
 	/// </summary>
 	public virtual void flush()
 	{
-		query("DELETE FROM practice");
-		query("DELETE FROM dailyResults");
-		query("DELETE FROM tourStats");
+		db.query("DELETE FROM practice");
+		db.query("DELETE FROM dailyResults");
+		db.query("DELETE FROM tourStats");
 	}
 
 	/// <summary>

@@ -15,38 +15,20 @@ public class RatingStore
 
 	private SettingsStore settingsStore;
 
-	private SqliteDatabase _connection;
+	private readonly StoreDatabase db = new StoreDatabase(StoreConfig.settingsDb);
 
 	private Downloader downloader;
 
 	public RatingStore(SettingsStore settingsStore)
 	{
 		this.settingsStore = settingsStore;
-		query("CREATE TABLE IF NOT EXISTS ratings ( version TEXT PRIMARY KEY, showRating INTEGER )");
+		db.query("CREATE TABLE IF NOT EXISTS ratings ( version TEXT PRIMARY KEY, showRating INTEGER )");
 		downloadRatingsIfDue();
-	}
-
-	private SqliteDatabase connection
-	{
-		get
-		{
-			if (_connection == null)
-				_connection = new SqliteDatabase(STCommon.connectionString + StoreConfig.settingsDb);
-			return _connection;
-		}
-	}
-
-	private DataTable query(string sql, params object[] nameValues)
-	{
-		Hashtable parameters = new Hashtable();
-		for (int i = 0; i + 1 < nameValues.Length; i += 2)
-			parameters[nameValues[i]] = nameValues[i + 1];
-		return connection.ExecuteQuery(sql, parameters);
 	}
 
 	public virtual bool shouldShowRatingForCurrentAppVersion()
 	{
-		DataTable table = query("SELECT showRating FROM ratings WHERE version = :version", ":version", Application.version);
+		DataTable table = db.query("SELECT showRating FROM ratings WHERE version = :version", ":version", Application.version);
 		return table.Rows.Count == 0 || DBScript.toBool(table.Rows[0]["showRating"]);
 	}
 
@@ -76,9 +58,9 @@ public class RatingStore
 		JSONClass versions = JSON.Parse(text) as JSONClass;
 		if (versions == null)
 			return;
-		query("DELETE FROM ratings");
+		db.query("DELETE FROM ratings");
 		foreach (System.Collections.Generic.KeyValuePair<string, JSONNode> version in versions)
-			query("REPLACE INTO ratings (version, showRating) VALUES (:version, :showRating)", ":version", version.Key, ":showRating", version.Value.AsBool);
+			db.query("REPLACE INTO ratings (version, showRating) VALUES (:version, :showRating)", ":version", version.Key, ":showRating", version.Value.AsBool);
 		settingsStore.store("ratingsDownloaded", timestamp.now());
 	}
 
@@ -95,10 +77,6 @@ public class RatingStore
 
 	public virtual void dispose()
 	{
-		if (_connection != null)
-		{
-			_connection.Close();
-			_connection = null;
-		}
+		db.close();
 	}
 }

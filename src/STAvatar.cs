@@ -34,20 +34,4 @@ public class STAvatar : CommonPlayerConfig
 		other.shoes = shoes;
 		other.syncRequired = syncRequired;
 	}
-
-	public virtual void copyAppearanceTo(CommonPlayerConfig other)
-	{
-		other.female = female;
-		other.leftHanded = leftHanded;
-		other.twoHandedBackhand = twoHandedBackhand;
-		other.hairStyle = hairStyle;
-		other.headGear = headGear;
-		other.skinColour = skinColour;
-		other.hairColour = hairColour;
-		other.hatColour = hatColour;
-		other.kitColour = kitColour;
-		other.kitSecondaryColour = kitSecondaryColour;
-		other.racquetLowColour = racquetLowColour;
-		other.racquetHighColour = racquetHighColour;
-	}
 }

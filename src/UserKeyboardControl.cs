@@ -7,7 +7,7 @@ using UnityEngine;
 /// swipe is kept until reset and hits when the ball is reported hittable in the same frame.
 /// </summary>
 [Serializable]
-public class UserKeyboardControl : MonoBehaviour, UserControl
+public class UserKeyboardControl : UserSwipeControl
 {
 	/// <summary>How long, in pixels at scale 1, the swipe an arrow key makes is.</summary>
 	[NonSerialized]
@@ -19,11 +19,6 @@ public class UserKeyboardControl : MonoBehaviour, UserControl
 	private const KeyCode rightArrow = (KeyCode)275;
 	private const KeyCode leftArrow = (KeyCode)276;
 
-	private bool attached;
-	private bool touched;
-	private bool swiped;
-	private Vector2 direction;
-	private int hittableFrame = -1;
 
 	public virtual void Update()
 	{
@@ -46,60 +41,5 @@ public class UserKeyboardControl : MonoBehaviour, UserControl
 		touched = true;
 		swiped = true;
 		direction = way * (swipeLength * (float)ScreenSize.scale);
-	}
-
-	public virtual void attach()
-	{
-		attached = true;
-	}
-
-	public virtual void detach()
-	{
-		attached = false;
-	}
-
-	public virtual void reset()
-	{
-		touched = false;
-		swiped = false;
-		direction = Vector2.zero;
-	}
-
-	public virtual void ballIsHittable()
-	{
-		hittableFrame = Time.frameCount;
-	}
-
-	public virtual bool isHit()
-	{
-		return swiped && hittableFrame == Time.frameCount;
-	}
-
-	public virtual bool tossBall()
-	{
-		bool toss = touched;
-		touched = false;
-		return toss;
-	}
-
-	public virtual bool wouldHit()
-	{
-		return swiped;
-	}
-
-	public virtual bool wouldToss()
-	{
-		return touched;
-	}
-
-	public virtual Vector2 swipeDirection()
-	{
-		return direction;
-	}
-
-	public virtual object isAttached
-	{
-		[Boo.Lang.DuckTyped]
-		get { return attached; }
 	}
 }

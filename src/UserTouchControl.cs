@@ -8,19 +8,14 @@ using UnityEngine;
 /// the same frame, that the ball is hittable. It must be updated before that system each frame.
 /// </summary>
 [Serializable]
-public class UserTouchControl : MonoBehaviour, UserControl
+public class UserTouchControl : UserSwipeControl
 {
 	/// <summary>The shortest swipe, in pixels at scale 1.</summary>
 	[NonSerialized]
 	public const double minimumSwipe = 10;
 
-	private bool attached;
-	private bool touched;
-	private bool swiped;
 	private bool pressing;
 	private Vector2 start;
-	private Vector2 direction;
-	private int hittableFrame = -1;
 
 	public virtual void Update()
 	{
@@ -60,63 +55,15 @@ public class UserTouchControl : MonoBehaviour, UserControl
 		}
 	}
 
-	public virtual void attach()
+	public override void detach()
 	{
-		attached = true;
-	}
-
-	public virtual void detach()
-	{
-		attached = false;
+		base.detach();
 		pressing = false;
 	}
 
-	public virtual void reset()
+	public override void reset()
 	{
-		touched = false;
-		swiped = false;
+		base.reset();
 		pressing = false;
-		direction = Vector2.zero;
-	}
-
-	public virtual void ballIsHittable()
-	{
-		hittableFrame = Time.frameCount;
-	}
-
-	/// <summary>True when a swipe is waiting and the ball was reported hittable this frame.</summary>
-	public virtual bool isHit()
-	{
-		return swiped && hittableFrame == Time.frameCount;
-	}
-
-	/// <summary>True once for each touch since the last reset: the toss it asks for is taken.</summary>
-	public virtual bool tossBall()
-	{
-		bool toss = touched;
-		touched = false;
-		return toss;
-	}
-
-	public virtual bool wouldHit()
-	{
-		return swiped;
-	}
-
-	public virtual bool wouldToss()
-	{
-		return touched;
-	}
-
-	/// <summary>The last swipe, in screen pixels (x to the right, y up).</summary>
-	public virtual Vector2 swipeDirection()
-	{
-		return direction;
-	}
-
-	public virtual object isAttached
-	{
-		[Boo.Lang.DuckTyped]
-		get { return attached; }
 	}
 }
