@@ -21,7 +21,7 @@ public class TourTests
 		ok.add(new Action<object>(p => player = (STPlayer)p));
 		Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, ok, new Signal1(typeof(string)), new Signal1(typeof(object)));
 		run.WaitFor(() => player != null);
-		player.avatar = new STAvatar();
+		player.avatar = new STAvatar { racquet = "standard", clothes = "M_F_standard", shoes = "stickBasic" };
 		app.signInCompletedSuccessfully(player);
 		Shown(run);
 		Assert.IsType<MainMenu>(app.currentView);
@@ -79,7 +79,7 @@ public class TourTests
 			Shown(run);
 			string[] tiles = Texts(run, "scroller/contentContainer/");
 			Assert.Equal(new[] { "title: Riverside Open", "tournamentNo: 1", "pointsLabel: POINTS WON :", "points: 10", "result: Lose", "title: Harbour Classic", "tournamentNo: 2", "points: 360", "buttonText: Play now" }, tiles.Take(9));
-			Assert.Empty(Runtime.exceptions.Where(e => !e.StackTrace.Contains("RacquetTileData")));
+			Assert.Empty(Runtime.exceptions);
 		}
 	}
 
@@ -99,6 +99,7 @@ public class TourTests
 			PlayAndForfeit(run);
 			Assert.Contains("api/forfeitLiveEvent", run.server.requests);
 			Assert.Null(app.storeManager.dailyService.getActiveDailyEvent());
+			Assert.Empty(Runtime.exceptions);
 		}
 	}
 
@@ -114,6 +115,7 @@ public class TourTests
 			PlayAndForfeit(run);
 			Assert.Equal(1, app.storeManager.settingsStore.retrieve("exhibitionMatchCount"));
 			Assert.NotEqual(offered.matchId, app.storeManager.exhibitionService.retrieveUserExhibitionMatch().matchId);
+			Assert.Empty(Runtime.exceptions);
 		}
 	}
 
