@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Reports achievements (ids such as "com.garteno.sticktennistour.ace") once each per session to
+/// Reports achievements (the ids GameViewBase and the panels pass) once each per session to
 /// the player's game platform.
 /// </summary>
 [Serializable]
