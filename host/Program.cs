@@ -16,7 +16,8 @@ namespace Host
 		static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>
 		{
 			{ "Splash", new[] { typeof(Splash) } },
-			{ "LoginSelection", new[] { typeof(LoginSelection) } },
+			{ "Login", new[] { typeof(LoginSelection) } },
+			{ "AnonymousLogin", new[] { typeof(LoginSelection) } },
 			{ "Gartenologin", new[] { typeof(GartenologinController) } },
 			{ "GartenoCreateAccount", new[] { typeof(GartenoCreateAccountController) } },
 			{ "ResetPasswordScene", new[] { typeof(ResetPasswordSceneController) } },
@@ -31,9 +32,9 @@ namespace Host
 			{ "RankingScene", new[] { typeof(RankingSceneController), typeof(GetSeasonNumber) } },
 			{ "TourMenu", new[] { typeof(TourMenuController) } },
 			{ "TourScheduleMenu", new[] { typeof(TourScheduleMenuController) } },
-			{ "TourSelectionMenu", new[] { typeof(TemplateSceneController) } },
-			{ "ChangeTourMenu", new[] { typeof(TemplateSceneController) } },
-			{ "ChangeNameScreen", new[] { typeof(TemplateSceneController) } },
+			{ "TourSelectionMenu", new[] { typeof(TourSelectionMenuController) } },
+			{ "ChangeTourMenu", new[] { typeof(TourSelectionMenuController) } },
+			{ "ChangeNameScreen", new[] { typeof(ChangeNameScreenController) } },
 			{ "DrawView", new[] { typeof(DrawViewController) } },
 			{ "TournamentEndView", new[] { typeof(TournamentEndViewController) } },
 			{ "DailyIntroductionView", new[] { typeof(DailyIntroductionViewController) } },
@@ -43,12 +44,13 @@ namespace Host
 			{ "SelectLanguage", new[] { typeof(SelectLanguageController) } },
 			{ "UpdateGame", new[] { typeof(UpdateGame) } },
 			{ "InterstitialAdView", new[] { typeof(InterstitialAdView) } },
-			{ "AnonymousLogin", new[] { typeof(TemplateSceneController) } },
 			{ "AboutMenu", new[] { typeof(TemplateSceneController) } },
-			{ "LaunchScene", new[] { typeof(TemplateSceneController) } },
 			{ "ChangeAppearanceScene", new[] { typeof(ChangeAppearanceSceneController) } },
 			{ "PracticeMenu", new[] { typeof(TemplateSceneController) } },
 		};
+
+		/// <summary>The sign-in screen's buttons, which LoginSelection finds by name.</summary>
+		static readonly Dictionary<string, Type[]> loginButtons = new Dictionary<string, Type[]> { { "FacebookButton", new[] { typeof(tk2dUIItem) } }, { "GameCenterButton", new[] { typeof(tk2dUIItem) } }, { "GooglePlusButton", new[] { typeof(tk2dUIItem) } }, { "GarteNoButton", new[] { typeof(tk2dUIItem) } }, { "AnonymousButton", new[] { typeof(tk2dUIItem) } } };
 
 		/// <summary>Objects of a scene that the game finds by name, beside its root.</summary>
 		static readonly Dictionary<string, Dictionary<string, Type[]>> sceneObjects = new Dictionary<string, Dictionary<string, Type[]>>
@@ -59,7 +61,8 @@ namespace Host
 			{ "PreMatch", new Dictionary<string, Type[]> { { "MenuSideBar", new[] { typeof(MenuSideBar) } } } },
 			{ "RankingScene", new Dictionary<string, Type[]> { { "RankTable", new Type[0] }, { "HelpButton", new[] { typeof(tk2dUIItem) } } } },
 			{ "FriendsScene", new Dictionary<string, Type[]> { { "EmailInput", new[] { typeof(tk2dUITextInput) } }, { "SearchButton", new[] { typeof(tk2dUIItem) } } } },
-			{ "LoginSelection", new Dictionary<string, Type[]> { { "FacebookButton", new[] { typeof(tk2dUIItem) } }, { "GameCenterButton", new[] { typeof(tk2dUIItem) } }, { "GooglePlusButton", new[] { typeof(tk2dUIItem) } }, { "GarteNoButton", new[] { typeof(tk2dUIItem) } }, { "AnonymousButton", new[] { typeof(tk2dUIItem) } } } },
+			{ "Login", loginButtons },
+			{ "AnonymousLogin", loginButtons },
 			{ "Gartenologin", new Dictionary<string, Type[]> { { "SignInButton", new[] { typeof(tk2dUIItem) } }, { "ForgotPasswordButton", new[] { typeof(tk2dUIItem) } }, { "CreateAccountButton", new[] { typeof(tk2dUIItem) } }, { "EmailInput", new[] { typeof(tk2dUITextInput) } }, { "PasswordInput", new[] { typeof(tk2dUITextInput) } } } },
 			{ "GartenoCreateAccount", new Dictionary<string, Type[]> { { "CreateAccountButton", new[] { typeof(tk2dUIItem) } }, { "EmailInput", new[] { typeof(tk2dUITextInput) } }, { "PasswordInput", new[] { typeof(tk2dUITextInput) } } } },
 			{ "ResetPasswordScene", new Dictionary<string, Type[]> { { "EmailInput", new[] { typeof(tk2dUITextInput) } }, { "ResetPasswordButton", new[] { typeof(tk2dUIItem) } } } },

@@ -218,6 +218,11 @@ public class AccountStore
 		updateAccount(delegate(PlayerAccount a) { a.displayName = displayName; a.displayNameSyncRequired = true; });
 	}
 
+	public virtual void updatePlayerName(string firstName, string lastName)
+	{
+		updateAccount(delegate(PlayerAccount a) { a.firstName = firstName; a.lastName = lastName; a.displayNameSyncRequired = true; });
+	}
+
 	public virtual void markDisplayNameSyncingRequired(bool required)
 	{
 		updateAccount(delegate(PlayerAccount a) { a.displayNameSyncRequired = required; });

@@ -43,21 +43,47 @@ public class GameRun : IDisposable
 		return App.isInstanceCreated() && App.Instance().currentView is ViewContainer v && v.name == view + "Controller" && v.prepared && v.enabled;
 	}
 
-	/// <summary>From a first run: signs in a player the server made, past the tutorial, the name and
-	/// the look (the standard kit), lets <paramref name="before"/> change the stores, then starts
-	/// the game again over the same data and waits for the main menu.</summary>
-	public StoreManager StartSignedIn(Action<StoreManager> before = null)
+	/// <summary>From a first run, as a user types it: answers each coach message and otherwise
+	/// swipes up the screen every 1.3 s, until the tutorial matches are won and the game asks for
+	/// a tour.</summary>
+	public void PlayTutorial()
 	{
 		Xunit.Assert.True(WaitFor(() => On("TutorialGameView")));
-		STPlayer player = null;
-		Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, new Signal1(typeof(object)).add((Action<object>)(o => player = (STPlayer)o)) as Signal1, new Signal1(typeof(object)), new Signal1(typeof(string)));
-		Xunit.Assert.True(WaitFor(() => player != null));
-		player.avatar = new STAvatar { racquet = "standard", clothes = "M_F_standard", shoes = "stickBasic" };
-		StoreManager stores = App.Instance().storeManager;
-		stores.accountStore.savePlayer(player);
-		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
-			stores.settingsStore.store(done, 1);
-		if (before != null) before(stores);
+		for (int i = 0; i < 600 && !On("TourSelectionMenu"); i++)
+			if (Do("tap EmailMessagePopup(Clone)/actionButton").StartsWith("error"))
+			{
+				Do("wait 1.3");
+				Do("swipe 568 150 568 450");
+			}
+		Xunit.Assert.True(WaitFor(() => On("TourSelectionMenu")));
+	}
+
+	/// <summary>On the tour choice with a player signed in: picks the men's tour, enters the names
+	/// and leaves the look as it is, to the main menu.</summary>
+	public void PickTourAndName()
+	{
+		Xunit.Assert.True(WaitFor(() => On("TourSelectionMenu")));
+		Do("tap TourSelectionMenuController/menButton");
+		Xunit.Assert.True(WaitFor(() => On("ChangeNameScreen")));
+		Do("type ChangeNameScreenController/firstNameInput Pat");
+		Do("type ChangeNameScreenController/lastNameInput Player");
+		Do("tap ChangeNameScreenController/doneButton");
+		Xunit.Assert.True(WaitFor(() => On("ChangeAppearanceScene")));
+		Do("tap ChangeAppearanceSceneController/backButton");
+		Xunit.Assert.True(WaitFor(() => On("MainMenu")));
+	}
+
+	/// <summary>From a first run, through the screens: the tutorial, a tour, anonymous sign-in, the
+	/// names and the look; lets <paramref name="before"/> change the stores, then starts the game
+	/// again over the same data and waits for the main menu.</summary>
+	public StoreManager StartSignedIn(Action<StoreManager> before = null)
+	{
+		PlayTutorial();
+		Do("tap TourSelectionMenuController/menButton");
+		Xunit.Assert.True(WaitFor(() => On("Login")));
+		Do("tap AnonymousButton");
+		PickTourAndName();
+		if (before != null) before(App.Instance().storeManager);
 		GameHost.Start(false);
 		Xunit.Assert.True(WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
 		return App.Instance().storeManager;

@@ -6,36 +6,13 @@ using Xunit;
 
 public class MatchTests
 {
-	/// <summary>A data folder in which a player has signed in (the device login), has an avatar and
-	/// has done the tutorial and the name and appearance steps, so the next start lands on MainMenu.</summary>
-	static string ReturningPlayer()
-	{
-		var first = new GameRun();
-		Assert.True(first.WaitFor(() => Application.loadedLevelName != "Splash" && App.Instance().storeManager != null));
-		App app = App.Instance();
-		STPlayer player = null;
-		Signal1 ok = new Signal1(typeof(object)), failed = new Signal1(typeof(string)), refused = new Signal1(typeof(object));
-		ok.add(new Action<object>(p => player = (STPlayer)p));
-		Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, ok, failed, refused);
-		Assert.True(first.WaitFor(() => player != null));
-		app.signInCompletedSuccessfully(player, false);
-		app.storeManager.accountStore.savePlayerAvatar(new STAvatar { racquet = "standard", clothes = "M_F_standard", shoes = "stickBasic" });
-		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
-			app.storeManager.settingsStore.store(done, 1);
-		first.server.Stop();
-		return first.dataDir;
-	}
-
-	/// <summary>Starts the game again for that player, takes the exhibition match MatchConfigurator
-	/// makes, as MainMenu does, to PreMatch and taps Play; returns when the match is under way.</summary>
+	/// <summary>Signs a player in through the screens, taps the main menu's exhibition tile and, on
+	/// PreMatch, Play; returns when the match is under way.</summary>
 	static GameRun StartExhibition(out Participants match)
 	{
-		var run = new GameRun(ReturningPlayer());
-		Assert.True(run.WaitFor(() => App.isInstanceCreated() && App.Instance().currentView is MainMenu));
-		App app = App.Instance();
-		ExhibitionMatch exhibition = app.storeManager.exhibitionService.retrieveUserExhibitionMatch();
-		MatchConfig config = app.storeManager.matchConfigurator.configureExhibitionMatch(exhibition);
-		app.pushView("PreMatch", new Boo.Lang.Hash { { "matchConfig", config }, { "bgColour", exhibition.backgroundColour } });
+		var run = new GameRun();
+		run.StartSignedIn();
+		run.Do("tap Scroller/contentContainer/menuExhibition/uiItem");
 		// Play answers once the court has loaded and the button says so.
 		Assert.True(run.WaitFor(() => App.Instance().currentView is PreMatchView && run.Do("show").Contains("playButtonText: Play")));
 		Assert.Equal("tapped PreMatchController/playButton", run.Do("tap PreMatchController/playButton"));

@@ -6,7 +6,7 @@ using UnityStandIn;
 using Xunit;
 
 /// <summary>Jobs 2 to 7: anonymous play, e-mail accounts, password reset, social sign-in with the
-/// account conflict, sign-out and the forced sign-out, each from LoginSelection on a first run.</summary>
+/// account conflict, sign-out and the forced sign-out, each from the sign-in screen on a first run.</summary>
 public class SignInTests
 {
 	static bool Shown(string view)
@@ -15,15 +15,14 @@ public class SignInTests
 		return Application.loadedLevelName == view && v && v.prepared && v.enabled;
 	}
 
-	/// <summary>A first run, once its start has settled, on LoginSelection. The tutorial (job 9) is
-	/// marked done, so that a sign-in goes on to the view that follows it.</summary>
+	/// <summary>A first run, as a user goes: the tutorial played, a tour picked with nobody signed
+	/// in, on the sign-in screen ("Login").</summary>
 	static GameRun AtLoginSelection()
 	{
 		var run = new GameRun();
-		Assert.True(run.WaitFor(() => Application.loadedLevelName != "Splash" && Shown(Application.loadedLevelName)), "the start settles");
-		App.Instance().tutorialService.setTutorialAsCompleted();
-		if (!Shown("LoginSelection")) App.Instance().pushView("LoginSelection");
-		Assert.True(run.WaitFor(() => Shown("LoginSelection")));
+		run.PlayTutorial();
+		run.Do("tap TourSelectionMenuController/menButton");
+		Assert.True(run.WaitFor(() => Shown("Login")));
 		Runtime.exceptions.Clear();
 		return run;
 	}
@@ -38,7 +37,7 @@ public class SignInTests
 
 	static void SignedIn(GameRun run, string displayName, bool anonymous)
 	{
-		Assert.True(run.WaitFor(() => Account() != null && !Shown("LoginSelection") && !Application.loadedLevelName.StartsWith("Garteno")));
+		Assert.True(run.WaitFor(() => Account() != null && !Shown("Login") && !Application.loadedLevelName.StartsWith("Garteno")));
 		Assert.Equal(displayName, Account().displayName);
 		Assert.Equal(anonymous, Account().isAnonymous);
 		Assert.Equal(Account().playerId, Server.playerId);
@@ -135,7 +134,7 @@ public class SignInTests
 			Assert.True(run.WaitFor(() => GameObject.Find("ResetPasswordConfirmation(Clone)/OkButton") != null));
 			Assert.Equal(new[] { "ann@example.com" }, run.server.passwordResets);
 			run.Do("tap ResetPasswordConfirmation(Clone)/OkButton");
-			Assert.True(run.WaitFor(() => Shown("LoginSelection")));
+			Assert.True(run.WaitFor(() => Shown("Login")));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
@@ -164,7 +163,9 @@ public class SignInTests
 			Post(run, "socialLogin", "{\"service\":\"facebook\",\"socialId\":\"1000001\",\"firstName\":\"Face\",\"lastName\":\"Book\"}");
 			run.Do("tap AnonymousButton");
 			SignedIn(run, "Player p2", true);
-			App.Instance().pushView("RankingScene");
+			run.PickTourAndName();
+			run.Do("tap MenuSideBar/openButton");
+			run.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/rankingsButton");
 			Assert.True(run.WaitFor(() => Shown("RankingScene")));
 			run.Do("tap RankingSceneController/facebookButton");
 			Assert.True(run.WaitFor(() => Texts().Contains("Player p2, this account belongs to Face Book.")));

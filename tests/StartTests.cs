@@ -33,7 +33,7 @@ public class StartTests
 			run.StartSignedIn();
 			string shown = run.Do("show");
 			Assert.Contains("view: MainMenuController", shown);
-			Assert.Contains("playerName: PLAYER P", shown);
+			Assert.Contains("playerName: PAT PLAYER", shown);
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
@@ -43,8 +43,7 @@ public class StartTests
 	{
 		using (var run = new GameRun())
 		{
-			Assert.True(run.WaitFor(() => On("TutorialGameView")));
-			App.Instance().storeManager.settingsStore.store("tutorialCompleted", 1);
+			run.PlayTutorial();
 			GameHost.Start(false);
 			Assert.True(run.WaitFor(() => On("TourSelectionMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
 			Assert.Empty(Runtime.exceptions);

@@ -94,6 +94,7 @@ INSERT INTO strings VALUES ('logoutError2', 'Check your connection and try again
 INSERT INTO strings VALUES ('logoutTitle', 'Sign out');
 INSERT INTO strings VALUES ('lose', 'Lose');
 INSERT INTO strings VALUES ('lowEnergyMessage', 'Your energy is low.');
+INSERT INTO strings VALUES ('menTour', 'Men''s tour');
 INSERT INTO strings VALUES ('minutes', 'minutes');
 INSERT INTO strings VALUES ('networkUnavailableWarning', 'No internet connection.');
 INSERT INTO strings VALUES ('nextTourEvent', 'Next event:');
@@ -196,4 +197,5 @@ INSERT INTO strings VALUES ('tutorialTossTitle', 'Toss');
 INSERT INTO strings VALUES ('tutorialWelcomeMsg', 'Welcome! Let''s learn to play.');
 INSERT INTO strings VALUES ('useNow', 'Use now');
 INSERT INTO strings VALUES ('watch', 'Watch');
+INSERT INTO strings VALUES ('womenTour', 'Women''s tour');
 INSERT INTO strings VALUES ('yes', 'Yes');
