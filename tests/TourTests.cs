@@ -134,6 +134,8 @@ public class TourTests
 			Assert.Equal(new[] { "displayName: Alex Moreau", "points: 360 pts", "rank: 1", "displayName: PLAYER P1", "points: 20 pts", "rank: 40" }, Texts(run, "RankTable/Scroller/contentContainer/"));
 			run.Do("tap RankingSceneController/detailsButton");
 			Assert.Equal(new[] { "title: 1", "greenLineLegendText: 1" }, Texts(run, "GraphPopup/"));
+			run.Do("tap GraphPopup/helpButton");
+			Assert.Contains("title: Rank graph", Texts(run, "BlueHelpPopUp"));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
