@@ -88,6 +88,8 @@ namespace Host
 				Runtime.unwired.Add(ring);
 			// The side bar's panels find the player's character under "CharacterTransform", in PreMatch too.
 			Runtime.wiredNames["PreMatchView.playerTransform"] = "CharacterTransform";
+			// The pack offer's prefab holds a colour set for each promotion, blank as its art.
+			Runtime.placeholderData["PromotionBundle.bundleColours"] = () => Enum.GetValues(typeof(PromotionBundle.PromotionName)).Cast<PromotionBundle.PromotionName>().Select(n => new PromotionBundle.BundleColor { promotion = n }).ToArray();
 			// A GAME_SERVER on another machine is that server: the stand-in serves this machine only.
 			if (startServer && server == null && new Uri(AppConfig.serverDomain()).IsLoopback)
 			{

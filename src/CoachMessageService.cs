@@ -280,6 +280,20 @@ public class CoachMessageService
 
 
 	/// <summary>
+	/// Shows the message stored as lastCoachMessageId (a tip after lost matches, a new coach) once.
+	/// </summary>
+	public virtual void checkForLastCoachMessage ()
+	{
+		double messageId = app.storeManager.settingsStore.retrieve("lastCoachMessageId");
+		if (messageId > 0)
+		{
+			app.storeManager.settingsStore.store("lastCoachMessageId", 0);
+			showEmailPopup(app.storeManager.configStore.retrieveCoachMessageByMessageId(String.Format("Coach_message_{0}", messageId)));
+		}
+	}
+
+
+	/// <summary>
 	/// Shows the email popup with the current values of the coach, playerDisplayName, and coachMessage body and parameters
 	/// </summary>
 	/// <param name='coachMessage'>

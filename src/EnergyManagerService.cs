@@ -6,6 +6,7 @@ using UnityEngine;
 /// the configured energyRegenerateFactor every energyRegenerateWaitTime seconds, counted from
 /// lastEnergyRegenerateTimeStamp; a drink fills it at once. The drink count is kept in the
 /// encrypted purchase store under Id.energyDrinkKey and sent to the server after each change.
+/// Each tour match spends energyDepleteFactor.
 /// </summary>
 [Serializable]
 public class EnergyManagerService
@@ -91,6 +92,23 @@ public class EnergyManagerService
 	{
 		updateUserEnergyStats();
 		settingsStore.store("energyRegenerateRemainingTimeBeforeEnteringTour", getNextEnergyRegenerateRemainingTime());
+	}
+
+	/// <summary>A tour match spends energyDepleteFactor; regeneration goes on from the time that was
+	/// left to it as the match began.</summary>
+	public virtual void depleteEnergyAfterTourMatch()
+	{
+		double remaining = settingsStore.retrieve("energyRegenerateRemainingTimeBeforeEnteringTour");
+		settingsStore.store("userEnergy", Math.Max(0, getCurrentUserEnergy() - configStore.retrieve("energyDepleteFactor")));
+		settingsStore.store("lastEnergyRegenerateTimeStamp", timestamp.now() - (remaining > 0 ? getEnergyRegenerationTime() - remaining : 0));
+	}
+
+	/// <summary>Gives energy at once, up to full.</summary>
+	public virtual void addEnergy(double energy)
+	{
+		updateUserEnergyStats();
+		settingsStore.store("userEnergy", Math.Min(fullEnergy, getCurrentUserEnergy() + energy));
+		userEnergyRegenerated.dispatch();
 	}
 
 	public virtual int getCurrentUserEnergyDrinkCount()

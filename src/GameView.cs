@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The match scene ("TennisScene", and "PracticeGameView" for the drills): takes the MatchConfig it
 /// was pushed with, completes it, creates the game GameViewBase picks for it and loads its court;
-/// once the court is in, loads the engine and is ready. Starting the view starts the match.
+/// once the court is in, loads the engine and is ready. Starting the view starts the match and
+/// prepares an advert for its end.
 /// </summary>
 [Serializable]
 public class GameView : GameViewBase
@@ -38,5 +39,24 @@ public class GameView : GameViewBase
 		base.start();
 		game.start();
 		logStartMatch();
+		app.requestInterstitialForMatch(match);
+	}
+
+	protected override void addListeners()
+	{
+		base.addListeners();
+		game.getMessenger().matchForfeit.add(matchForfeited);
+	}
+
+	protected override void removeListeners()
+	{
+		base.removeListeners();
+		game.getMessenger().matchForfeit.remove(matchForfeited);
+	}
+
+	/// <summary>A forfeit asks for the advert endMatch shows, waiting for it a while.</summary>
+	private void matchForfeited()
+	{
+		app.blockingRequestInterstitialForMatch(match);
 	}
 }

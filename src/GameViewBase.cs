@@ -89,6 +89,7 @@ public class GameViewBase : ViewContainer
 		switch (match.gameMode)
 		{
 			case "tour":
+				app.storeManager.energyManagerService.depleteEnergyAfterTourMatch();
 				setPostTourGameView(won, forfeit, matchConfig);
 				break;
 

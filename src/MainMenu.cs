@@ -135,6 +135,7 @@ public class MainMenu : ViewContainer
 			app.storeManager.coachMessageService.checkForWelcomeMessage();
 			app.storeManager.coachMessageService.checkForSeasonCompleteMessage();
 			app.storeManager.coachMessageService.checkForRankChangeMessage();
+			app.storeManager.coachMessageService.checkForLastCoachMessage();
 
 			checkForPushNotificationSceneSwitch();
 		}

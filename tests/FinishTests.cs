@@ -85,6 +85,9 @@ public class FinishTests
 			// A first win goes on from the scorecard to the attributes the level has raised.
 			run.Do("tap ScorecardEndFiveSet(Clone)/continueButton");
 			Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<AttributeEnhanced>(), 2));
+			// Then the level's pack offer.
+			run.Do("tap AttributeEnhanced(Clone)/continueButton");
+			Assert.Contains("PromotionBundle(Clone)/buyButtonText: Buy", run.Do("show"));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}

@@ -99,6 +99,23 @@ public class MenuTests
 		}
 	}
 
+	/// <summary>The energy panel's video tile asks the reward-video stand-in, which fills nothing: no
+	/// energy is given, and the request's timeout passes quietly.</summary>
+	[Fact]
+	public void TheVideoTileAsksForAVideoAndAnUnfilledOneGivesNothing()
+	{
+		using (var run = new GameRun())
+		{
+			run.StartSignedIn(s => s.settingsStore.store("userEnergy", 50));
+			const string bar = "MenuSideBar/";
+			Do(run, "tap " + bar + "openButton", "tap " + bar + "SideMenuTrainingOptions(Clone)/energyButton", "wait 1",
+				"tap " + bar + "EnergyPanel(Clone)/ScrollArea/contentContainer/PromoVideo/buyButton", "wait 11");
+			Assert.Contains("Reward video stand-in: no video filled", Runtime.log);
+			Assert.Contains("heartEnergyBar/valueText: 50", run.Do("show"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
 	/// <summary>At 40 energy speeds lose 6% and times (reaction, follow-through) grow 6%.</summary>
 	[Fact]
 	public void EnergyImpactLowersSpeedsAndLengthensTimes()

@@ -75,6 +75,10 @@ public class TourTests
 			PlayAndForfeit(run);
 			Assert.IsType<TournamentEndViewController>(app.currentView);
 			Assert.Contains("api/submitTournamentResult", run.server.requests);
+			// The match spent energyDepleteFactor.
+			run.Do("tap TournamentEndViewController/backButton");
+			Shown(run);
+			Assert.Contains("heartEnergyBar/valueText: 90", run.Do("show"));
 			app.pushView("TourMenu");
 			Shown(run);
 			string[] tiles = Texts(run, "scroller/contentContainer/");
@@ -111,8 +115,13 @@ public class TourTests
 			App app = AtMainMenu(run);
 			ExhibitionMatch offered = app.storeManager.exhibitionService.retrieveUserExhibitionMatch();
 			Assert.Contains("title: " + offered.title, Texts(run, "contentContainer/menuExhibition/"));
+			// The start and the forfeit ask for an advert (the second match counts); the loss brings the racquet tip.
+			app.storeManager.settingsStore.store("matchesPlayed", 1);
+			app.storeManager.settingsStore.store("lostMatchesCounterForRacquetUpsellMessage", 1);
 			Select(run, "menuExhibition");
 			PlayAndForfeit(run);
+			Assert.Equal(2, Runtime.log.Count(l => l == "MoPub stand-in: no ad filled for YOUR_MOPUB_EXHIBITION_AD_UNIT_ID"));
+			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("RacquetRacquetUpsell"), run.Do("show"));
 			Assert.Equal(1, app.storeManager.settingsStore.retrieve("exhibitionMatchCount"));
 			Assert.NotEqual(offered.matchId, app.storeManager.exhibitionService.retrieveUserExhibitionMatch().matchId);
 			Assert.Empty(Runtime.exceptions);

@@ -63,8 +63,8 @@ INSERT INTO coachMessages VALUES ('Coach_message_7', 'LossAccessTour45', 'SCHEDU
 INSERT INTO coachMessages VALUES ('Coach_message_8', 'LossAccessTour32', 'SCHEDULE', 0, 1);
 INSERT INTO coachMessages VALUES ('Coach_message_9', 'RankingDecrease', 'RANKINGS', 0, 1);
 INSERT INTO coachMessages VALUES ('Coach_message_10', 'NewSeasonMessage', 'SCHEDULE', 0, 1);
-INSERT INTO coachMessages VALUES ('Coach_message_11', 'NewCoachAvailableSemipro', 'STORE', 0, 1);
-INSERT INTO coachMessages VALUES ('Coach_message_12', 'NewCoachAvailablePro', 'STORE', 0, 1);
-INSERT INTO coachMessages VALUES ('Coach_message_13', 'NewCoachAvailableExpert', 'STORE', 0, 1);
+INSERT INTO coachMessages VALUES ('Coach_message_11', 'NewCoachAvailableSemipro', 'COACH', 0, 1);
+INSERT INTO coachMessages VALUES ('Coach_message_12', 'NewCoachAvailablePro', 'COACH', 0, 1);
+INSERT INTO coachMessages VALUES ('Coach_message_13', 'NewCoachAvailableExpert', 'COACH', 0, 1);
 INSERT INTO coachMessages VALUES ('Coach_message_14', 'RacquetRacquetUpsell', 'STORE', 0, 1);
 INSERT INTO coachMessages VALUES ('Coach_message_15', 'RacquetShoesUpsell', 'STORE', 0, 1);

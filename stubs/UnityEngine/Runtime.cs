@@ -175,7 +175,7 @@ namespace UnityStandIn
 		}
 
 		/// <summary>Unity's serialization leaves no serialized array, list or string null.</summary>
-		static void Serialize(Component c)
+		static void Serialize(object c)
 		{
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
@@ -407,21 +407,37 @@ namespace UnityStandIn
 		/// that name too); the host names them.</summary>
 		public static readonly Dictionary<string, string> wiredNames = new Dictionary<string, string>();
 
+		/// <summary>Arrays ("Class.field") of plain serializable entries the editor filled; the host
+		/// makes them. Each entry is wired as the component is, under the component's object.</summary>
+		public static readonly Dictionary<string, Func<Array>> placeholderData = new Dictionary<string, Func<Array>>();
+
 		static void Wire(Component c, List<Component> built, int depth)
 		{
 			if (depth > 3 || c is Transform) return;
+			Wire(c, c.transform, built, depth);
+		}
+
+		static void Wire(object c, Transform at, List<Component> built, int depth)
+		{
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
 					if (unwired.Contains(t.Name + "." + f.Name)) continue;
+					if (placeholderData.TryGetValue(t.Name + "." + f.Name, out Func<Array> data) && f.GetValue(c) is Array held && held.Length == 0)
+					{
+						Array entries = data();
+						f.SetValue(c, entries);
+						foreach (object entry in entries) { Serialize(entry); Wire(entry, at, built, depth + 1); }
+						continue;
+					}
 					Type ft = f.FieldType;
 					if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
 					if (f.GetValue(c) is Object existing && existing) continue;
 					string name = wiredNames.TryGetValue(t.Name + "." + f.Name, out string named) ? named : f.Name;
-					GameObject child = c.transform.Find(name) is Transform tr && tr ? tr.gameObject : null;
-					if (child == null) child = Placeholder(name, c.transform);
+					GameObject child = at.Find(name) is Transform tr && tr ? tr.gameObject : null;
+					if (child == null) child = Placeholder(name, at);
 					// A blank object held as a GameObject carries what the game asks of it, as a prefab's does.
 					if (ft == typeof(GameObject)) { child.prefab = true; f.SetValue(c, child); continue; }
 					Component value = child.GetComponent(ft);
@@ -525,18 +541,29 @@ namespace UnityStandIn
 			if (f.IsInitOnly || f.IsStatic || f.IsNotSerialized) return false;
 			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && f.DeclaringType.Namespace != "UnityEngine") return false;
 			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
-			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t);
+			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || Entries(f.FieldType);
+		}
+		/// <summary>An array of plain serializable entries: Instantiate copies each entry.</summary>
+		static bool Entries(Type t)
+		{
+			return t.IsArray && t.GetElementType().IsClass && t.GetElementType().IsSerializable && t.GetElementType() != typeof(string) && !typeof(Object).IsAssignableFrom(t.GetElementType());
 		}
 		static object Copy(object value)
 		{
+			if (value is Array e && Entries(e.GetType()))
+			{
+				Array copy = (Array)e.Clone();
+				for (int i = 0; i < copy.Length; i++) if (copy.GetValue(i) != null) copy.SetValue(typeof(object).GetMethod("MemberwiseClone", Any).Invoke(copy.GetValue(i), null), i);
+				return copy;
+			}
 			if (value is Array a) return a.Clone();
 			if (value is IList list && value.GetType().IsGenericType) return Activator.CreateInstance(value.GetType(), list);
 			return value;
 		}
 
-		static void Remap(Component c, Dictionary<Object, Object> map)
+		static void Remap(object c, Dictionary<Object, Object> map)
 		{
-			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
 				{
 					object v = f.IsInitOnly ? null : f.GetValue(c);
@@ -544,6 +571,7 @@ namespace UnityStandIn
 					else if (v is IList items)
 						for (int i = 0; i < items.Count; i++)
 							if (items[i] is Object e && map.TryGetValue(e, out Object m)) items[i] = m;
+							else if (items[i] != null && Entries(items.GetType())) Remap(items[i], map);
 				}
 		}
 	}
