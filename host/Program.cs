@@ -44,10 +44,10 @@ namespace Host
 			{ "UpdateGame", new[] { typeof(UpdateGame) } },
 			{ "InterstitialAdView", new[] { typeof(InterstitialAdView) } },
 			{ "AnonymousLogin", new[] { typeof(TemplateSceneController) } },
-			{ "AboutMenu", new[] { typeof(TemplateSceneController) } },
+			{ "AboutMenu", new[] { typeof(AboutMenuController) } },
 			{ "LaunchScene", new[] { typeof(TemplateSceneController) } },
 			{ "ChangeAppearanceScene", new[] { typeof(ChangeAppearanceSceneController) } },
-			{ "PracticeMenu", new[] { typeof(TemplateSceneController) } },
+			{ "PracticeMenu", new[] { typeof(PracticeMenuController) } },
 		};
 
 		/// <summary>Objects of a scene that the game finds by name, beside its root.</summary>

@@ -1049,6 +1049,15 @@ public class MainMenu : ViewContainer
 	public override void playCurrentTrainingMatch(){
 		if(currentTrainingMatchConfig!=null)
 		{
+			configureTrainingMatch(app, currentTrainingMatchConfig);
+			app.pushView("PracticeIntroduction", currentTrainingMatchConfig);
+		}
+	}
+
+	/// <summary>Readies a drill to be played from its introduction: its finish, score handler and
+	/// pracometer (a boss's own finish). The training menu readies its drills so too.</summary>
+	public static void configureTrainingMatch(App app, MatchConfig currentTrainingMatchConfig){
+		{
 			currentTrainingMatchConfig.celebrationLevel = 1;
 			FinishBase finish = new FinishTraining();
 			
@@ -1065,7 +1074,6 @@ public class MainMenu : ViewContainer
 			
 			currentTrainingMatchConfig.finishComponent = finish;
 			currentTrainingMatchConfig.pracometer = true;
-			app.pushView("PracticeIntroduction", currentTrainingMatchConfig);
 		}
 	}
 

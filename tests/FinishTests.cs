@@ -14,12 +14,11 @@ public class FinishTests
 {
 	/// <summary>The view is on screen: loaded, prepared and started by the view transition.</summary>
 	/// <summary>Signs in a player the server made, with a look, done with the tutorial and with the
-	/// first six drills (the novice boss comes next, offered on the main menu), then starts again.</summary>
+	/// first six drills (the novice boss comes next), then starts again.</summary>
 	static void StartSignedIn(GameRun run)
 	{
 		run.StartSignedIn(stores =>
 		{
-			stores.settingsStore.store("showAttributeEnhancingTrainingLevel", 1);
 			stores.settingsStore.store("unlockInitial7TrainingLevel", 0);
 			foreach (MatchConfig drill in stores.playersStore.retrievePartialMatch("practice", "youMale").Take(6))
 				stores.progressStore.storePractice(new BestResultPractice { matchId = drill.id, attempts = 1, complete = true });
@@ -49,9 +48,15 @@ public class FinishTests
 		Assert.True(UnityEngine.Object.FindObjectOfType<FinishBaseSystem>());
 	}
 
+	/// <summary>A player with the first six drills passed opens the training menu below training
+	/// level one; the tutorial's end is recorded there (level one), and the novice boss is played.</summary>
 	static void startBossFromTheMenu(GameRun run)
 	{
-		run.Do("tap Scroller/contentContainer/menuPractice/uiItem");
+		PracticeTests.StartBelowTrainingLevelOne(run, 6);
+		PracticeTests.OpenTrainingMenu(run);
+		App.Instance().storeManager.settingsStore.store("tutorialCompleted", 1);
+		Assert.Equal(1, App.Instance().storeManager.progressStore.getCurrentTrainingLevel());
+		run.Do("tap PracticeMenuController/boss-novice");
 		Assert.True(run.WaitFor(() => On("PracticeIntroduction")));
 		run.Do("tap PracticeIntroduction(Clone)/continueButton");
 		Assert.True(run.WaitFor(() => On("TennisScene") && UnityEngine.Object.FindObjectOfType<MatchSystem>() is MatchSystem m && m.playing));
@@ -63,10 +68,8 @@ public class FinishTests
 	{
 		using (var run = new GameRun())
 		{
-			StartSignedIn(run);
-			ProgressStore progress = App.Instance().storeManager.progressStore;
-			Assert.Equal(1, progress.getCurrentTrainingLevel());
 			startBossFromTheMenu(run);
+			ProgressStore progress = App.Instance().storeManager.progressStore;
 			playOut(run, true);
 			run.Do("wait 3");
 			Assert.Contains("messageText: You won!", run.Do("show"));
@@ -94,9 +97,8 @@ public class FinishTests
 	{
 		using (var run = new GameRun())
 		{
-			StartSignedIn(run);
-			ProgressStore progress = App.Instance().storeManager.progressStore;
 			startBossFromTheMenu(run);
+			ProgressStore progress = App.Instance().storeManager.progressStore;
 			playOut(run, false);
 			run.Do("wait 3");
 			string shown = run.Do("show");
@@ -114,7 +116,7 @@ public class FinishTests
 			run.Do("wait 1");
 			// A replay has no level progress: the scorecard's continue leaves the match.
 			run.Do("tap ScorecardEndFiveSet(Clone)/continueButton");
-			Assert.True(run.WaitFor(() => On("MainMenu"), 5));
+			Assert.True(run.WaitFor(() => On("PracticeMenu"), 5));
 			Assert.Equal(2, progress.getCurrentTrainingLevel());
 			Assert.Equal(2, progress.retrievePractice("boss-novice").attempts);
 			Assert.Empty(Runtime.exceptions);

@@ -22,27 +22,40 @@ public class PracticeTests
 		return run;
 	}
 
-	/// <summary>Signs in a player the server made, one who has finished the tutorial and is offered
-	/// a practice drill on the main menu (timing-novice, the first, as the first seven levels are
-	/// not unlocked for this player), then starts the game again over the same data.</summary>
-	static void StartWithADrillOffered(GameRun run)
+	/// <summary>Signs in a player the server made, then starts the game again over the same data at
+	/// the main menu below training level one (the tutorial's matches played, its end not recorded),
+	/// with the first <paramref name="passed"/> drills passed (not the first seven that a new
+	/// player's start passes).</summary>
+	internal static void StartBelowTrainingLevelOne(GameRun run, int passed)
 	{
 		run.StartSignedIn(stores =>
 		{
-			stores.settingsStore.store("showAttributeEnhancingTrainingLevel", 1);
+			stores.settingsStore.store("tutorialCompleted", 0);
 			stores.settingsStore.store("unlockInitial7TrainingLevel", 0);
+			stores.progressStore.toogleTutorialsCompletion(stores.playersStore.retrievePartialMatch("tutorial", "youMale").Select(m => m.id).ToList(), true);
+			foreach (MatchConfig drill in stores.playersStore.retrievePartialMatch("practice", "youMale").Take(passed))
+				stores.progressStore.storePractice(new BestResultPractice { matchId = drill.id, attempts = 1, complete = true });
 		});
 	}
 
-	/// <summary>From the main menu's practice tile, through the drill's introduction, into the drill.</summary>
-	static PracticeComponent StartDrill(GameRun run)
+	/// <summary>From the main menu to the training menu as such a player goes: the tour tile, then
+	/// the locked tour overlay's button.</summary>
+	internal static void OpenTrainingMenu(GameRun run)
 	{
-		StartWithADrillOffered(run);
-		run.Do("tap Scroller/contentContainer/menuPractice/uiItem");
+		run.Do("tap Scroller/contentContainer/menuTour/uiItem");
+		run.Do("wait 1");
+		run.Do("tap TourLockedOverlay(Clone)/okButton");
+		Assert.True(run.WaitFor(() => On("PracticeMenu")));
+	}
+
+	/// <summary>From the training menu, through the drill's introduction, into the drill.</summary>
+	static PracticeComponent StartDrill(GameRun run, string id)
+	{
+		run.Do("tap PracticeMenuController/" + id);
 		Assert.True(run.WaitFor(() => On("PracticeIntroduction")));
 		run.Do("tap PracticeIntroduction(Clone)/continueButton");
 		Assert.True(run.WaitFor(() => Find<PracticeSystem>() is PracticeSystem drill && drill.playing));
-		Assert.Equal("timing-novice", App.Instance().currentView.matchId);
+		Assert.Equal(id, App.Instance().currentView.matchId);
 		return Find<PracticeComponent>();
 	}
 
@@ -66,23 +79,47 @@ public class PracticeTests
 		return true;
 	}
 
+	/// <summary>The training menu from the locked tour: the drills with their results; one after the
+	/// first not passed is refused, that one (service-novice) is played and passed.</summary>
+	[Fact]
+	public void TrainingMenuListsTheDrillsAndPlaysTheFirstNotPassed()
+	{
+		using (var run = Run())
+		{
+			StartBelowTrainingLevelOne(run, 2);
+			OpenTrainingMenu(run);
+			string shown = run.Do("show");
+			Assert.Contains("PracticeMenuController/placement-novice: complete, attempts: 1", shown);
+			Assert.Contains("PracticeMenuController/service-novice: not played", shown);
+			run.Do("tap PracticeMenuController/timing-novice-2");
+			run.Do("wait 1");
+			Assert.True(On("PracticeMenu"));
+			PracticeComponent drill = StartDrill(run, "service-novice");
+			while (SwipeAtTheBall(run, () => drill.finished)) { }
+			Assert.True(drill.passed);
+			run.Do("wait 3");
+			run.Do("tap ScorecardEndFiveSet(Clone)/continueButton");
+			Assert.True(run.WaitFor(() => On("PracticeMenu")));
+			Assert.Contains("PracticeMenuController/service-novice: complete, attempts: 1", run.Do("show"));
+			Assert.False(App.Instance().storeManager.progressStore.retrievePractice("service-novice").syncRequired);
+			Assert.Contains("api/submitTrainingResult", run.server.requests);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
 	[Fact]
 	public void TimingDrillIsPassedBySwipesThatMeetTheBallAtTheSweetSpot()
 	{
 		using (var run = Run())
 		{
-			PracticeComponent drill = StartDrill(run);
+			StartBelowTrainingLevelOne(run, 0);
+			OpenTrainingMenu(run);
+			PracticeComponent drill = StartDrill(run, "timing-novice");
 			while (SwipeAtTheBall(run, () => drill.finished)) { }
 			Assert.True(drill.passed);
 			Assert.Equal(2, drill.attempts);
 			run.Do("wait 3");
 			Assert.Contains("PracticeHud/Score: 2/2", run.Do("show"));
-			run.Do("tap ScorecardEndFiveSet(Clone)/continueButton");
-			Assert.True(run.WaitFor(() => On("MainMenu")));
-			BestResultPractice best = App.Instance().storeManager.progressStore.retrievePractice("timing-novice");
-			Assert.True(best.complete);
-			Assert.False(best.syncRequired);
-			Assert.Contains("api/submitTrainingResult", run.server.requests);
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
@@ -92,19 +129,19 @@ public class PracticeTests
 	{
 		using (var run = Run())
 		{
-			PracticeComponent drill = StartDrill(run);
+			StartBelowTrainingLevelOne(run, 0);
+			OpenTrainingMenu(run);
+			PracticeComponent drill = StartDrill(run, "timing-novice");
 			Assert.True(run.WaitFor(() => drill.finished, 200));
 			Assert.False(drill.passed);
 			Assert.Equal(0, drill.score);
 			Assert.Equal(PracticeConfig.noviceTimingMaxAttempts, drill.attempts);
 			run.Do("wait 3");
 			run.Do("tap ScorecardEndFiveSet(Clone)/continueButton");
-			Assert.True(run.WaitFor(() => On("MainMenu")));
-			BestResultPractice best = App.Instance().storeManager.progressStore.retrievePractice("timing-novice");
-			Assert.False(best.complete);
-			Assert.Equal(1, best.attempts);
+			Assert.True(run.WaitFor(() => On("PracticeMenu")));
+			Assert.Contains("PracticeMenuController/timing-novice: not passed, attempts: 1", run.Do("show"));
 			Assert.DoesNotContain("api/submitTrainingResult", run.server.requests);
-			Assert.True(GameObject.Find("Scroller/contentContainer/menuPractice"));
+			StartDrill(run, "timing-novice");
 			Assert.Empty(Runtime.exceptions);
 		}
 	}

@@ -113,6 +113,20 @@ public class SettingsTests
 	}
 
 	[Fact]
+	public void AboutShowsTheCreditsOrTheDisclaimer()
+	{
+		using (var run = new GameRun())
+		{
+			AtMainMenu(run);
+			Go(run, "MenuSideBar/openButton", "MenuSideBar/SideMenuTrainingOptions(Clone)/settingsButton", "SettingsMenuController/creditsButton");
+			Assert.Contains("AboutMenuController/aboutText: Made by a small team", run.Do("show"));
+			Go(run, "AboutMenuController/backButton", "SettingsMenuController/disclaimerButton");
+			Assert.Contains("AboutMenuController/aboutText: Prices include taxes", run.Do("show"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
 	public void ACoachMessageIsShownAndItsActionOpensTheSchedule()
 	{
 		using (var run = new GameRun())

@@ -40,6 +40,7 @@ INSERT INTO strings VALUES ('buyNow', 'Buy now');
 INSERT INTO strings VALUES ('cancel', 'Cancel');
 INSERT INTO strings VALUES ('cannotPostScreenshot', 'The picture could not be posted.');
 INSERT INTO strings VALUES ('continue', 'Continue');
+INSERT INTO strings VALUES ('creditsMessage', 'Made by a small team of developers, artists and testers. Thank you for playing!');
 INSERT INTO strings VALUES ('dailyForfeitMessage', 'Quit this daily challenge? It will count as a loss.');
 INSERT INTO strings VALUES ('disclaimerMessage', 'Prices include taxes where they apply.');
 INSERT INTO strings VALUES ('displayDescriptionReact', 'Faster reactions');
