@@ -44,9 +44,9 @@ namespace Host
 			{ "SelectLanguage", new[] { typeof(SelectLanguageController) } },
 			{ "UpdateGame", new[] { typeof(UpdateGame) } },
 			{ "InterstitialAdView", new[] { typeof(InterstitialAdView) } },
-			{ "AboutMenu", new[] { typeof(TemplateSceneController) } },
+			{ "AboutMenu", new[] { typeof(AboutMenuController) } },
 			{ "ChangeAppearanceScene", new[] { typeof(ChangeAppearanceSceneController) } },
-			{ "PracticeMenu", new[] { typeof(TemplateSceneController) } },
+			{ "PracticeMenu", new[] { typeof(PracticeMenuController) } },
 		};
 
 		/// <summary>The sign-in screen's buttons, which LoginSelection finds by name.</summary>

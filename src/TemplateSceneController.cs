@@ -32,6 +32,5 @@ public class TemplateSceneController : ViewContainer
 
     public override void handleBackButton()
     {
-        app.popView();
     }
 }
