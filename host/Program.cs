@@ -103,7 +103,8 @@ namespace Host
 			Runtime.Frame();
 		}
 
-		/// <summary>Carries out one command and says what it did.</summary>
+		/// <summary>Carries out one command and says what it did. "background" and "notify" do the
+		/// device's part: the app goes to the background and back; a push notification arrives.</summary>
 		public static string Execute(string line)
 		{
 			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -130,6 +131,15 @@ namespace Host
 					case "show":
 						ViewContainer view = UnityEngine.Object.FindObjectOfType<App>() ? App.Instance().currentView : null;
 						return "scene: " + Application.loadedLevelName + "\nview: " + (view ? view.name : "none") + "\n" + string.Join("\n", Driver.VisibleTexts());
+					case "background":
+						float away = float.Parse(words[1], CultureInfo.InvariantCulture);
+						Runtime.Broadcast("OnApplicationPause", true);
+						Runtime.Wait(away);
+						Runtime.Broadcast("OnApplicationPause", false);
+						return "was in the background for " + away + " s";
+					case "notify":
+						App.Instance().storeManager.pushNotificationManager.notificationReceived(words[1]);
+						return "notification received: " + words[1];
 					case "quit":
 						Runtime.quitRequested = true;
 						return "quit";

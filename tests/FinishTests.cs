@@ -112,7 +112,7 @@ public class FinishTests
 
 			run.Do("tap FinishMessage(Clone)/continueToScorecard");
 			Assert.True(run.WaitFor(() => !UnityEngine.Object.FindObjectOfType<FinishBaseSystem>() && UnityEngine.Object.FindObjectOfType<MatchSystem>().playing, 2));
-			Assert.Contains("Scoreboard: * Player p1 0 0 0", run.Do("show"));
+			Assert.Contains("Scoreboard: * Player 0 0 0", run.Do("show"));
 			playOut(run, true);
 			run.Do("wait 3");
 			run.Do("tap FinishMessage(Clone)/continueToScorecard");

@@ -73,17 +73,18 @@ public class GameRun : IDisposable
 		Xunit.Assert.True(WaitFor(() => On("MainMenu")));
 	}
 
-	/// <summary>From a first run, through the screens: the tutorial, a tour, anonymous sign-in, the
-	/// names and the look; lets <paramref name="before"/> change the stores, then starts the game
-	/// again over the same data and waits for the main menu.</summary>
+	/// <summary>From a first run, through the screens: the tutorial, a tour, anonymous sign-in (where
+	/// <paramref name="before"/> may change the stores), the tour again, the names and the look;
+	/// then starts the game again over the same data and waits for the main menu.</summary>
 	public StoreManager StartSignedIn(Action<StoreManager> before = null)
 	{
 		PlayTutorial();
 		Do("tap TourSelectionMenuController/menButton");
 		Xunit.Assert.True(WaitFor(() => On("Login")));
 		Do("tap AnonymousButton");
-		PickTourAndName();
+		Xunit.Assert.True(WaitFor(() => On("TourSelectionMenu") && App.Instance().storeManager.accountStore.isLoggedIn()));
 		if (before != null) before(App.Instance().storeManager);
+		PickTourAndName();
 		GameHost.Start(false);
 		Xunit.Assert.True(WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
 		return App.Instance().storeManager;

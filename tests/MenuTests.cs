@@ -91,9 +91,10 @@ public class MenuTests
 			string shown = run.Do("show");
 			Assert.Contains("energyWarningPopupGO/warningMessageText: Your energy is low.", shown);
 			Assert.Contains("energyWarningPopupGO/energyBuyButtonText: Use now", shown);
+			int drinks = stores.energyManagerService.getCurrentUserEnergyDrinkCount();
 			Do(run, "tap MainMenuController/energyWarningPopupGO/energyBuyButton", "wait 2");
 			Assert.Equal(100, stores.energyManagerService.getCurrentUserEnergy());
-			Assert.Equal(0, stores.energyManagerService.getCurrentUserEnergyDrinkCount());
+			Assert.Equal(drinks - 1, stores.energyManagerService.getCurrentUserEnergyDrinkCount());
 			Assert.True(On("DrawView"));
 			Assert.Empty(Runtime.exceptions);
 		}

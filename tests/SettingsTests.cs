@@ -170,7 +170,8 @@ public class SettingsTests
 		{
 			App app = AtMainMenu(run, stores => stores.settingsStore.storeString("userBuildVersion", "2.0.2"));
 			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("freeDrinksOnUpdateMsg").Replace("%%NUM%%", "2"), run.Do("show"));
-			Assert.Equal(2, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+			// The first main menu's free drink and the upgrade's two.
+			Assert.Equal(3, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
 			Assert.Equal("2.1.1", app.storeManager.settingsStore.retrieveString("userBuildVersion"));
 			Assert.True(run.WaitFor(() => (run.server.Player(app.storeManager.accountStore.retrievePlayer().playerId) ?? "").Contains("\"buildVersion\":\"2.1.1\""), 5));
 			Assert.Equal(1, app.storeManager.settingsStore.retrieve("toursDownloadDisabled"));
