@@ -147,9 +147,10 @@ public class CenteredList
 		else if (data is TourTileData) renderer = (ItemRenderer)TourItemRenderer.create(data);
 		else if (data is TourScheduleTileData) renderer = (ItemRenderer)TourScheduleItemRenderer.create(data);
 		else if (data is TrophyTileData) renderer = TrophyItemRenderer.create(data);
+		else if (data is DrawPanelItemData) renderer = (ItemRenderer)DrawPanelItemRenderer.create(data);
 		else
 		{
-			// No tile of src/ draws this kind of data (the draw's items): it gets a blank tile.
+			// No tile of src/ draws this kind of data: it gets a blank tile.
 			renderer = new GameObject("Tile").AddComponent<ItemRenderer>();
 		}
 		renderer.setData(data);

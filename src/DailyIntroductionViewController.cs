@@ -4,7 +4,8 @@ using Boo.Lang;
 
 /// <summary>
 /// The "DailyIntroductionView" scene: the introduction of the daily challenge the pushing code
-/// passes ("dailyChallenge", "matchConfig"); continuing goes to PreMatch with that match.
+/// passes ("dailyChallenge", "matchConfig"); continuing replaces it with PreMatch for that match, so
+/// the match ends back where the introduction was opened.
 /// </summary>
 [Serializable]
 public class DailyIntroductionViewController : ViewContainer
@@ -37,7 +38,7 @@ public class DailyIntroductionViewController : ViewContainer
 
 	private void play()
 	{
-		app.pushView("PreMatch", new Hash { { "matchConfig", matchConfig }, { "bgColour", dailyChallenge.backgroundColour } });
+		app.replaceView("PreMatch", new Hash { { "matchConfig", matchConfig }, { "bgColour", dailyChallenge.backgroundColour } });
 	}
 
 	public override void handleBackButton()

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Records a tour match in the player's draw. A win moves the draw on a round: the player goes
-/// through, and each other pairing of the round sends one of its two players through at random. A
-/// loss, a forfeit or winning the final ends the tour: its result (the round reached and the
-/// points it earns) is stored, the draw dropped and the result sent to the server.
+/// Records a tour match in the player's draw. A win moves the draw on a round: the match's score
+/// is kept on the player's pair, the player goes through, and each other pairing of the round
+/// sends one of its two players through at random. A loss, a forfeit or winning the final ends the
+/// tour: its result (the round reached, the points it earns and when) is stored, the draw dropped
+/// and the result sent to the server, whose answer gives its rank.
 /// </summary>
 [Serializable]
 public class PostTourScoreHandler : PostMatchScoreHandler
@@ -25,7 +26,7 @@ public class PostTourScoreHandler : PostMatchScoreHandler
 		GAManager.logTourProgress(config.id, drawStatus.currentRound, resultState, drawStatus.totalRounds);
 		if (finish.won && !finish.forfeit)
 		{
-			advanceDraw();
+			advanceDraw(config, participants);
 			if (drawStatus.currentRound < TourProgress.Round.Finish(drawStatus.totalRounds))
 			{
 				tourStore.storeDrawStatus(tour, drawStatus);
@@ -35,7 +36,7 @@ public class PostTourScoreHandler : PostMatchScoreHandler
 		endTour(tour, config);
 	}
 
-	private void advanceDraw()
+	private void advanceDraw(MatchConfig config, Participants participants)
 	{
 		int round = drawStatus.currentRound;
 		List<DrawNode> nodes = drawStatus.rounds[round];
@@ -46,6 +47,11 @@ public class PostTourScoreHandler : PostMatchScoreHandler
 			DrawNode second = nodes[i + 1];
 			bool firstIsYou = first.player != null && first.player.isYou;
 			bool secondIsYou = second.player != null && second.player.isYou;
+			if (firstIsYou || secondIsYou)
+			{
+				(firstIsYou ? first : second).score = matchScore(participants.player1, config).ToString();
+				(firstIsYou ? second : first).score = matchScore(participants.player2, config).ToString();
+			}
 			DrawNode winner = firstIsYou ? first : secondIsYou ? second : (UnityEngine.Random.Range(0, 2) == 0 ? first : second);
 			winners.Add(new DrawNode(winner.player));
 		}
@@ -64,6 +70,7 @@ public class PostTourScoreHandler : PostMatchScoreHandler
 		result.result = reached;
 		result.points = pointsFor(tour, reached, drawStatus.totalRounds);
 		result.cumlativePoints = result.points;
+		result.time = timestamp.now();
 		List<TournamentResult> earlier = storeManager.progressStore.getPlayerCurrentTourStats();
 		if (earlier != null)
 		{

@@ -39,7 +39,7 @@ public class ProgressStore
 		db.query("CREATE TABLE IF NOT EXISTS dailyResults ( matchId TEXT, gender TEXT, eventType TEXT, isForfeited INTEGER, state TEXT, " +
 			"totalPlayers INTEGER, syncRequired INTEGER, playerScore INTEGER, opponentScore INTEGER, won INTEGER, PRIMARY KEY (matchId, gender) )");
 		db.query("CREATE TABLE IF NOT EXISTS tourStats ( playerId TEXT, seasonId INTEGER, tournamentId INTEGER, gender TEXT, result INTEGER, " +
-			"points INTEGER, cumlativePoints INTEGER, rank INTEGER, syncRequired INTEGER, PRIMARY KEY (playerId, seasonId, tournamentId) )");
+			"points INTEGER, cumlativePoints INTEGER, rank INTEGER, syncRequired INTEGER, time INTEGER, PRIMARY KEY (playerId, seasonId, tournamentId) )");
 	}
 
 	private string gender
@@ -224,11 +224,11 @@ public class ProgressStore
 	{
 		foreach (TournamentResult result in results)
 		{
-			db.query("REPLACE INTO tourStats (playerId, seasonId, tournamentId, gender, result, points, cumlativePoints, rank, syncRequired) VALUES (" +
-				":playerId, :seasonId, :tournamentId, :gender, :result, :points, :cumlativePoints, :rank, :syncRequired)",
+			db.query("REPLACE INTO tourStats (playerId, seasonId, tournamentId, gender, result, points, cumlativePoints, rank, syncRequired, time) VALUES (" +
+				":playerId, :seasonId, :tournamentId, :gender, :result, :points, :cumlativePoints, :rank, :syncRequired, :time)",
 				":playerId", result.playerId ?? playerId, ":seasonId", result.seasonId, ":tournamentId", result.tournamentId,
 				":gender", result.gender ?? gender, ":result", result.result, ":points", result.points, ":cumlativePoints", result.cumlativePoints,
-				":rank", result.rank, ":syncRequired", result.syncRequired);
+				":rank", result.rank, ":syncRequired", result.syncRequired, ":time", (long)result.time);
 		}
 	}
 
@@ -247,6 +247,7 @@ public class ProgressStore
 			result.cumlativePoints = DBScript.toInt(row["cumlativePoints"]);
 			result.rank = DBScript.toInt(row["rank"]);
 			result.syncRequired = DBScript.toBool(row["syncRequired"]);
+			result.time = (uint)DBScript.toDouble(row["time"]);
 			list.Add(result);
 		}
 		return list;

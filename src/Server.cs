@@ -268,6 +268,19 @@ public class Server
 		post("submitTournamentResult", body, answer => request.success.dispatch(record<TournamentResult>(answer["result"])), request.failure, error => request.stFailure.dispatch(error));
 	}
 
+	/// <summary>Hands over the season's rank table as the server ranks it: rank to the
+	/// List&lt;TournamentResult&gt; of the player at that rank.</summary>
+	public static void fetchTourRanks(JsonRequest request)
+	{
+		post("tourRanks", new JSONClass(), answer =>
+		{
+			Dictionary<int, object> ranks = new Dictionary<int, object>();
+			foreach (JSONNode node in answer["ranks"].Children)
+				ranks[node["rank"].AsInt] = records<TournamentResult>(node["results"]);
+			request.success.dispatch(ranks);
+		}, request.failure, error => request.stFailure.dispatch(error));
+	}
+
 	public static void resetTour(JsonRequest request)
 	{
 		post("resetTour", new JSONClass(), saved(request.success), request.failure, error => request.stFailure.dispatch(message(error)));

@@ -7,7 +7,8 @@ using UnityEngine;
 /// The player's tour results on the server: fetching them into the progress store, submitting
 /// one, and the tour rank table. onResultSubmit gets the stored result (null when the server could
 /// not be reached or refused it), onResultSubmitConflict the result the server already held,
-/// onResultSubmitTimeout the tournament id of a result sent too late.
+/// onResultSubmitTimeout the tournament id of a result sent too late. The rank is the server's: a
+/// result takes the rank the server answers, and the rank table is the one the server answers.
 /// </summary>
 [Serializable]
 public class TourService
@@ -69,6 +70,7 @@ public class TourService
 				result.syncRequired = false;
 			progressStore.storeTournamentResults(results);
 			settingsStore.store("tourEventsFetchTimeStamp", timestamp.now());
+			fetchServerTourRanks();
 			onTournamentResultsFetched.dispatch();
 		}));
 		request.failure.add(new Action<object>(delegate(object error)
@@ -90,7 +92,9 @@ public class TourService
 		{
 			finish(request);
 			result.syncRequired = false;
+			result.rank = ((TournamentResult)answer).rank;
 			progressStore.storeTournamentResults(new List<TournamentResult> { result });
+			fetchServerTourRanks();
 			onResultSubmit.dispatch(result);
 		}));
 		request.failure.add(new Action<object>(delegate(object error)
@@ -120,6 +124,26 @@ public class TourService
 			}
 		}));
 		Server.submitTournamentResult(result, request);
+	}
+
+	/// <summary>Keeps the season's rank table as the server answers it.</summary>
+	public virtual void fetchServerTourRanks()
+	{
+		JsonRequest request = newRequest();
+		request.success.add(new Action<object>(delegate(object answer)
+		{
+			finish(request);
+			App.Instance().storeManager.playerTourRankStore.storeTourRanks((Dictionary<int, object>)answer);
+		}));
+		request.failure.add(new Action<object>(delegate(object error)
+		{
+			finish(request);
+		}));
+		request.stFailure.add(new Action<object>(delegate(object error)
+		{
+			finish(request);
+		}));
+		Server.fetchTourRanks(request);
 	}
 
 	/// <summary>

@@ -53,7 +53,7 @@ public class TourStore
 		eventsStore.query("CREATE TABLE IF NOT EXISTS tourDraws ( tournamentId TEXT, seasonId INTEGER, currentRound INTEGER, totalRounds INTEGER, " +
 			"isPlayerInUpperHalf INTEGER, PRIMARY KEY (tournamentId, seasonId) )");
 		eventsStore.query("CREATE TABLE IF NOT EXISTS drawNodes ( tournamentId TEXT, seasonId INTEGER, round INTEGER, position INTEGER, playerId TEXT, " +
-			"isYou INTEGER, PRIMARY KEY (tournamentId, seasonId, round, position) )");
+			"isYou INTEGER, score TEXT, PRIMARY KEY (tournamentId, seasonId, round, position) )");
 	}
 
 	private bool female
@@ -341,7 +341,9 @@ public class TourStore
 				seed = new SeedConfig();
 				seed.player = player;
 			}
-			status.rounds[round].Add(new DrawNode(seed));
+			DrawNode drawNode = new DrawNode(seed);
+			drawNode.score = DBScript.toStr(node["score"]);
+			status.rounds[round].Add(drawNode);
 		}
 		return status;
 	}
@@ -361,9 +363,9 @@ public class TourStore
 			for (int position = 0; nodes != null && position < nodes.Count; position++)
 			{
 				SeedConfig seed = nodes[position].player;
-				eventsStore.query("INSERT INTO drawNodes (tournamentId, seasonId, round, position, playerId, isYou) VALUES (:id, :seasonId, :round, " +
-					":position, :playerId, :isYou)", ":id", tour.matchId, ":seasonId", tour.seasonId, ":round", round, ":position", position,
-					":playerId", (seed != null && seed.player != null) ? seed.player.id : null, ":isYou", seed != null && seed.isYou);
+				eventsStore.query("INSERT INTO drawNodes (tournamentId, seasonId, round, position, playerId, isYou, score) VALUES (:id, :seasonId, :round, " +
+					":position, :playerId, :isYou, :score)", ":id", tour.matchId, ":seasonId", tour.seasonId, ":round", round, ":position", position,
+					":playerId", (seed != null && seed.player != null) ? seed.player.id : null, ":isYou", seed != null && seed.isYou, ":score", nodes[position].score);
 			}
 		}
 	}

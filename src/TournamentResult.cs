@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// One player's standing after one tournament of a season: the round reached (result), the points
-/// earned, the season total so far and the rank after it.
+/// earned, the season total so far, the rank after it and when it ended (Unix seconds).
 /// </summary>
 [Serializable]
 public class TournamentResult
@@ -22,6 +22,8 @@ public class TournamentResult
 	public int rank;
 
 	public string gender;
+
+	public uint time;
 
 	/// <summary>
 	/// Set while the server does not have the user's result yet.

@@ -39,6 +39,7 @@ public class TrophyCabinetController : ViewContainer
 				continue;
 			TrophyTileData.Trophy trophy = new TrophyTileData.Trophy();
 			trophy.title = tour.title;
+			trophy.time = result.time;
 			trophy.image = result.points == tour.points.winner ? tour.trophies.winner : result.points == tour.points.runnerUp ? tour.trophies.runnerUp : null;
 			if (trophy.image != null)
 				tiles.Add(new TrophyTileData(trophy));

@@ -46,11 +46,10 @@ public class NetTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			addChallenge(run, "daily1");
 			StoreManager storeManager = signIn(run);
 			Assert.True(run.WaitFor(() => storeManager.dailyService.getActiveDailyEvent() != null));
-			Assert.Equal("daily1", storeManager.dailyService.getActiveDailyEvent().matchId);
-			Assert.Equal("daily1", storeManager.dailyStore.retrieveDailyEvent("daily1").matchId);
+			Assert.Equal("daily1-male", storeManager.dailyService.getActiveDailyEvent().matchId);
+			Assert.Equal("daily2-male", storeManager.dailyStore.retrieveDailyEvent("daily2-male").matchId);
 			Assert.Equal(0, storeManager.settingsStore.retrieve("nextDailyStartTime"));
 			Assert.True(storeManager.settingsStore.retrieve("dailyEventsFetchTimeStamp") > 0);
 			assertNoFaultIn("Server", "DailyService", "DailyStore", "DailyMatchChallenge");
@@ -62,6 +61,7 @@ public class NetTests
 	{
 		using (GameRun run = new GameRun())
 		{
+			run.server.files["dailyChallenges.json"] = "[]";
 			StoreManager storeManager = signIn(run);
 			Assert.True(run.WaitFor(() => storeManager.settingsStore.retrieve("nextDailyStartTime") > 0));
 			double nextStart = storeManager.settingsStore.retrieve("nextDailyStartTime");

@@ -95,7 +95,7 @@ public class SignInTests
 			run.Do("type EmailInput bob@example.com");
 			run.Do("tap CreateAccountButton");
 			SignedIn(run, "Player p2", false);
-			Assert.Contains("\"email\":\"bob@example.com\"", run.server.Player("p2"));
+			Assert.Contains("\"email\":\"bob@example.com\"", run.server.Player(Account().playerId));
 		}
 	}
 

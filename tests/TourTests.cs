@@ -9,23 +9,12 @@ using Xunit;
 /// <summary>Tour, daily challenge, exhibition, rankings, friends and trophies, from the host.</summary>
 public class TourTests
 {
-	/// <summary>Past the start with the tutorial done, signed in as a new player with an avatar, at the main menu.</summary>
+	/// <summary>A player at the main menu (GameRun.StartSignedIn), its transition over.</summary>
 	static App AtMainMenu(GameRun run)
 	{
+		run.StartSignedIn();
 		Shown(run);
-		App app = App.Instance();
-		foreach (string done in new[] { "tutorialCompleted", "nameUpdationCompleted", "customizationCompleted" })
-			app.storeManager.settingsStore.store(done, 1);
-		STPlayer player = null;
-		Signal1 ok = new Signal1(typeof(object));
-		ok.add(new Action<object>(p => player = (STPlayer)p));
-		Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, ok, new Signal1(typeof(string)), new Signal1(typeof(object)));
-		run.WaitFor(() => player != null);
-		player.avatar = new STAvatar { racquet = "standard", clothes = "M_F_standard", shoes = "stickBasic" };
-		app.signInCompletedSuccessfully(player);
-		Shown(run);
-		Assert.IsType<MainMenu>(app.currentView);
-		return app;
+		return App.Instance();
 	}
 
 	/// <summary>Runs until the view pushed last is on screen and its transition over.</summary>
@@ -53,6 +42,12 @@ public class TourTests
 		Shown(run);
 	}
 
+	/// <summary>Calls the server stand-in as another device would; its answer.</summary>
+	static System.Text.Json.Nodes.JsonNode Post(GameRun run, string call, string body)
+	{
+		return System.Text.Json.Nodes.JsonNode.Parse(new HttpClient().PostAsync(run.server.BaseAddress + "api/" + call, new StringContent(body)).Result.Content.ReadAsStringAsync().Result);
+	}
+
 	static string[] Texts(GameRun run, string under)
 	{
 		return run.Do("show").Split('\n').Where(l => l.Contains(under)).Select(l => l.Substring(l.LastIndexOf('/') + 1)).ToArray();
@@ -68,13 +63,24 @@ public class TourTests
 			Assert.Contains("roundIntro: First round, best of 1 set(s). Win to earn 10 points.", Texts(run, "DrawPanel(Clone)"));
 			TourDrawStatus draw = app.storeManager.tourStore.retrieveDrawStatus(app.storeManager.tourStore.retrieveTour(0, "1"));
 			Assert.Equal(32, draw.rounds[0].Count);
-			Assert.Single(draw.rounds[0], n => n.player.isYou);
+			int me = draw.rounds[0].FindIndex(n => n.player.isYou);
+			Assert.Contains("player" + (me ^ 1) % 4 + ": " + draw.rounds[0][me ^ 1].player.player.fullName, Texts(run, "DrawTile(Clone)"));
 
 			run.Do("tap DrawPanel(Clone)/play");
 			Shown(run);
 			PlayAndForfeit(run);
-			Assert.IsType<TournamentEndViewController>(app.currentView);
+			Assert.Equal(new[] { "titleText: Riverside Open", "resultText: Gave up in Round 1" }, Texts(run, "TournamentEndViewController/"));
+			run.Do("tap TournamentEndViewController/backButton");
+			Shown(run);
+			Assert.IsType<MainMenu>(app.currentView);
 			Assert.Contains("api/submitTournamentResult", run.server.requests);
+			// A second start after an update (its check matches stored player ids to the tour's) keeps them.
+			app.storeManager.settingsStore.storeString("userBuildVersion", "2.1.0");
+			Host.GameHost.Start(false);
+			Assert.True(run.WaitFor(() => GameRun.On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+			Shown(run);
+			app = App.Instance();
+			Assert.Equal(10, app.storeManager.progressStore.getPlayerCurrentTourStats().Single().points);
 			app.pushView("TourMenu");
 			Shown(run);
 			string[] tiles = Texts(run, "scroller/contentContainer/");
@@ -84,19 +90,21 @@ public class TourTests
 	}
 
 	[Fact]
-	public void TheDailyIntroShowsTheFetchedChallengeAndItsForfeitIsRecorded()
+	public void TheShippedDailyChallengeIsOfferedAndItsForfeitIsRecordedBackOnTheMainMenu()
 	{
 		using (var run = new GameRun())
 		{
-			uint now = timestamp.now();
-			run.server.AddDailyChallenge("{\"matchId\":\"daily1\",\"title\":\"Baseline duel\",\"description\":\"Win one set.\",\"backgroundColour\":\"3A7D44\",\"opponentId\":\"m01\"," +
-				"\"venueId\":\"park\",\"numberOfSets\":1,\"startTime\":" + (now - 60) + ",\"endTime\":" + (now + 3600) + "}");
 			App app = AtMainMenu(run);
+			// The main menu fetched the list; it offers the challenge when shown again.
+			Assert.True(run.WaitFor(() => app.storeManager.dailyService.getActiveDailyEvent() != null));
+			app.popToMainMenu();
+			Shown(run);
 			Select(run, "menuDailyChallenge");
-			Assert.Equal(new[] { "description: Win one set.", "title: Baseline duel" }, Texts(run, "DailyIntroduction(Clone)"));
+			Assert.Equal(new[] { "description: Win one set against a steady baseliner.", "title: Baseline Duel" }, Texts(run, "DailyIntroduction(Clone)"));
 			run.Do("tap DailyIntroduction(Clone)/continueButton");
 			Shown(run);
 			PlayAndForfeit(run);
+			Assert.IsType<MainMenu>(app.currentView);
 			Assert.Contains("api/forfeitLiveEvent", run.server.requests);
 			Assert.Null(app.storeManager.dailyService.getActiveDailyEvent());
 			Assert.Empty(Runtime.exceptions);
@@ -120,18 +128,19 @@ public class TourTests
 	}
 
 	[Fact]
-	public void TheRankingTableShowsTheStoredRanksAndTheGraph()
+	public void TheRankingTableShowsTheRanksTheServerComputedAndTheGraph()
 	{
 		using (var run = new GameRun())
 		{
 			App app = AtMainMenu(run);
-			app.storeManager.progressStore.storeTournamentResults(new List<TournamentResult> {
-				new TournamentResult { seasonId = 1, tournamentId = 1, result = 1, points = 20, cumlativePoints = 20, rank = 40 } });
-			app.storeManager.playerTourRankStore.storeTourRanks(new Dictionary<int, object> {
-				{ 1, new List<TournamentResult> { new TournamentResult { playerId = "m01", seasonId = 1, tournamentId = 1, result = 5, points = 360, cumlativePoints = 360 } } } });
+			string other = (string)Post(run, "deviceLogin", "{\"deviceId\":\"other\"}")["player"]["playerId"];
+			Post(run, "submitTournamentResult", "{\"playerId\":\"" + other + "\",\"result\":{\"seasonId\":1,\"tournamentId\":1,\"result\":5,\"points\":360,\"cumlativePoints\":360}}");
+			app.storeManager.tourService.submitResult(new TournamentResult { seasonId = 1, tournamentId = 1, result = 1, points = 20, cumlativePoints = 20, syncRequired = true });
+			app.storeManager.tourService.submitResult(new TournamentResult { seasonId = 1, tournamentId = 2, result = 0, points = 10, cumlativePoints = 30, syncRequired = true });
+			run.Do("wait 1");
 			app.pushView("RankingScene");
 			Shown(run);
-			Assert.Equal(new[] { "displayName: Alex Moreau", "points: 360 pts", "rank: 1", "displayName: PLAYER P1", "points: 20 pts", "rank: 40" }, Texts(run, "RankTable/Scroller/contentContainer/"));
+			Assert.Equal(new[] { "displayName: PLAYER" + other, "points: 360 pts", "rank: 1", "displayName: PLAYER P1", "points: 30 pts", "rank: 2" }, Texts(run, "RankTable/Scroller/contentContainer/"));
 			run.Do("tap RankingSceneController/detailsButton");
 			Assert.Equal(new[] { "title: 1", "greenLineLegendText: 1" }, Texts(run, "GraphPopup/"));
 			Assert.Empty(Runtime.exceptions);
@@ -144,13 +153,13 @@ public class TourTests
 		using (var run = new GameRun())
 		{
 			App app = AtMainMenu(run);
-			new HttpClient().PostAsync(run.server.BaseAddress + "api/createAccount", new StringContent("{\"email\":\"ann@example.com\",\"password\":\"pw\"}")).Wait();
+			string ann = (string)Post(run, "createAccount", "{\"email\":\"ann@example.com\",\"password\":\"pw\"}")["player"]["playerId"];
 			app.pushView("FriendsScene");
 			Shown(run);
 			run.Do("type EmailInput ann@example");
 			run.Do("tap SearchButton");
-			Assert.Equal(new[] { "number: 1", "displayName: Player p2" }, Texts(run, "contentContainer/p2/"));
-			run.Do("tap SearchFriends(Clone)/FriendsTablePopup/Scroller/contentContainer/p2/followButton");
+			Assert.Equal(new[] { "number: 1", "displayName: Player p2" }, Texts(run, "contentContainer/" + ann + "/"));
+			run.Do("tap SearchFriends(Clone)/FriendsTablePopup/Scroller/contentContainer/" + ann + "/followButton");
 			app.popView();
 			Shown(run);
 			Assert.Contains("api/followFriends", run.server.requests);
@@ -165,13 +174,13 @@ public class TourTests
 		{
 			App app = AtMainMenu(run);
 			app.storeManager.progressStore.storeTournamentResults(new List<TournamentResult> {
-				new TournamentResult { seasonId = 1, tournamentId = 2, result = 5, points = 360, cumlativePoints = 360, rank = 20 },
+				new TournamentResult { seasonId = 1, tournamentId = 2, result = 5, points = 360, cumlativePoints = 360, rank = 20, time = 1700049600 },
 				new TournamentResult { seasonId = 1, tournamentId = 1, result = 3, points = 90, cumlativePoints = 90, rank = 30 } });
 			app.pushView("TrophyCabinet");
 			Shown(run);
 			run.Do("tap TrophyCabinetController/scroller/contentContainer/TrophyTile(Clone)");
 			Assert.Contains("trophyEvent: Harbour Classic", Texts(run, "detailPanel"));
-			Assert.Single(Texts(run, "TrophyTile(Clone)/time"));
+			Assert.Contains("TrophyTile(Clone)/time: 11/15/23", run.Do("show"));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
@@ -206,11 +215,16 @@ public class TourTests
 			for (; draw.currentRound < TourProgress.Round.F(draw.totalRounds); draw.currentRound++)
 				draw.rounds[draw.currentRound + 1] = draw.rounds[draw.currentRound].Where((n, i) => i % 2 == 0)
 					.Select((n, i) => draw.rounds[draw.currentRound][2 * i + 1].player.isYou ? draw.rounds[draw.currentRound][2 * i + 1] : n).ToList();
+			List<DrawNode> semi = draw.rounds[TourProgress.Round.SF(draw.totalRounds)];
+			int me = semi.FindIndex(n => n.player.isYou);
+			semi[me] = new DrawNode(semi[me].player) { score = "1" };
+			semi[me ^ 1] = new DrawNode(semi[me ^ 1].player) { score = "0" };
 			app.storeManager.tourStore.storeDrawStatus(tour, draw);
 			app.popToMainMenu();
 			Shown(run);
 			Select(run, "menuTour");
 			Assert.Contains("roundName: Final", Texts(run, "DrawPanel"));
+			Assert.Equal(new[] { "0", "1" }, Texts(run, "DrawTile(Clone)/score").Select(t => t.Substring(t.IndexOf(": ") + 2)).Where(t => t != "").OrderBy(t => t));
 			run.Do("tap DrawPanel2Sided(Clone)/prevRound");
 			Assert.Contains("roundName: Semi-final", Texts(run, "DrawPanel"));
 			Assert.Empty(Runtime.exceptions);
@@ -225,14 +239,14 @@ public class TourTests
 			App app = AtMainMenu(run);
 			string player = app.storeManager.accountStore.retrievePlayer().playerId;
 			new HttpClient().PostAsync(run.server.BaseAddress + "api/submitTournamentResult", new StringContent("{\"playerId\":\"" + player +
-				"\",\"result\":{\"seasonId\":0,\"tournamentId\":1,\"result\":2,\"points\":45,\"cumlativePoints\":45,\"rank\":50}}")).Wait();
+				"\",\"result\":{\"seasonId\":0,\"tournamentId\":1,\"result\":2,\"points\":45,\"cumlativePoints\":45}}")).Wait();
 			app.storeManager.progressStore.storeTournamentResults(new List<TournamentResult> {
 				new TournamentResult { seasonId = 0, tournamentId = 1, result = 0, points = 10, cumlativePoints = 10, rank = 60, syncRequired = true } });
 			app.pushView("TourMenu");
 			Shown(run);
 			Assert.Contains("points: 45", Texts(run, "contentContainer/1/"));
 			TournamentResult kept = app.storeManager.progressStore.getPlayerCurrentTourStats().Single();
-			Assert.Equal(new[] { 45, 50 }, new[] { kept.points, kept.rank });
+			Assert.Equal(new[] { 45, 1 }, new[] { kept.points, kept.rank });
 			Assert.False(kept.syncRequired);
 		}
 	}
@@ -271,7 +285,7 @@ public class TourTests
 			run.Do("tap DrawPanel(Clone)/play");
 			Shown(run);
 			PlayAndForfeit(run);
-			Assert.Equal(new[] { "titleText: Redcliff International", "rankText: 12", "pointsText: 2025", "trophiesText: 1" }, Texts(run, "RankUpdated(Clone)"));
+			Assert.Equal(new[] { "titleText: Redcliff International", "rankText: 1", "pointsText: 2025", "trophiesText: 1" }, Texts(run, "RankUpdated(Clone)"));
 			run.Do("tap RankUpdated(Clone)/newSeasonButton");
 			Shown(run);
 			Assert.IsType<MainMenu>(app.currentView);

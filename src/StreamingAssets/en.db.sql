@@ -175,6 +175,8 @@ INSERT INTO strings VALUES ('syncing', 'Syncing');
 INSERT INTO strings VALUES ('tipTap', 'Tap to continue');
 INSERT INTO strings VALUES ('tipTutorialMessage', 'Swipe across the screen to hit the ball.');
 INSERT INTO strings VALUES ('tipTutorialTitle', 'How to hit');
+INSERT INTO strings VALUES ('tourEndForfeit', 'Gave up in #round');
+INSERT INTO strings VALUES ('tourEndLost', 'Out in #round');
 INSERT INTO strings VALUES ('tourForfeitMessage', 'Quit this tour match? You will be out of the tournament.');
 INSERT INTO strings VALUES ('trainingForfeitMessage', 'Quit this training match?');
 INSERT INTO strings VALUES ('tryAgainError', 'Something went wrong. Try again.');

@@ -152,6 +152,8 @@ INSERT INTO strings VALUES ('syncing', 'Synchronisation');
 INSERT INTO strings VALUES ('tipTap', 'Touchez pour continuer');
 INSERT INTO strings VALUES ('tipTutorialMessage', 'Glissez sur l''écran pour frapper la balle.');
 INSERT INTO strings VALUES ('tipTutorialTitle', 'Comment frapper');
+INSERT INTO strings VALUES ('tourEndForfeit', 'Abandon : #round');
+INSERT INTO strings VALUES ('tourEndLost', 'Éliminé : #round');
 INSERT INTO strings VALUES ('tourForfeitMessage', 'Quitter ce match ? Vous serez éliminé du tournoi.');
 INSERT INTO strings VALUES ('trainingForfeitMessage', 'Quitter ce match d''entraînement ?');
 INSERT INTO strings VALUES ('tryAgainError', 'Une erreur est survenue. Réessayez.');

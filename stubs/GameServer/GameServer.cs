@@ -1,6 +1,7 @@
 // Stand-in for the game's own server: a small HttpListener on 127.0.0.1 answering the requests the
 // game's Server class sends (JSON over POST to "api/<call>"), from accounts, players, results,
-// daily challenges and friends kept in memory, and serving the static files (language and player
+// daily challenges and friends kept in memory (the season's tour ranks computed from the results
+// it holds), and serving the static files (language and player
 // databases, promos, version lists) from a folder for every other GET; a database missing there
 // is built from its SQL script (NAME.sql), the form the bundled databases ship in.
 using System;
@@ -48,9 +49,6 @@ namespace GameServerStandIn
 		public GameServer(string staticFolder = null)
 		{
 			this.staticFolder = staticFolder;
-			string daily = staticFolder == null ? null : Path.Combine(staticFolder, "dailyChallenges.json");
-			if (daily != null && File.Exists(daily))
-				foreach (JsonNode c in JsonNode.Parse(File.ReadAllText(daily)).AsArray()) dailyChallenges.Add(c.AsObject());
 		}
 
 		public static int FreePort()
@@ -206,14 +204,17 @@ namespace GameServerStandIn
 
 		JsonObject PlayerAnswer(string playerId) { return new JsonObject { ["player"] = Copy(players[playerId]) }; }
 
+		/// <summary>A new player under a long unique id, as the real server makes them (none near a tour
+		/// player's id, such as "m01").</summary>
 		string NewPlayer(bool anonymous, string firstName, string lastName)
 		{
-			string id = "p" + nextPlayer++;
+			string id = Guid.NewGuid().ToString("N");
+			int number = nextPlayer++;
 			string display = (firstName + " " + lastName).Trim();
 			players[id] = new JsonObject
 			{
 				["playerId"] = id, ["firstName"] = firstName, ["lastName"] = lastName,
-				["displayName"] = display == "" ? "Player " + id : display, ["isAnonymous"] = anonymous,
+				["displayName"] = display == "" ? "Player p" + number : display, ["isAnonymous"] = anonymous,
 			};
 			return id;
 		}
@@ -323,7 +324,7 @@ namespace GameServerStandIn
 					var done = Results(liveEventResults, me);
 					// Open: not played by this player and not ended (an "endTime" in Unix seconds, where given).
 					double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
-					var open = dailyChallenges.Where(c => !done.ContainsKey(Text(c, "matchId")) && (c["endTime"] == null || Num(c["endTime"]) > now)).Select(c => (JsonNode)Copy(c)).ToArray();
+					var open = DailyChallenges().Where(c => !done.ContainsKey(Text(c, "matchId")) && (c["endTime"] == null || Num(c["endTime"]) > now)).Select(c => (JsonNode)Copy(c)).ToArray();
 					if (open.Length > 0) return new JsonObject { ["events"] = new JsonArray(open) };
 					return new JsonObject { ["secondsToNext"] = (long)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds + 1 };
 				}
@@ -332,7 +333,7 @@ namespace GameServerStandIn
 				{
 					JsonObject result = Copy(q["result"]);
 					string matchId = Text(result, "matchId");
-					if (!dailyChallenges.Any(c => Text(c, "matchId") == matchId)) return Error("timeout", "This challenge is over.");
+					if (!DailyChallenges().Any(c => Text(c, "matchId") == matchId)) return Error("timeout", "This challenge is over.");
 					var done = Results(liveEventResults, me);
 					if (done.ContainsKey(matchId)) return Error("conflict", "A result for this challenge is in already.");
 					done[matchId] = result;
@@ -353,8 +354,19 @@ namespace GameServerStandIn
 						conflict["result"] = Copy(earlier);
 						return conflict;
 					}
+					result["playerId"] = me;
 					done[key] = result;
+					result["rank"] = Ranking(Text(result, "seasonId")).IndexOf(me) + 1;
 					return new JsonObject { ["result"] = Copy(result) };
+				}
+				case "tourRanks":
+				{
+					// The season of the player's latest result, each of its players with their results in it.
+					var latest = Latest(me);
+					string season = latest == null ? "" : Text(latest, "seasonId");
+					var rows = Ranking(season).Select((id, i) => (JsonNode)new JsonObject { ["rank"] = i + 1,
+						["results"] = new JsonArray(tourResults[id].Values.Where(r => Text(r, "seasonId") == season).Select(r => (JsonNode)Copy(r)).ToArray()) });
+					return new JsonObject { ["ranks"] = new JsonArray(rows.ToArray()) };
 				}
 				case "resetTour":
 					Results(tourResults, me).Clear();
@@ -396,12 +408,42 @@ namespace GameServerStandIn
 			return null;
 		}
 
+		JsonObject Latest(string playerId)
+		{
+			return Results(tourResults, playerId).Values.OrderByDescending(r => Num(r["seasonId"])).ThenByDescending(r => Num(r["tournamentId"])).FirstOrDefault();
+		}
+
 		/// <summary>The rank of a player's latest tournament result; 0 before any.</summary>
 		int Rank(string playerId)
 		{
-			var latest = Results(tourResults, playerId).Values
-				.OrderByDescending(r => Num(r["seasonId"])).ThenByDescending(r => Num(r["tournamentId"])).FirstOrDefault();
+			var latest = Latest(playerId);
 			return latest == null ? 0 : (int)Num(latest["rank"]);
+		}
+
+		/// <summary>The ids of the players with results in the season, most points in it first (at equal
+		/// points, the one who had results first).</summary>
+		List<string> Ranking(string season)
+		{
+			return tourResults.Where(p => p.Value.Values.Any(r => Text(r, "seasonId") == season))
+				.OrderByDescending(p => p.Value.Values.Where(r => Text(r, "seasonId") == season).Sum(r => Num(r["points"]))).Select(p => p.Key).ToList();
+		}
+
+		/// <summary>The challenges offered: those of dailyChallenges.json (a test's in files, else the
+		/// folder's), whose times count seconds from the current day's start (UTC), then those added.</summary>
+		List<JsonObject> DailyChallenges()
+		{
+			string path = staticFolder == null ? null : Path.Combine(staticFolder, "dailyChallenges.json");
+			if (!files.TryGetValue("dailyChallenges.json", out string text) && path != null && File.Exists(path)) text = File.ReadAllText(path);
+			double today = (DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalSeconds;
+			var all = new List<JsonObject>();
+			foreach (JsonNode c in text == null ? new JsonArray() : JsonNode.Parse(text).AsArray())
+			{
+				JsonObject challenge = Copy(c);
+				foreach (string time in new[] { "startTime", "endTime" }) challenge[time] = today + Num(challenge[time]);
+				all.Add(challenge);
+			}
+			all.AddRange(dailyChallenges);
+			return all;
 		}
 	}
 }
