@@ -131,7 +131,11 @@ public class SettingsTests
 	{
 		using (var run = new GameRun())
 		{
-			AtMainMenu(run, stores => stores.settingsStore.store("shouldShowSeasonCompleteMessage", 1));
+			// A season ended (as the tour service marks it): the next start's main menu tells of it.
+			AtMainMenu(run).storeManager.settingsStore.store("shouldShowSeasonCompleteMessage", 1);
+			GameHost.Start(false);
+			Assert.True(run.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+			run.Do("wait 1");
 			string shown = run.Do("show");
 			Assert.Contains("EmailMessagePopup(Clone)/fromText: Coach Sam", shown);
 			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("NewSeasonMessage"), shown);
