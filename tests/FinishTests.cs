@@ -132,6 +132,7 @@ public class FinishTests
 		GameRun run = new GameRun(), again = null;
 		try
 		{
+			run.server.files["dailyChallenges.json"] = "[]"; // no daily challenge today: the menu offers the exhibition
 			StartSignedIn(run);
 			run.Do("tap Scroller/contentContainer/menuExhibition/uiItem");
 			Assert.True(run.WaitFor(() => On("PreMatch")));

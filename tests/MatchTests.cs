@@ -11,6 +11,7 @@ public class MatchTests
 	static GameRun StartExhibition(out Participants match)
 	{
 		var run = new GameRun();
+		run.server.files["dailyChallenges.json"] = "[]"; // no daily challenge today: the menu offers the exhibition
 		run.StartSignedIn();
 		run.Do("tap Scroller/contentContainer/menuExhibition/uiItem");
 		// Play answers once the court has loaded and the button says so.

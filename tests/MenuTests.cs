@@ -20,6 +20,7 @@ public class MenuTests
 	{
 		using (var run = new GameRun())
 		{
+			run.server.files["dailyChallenges.json"] = "[]"; // no daily challenge today: the menu offers the exhibition
 			run.StartSignedIn();
 			string shown = run.Do("show");
 			Assert.Contains("Scroller/contentContainer/menuExhibition/title: Park Showdown", shown);

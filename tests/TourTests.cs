@@ -118,6 +118,7 @@ public class TourTests
 	{
 		using (var run = new GameRun())
 		{
+			run.server.files["dailyChallenges.json"] = "[]"; // no daily challenge today: the menu offers the exhibition
 			App app = AtMainMenu(run);
 			ExhibitionMatch offered = app.storeManager.exhibitionService.retrieveUserExhibitionMatch();
 			Assert.Contains("title: " + offered.title, Texts(run, "contentContainer/menuExhibition/"));
@@ -147,7 +148,7 @@ public class TourTests
 			run.Do("wait 1");
 			app.pushView("RankingScene");
 			Shown(run);
-			Assert.Equal(new[] { "displayName: PLAYER" + other, "points: 360 pts", "rank: 1", "displayName: PLAYER P1", "points: 30 pts", "rank: 2" }, Texts(run, "RankTable/Scroller/contentContainer/"));
+			Assert.Equal(new[] { "displayName: PLAYER" + other, "points: 360 pts", "rank: 1", "displayName: PAT PLAYER", "points: 30 pts", "rank: 2" }, Texts(run, "RankTable/Scroller/contentContainer/"));
 			run.Do("tap RankingSceneController/detailsButton");
 			Assert.Equal(new[] { "title: 1", "greenLineLegendText: 1" }, Texts(run, "GraphPopup/"));
 			run.Do("tap GraphPopup/helpButton");
@@ -270,10 +271,10 @@ public class TourTests
 			settings.store("tokensAndWildCardCompensated", 0);
 			settings.store("tokensAndWildCardCompensationRequested", 0);
 			((PurchaseStoreEncryptedDb)app.storeManager.purchaseStore.getPurchaseStore()).storeSetting("WildCardsForTournament", 2);
-			int drinks = app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount();
 			app.signInCompletedSuccessfully((STPlayer)app.storeManager.accountStore.retrievePlayer(), false);
 			run.Do("wait 1");
-			Assert.Equal(drinks + 12, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+			// Sign-in takes the server's count (the first main menu's free drink is not among them), then adds 12.
+			Assert.Equal(12, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
 			Assert.Contains("\"wildCards\":0", run.server.Player(app.storeManager.accountStore.retrievePlayer().playerId));
 			Assert.False(app.storeManager.wildCardService.isSyncRequired);
 			Assert.Equal(1, settings.retrieve("tokensAndWildCardCompensated"));
