@@ -133,10 +133,14 @@ namespace Host
 						return "scene: " + Application.loadedLevelName + "\nview: " + (view ? view.name : "none") + "\n" + string.Join("\n", Driver.VisibleTexts());
 					case "background":
 						float away = float.Parse(words[1], CultureInfo.InvariantCulture);
+						List<object[]> reminders = App.Instance().storeManager.pushNotificationManager.scheduled;
 						Runtime.Broadcast("OnApplicationPause", true);
 						Runtime.Wait(away);
+						string shownAway = string.Join("\n", Driver.VisibleTexts());
+						int scheduled = reminders.Count;
 						Runtime.Broadcast("OnApplicationPause", false);
-						return "was in the background for " + away + " s";
+						return "in the background for " + away + " s, " + scheduled + " reminder(s) scheduled, showing:\n" + shownAway
+							+ "\nback, " + reminders.Count + " reminder(s) left";
 					case "notify":
 						App.Instance().storeManager.pushNotificationManager.notificationReceived(words[1]);
 						return "notification received: " + words[1];

@@ -24,11 +24,12 @@ public class PushNotificationManager
 		this.app = app;
 	}
 
-	/// <summary>A notification arrived with its payload; the app is told to read it.</summary>
+	/// <summary>A notification arrived with its payload; the app is told to read it by a message
+	/// to its object, as the device's plug-in does (what the handler throws is logged).</summary>
 	public virtual void notificationReceived(string data)
 	{
 		received.Add(data);
-		app.pushNotificationOnInvokeRecieved(string.Empty);
+		app.gameObject.SendMessage("pushNotificationOnInvokeRecieved", string.Empty);
 	}
 
 	/// <summary>The payloads received since the last call, or null when there are none.</summary>

@@ -38,11 +38,12 @@ public class MenuTests
 	{
 		using (var run = new GameRun())
 		{
-			StoreManager stores = run.StartSignedIn();
-			// Routing tells the splash, closed long since, that the app is ready: in Unity that is
-			// logged and play goes on.
-			try { stores.pushNotificationManager.notificationReceived("friendRank"); } catch (IndexOutOfRangeException) { }
+			run.StartSignedIn();
+			run.Do("notify friendRank");
 			Assert.True(run.WaitFor(() => On("FriendsScene")));
+			// Routing tells the splash, closed long since, that the app is ready: that throws, is
+			// logged as Unity does, and play goes on.
+			Assert.IsType<NullReferenceException>(Assert.Single(Runtime.exceptions));
 			Do(run, "wait 1", "tap FriendsSceneController/backButton", "wait 3");
 			Assert.True(On("MainMenu"));
 		}
