@@ -41,9 +41,9 @@ public class MenuTests
 			run.StartSignedIn();
 			run.Do("notify friendRank");
 			Assert.True(run.WaitFor(() => On("FriendsScene")));
-			// Routing tells the splash, closed long since, that the app is ready: that throws, is
-			// logged as Unity does, and play goes on.
-			Assert.IsType<NullReferenceException>(Assert.Single(Runtime.exceptions));
+			// Routing tells the splash, closed long since, that the app is ready: that throws in the
+			// splash, is logged as Unity does, and play goes on.
+			Assert.Equal(typeof(Splash), Assert.Single(Runtime.exceptions).TargetSite.DeclaringType);
 			Do(run, "wait 1", "tap FriendsSceneController/backButton", "wait 3");
 			Assert.True(On("MainMenu"));
 		}
