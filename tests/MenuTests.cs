@@ -43,7 +43,7 @@ public class MenuTests
 			Assert.True(run.WaitFor(() => On("FriendsScene")));
 			// Routing tells the splash, closed long since, that the app is ready: that throws in the
 			// splash, is logged as Unity does, and play goes on.
-			Assert.Equal(typeof(Splash), Assert.Single(Runtime.exceptions).TargetSite.DeclaringType);
+			Assert.Contains("at Splash.appReady()", Assert.Single(Runtime.exceptions).StackTrace);
 			Do(run, "wait 1", "tap FriendsSceneController/backButton", "wait 3");
 			Assert.True(On("MainMenu"));
 		}
