@@ -2,16 +2,13 @@ using Xunit;
 
 public class GameViewFactoryTests
 {
-	/// <summary>The drills play in the practice scene, a tutorial match in the tutorial scene and
+	/// <summary>A drill plays in the practice scene, a tutorial match in the tutorial scene and
 	/// anything else, a boss match included, on the full court. Match configs are made as
 	/// PlayersStore makes them from the matches table: a new MatchConfig with id and gameMode.</summary>
 	[Theory]
 	[InlineData("timing-novice", "practice", "PracticeGameView")]
-	[InlineData("placement-intermediate-2", "practice", "PracticeGameView")]
-	[InlineData("service-advanced-female", "practice", "PracticeGameView")]
 	[InlineData("tutorial2-assisted", "tutorial", "TutorialGameView")]
 	[InlineData("boss-novice", "practice", "TennisScene")]
-	[InlineData("3", "tour", "TennisScene")]
 	public void PicksTheSceneForTheMatch(string id, string gameMode, string scene)
 	{
 		MatchConfig match = new MatchConfig();

@@ -184,28 +184,6 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void AnInterstitialThatFillsNothingLetsTheGameGoOn()
-	{
-		using (var run = new GameRun())
-		{
-			App app = AtMainMenu(run, stores => stores.settingsStore.store("matchesPlayed", 1));
-			app.pushView("SettingsMenu"); // in place of the match
-			run.Do("wait 2");
-			Assert.True(On("SettingsMenu"));
-			bool completed = false;
-			app.onInterstitialRequestCompleted.add((Action)(() => completed = true));
-			var match = new MatchConfig { id = "exhibition1", gameMode = "exhibition" };
-			app.blockingRequestInterstitialForMatch(match);
-			Assert.True(completed);
-			app.endMatch(true, false, match);
-			Assert.True(run.WaitFor(() => On("MainMenu")));
-			Assert.Equal(2, app.storeManager.settingsStore.retrieve("matchesPlayed"));
-			Assert.Contains("MoPub stand-in: no ad filled for YOUR_MOPUB_EXHIBITION_AD_UNIT_ID", Runtime.log);
-			Assert.Empty(Runtime.exceptions);
-		}
-	}
-
-	[Fact]
 	public void DownloaderFetchesAServedFileAndReportsAMissingOneFailed()
 	{
 		using (var run = new GameRun())

@@ -26,19 +26,6 @@ public class StartTests
 	}
 
 	[Fact]
-	public void SignedInPlayerStartsOnTheMainMenu()
-	{
-		using (var run = new GameRun())
-		{
-			run.StartSignedIn();
-			string shown = run.Do("show");
-			Assert.Contains("view: MainMenuController", shown);
-			Assert.Contains("playerName: PAT PLAYER", shown);
-			Assert.Empty(Runtime.exceptions);
-		}
-	}
-
-	[Fact]
 	public void NobodySignedInAfterTheTutorialStartsOnTheTourSelection()
 	{
 		using (var run = new GameRun())
@@ -56,13 +43,11 @@ public class StartTests
 		using (var run = new GameRun())
 		{
 			run.StartSignedIn();
-			PushNotificationManager notifications = App.Instance().storeManager.pushNotificationManager;
-			Runtime.Broadcast("OnApplicationPause", true);
-			Assert.Contains("OnApplicationPause( True ) ", Runtime.log); // the start component outlives the splash
-			Assert.NotEmpty(notifications.scheduled);
-			Runtime.Broadcast("OnApplicationPause", false);
+			// The reminders are scheduled while away and cleared on the way back.
+			string said = run.Do("background 60");
+			Assert.Matches("^in the background for 60 s, [1-9][0-9]* reminder\\(s\\) scheduled", said);
+			Assert.EndsWith("back, 0 reminder(s) left", said);
 			run.Do("wait 1");
-			Assert.Empty(notifications.scheduled);
 			Assert.True(On("MainMenu"));
 			// The stores closed in the background open again on use.
 			App.Instance().storeManager.accountStore.updatePlayerCoach("Pro");

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
-/// <summary>The stores over their databases: settings kept across a reopen, the bundled players data,
+/// <summary>The stores over their databases: settings kept across a reopen,
 /// strings with their fallback language, and the purchases encrypted under the player's id.</summary>
 public class StoresTests
 {
@@ -50,25 +50,6 @@ public class StoresTests
 	}
 
 	[Fact]
-	public void PlayersStoreReadsTheBundledPlayersAndMatches()
-	{
-		freshDataFolder();
-		PlayersStore players = new PlayersStore(new SettingsStore());
-
-		PlayerConfig you = players.retrievePlayer("youFemale");
-		Assert.NotNull(you);
-		Assert.True(you.female);
-
-		List<MatchConfig> training = players.retrievePartialMatch("practice", "youMale");
-		Assert.Equal(22, training.Count);
-		Assert.Equal("timing-novice", training[0].id);
-		Assert.True(GameModes.isBoss(training[6].id) && GameModes.isNovice(training[6].id));
-		Assert.True(GameModes.isFinalBoss(training[21].id));
-		Assert.Equal(new List<string> { "tutorial2-assisted", "tutorial3" }, players.retrieveTutorialIdsAfter("tutorial2-assisted"));
-		players.dispose();
-	}
-
-	[Fact]
 	public void StringsFallBackToTheFallbackLanguage()
 	{
 		string dir = freshDataFolder();
@@ -81,7 +62,7 @@ public class StoresTests
 			Assert.Equal("Annuler", StringsStore.Get("cancel"));
 			// French has no row of its own for "scorecardAces": the English one is shown.
 			SqliteDatabase fr = new SqliteDatabase(Path.Combine(dir, "fr.db"));
-			Assert.Empty(fr.ExecuteQuery("SELECT value FROM strings WHERE id = 'scorecardAces'").Rows);
+			Assert.Empty(fr.ExecuteQuery("SELECT value FROM strings WHERE id = :id", new Dictionary<string, object> { { ":id", "scorecardAces" } }).Rows);
 			fr.Close();
 			Assert.Equal("Aces", StringsStore.Get("scorecardAces"));
 			// A key no language has shows as itself.

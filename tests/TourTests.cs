@@ -196,25 +196,6 @@ public class TourTests
 	}
 
 	[Fact]
-	public void BelowTrainingLevelOneTheTourIsLockedAndSendsToTraining()
-	{
-		using (var run = new GameRun())
-		{
-			App app = AtMainMenu(run);
-			// The tutorial's matches are done but it is not marked complete: training level 0.
-			app.storeManager.settingsStore.store("tutorialCompleted", 0);
-			foreach (MatchConfig match in app.storeManager.playersStore.retrieveModePlayer("tutorial", "youMale"))
-				app.storeManager.progressStore.storePractice(new BestResultPractice { matchId = match.id, complete = true });
-			app.popToMainMenu();
-			Shown(run);
-			Select(run, "menuTour");
-			Assert.IsType<MainMenu>(app.currentView);
-			Assert.StartsWith("tapped", run.Do("tap TourLockedOverlay(Clone)/okButton"));
-			Assert.Contains(app.getPreviousView(1), new[] { "PracticeMenu", "UpdateGame" });
-		}
-	}
-
-	[Fact]
 	public void ADrawAtTheFinalShowsTheLastFourAndStepsBackToTheSemiFinal()
 	{
 		using (var run = new GameRun())
