@@ -15,7 +15,9 @@ public class Ball : MonoBehaviour
 	public bool isActive;
 	/// <summary>Bounces since the last hit.</summary>
 	public int bounces;
-	public double bounciness = 0.7;
+	/// <summary>A serve lands at about 24-26 ft/s downward, so after its bounce it rises to no more
+	/// than about 4 ft: within reach of the ground strokes' sweet spot, where the receiver meets it.</summary>
+	public double bounciness = 0.62;
 	public double friction = 0.8;
 	/// <summary>1 for a flat ball; below 1 slows the ball more after the bounce.</summary>
 	public double backSpin = 1;

@@ -74,31 +74,38 @@ public class MatchTests
 	}
 
 	/// <summary>Swiping up the screen each time the user's player is to hit (once the AI has hit the
-	/// ball, or the user is to serve), the user serves and returns the AI's shots and wins points.</summary>
+	/// ball, or the user is to serve), the user serves and returns the AI's shots: the AI returns the
+	/// user's serve, and a swipe returns the AI's serve.</summary>
 	[Fact]
-	public void SwipingReturnsTheBall()
+	public void ServesAreReturnedByTheAiAndBySwipes()
 	{
 		Participants match;
 		using (GameRun run = StartExhibition(out match))
 		{
 			UserTouchControl control = UnityEngine.Object.FindObjectOfType<UserTouchControl>();
 			MatchSystem system = UnityEngine.Object.FindObjectOfType<MatchSystem>();
-			PlayerEntityWrapper user = match.player1;
-			int returns = 0, pointsWon = 0;
-			bool wasHit = false;
-			for (float end = Time.time + 120; Time.time < end && (returns < 3 || pointsWon == 0); )
+			PlayerEntityWrapper user = match.player1, ai = match.player2;
+			int returns = 0, aiReturns = 0, userReturns = 0;
+			bool wasHit = false, aiWasHit = false;
+			for (float end = Time.time + 300; Time.time < end && (returns < 3 || aiReturns == 0 || userReturns == 0); )
 			{
 				if (match.toHit == user && !control.wouldHit() && system.playing && !system.finished)
 					Assert.Equal("swiped", run.Do("swipe 568 100 568 400"));
 				else
 					Runtime.Frame();
 				if (user.state.hitBall && !wasHit && !user.state.isServing)
+				{
 					returns++;
+					if (ai.state.isServing) userReturns++;
+				}
+				if (ai.state.hitBall && !aiWasHit && user.state.isServing)
+					aiReturns++;
 				wasHit = user.state.hitBall;
-				pointsWon = user.scoreConfig.serveWon + match.player2.scoreConfig.serveLost;
+				aiWasHit = ai.state.hitBall;
 			}
 			Assert.True(returns >= 3, "returns: " + returns);
-			Assert.True(pointsWon > 0);
+			Assert.True(aiReturns > 0, "the AI returned no serve");
+			Assert.True(userReturns > 0, "no swipe returned a serve");
 			Assert.Empty(Runtime.exceptions);
 		}
 	}

@@ -46,23 +46,33 @@ public class PracticeTests
 		return Find<PracticeComponent>();
 	}
 
-	/// <summary>Swipes up the screen as a player watching the ball would: so that the swipe, five
-	/// frames long, ends as the ball meets the racquet's sweet spot (a ball coming the player's way
-	/// within the racquet's best reach, a tossed ball at the smash sweet spot's height). Waits for
-	/// that ball, or for stop; false when stopped first.</summary>
+	/// <summary>Swipes as a player watching the ball would: so that the swipe, five frames long, ends
+	/// as the ball meets the racquet's sweet spot (a ball coming the player's way within the racquet's
+	/// best reach, or else within its reach once it comes no nearer; a tossed ball at the smash sweet
+	/// spot's height); up the screen to serve, else up and across, away from the opponent. Waits for
+	/// that ball, or for stop; false when stopped first. Returns once the ball is hit or the point is
+	/// over.</summary>
 	static bool SwipeAtTheBall(GameRun run, Func<bool> stop)
 	{
 		HitUser user = Find<HitUser>();
 		Player me = user.GetComponent<Player>();
 		Point3d at = user.GetComponent<Position>().point;
-		double reach = user.GetComponent<RacquetComponent>().racquet.optimalReach;
+		Racquet racquet = user.GetComponent<RacquetComponent>().racquet;
+		double last = double.MaxValue;
+		Func<bool> inTime = () =>
+		{
+			double now = HitSystem.reachDistance(at, me.ball.positionInFive.point), before = last;
+			last = now;
+			return now <= racquet.optimalReach || now <= racquet.maximumReach && now > before;
+		};
 		Assert.True(run.WaitFor(() => stop() || me.ball.state.inPlay && me.ball.state.isActive && (HitAiSystem.isTossed(me, me.ball.state)
 			? me.ball.state.velocity.z > 0 && me.ball.positionInFive.point.z >= GameConfig.smashSweetSpot.z - 0.5
-			: HitAiSystem.canPlay(me, me.ball.state, me.ball.position) && HitSystem.reachDistance(at, me.ball.positionInFive.point) <= reach)));
+			: HitAiSystem.canPlay(me, me.ball.state, me.ball.position) && inTime())));
 		if (stop())
 			return false;
-		run.Do("swipe 568 150 568 450");
-		run.WaitFor(() => stop() || !me.ball.state.inPlay);
+		Participants p = Find<Participants>();
+		run.Do(HitAiSystem.isTossed(me, me.ball.state) ? "swipe 568 150 568 450" : p && p.player2.position.x > 0 ? "swipe 568 300 268 360" : "swipe 568 300 868 360");
+		run.WaitFor(() => stop() || !me.ball.state.inPlay || me.hitBall);
 		return true;
 	}
 
@@ -138,7 +148,7 @@ public class PracticeTests
 	}
 
 	[Fact]
-	public void TutorialMatchWonWithAcesMovesTheTutorialOn()
+	public void TutorialMatchWonBySwipesMovesTheTutorialOn()
 	{
 		using (var run = Run())
 		{
