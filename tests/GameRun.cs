@@ -44,16 +44,16 @@ public class GameRun : IDisposable
 	}
 
 	/// <summary>From a first run, as a user types it: answers each coach message and otherwise
-	/// swipes up the screen every 1.3 s, until the tutorial matches are won and the game asks for
-	/// a tour.</summary>
+	/// swipes across the screen every 1.3 s, to the left and to the right in turn, until the
+	/// tutorial matches are won and the game asks for a tour.</summary>
 	public void PlayTutorial()
 	{
 		Xunit.Assert.True(WaitFor(() => On("TutorialGameView")));
-		for (int i = 0; i < 600 && !On("TourSelectionMenu"); i++)
+		for (int i = 0; i < 5000 && !On("TourSelectionMenu"); i++)
 			if (Do("tap EmailMessagePopup(Clone)/actionButton").StartsWith("error"))
 			{
 				Do("wait 1.3");
-				Do("swipe 568 150 568 450");
+				Do(i % 2 == 0 ? "swipe 568 300 268 360" : "swipe 568 300 868 360");
 			}
 		Xunit.Assert.True(WaitFor(() => On("TourSelectionMenu")));
 	}

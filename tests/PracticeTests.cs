@@ -184,18 +184,17 @@ public class PracticeTests
 		}
 	}
 
+	/// <summary>The tutorial matches, played by the swipes a user types, are won (a lost last one
+	/// sends the player back a match) and the tutorial ends on the tour choice.</summary>
 	[Fact]
-	public void TutorialMatchWonBySwipesMovesTheTutorialOn()
+	public void TutorialMatchesPlayedBySwipesCompleteTheTutorial()
 	{
 		using (var run = Run())
 		{
-			Assert.True(run.WaitFor(() => On("TutorialGameView") && Find<EmailMessagePopup>()));
-			run.Do("tap EmailMessagePopup(Clone)/actionButton");
-			while (SwipeAtTheBall(run, () => Find<EmailMessagePopup>())) { }
-			Assert.Contains("messageText: Great hitting!", run.Do("show"));
-			Assert.True(App.Instance().storeManager.progressStore.retrievePractice("tutorial1").complete);
-			run.Do("tap EmailMessagePopup(Clone)/actionButton");
-			Assert.True(run.WaitFor(() => On("TutorialGameView") && App.Instance().currentView.matchId == "tutorial2-assisted"));
+			run.PlayTutorial();
+			ProgressStore progress = App.Instance().storeManager.progressStore;
+			Assert.True(App.Instance().isTutorialCompleted());
+			Assert.All(new[] { "tutorial1", "tutorial2-assisted", "tutorial3" }, id => Assert.True(progress.retrievePractice(id).complete));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
