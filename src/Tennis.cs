@@ -204,8 +204,8 @@ public class Tennis : TennisGame
 		engine.addSystem<BounceDisplaySystem>().init(messageBus, engine);
 		engine.addSystem<FlameTrailSystem>().init(messageBus, engine);
 		engine.addSystem<CourtBlurSystem>().init(messageBus, engine);
-		engine.addSystem<CourtQuadHeartbeatSystem>().init(messageBus, engine);
-		engine.addSystem<PauseButtonHeartbeatSystem>().init(messageBus, engine);
+		engine.addSystem<HeartbeatSystem<CourtQuadHeartbeat>>().init(messageBus, engine);
+		engine.addSystem<HeartbeatSystem<PauseButtonHeartbeat>>().init(messageBus, engine);
 		engine.addSystem<RenderSystem>().init(messageBus, engine);
 	}
 

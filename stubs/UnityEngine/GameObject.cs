@@ -46,11 +46,6 @@ namespace UnityEngine
 			_active = value;
 			if (was != activeInHierarchy) Runtime.ActiveChanged(this, !was);
 		}
-		public void SetActiveRecursively(bool value)
-		{
-			SetActive(value);
-			foreach (Transform child in transform) child.gameObject.SetActiveRecursively(value);
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -98,12 +93,6 @@ namespace UnityEngine
 			if (!Runtime.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
-		{
-			Runtime.Send(this, methodName, value);
-			foreach (Transform child in transform) child.gameObject.BroadcastMessage(methodName, value, options);
-		}
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public static GameObject Find(string name) { return Runtime.Find(name); }
 		/// <summary>A tag names art the editor placed (the fade prefab's tagged sprite); where no object
@@ -145,8 +134,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null) { _gameObject.BroadcastMessage(methodName, value); }
-		public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 	}
 
 	public class Behaviour : Component
@@ -183,10 +170,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Runtime.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Runtime.Invoke(this, methodName, time, -1f); }
-		public void CancelInvoke() { Runtime.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Runtime.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Runtime.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Runtime.IsInvoking(this, methodName); }
 	}
 
 	public class ScriptableObject : Object

@@ -321,7 +321,6 @@ namespace UnityStandIn
 			timers.Add(new Timer { owner = owner, method = method, at = Time.time + delay, repeat = repeat });
 		}
 		internal static void CancelInvoke(MonoBehaviour owner, string method) { timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method)); }
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return timers.Any(t => t.owner == (object)owner && (method == null || t.method == method)); }
 
 		// ---- destruction ----
 

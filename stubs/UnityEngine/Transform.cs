@@ -55,12 +55,6 @@ namespace UnityEngine
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
-		public void Translate(Vector3 translation) { localPosition += translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void LookAt(Transform target) { }
-		public void LookAt(Vector3 worldPosition) { }
 
 		/// <summary>Finds a child by name or path ("a/b"). On an object the stand-in built for a scene
 		/// or a prefab, a missing child is made blank, as the editor would have wired it.</summary>

@@ -89,8 +89,6 @@ namespace UnityEngine
 		internal byte[] data;
 		public Object Load(string assetName) { return Resources.Load(assetName); }
 		public Object Load(string assetName, Type type) { return Resources.Load(assetName, type); }
-		public Object LoadAsset(string assetName, Type type) { return Resources.Load(assetName, type); }
-		public T LoadAsset<T>(string assetName) where T : Object { return Resources.Load<T>(assetName); }
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 }

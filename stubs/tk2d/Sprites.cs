@@ -12,7 +12,7 @@ public static class tk2dSystem
 /// <summary>A blank sprite sheet: it knows its sprites by name and gives each an id.</summary>
 public class tk2dSpriteCollectionData : Object
 {
-	readonly List<tk2dSpriteDefinition> definitions = new List<tk2dSpriteDefinition>();
+	internal readonly List<tk2dSpriteDefinition> definitions = new List<tk2dSpriteDefinition>();
 
 	/// <summary>The id of the sprite of that name; the art is blank, so any name is a sprite.</summary>
 	public int GetSpriteIdByName(string name)
@@ -23,7 +23,6 @@ public class tk2dSpriteCollectionData : Object
 		return definitions.Count - 1;
 	}
 
-	public tk2dSpriteDefinition Definition(int id) { return id >= 0 && id < definitions.Count ? definitions[id] : null; }
 }
 
 public class tk2dSpriteDefinition
@@ -45,8 +44,7 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 		set { collection = value; }
 	}
 
-	public tk2dSpriteDefinition CurrentSprite { get { return Collection.Definition(spriteId); } }
-	public tk2dSpriteDefinition GetCurrentSpriteDef() { return CurrentSprite; }
+	public tk2dSpriteDefinition GetCurrentSpriteDef() { return spriteId >= 0 && spriteId < Collection.definitions.Count ? Collection.definitions[spriteId] : null; }
 
 	public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
 	public void SetSprite(string spriteName) { spriteId = Collection.GetSpriteIdByName(spriteName); }

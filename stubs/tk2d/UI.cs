@@ -6,7 +6,7 @@ using UnityEngine;
 public class tk2dUIItem : MonoBehaviour, UnityStandIn.ITappable
 {
 	public event Action OnDown, OnUp, OnClick, OnRelease;
-	public event Action<tk2dUIItem> OnDownUIItem, OnUpUIItem, OnClickUIItem, OnReleaseUIItem;
+	public event Action<tk2dUIItem> OnDownUIItem, OnUpUIItem, OnClickUIItem;
 
 	/// <summary>A press and release on the item: down, up, click, release, each with its UIItem
 	/// form. An inactive or disabled item takes no taps.</summary>
@@ -16,7 +16,7 @@ public class tk2dUIItem : MonoBehaviour, UnityStandIn.ITappable
 		OnDown?.Invoke(); OnDownUIItem?.Invoke(this);
 		OnUp?.Invoke(); OnUpUIItem?.Invoke(this);
 		OnClick?.Invoke(); OnClickUIItem?.Invoke(this);
-		OnRelease?.Invoke(); OnReleaseUIItem?.Invoke(this);
+		OnRelease?.Invoke();
 	}
 }
 
@@ -26,19 +26,15 @@ public class tk2dUIToggleButton : MonoBehaviour, UnityStandIn.ITappable
 	public GameObject offStateGO;
 	bool isOn;
 
-	public event Action<tk2dUIToggleButton> OnToggle;
-
-	/// <summary>Shows the on or the off object; a change raises OnToggle.</summary>
+	/// <summary>Shows the on or the off object.</summary>
 	public bool IsOn
 	{
 		get { return isOn; }
 		set
 		{
-			bool changed = isOn != value;
 			isOn = value;
 			if (onStateGO != null) onStateGO.SetActive(isOn);
 			if (offStateGO != null) offStateGO.SetActive(!isOn);
-			if (changed) OnToggle?.Invoke(this);
 		}
 	}
 
@@ -59,17 +55,13 @@ public class tk2dUITextInput : MonoBehaviour, UnityStandIn.ITextInput, UnityStan
 	string text = "";
 	string emptyText = "";
 
-	public event Action<tk2dUITextInput> OnTextChange;
-
 	public string Text
 	{
 		get { return text; }
 		set
 		{
-			string old = text;
 			text = value ?? "";
 			if (emptyDisplayLabel != null) emptyDisplayLabel.gameObject.SetActive(text.Length == 0);
-			if (old != text) OnTextChange?.Invoke(this);
 		}
 	}
 
