@@ -26,7 +26,6 @@ namespace Host
 			{ "TennisScene", new[] { typeof(GameView) } },
 			{ "PracticeGameView", new[] { typeof(GameView) } },
 			{ "PracticeIntroduction", new[] { typeof(PracticeIntroductionController) } },
-			{ "TutorialView", new[] { typeof(TutorialView) } },
 			{ "TutorialGameView", new[] { typeof(TutorialGameView) } },
 			{ "RestartGameView", new[] { typeof(RestartGameView) } },
 			{ "RankingScene", new[] { typeof(RankingSceneController), typeof(GetSeasonNumber) } },

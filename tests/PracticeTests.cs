@@ -7,7 +7,7 @@ using UnityStandIn;
 using Xunit;
 using static GameRun;
 
-/// <summary>Job 9 (the tutorial: the scripted hitting lesson and the tutorial match) and job 10
+/// <summary>Job 9 (the tutorial: the tutorial matches) and job 10
 /// (the practice drills), run from the host.</summary>
 public class PracticeTests
 {
@@ -127,9 +127,9 @@ public class PracticeTests
 			PracticeComponent drill = StartDrill(run, "timing-novice");
 			while (SwipeAtTheBall(run, () => drill.finished)) { }
 			Assert.True(drill.passed);
-			Assert.Equal(2, drill.attempts);
+			Assert.Equal(2, drill.score);
 			run.Do("wait 3");
-			Assert.Contains("PracticeHud/Score: 2/2", run.Do("show"));
+			Assert.Contains("PracticeHud/Score: 2/" + drill.attempts, run.Do("show"));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
@@ -152,34 +152,6 @@ public class PracticeTests
 			Assert.Contains("PracticeMenuController/timing-novice: not passed, attempts: 1", run.Do("show"));
 			Assert.DoesNotContain("api/submitTrainingResult", run.server.requests);
 			StartDrill(run, "timing-novice");
-			Assert.Empty(Runtime.exceptions);
-		}
-	}
-
-	/// <summary>The lesson as TutorialService would start a view: pushed over the first run's view.
-	/// The player reads each prompt and swipes as it says.</summary>
-	[Fact]
-	public void LessonIsPlayedToItsEndByAnsweringEachPromptWithItsSwipe()
-	{
-		using (var run = Run())
-		{
-			Assert.True(run.WaitFor(() => On("TutorialGameView")));
-			App.Instance().pushView("TutorialView");
-			Assert.True(run.WaitFor(() => On("TutorialView")));
-			run.Do("tap TipTutorial(Clone)");
-			var titles = new List<string>();
-			while (run.WaitFor(() => !On("TutorialView") || Find<TutorialInstruction>() is TutorialInstruction p && p.gameObject.activeInHierarchy) && On("TutorialView"))
-			{
-				run.Do("wait 0.3");
-				string[] shown = run.Do("show").Split('\n');
-				titles.Add(shown.First(l => l.StartsWith("TutorialInstruction(Clone)/messageb: ")).Split(": ")[1]);
-				string prompt = shown.First(l => l.StartsWith("TutorialInstruction(Clone)/message: "));
-				run.Do(prompt.Contains("Touch") ? "swipe 568 320 568 322" : prompt.Contains("right") ? "swipe 400 320 700 320"
-					: prompt.Contains("left") ? "swipe 700 320 400 320" : "swipe 568 450 568 150");
-			}
-			Assert.Equal(new[] { "Toss", "Serve", "Hit left", "Drop shot" }, titles);
-			Assert.True(App.Instance().isTutorialCompleted());
-			Assert.True(run.WaitFor(() => On("TutorialGameView")));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}

@@ -215,9 +215,7 @@ public class SettingsTests
 				stores.settingsStore.store("promosDownloaded", 0);
 			});
 			Assert.True(run.WaitFor(() => app.storeManager.promoStore.retrieveCurrent() != null, 5));
-			app.pushView("SettingsMenu");
-			run.Do("wait 2");
-			Go(run, "SettingsMenuController/backButton");
+			Go(run, "MenuSideBar/openButton", "MenuSideBar/SideMenuTrainingOptions(Clone)/settingsButton", "SettingsMenuController/backButton");
 			Assert.True(On("MainMenu") && GameObject.Find("Scroller/contentContainer/menuPromo"));
 			Assert.Contains("spring.png", run.server.requests);
 			Assert.Empty(Runtime.exceptions);

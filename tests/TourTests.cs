@@ -146,7 +146,8 @@ public class TourTests
 			app.storeManager.tourService.submitResult(new TournamentResult { seasonId = 1, tournamentId = 1, result = 1, points = 20, cumlativePoints = 20, syncRequired = true });
 			app.storeManager.tourService.submitResult(new TournamentResult { seasonId = 1, tournamentId = 2, result = 0, points = 10, cumlativePoints = 30, syncRequired = true });
 			run.Do("wait 1");
-			app.pushView("RankingScene");
+			run.Do("tap MenuSideBar/openButton");
+			run.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/rankingsButton");
 			Shown(run);
 			Assert.Equal(new[] { "displayName: PLAYER" + other, "points: 360 pts", "rank: 1", "displayName: PAT PLAYER", "points: 30 pts", "rank: 2" }, Texts(run, "RankTable/Scroller/contentContainer/"));
 			run.Do("tap RankingSceneController/detailsButton");
@@ -164,7 +165,8 @@ public class TourTests
 		{
 			App app = AtMainMenu(run);
 			string ann = (string)Post(run, "createAccount", "{\"email\":\"ann@example.com\",\"password\":\"pw\"}")["player"]["playerId"];
-			app.pushView("FriendsScene");
+			run.Do("tap MenuSideBar/openButton");
+			run.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/friendsButton");
 			Shown(run);
 			run.Do("type EmailInput ann@example");
 			run.Do("tap SearchButton");
