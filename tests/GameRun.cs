@@ -85,9 +85,16 @@ public class GameRun : IDisposable
 		Xunit.Assert.True(WaitFor(() => On("TourSelectionMenu") && App.Instance().storeManager.accountStore.isLoggedIn()));
 		if (before != null) before(App.Instance().storeManager);
 		PickTourAndName();
-		GameHost.Start(false);
-		Xunit.Assert.True(WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+		StartAgain("MainMenu");
 		return App.Instance().storeManager;
+	}
+
+	/// <summary>Starts the game again over the same data and waits until the splash has given way
+	/// to that view.</summary>
+	public void StartAgain(string view)
+	{
+		GameHost.Start(false);
+		Xunit.Assert.True(WaitFor(() => On(view) && !UnityEngine.Object.FindObjectOfType<Splash>()));
 	}
 
 	/// <summary>Runs frames until the condition holds or the game time runs out.</summary>

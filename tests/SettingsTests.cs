@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Host;
 using Unibill;
 using UnityEngine;
 using UnityStandIn;
@@ -133,8 +132,7 @@ public class SettingsTests
 		{
 			// A season ended (as the tour service marks it): the next start's main menu tells of it.
 			AtMainMenu(run).storeManager.settingsStore.store("shouldShowSeasonCompleteMessage", 1);
-			GameHost.Start(false);
-			Assert.True(run.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+			run.StartAgain("MainMenu");
 			run.Do("wait 1");
 			string shown = run.Do("show");
 			Assert.Contains("EmailMessagePopup(Clone)/fromText: Coach Sam", shown);

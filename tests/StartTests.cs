@@ -1,5 +1,4 @@
 using System;
-using Host;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -31,8 +30,7 @@ public class StartTests
 		using (var run = new GameRun())
 		{
 			run.PlayTutorial();
-			GameHost.Start(false);
-			Assert.True(run.WaitFor(() => On("TourSelectionMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+			run.StartAgain("TourSelectionMenu");
 			Assert.Empty(Runtime.exceptions);
 		}
 	}

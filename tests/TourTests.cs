@@ -78,8 +78,7 @@ public class TourTests
 			Assert.Contains("heartEnergyBar/valueText: 90", run.Do("show"));
 			// A second start after an update (its check matches stored player ids to the tour's) keeps them.
 			app.storeManager.settingsStore.storeString("userBuildVersion", "2.1.0");
-			Host.GameHost.Start(false);
-			Assert.True(run.WaitFor(() => GameRun.On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+			run.StartAgain("MainMenu");
 			Shown(run);
 			app = App.Instance();
 			Assert.Equal(10, app.storeManager.progressStore.getPlayerCurrentTourStats().Single().points);
