@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
@@ -95,7 +96,7 @@ namespace Host
 			// A GAME_SERVER on another machine is that server: the stand-in serves this machine only.
 			if (startServer && server == null && new Uri(AppConfig.serverDomain()).IsLoopback)
 			{
-				server = new GameServer(Application.streamingAssetsPath);
+				server = new GameServer(Application.streamingAssetsPath, Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_SERVER_FILE") ?? "server.json"));
 				server.Start(AppConfig.serverDomain());
 			}
 			Application.LoadLevel("Splash");

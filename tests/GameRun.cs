@@ -7,23 +7,26 @@ using UnityStandIn;
 
 /// <summary>
 /// One run of the game as the host starts it: its own data folder, its own game-server stand-in
-/// on a free loopback port (serving the bundled data), the host's scenes, "Splash" loaded.
+/// on a free loopback port (serving the bundled data, keeping its state in its own file), the
+/// host's scenes, "Splash" loaded.
 /// Tests that drive a job derive from it or make one.
 /// </summary>
 public class GameRun : IDisposable
 {
-	public readonly string dataDir;
+	public readonly string dataDir, serverFile;
 	public readonly GameServer server;
 
 	public GameRun() : this(Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"))) { }
 
-	/// <summary>A run over an existing data folder, as when the program is started again.</summary>
-	public GameRun(string dataDir)
+	/// <summary>A run over an existing data folder, as when the program is started again; its server
+	/// keeps its state in serverFile, by default one beside the folder.</summary>
+	public GameRun(string dataDir, string serverFile = null)
 	{
 		this.dataDir = dataDir;
+		this.serverFile = serverFile ?? dataDir + ".server.json";
 		Directory.CreateDirectory(dataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		server = new GameServer(Application.streamingAssetsPath);
+		server = new GameServer(Application.streamingAssetsPath, this.serverFile);
 		server.Start(GameServer.FreePort());
 		Environment.SetEnvironmentVariable("GAME_SERVER", server.BaseAddress);
 		Runtime.echo = false;
@@ -113,5 +116,6 @@ public class GameRun : IDisposable
 		Runtime.Reset();
 		server.Stop();
 		try { Directory.Delete(dataDir, true); } catch (IOException) { }
+		File.Delete(serverFile);
 	}
 }

@@ -74,8 +74,8 @@ public class SignInTests
 		}
 	}
 
-	/// <summary>An e-mail address already registered is refused with the server's reason, and the
-	/// form works again for another.</summary>
+	/// <summary>An e-mail address already registered, or not an address, is refused with the
+	/// server's reason, and the form works again for another.</summary>
 	[Fact]
 	public void CreateEmailAccount_RegisteredAddressRefused()
 	{
@@ -90,6 +90,10 @@ public class SignInTests
 			run.Do("type PasswordInput secret");
 			run.Do("tap CreateAccountButton");
 			Assert.True(run.WaitFor(() => Texts().Contains("The account could not be created. This e-mail address is already registered.")));
+			run.Do("tap MessagePopup(Clone)/okButton");
+			run.Do("type EmailInput bob");
+			run.Do("tap CreateAccountButton");
+			Assert.True(run.WaitFor(() => Texts().Contains("The account could not be created. This is not an e-mail address.")));
 			run.Do("tap MessagePopup(Clone)/okButton");
 			run.Do("type EmailInput bob@example.com");
 			run.Do("tap CreateAccountButton");

@@ -4,8 +4,8 @@ using UnityStandIn;
 using Xunit;
 using static GameRun;
 
-/// <summary>Job 1 (the start: splash, then the first-run view or the main menu) and job 28 (going
-/// to the background and back).</summary>
+/// <summary>Job 1 (the start: splash, then the first-run view or the main menu, a later run's
+/// server knowing the player) and job 28 (going to the background and back).</summary>
 public class StartTests
 {
 	[Fact]
@@ -51,6 +51,31 @@ public class StartTests
 			App.Instance().storeManager.accountStore.updatePlayerCoach("Pro");
 			Assert.Equal("Pro", App.Instance().storeManager.accountStore.isLoggedIn().coach);
 			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	/// <summary>A new host run, with a new server stand-in over the same server file, knows the
+	/// player: the main menu opens and Facebook links to that player.</summary>
+	[Fact]
+	public void ANewRunsServerKnowsThePlayer()
+	{
+		using (var run = new GameRun())
+		{
+			string playerId = run.StartSignedIn().accountStore.isLoggedIn().playerId;
+			run.server.Stop();
+			using (var again = new GameRun(run.dataDir))
+			{
+				Assert.True(again.WaitFor(() => On("MainMenu") && !UnityEngine.Object.FindObjectOfType<Splash>()));
+				again.Do("tap MenuSideBar/openButton");
+				again.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/rankingsButton");
+				Assert.True(again.WaitFor(() => On("RankingScene")));
+				again.Do("tap RankingSceneController/facebookButton");
+				again.Do("wait 3");
+				Assert.Equal(playerId, App.Instance().storeManager.accountStore.isLoggedIn().playerId);
+				Assert.Contains("\"displayName\":\"Pat Player\"", again.server.Player(playerId));
+				Assert.Contains("api/socialLogin", again.server.requests);
+				Assert.Empty(Runtime.exceptions);
+			}
 		}
 	}
 

@@ -1,7 +1,7 @@
 // Stand-in for the game's own server: a small HttpListener on 127.0.0.1 answering the requests the
 // game's Server class sends (JSON over POST to "api/<call>"), from accounts, players, results,
-// daily challenges and friends kept in memory (the season's tour ranks computed from the results
-// it holds), and serving the static files (language and player
+// daily challenges and friends (the season's tour ranks computed from the results it holds), kept
+// in a state file when it is given one, so a later run knows them, and serving the static files (language and player
 // databases, promos, version lists) from a folder for every other GET; a database missing there
 // is built from its SQL script (NAME.sql), the form the bundled databases ship in.
 using System;
@@ -11,7 +11,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace GameServerStandIn
@@ -21,11 +23,12 @@ namespace GameServerStandIn
 		class Account { public string password; public string playerId; }
 
 		readonly object gate = new object();
-		readonly string staticFolder;
+		readonly string staticFolder, stateFile;
+		string keptState;
 		HttpListener listener;
 		int nextPlayer = 1;
 
-		// What the game reads back, kept in memory.
+		// What the game reads back, kept in the state file.
 		readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, JsonObject> players = new Dictionary<string, JsonObject>();
 		readonly Dictionary<string, string> devices = new Dictionary<string, string>();
@@ -45,10 +48,49 @@ namespace GameServerStandIn
 
 		public string BaseAddress { get; private set; }
 
-		/// <summary>staticFolder: where GETs other than the API are read from (none when null).</summary>
-		public GameServer(string staticFolder = null)
+		/// <summary>staticFolder: where GETs other than the API are read from (none when null);
+		/// stateFile: where what it holds is read from at once and written as it changes (memory
+		/// only when null).</summary>
+		public GameServer(string staticFolder = null, string stateFile = null)
 		{
 			this.staticFolder = staticFolder;
+			this.stateFile = stateFile;
+			if (stateFile == null || !File.Exists(stateFile)) return;
+			JsonObject s = JsonNode.Parse(keptState = File.ReadAllText(stateFile)).AsObject();
+			nextPlayer = (int)Num(s["nextPlayer"]);
+			Fill(accounts, s["accounts"]);
+			Fill(players, s["players"]);
+			Fill(devices, s["devices"]);
+			Fill(socialIds, s["socialIds"]);
+			Fill(follows, s["follows"]);
+			Fill(trainingResults, s["trainingResults"]);
+			Fill(liveEventResults, s["liveEventResults"]);
+			Fill(tourResults, s["tourResults"]);
+		}
+
+		static readonly JsonSerializerOptions stateOptions = new JsonSerializerOptions { IncludeFields = true };
+
+		static void Fill<T>(Dictionary<string, T> into, JsonNode from)
+		{
+			if (from != null) foreach (var kv in from.Deserialize<Dictionary<string, T>>(stateOptions)) into[kv.Key] = kv.Value;
+		}
+
+		/// <summary>Writes what it holds to the state file when that has changed.</summary>
+		void Keep()
+		{
+			if (stateFile == null) return;
+			string state = new JsonObject
+			{
+				["nextPlayer"] = nextPlayer, ["accounts"] = JsonSerializer.SerializeToNode(accounts, stateOptions),
+				["players"] = JsonSerializer.SerializeToNode(players), ["devices"] = JsonSerializer.SerializeToNode(devices),
+				["socialIds"] = JsonSerializer.SerializeToNode(socialIds), ["follows"] = JsonSerializer.SerializeToNode(follows),
+				["trainingResults"] = JsonSerializer.SerializeToNode(trainingResults), ["liveEventResults"] = JsonSerializer.SerializeToNode(liveEventResults),
+				["tourResults"] = JsonSerializer.SerializeToNode(tourResults),
+			}.ToJsonString();
+			if (state == keptState) return;
+			File.WriteAllText(stateFile + ".new", state);
+			File.Move(stateFile + ".new", stateFile, true);
+			keptState = state;
 		}
 
 		public static int FreePort()
@@ -119,7 +161,11 @@ namespace GameServerStandIn
 				string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 				JsonObject request = string.IsNullOrWhiteSpace(body) ? new JsonObject() : JsonNode.Parse(body).AsObject();
 				JsonObject answer;
-				lock (gate) answer = Call(path.Substring(4), request);
+				lock (gate)
+				{
+					answer = Call(path.Substring(4), request);
+					Keep();
+				}
 				Send(context, answer == null ? 404 : 200, "application/json", Encoding.UTF8.GetBytes((answer ?? Error("unknownCall", path)).ToJsonString()));
 				return;
 			}
@@ -268,6 +314,8 @@ namespace GameServerStandIn
 				case "createAccount":
 				{
 					string email = Text(q, "email");
+					if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) return Error("invalidEmail", "This is not an e-mail address.");
+					if (Text(q, "password") == "") return Error("emptyPassword", "Please enter a password.");
 					if (accounts.ContainsKey(email)) return Error("emailTaken", "This e-mail address is already registered.");
 					bool link = known;
 					string id = link ? me : NewPlayer(false, "", "");
@@ -375,9 +423,10 @@ namespace GameServerStandIn
 					return new JsonObject { ["valid"] = Text(q, "receipt") != "" && Text(q, "productId") != "" };
 				case "searchFriends":
 				{
+					// The text typed, found in a player's e-mail address or name.
 					string text = Text(q, "email");
-					var found = accounts.Where(a => text != "" && a.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0 && a.Value.playerId != me && players.ContainsKey(a.Value.playerId));
-					return new JsonObject { ["friends"] = new JsonArray(found.Select(a => (JsonNode)Friend(me, a.Value.playerId)).ToArray()) };
+					var found = players.Keys.Where(id => text != "" && id != me && (Text(players[id], "email") + "\n" + Text(players[id], "displayName")).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+					return new JsonObject { ["friends"] = new JsonArray(found.Select(id => (JsonNode)Friend(me, id)).ToArray()) };
 				}
 				case "followFriends":
 				{

@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames.PlayGamesPlatform): no real service;
-// one fixed local player signs in at once and has no friends.
+// the device's local player (GAME_GOOGLE_USER_ID and GAME_GOOGLE_USER_NAME, else a fixed one) signs
+// in at once and has no friends.
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -10,11 +11,11 @@ namespace GooglePlayGames
 	{
 		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
-		readonly LocalUser user = new LocalUser("GPG:1000001", "localplayer");
+		readonly LocalUser user = new LocalUser(Environment.GetEnvironmentVariable("GAME_GOOGLE_USER_ID") ?? "GPG:1000001", Environment.GetEnvironmentVariable("GAME_GOOGLE_USER_NAME") ?? "localplayer");
 
 		public ILocalUser localUser { get { return user; } }
 
-		/// <summary>Signs the fixed local player in and answers true through the callback.</summary>
+		/// <summary>Signs the local player in and answers true through the callback.</summary>
 		public void Authenticate(Action<bool> callback)
 		{
 			Debug.Log("GooglePlayGames stand-in: signing in the local player");
