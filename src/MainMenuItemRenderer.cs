@@ -57,7 +57,8 @@ public class MainMenuItemRenderer : ItemRenderer
 				background.backgroundUrl = tileData.tileImage;
 			break;
 		case "menuPractice":
-			titleText = tileData.match.title;
+			// Drills have no title of their own: the drill's id names it, as on the training menu.
+			titleText = tileData.match.title ?? tileData.match.id;
 			break;
 		case "menuPromo":
 			image.load(tileData.promo.imageUrl, null);

@@ -6,7 +6,10 @@ using System.Collections.Generic;
 /// is kept on the player's pair, the player goes through, and each other pairing of the round
 /// sends one of its two players through at random. A loss, a forfeit or winning the final ends the
 /// tour: its result (the round reached, the points it earns and when) is stored, the draw dropped
-/// and the result sent to the server, whose answer gives its rank.
+/// and the result sent to the server, whose answer gives its rank. A finished tour counts down to
+/// the next coach (the Standard coach's countdown starting from config at the first), counts for
+/// the tournament reminders, and offers the next attribute-enhancing drill on the main menu until
+/// the next draw or that drill is passed.
 /// </summary>
 [Serializable]
 public class PostTourScoreHandler : PostMatchScoreHandler
@@ -87,7 +90,12 @@ public class PostTourScoreHandler : PostMatchScoreHandler
 		result.syncRequired = true;
 		storeManager.tourStore.deleteDrawStatus(tour.matchId);
 		storeManager.progressStore.storeTournamentResults(new List<TournamentResult> { result });
+		SettingsStore settings = storeManager.settingsStore;
+		if (!settings.Contains("firstCoachAvailableEmailWait"))
+			settings.store("firstCoachAvailableEmailWait", storeManager.configStore.retrieve("firstCoachAvailableEmailWait"));
 		storeManager.coachService.decrementTourWaitForNextAvailableCoach();
+		settings.store("toursPlayedCountForPushNotifications", settings.retrieve("toursPlayedCountForPushNotifications") + 1);
+		settings.store("showAttributeEnhancingTrainingLevel", 1);
 		storeManager.tourService.submitResult(result);
 	}
 

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Introduces a practice match: its title, and a Continue button that dispatches continued.
+/// Introduces a practice match: its title (a drill's id where it has none), and a Continue button
+/// that dispatches continued.
 /// </summary>
 [Serializable]
 public class PracticeIntroduction : MonoBehaviour
@@ -19,7 +20,7 @@ public class PracticeIntroduction : MonoBehaviour
 	{
 		PracticeIntroduction intro = (PracticeIntroduction)STUtils.createObject("Components/PracticeIntroduction", typeof(PracticeIntroduction));
 		intro.match = match;
-		intro.title.text = match.title;
+		intro.title.text = match.title ?? match.id;
 		return intro;
 	}
 

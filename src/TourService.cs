@@ -8,7 +8,8 @@ using UnityEngine;
 /// one, and the tour rank table. onResultSubmit gets the stored result (null when the server could
 /// not be reached or refused it), onResultSubmitConflict the result the server already held,
 /// onResultSubmitTimeout the tournament id of a result sent too late. The rank is the server's: a
-/// result takes the rank the server answers, and the rank table is the one the server answers.
+/// result takes the rank the server answers (the main menu then checks it against the previous
+/// result's), and the rank table is the one the server answers.
 /// </summary>
 [Serializable]
 public class TourService
@@ -94,6 +95,7 @@ public class TourService
 			result.syncRequired = false;
 			result.rank = ((TournamentResult)answer).rank;
 			progressStore.storeTournamentResults(new List<TournamentResult> { result });
+			settingsStore.store("shouldCheckRankChangeMessage", 1);
 			fetchServerTourRanks();
 			onResultSubmit.dispatch(result);
 		}));

@@ -7,7 +7,8 @@ using System.Collections.Generic;
 /// "totalRounds"): the tour's title and its result (winner, runner-up, or the round lost or given
 /// up in, from the stored result); its back button goes back to the main menu. At the end of the
 /// season's last tour it starts the season popup: the player's rank, the season's points and its
-/// trophies; its button goes back to the main menu.
+/// trophies; its button goes back to the main menu, where the coach's new-season message waits,
+/// the next season's number stored.
 /// </summary>
 [Serializable]
 public class TournamentEndViewController : ViewContainer
@@ -36,6 +37,8 @@ public class TournamentEndViewController : ViewContainer
 		if (tour == null || results == null || tour.matchId != tours[tours.Count - 1].matchId)
 			return;
 		TournamentResult latest = results[0];
+		app.storeManager.settingsStore.store("shouldShowSeasonCompleteMessage", 1);
+		app.storeManager.settingsStore.store("seasonNumber", latest.seasonId + 1);
 		seasonPopup = RankUpdated.create(app, tour.title, latest.rank, latest.cumlativePoints,
 			TrophyCabinetController.trophies(app.storeManager, latest.seasonId).Count, app.storeManager.accountStore.playerAccount.toPlayerConfig());
 	}

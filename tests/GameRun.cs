@@ -81,6 +81,14 @@ public class GameRun : IDisposable
 	/// then starts the game again over the same data and waits for the main menu.</summary>
 	public StoreManager StartSignedIn(Action<StoreManager> before = null)
 	{
+		SignInFirstTime(before);
+		StartAgain("MainMenu");
+		return App.Instance().storeManager;
+	}
+
+	/// <summary>StartSignedIn's first run alone, to its first main menu.</summary>
+	public void SignInFirstTime(Action<StoreManager> before = null)
+	{
 		PlayTutorial();
 		Do("tap TourSelectionMenuController/menButton");
 		Xunit.Assert.True(WaitFor(() => On("Login")));
@@ -88,8 +96,6 @@ public class GameRun : IDisposable
 		Xunit.Assert.True(WaitFor(() => On("TourSelectionMenu") && App.Instance().storeManager.accountStore.isLoggedIn()));
 		if (before != null) before(App.Instance().storeManager);
 		PickTourAndName();
-		StartAgain("MainMenu");
-		return App.Instance().storeManager;
 	}
 
 	/// <summary>Starts the game again over the same data and waits until the splash has given way

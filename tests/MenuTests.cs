@@ -93,6 +93,7 @@ public class MenuTests
 			string shown = run.Do("show");
 			Assert.Contains("energyWarningPopupGO/warningMessageText: Your energy is low.", shown);
 			Assert.Contains("energyWarningPopupGO/energyBuyButtonText: Use now", shown);
+			Assert.Matches("energyWarningPopupGO/rechargeMessageText: Your next energy comes in [0-9]+ minutes", shown);
 			int drinks = stores.energyManagerService.getCurrentUserEnergyDrinkCount();
 			Do(run, "tap MainMenuController/energyWarningPopupGO/energyBuyButton", "wait 2");
 			Assert.Equal(100, stores.energyManagerService.getCurrentUserEnergy());

@@ -125,18 +125,18 @@ public class SettingsTests
 		}
 	}
 
+	/// <summary>The coach's welcome on the first main menu asks for a tour: its button opens the
+	/// tours' schedule.</summary>
 	[Fact]
-	public void ACoachMessageIsShownAndItsActionOpensTheSchedule()
+	public void TheCoachsWelcomeOpensTheToursSchedule()
 	{
 		using (var run = new GameRun())
 		{
-			// A season ended (as the tour service marks it): the next start's main menu tells of it.
-			AtMainMenu(run).storeManager.settingsStore.store("shouldShowSeasonCompleteMessage", 1);
-			run.StartAgain("MainMenu");
+			run.SignInFirstTime();
 			run.Do("wait 1");
 			string shown = run.Do("show");
 			Assert.Contains("EmailMessagePopup(Clone)/fromText: Coach Sam", shown);
-			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("NewSeasonMessage"), shown);
+			Assert.Contains("EmailMessagePopup(Clone)/messageText: Well done, training is over. Time to enter your first tour event!", shown);
 			Go(run, "EmailMessagePopup(Clone)/actionButton");
 			Assert.True(run.WaitFor(() => On("TourScheduleMenu")));
 			Assert.Empty(Runtime.exceptions);

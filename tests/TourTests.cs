@@ -42,6 +42,17 @@ public class TourTests
 		Shown(run);
 	}
 
+	/// <summary>From the main menu: the tour's draw, its first match given up, back to the main menu.</summary>
+	static void GiveUpTour(GameRun run)
+	{
+		Select(run, "menuTour");
+		run.Do("tap DrawPanel(Clone)/play");
+		Shown(run);
+		PlayAndForfeit(run);
+		run.Do("tap TournamentEndViewController/backButton");
+		Shown(run);
+	}
+
 	/// <summary>Calls the server stand-in as another device would; its answer.</summary>
 	static System.Text.Json.Nodes.JsonNode Post(GameRun run, string call, string body)
 	{
@@ -263,6 +274,51 @@ public class TourTests
 		}
 	}
 
+	/// <summary>A tour ended offers the next attribute-enhancing drill on the main menu, which plays
+	/// from its introduction.</summary>
+	[Fact]
+	public void AFinishedTourOffersTheNextDrillOnTheMainMenu()
+	{
+		using (var run = new GameRun())
+		{
+			App app = AtMainMenu(run);
+			Assert.DoesNotContain("menuPractice", run.Do("show"));
+			GiveUpTour(run);
+			Assert.Contains("Scroller/contentContainer/menuPractice/title: timing-intermediate", run.Do("show"));
+			Select(run, "menuPractice");
+			Assert.Contains("PracticeIntroduction(Clone)/title: timing-intermediate", run.Do("show"));
+			run.Do("tap PracticeIntroduction(Clone)/continueButton");
+			Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<PracticeSystem>() is PracticeSystem drill && drill.playing));
+			Assert.Equal("timing-intermediate", app.currentView.matchId);
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	/// <summary>With the Standard coach, the second tour ended brings the new coach; a result whose
+	/// rank the server put below the last one brings the rank message (another device's player has
+	/// gone past); going to the background after the fourth tour schedules the four-tournament
+	/// reminder.</summary>
+	[Fact]
+	public void FinishedToursBringTheCoachAndRankMessagesAndTheFourTournamentReminder()
+	{
+		using (var run = new GameRun())
+		{
+			AtMainMenu(run);
+			GiveUpTour(run);
+			string other = Post(run, "deviceLogin", "{\"deviceId\":\"other\"}")["player"]["playerId"].GetValue<string>();
+			Post(run, "submitTournamentResult", "{\"playerId\":\"" + other + "\",\"result\":{\"seasonId\":0,\"tournamentId\":1,\"points\":30}}");
+			GiveUpTour(run);
+			string shown = run.Do("show");
+			Assert.Contains("EmailMessagePopup(Clone)/messageText: You dropped to rank 2.", shown);
+			Assert.Contains("EmailMessagePopup(Clone)/messageText: A semi-pro coach is available.", shown);
+			GiveUpTour(run);
+			GiveUpTour(run);
+			run.Do("background 60");
+			Assert.Contains(Runtime.log, l => l.StartsWith("Local notification GenericFourTournaments scheduled"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
 	[Fact]
 	public void TheSeasonsLastTourEndsWithTheSeasonPopup()
 	{
@@ -281,6 +337,7 @@ public class TourTests
 			run.Do("tap RankUpdated(Clone)/newSeasonButton");
 			Shown(run);
 			Assert.IsType<MainMenu>(app.currentView);
+			Assert.Contains("EmailMessagePopup(Clone)/messageText: A new season has started.", run.Do("show"));
 		}
 	}
 }

@@ -53,7 +53,7 @@ INSERT INTO coaches VALUES ('Semi-pro', 'Coach Alex', 10);
 INSERT INTO coaches VALUES ('Pro', 'Coach Morgan', 20);
 INSERT INTO coaches VALUES ('Expert', 'Coach Taylor', 30);
 CREATE TABLE coachMessages ( messageId TEXT PRIMARY KEY, id TEXT, action TEXT, forced INTEGER, closeButton INTEGER );
-INSERT INTO coachMessages VALUES ('Coach_message_1', 'EndInitialTrainingNewUser', 'TRAINING', 0, 1);
+INSERT INTO coachMessages VALUES ('Coach_message_1', 'EndInitialTrainingNewUser', 'SCHEDULE', 0, 1);
 INSERT INTO coachMessages VALUES ('Coach_message_2', 'FreeEnergyDrink', 'NONE', 0, 1);
 INSERT INTO coachMessages VALUES ('Coach_message_3', 'AchievedTopRank', 'RANKINGS', 0, 1);
 INSERT INTO coachMessages VALUES ('Coach_message_4', 'AccessTour32', 'SCHEDULE', 0, 1);

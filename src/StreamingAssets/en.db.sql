@@ -87,7 +87,7 @@ INSERT INTO strings VALUES ('endFinalClubLost2', 'Train and try again');
 INSERT INTO strings VALUES ('endTourRunnerUp1', 'Runner-up');
 INSERT INTO strings VALUES ('endTourWinner1', 'Winner');
 INSERT INTO strings VALUES ('energyBoostMessage', 'Energy boosted!');
-INSERT INTO strings VALUES ('energyRechargeMessage', 'Drink to recharge your energy?');
+INSERT INTO strings VALUES ('energyRechargeMessage', 'Your next energy comes in');
 INSERT INTO strings VALUES ('energyWatchVideoMessage', 'Watch a video to recharge energy?');
 INSERT INTO strings VALUES ('exhibitionForfeitMessage', 'Quit this exhibition match?');
 INSERT INTO strings VALUES ('fcSelectButton', 'Select');

@@ -55,7 +55,7 @@ INSERT INTO strings VALUES ('endFinalClubLost2', 'Entraînez-vous et réessayez'
 INSERT INTO strings VALUES ('endTourRunnerUp1', 'Finaliste');
 INSERT INTO strings VALUES ('endTourWinner1', 'Vainqueur');
 INSERT INTO strings VALUES ('energyBoostMessage', 'Énergie rechargée !');
-INSERT INTO strings VALUES ('energyRechargeMessage', 'Boire pour recharger votre énergie ?');
+INSERT INTO strings VALUES ('energyRechargeMessage', 'Votre prochaine énergie arrive dans');
 INSERT INTO strings VALUES ('energyWatchVideoMessage', 'Regarder une vidéo pour recharger l''énergie ?');
 INSERT INTO strings VALUES ('exhibitionForfeitMessage', 'Quitter ce match d''exhibition ?');
 INSERT INTO strings VALUES ('fcSelectButton', 'Choisir');
