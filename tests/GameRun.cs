@@ -30,6 +30,8 @@ public class GameRun : IDisposable
 		server.Start(GameServer.FreePort());
 		Environment.SetEnvironmentVariable("GAME_SERVER", server.BaseAddress);
 		Runtime.echo = false;
+		// The game's random draws (the AI's shots, the draws) are the same on each run.
+		UnityEngine.Random.seed = 1;
 		// The game's statics start as in a new process: nobody signed in, the network not checked yet.
 		Server.clearUrls();
 		NetAvailabiltyService.netAvailable.removeAll();

@@ -217,8 +217,12 @@ namespace GameServerStandIn
 			return bytes;
 		}
 
+		/// <summary>Answers and closes the connection: the listener drops a connection left idle for
+		/// 15 s of real time, and a request the client sent on it at that moment, reusing it, would
+		/// fail (connection reset by peer).</summary>
 		static void Send(HttpListenerContext context, int status, string type, byte[] bytes)
 		{
+			context.Response.KeepAlive = false;
 			context.Response.StatusCode = status;
 			context.Response.ContentType = type;
 			context.Response.ContentLength64 = bytes.Length;
