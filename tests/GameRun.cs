@@ -19,14 +19,14 @@ public class GameRun : IDisposable
 	public GameRun() : this(Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"))) { }
 
 	/// <summary>A run over an existing data folder, as when the program is started again; its server
-	/// keeps its state in serverFile, by default one beside the folder.</summary>
-	public GameRun(string dataDir, string serverFile = null)
+	/// keeps its state in a file beside the folder, so a run over the same folder finds it.</summary>
+	public GameRun(string dataDir)
 	{
 		this.dataDir = dataDir;
-		this.serverFile = serverFile ?? dataDir + ".server.json";
+		serverFile = dataDir + ".server.json";
 		Directory.CreateDirectory(dataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		server = new GameServer(Application.streamingAssetsPath, this.serverFile);
+		server = new GameServer(Application.streamingAssetsPath, serverFile);
 		server.Start(GameServer.FreePort());
 		Environment.SetEnvironmentVariable("GAME_SERVER", server.BaseAddress);
 		Runtime.echo = false;

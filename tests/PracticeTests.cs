@@ -13,15 +13,6 @@ public class PracticeTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
-	/// <summary>A run whose random draws (the accuracy roll that may send a shot into the net) are
-	/// the same each time.</summary>
-	static GameRun Run()
-	{
-		var run = new GameRun();
-		UnityEngine.Random.seed = 1;
-		return run;
-	}
-
 	/// <summary>Signs in a player the server made, then starts the game again over the same data at
 	/// the main menu below training level one (the tutorial's matches played, its end not recorded),
 	/// with the first <paramref name="passed"/> drills passed (not the first seven that a new
@@ -94,7 +85,7 @@ public class PracticeTests
 	[Fact]
 	public void TrainingMenuListsTheDrillsAndPlaysTheFirstNotPassed()
 	{
-		using (var run = Run())
+		using (var run = new GameRun())
 		{
 			StartBelowTrainingLevelOne(run, 2);
 			OpenTrainingMenu(run);
@@ -120,7 +111,7 @@ public class PracticeTests
 	[Fact]
 	public void TimingDrillIsPassedBySwipesThatMeetTheBallAtTheSweetSpot()
 	{
-		using (var run = Run())
+		using (var run = new GameRun())
 		{
 			StartBelowTrainingLevelOne(run, 0);
 			OpenTrainingMenu(run);
@@ -137,7 +128,7 @@ public class PracticeTests
 	[Fact]
 	public void TimingDrillLeftAloneRunsOutOfAttemptsAndIsOfferedAgain()
 	{
-		using (var run = Run())
+		using (var run = new GameRun())
 		{
 			StartBelowTrainingLevelOne(run, 0);
 			OpenTrainingMenu(run);
@@ -161,7 +152,7 @@ public class PracticeTests
 	[Fact]
 	public void TutorialMatchesPlayedBySwipesCompleteTheTutorial()
 	{
-		using (var run = Run())
+		using (var run = new GameRun())
 		{
 			run.PlayTutorial();
 			ProgressStore progress = App.Instance().storeManager.progressStore;

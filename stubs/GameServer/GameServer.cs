@@ -1,9 +1,10 @@
 // Stand-in for the game's own server: a small HttpListener on 127.0.0.1 answering the requests the
 // game's Server class sends (JSON over POST to "api/<call>"), from accounts, players, results,
 // daily challenges and friends (the season's tour ranks computed from the results it holds), kept
-// in a state file when it is given one, so a later run knows them, and serving the static files (language and player
-// databases, promos, version lists) from a folder for every other GET; a database missing there
-// is built from its SQL script (NAME.sql), the form the bundled databases ship in.
+// in a state file when it is given one, so a later run knows them; and serving the static files
+// (language and player databases, promos, version lists) from a folder for every other GET; a
+// database missing there is built from its SQL script (NAME.sql), the form the bundled databases
+// ship in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,14 +80,7 @@ namespace GameServerStandIn
 		void Keep()
 		{
 			if (stateFile == null) return;
-			string state = new JsonObject
-			{
-				["nextPlayer"] = nextPlayer, ["accounts"] = JsonSerializer.SerializeToNode(accounts, stateOptions),
-				["players"] = JsonSerializer.SerializeToNode(players), ["devices"] = JsonSerializer.SerializeToNode(devices),
-				["socialIds"] = JsonSerializer.SerializeToNode(socialIds), ["follows"] = JsonSerializer.SerializeToNode(follows),
-				["trainingResults"] = JsonSerializer.SerializeToNode(trainingResults), ["liveEventResults"] = JsonSerializer.SerializeToNode(liveEventResults),
-				["tourResults"] = JsonSerializer.SerializeToNode(tourResults),
-			}.ToJsonString();
+			string state = JsonSerializer.Serialize(new { nextPlayer, accounts, players, devices, socialIds, follows, trainingResults, liveEventResults, tourResults }, stateOptions);
 			if (state == keptState) return;
 			File.WriteAllText(stateFile + ".new", state);
 			File.Move(stateFile + ".new", stateFile, true);
