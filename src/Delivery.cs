@@ -6,7 +6,9 @@ using System;
 /// positive right); depth is the distance from the net, in feet; speed is the ground speed in feet
 /// per second, so a slower ball flies higher. The named deliveries go net (just over the net), short
 /// (in the service box), deep or long (towards the baseline, a long ball slower and higher), and
-/// narrow, medium or wide of the centre line, to the receiver's left or right.
+/// narrow, medium or wide of the centre line, to the receiver's left or right. A deep ball is still
+/// rising through the sweet spot's height (3 ft) behind the baseline, where a player who ran across
+/// to a medium one meets it.
 /// </summary>
 [Serializable]
 public class Delivery
@@ -41,10 +43,10 @@ public class Delivery
 	public static readonly Delivery shortMediumRight = new Delivery(medium, 17, 45);
 	public static readonly Delivery shortWideLeft = new Delivery(-wide, 17, 45);
 	public static readonly Delivery shortWideRight = new Delivery(wide, 17, 45);
-	public static readonly Delivery deepNarrowLeft = new Delivery(-narrow, 32, 60);
-	public static readonly Delivery deepNarrowRight = new Delivery(narrow, 32, 60);
-	public static readonly Delivery deepMediumLeft = new Delivery(-medium, 32, 60);
-	public static readonly Delivery deepMediumRight = new Delivery(medium, 32, 60);
+	public static readonly Delivery deepNarrowLeft = new Delivery(-narrow, 32, 50);
+	public static readonly Delivery deepNarrowRight = new Delivery(narrow, 32, 50);
+	public static readonly Delivery deepMediumLeft = new Delivery(-medium, 32, 50);
+	public static readonly Delivery deepMediumRight = new Delivery(medium, 32, 50);
 	public static readonly Delivery longNarrowLeft = new Delivery(-narrow, 35, 45);
 	public static readonly Delivery longNarrowRight = new Delivery(narrow, 35, 45);
 	public static readonly Delivery longMediumLeft = new Delivery(-medium, 35, 45);

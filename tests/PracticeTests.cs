@@ -39,10 +39,11 @@ public class PracticeTests
 		Assert.True(run.WaitFor(() => On("PracticeMenu")));
 	}
 
-	/// <summary>From the training menu, through the drill's introduction, into the drill.</summary>
-	static PracticeComponent StartDrill(GameRun run, string id)
+	/// <summary>From the training menu (or the tile tapped), through the drill's introduction, into
+	/// the drill.</summary>
+	static PracticeComponent StartDrill(GameRun run, string id, string tile = null)
 	{
-		run.Do("tap PracticeMenuController/" + id);
+		run.Do("tap " + (tile ?? "PracticeMenuController/" + id));
 		Assert.True(run.WaitFor(() => On("PracticeIntroduction")));
 		run.Do("tap PracticeIntroduction(Clone)/continueButton");
 		Assert.True(run.WaitFor(() => Find<PracticeSystem>() is PracticeSystem drill && drill.playing));
@@ -108,19 +109,23 @@ public class PracticeTests
 		}
 	}
 
+	/// <summary>A tour ended offers the next attribute-enhancing drill (timing-intermediate) on the
+	/// main menu; played from its introduction by swipes at the sweet spot, it is passed.</summary>
 	[Fact]
 	public void TimingDrillIsPassedBySwipesThatMeetTheBallAtTheSweetSpot()
 	{
 		using (var run = new GameRun())
 		{
-			StartBelowTrainingLevelOne(run, 0);
-			OpenTrainingMenu(run);
-			PracticeComponent drill = StartDrill(run, "timing-novice");
+			TourTests.AtMainMenu(run);
+			Assert.DoesNotContain("menuPractice", run.Do("show"));
+			TourTests.GiveUpTour(run);
+			Assert.Contains("Scroller/contentContainer/menuPractice/title: timing-intermediate", run.Do("show"));
+			PracticeComponent drill = StartDrill(run, "timing-intermediate", "Scroller/contentContainer/menuPractice/uiItem");
 			while (SwipeAtTheBall(run, () => drill.finished)) { }
 			Assert.True(drill.passed);
-			Assert.Equal(2, drill.score);
+			Assert.Equal(5, drill.score);
 			run.Do("wait 3");
-			Assert.Contains("PracticeHud/Score: 2/" + drill.attempts, run.Do("show"));
+			Assert.Contains("PracticeHud/Score: 5/5", run.Do("show"));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}

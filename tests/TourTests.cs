@@ -10,7 +10,7 @@ using Xunit;
 public class TourTests
 {
 	/// <summary>A player at the main menu (GameRun.StartSignedIn), its transition over.</summary>
-	static App AtMainMenu(GameRun run)
+	internal static App AtMainMenu(GameRun run)
 	{
 		run.StartSignedIn();
 		Shown(run);
@@ -43,7 +43,7 @@ public class TourTests
 	}
 
 	/// <summary>From the main menu: the tour's draw, its first match given up, back to the main menu.</summary>
-	static void GiveUpTour(GameRun run)
+	internal static void GiveUpTour(GameRun run)
 	{
 		Select(run, "menuTour");
 		run.Do("tap DrawPanel(Clone)/play");
@@ -271,26 +271,6 @@ public class TourTests
 			Assert.Contains("\"wildCards\":0", run.server.Player(app.storeManager.accountStore.retrievePlayer().playerId));
 			Assert.False(app.storeManager.wildCardService.isSyncRequired);
 			Assert.Equal(1, settings.retrieve("tokensAndWildCardCompensated"));
-		}
-	}
-
-	/// <summary>A tour ended offers the next attribute-enhancing drill on the main menu, which plays
-	/// from its introduction.</summary>
-	[Fact]
-	public void AFinishedTourOffersTheNextDrillOnTheMainMenu()
-	{
-		using (var run = new GameRun())
-		{
-			App app = AtMainMenu(run);
-			Assert.DoesNotContain("menuPractice", run.Do("show"));
-			GiveUpTour(run);
-			Assert.Contains("Scroller/contentContainer/menuPractice/title: timing-intermediate", run.Do("show"));
-			Select(run, "menuPractice");
-			Assert.Contains("PracticeIntroduction(Clone)/title: timing-intermediate", run.Do("show"));
-			run.Do("tap PracticeIntroduction(Clone)/continueButton");
-			Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<PracticeSystem>() is PracticeSystem drill && drill.playing));
-			Assert.Equal("timing-intermediate", app.currentView.matchId);
-			Assert.Empty(Runtime.exceptions);
 		}
 	}
 
