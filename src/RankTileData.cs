@@ -42,12 +42,17 @@ public class RankTileData : TileData
 			previousRank = previous.rank;
 		PlayerAccount account = App.Instance().storeManager.accountStore.retrievePlayer();
 		id = account != null && playerId == account.playerId ? "user" : playerId;
-		// Opponents are named from the tour's player list; the user's row takes the account's name
-		// when it is drawn.
+		// Opponents are named from the tour's player list, anyone else from the friends ranking last
+		// fetched (the player and those they follow); the user's row takes the account's name when
+		// it is drawn.
 		Dictionary<string, PlayerConfig> opponents = App.Instance().storeManager.tourStore.opponents;
 		PlayerConfig opponent;
 		if (playerId != null && opponents != null && opponents.TryGetValue(playerId, out opponent))
 			name = opponent.fullName;
+		else
+			foreach (LitJson.JsonData friend in App.Instance().storeManager.playerLocalizedRankStore.retrievePlayerRanking().world.players)
+				if ((string)friend["playerId"] == playerId)
+					name = (string)friend["displayName"];
 	}
 
 	public virtual object id { get; set; }

@@ -5,8 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Base of every scene's root controller. App loads the scene named after the view, whose root
 /// "&lt;view&gt;Controller" carries the view, waits for prepared, then enables it; it disables the
-/// view it leaves. So Start calls prepare and leaves the view disabled until App enables it;
-/// enabling calls start and disabling calls stop.
+/// view it leaves. So Start calls prepare, then fetchFriendList (the rankings screen's friends
+/// ranking), and leaves the view disabled until App enables it; enabling calls start and disabling
+/// calls stop.
 /// The empty virtuals further down are the members the subclasses override: the compiled
 /// UnityScript declared them on this base.
 /// </summary>
@@ -39,6 +40,7 @@ public class ViewContainer : MonoBehaviour
 		try
 		{
 			prepare();
+			fetchFriendList();
 		}
 		finally
 		{

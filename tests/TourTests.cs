@@ -153,13 +153,23 @@ public class TourTests
 			App app = AtMainMenu(run);
 			string other = (string)Post(run, "deviceLogin", "{\"deviceId\":\"other\"}")["player"]["playerId"];
 			Post(run, "submitTournamentResult", "{\"playerId\":\"" + other + "\",\"result\":{\"seasonId\":1,\"tournamentId\":1,\"result\":5,\"points\":360,\"cumlativePoints\":360}}");
+			Post(run, "updateName", "{\"playerId\":\"" + other + "\",\"firstName\":\"Ann\",\"lastName\":\"Lee\"}");
+			// The player follows the other through the friends screen, as a user does.
+			run.Do("tap MenuSideBar/openButton");
+			run.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/friendsButton");
+			Shown(run);
+			run.Do("type EmailInput Ann Lee");
+			run.Do("tap SearchButton");
+			run.Do("tap SearchFriends(Clone)/FriendsTablePopup/Scroller/contentContainer/" + other + "/followButton");
+			run.Do("tap FriendsSceneController/backButton");
+			Shown(run);
 			app.storeManager.tourService.submitResult(new TournamentResult { seasonId = 1, tournamentId = 1, result = 1, points = 20, cumlativePoints = 20, syncRequired = true });
 			app.storeManager.tourService.submitResult(new TournamentResult { seasonId = 1, tournamentId = 2, result = 0, points = 10, cumlativePoints = 30, syncRequired = true });
 			run.Do("wait 1");
 			run.Do("tap MenuSideBar/openButton");
 			run.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/rankingsButton");
 			Shown(run);
-			Assert.Equal(new[] { "displayName: PLAYER" + other, "points: 360 pts", "rank: 1", "displayName: PAT PLAYER", "points: 30 pts", "rank: 2" }, Texts(run, "RankTable/Scroller/contentContainer/"));
+			Assert.Equal(new[] { "displayName: Ann Lee", "points: 360 pts", "rank: 1", "displayName: PAT PLAYER", "points: 30 pts", "rank: 2" }, Texts(run, "RankTable/Scroller/contentContainer/"));
 			run.Do("tap RankingSceneController/detailsButton");
 			Assert.Equal(new[] { "title: 1", "greenLineLegendText: 1" }, Texts(run, "GraphPopup/"));
 			run.Do("tap GraphPopup/helpButton");

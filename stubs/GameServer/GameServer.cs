@@ -44,7 +44,7 @@ namespace GameServerStandIn
 		public readonly List<string> passwordResets = new List<string>();
 		/// <summary>Files served in place of the folder's, by path ("minVersions.json"), as a test sets them.</summary>
 		public readonly Dictionary<string, string> files = new Dictionary<string, string>();
-		/// <summary>The calls answered, in order ("api/login", "ping.php", ...).</summary>
+		/// <summary>The calls answered, in order ("api/login", "ping.php", ...); the API calls are printed too.</summary>
 		public readonly List<string> requests = new List<string>();
 
 		public string BaseAddress { get; private set; }
@@ -152,6 +152,7 @@ namespace GameServerStandIn
 			if (path == "ping.php") { Send(context, 200, "text/plain", Encoding.UTF8.GetBytes("ok")); return; }
 			if (path.StartsWith("api/"))
 			{
+				Console.WriteLine("GameServer: " + path);
 				string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 				JsonObject request = string.IsNullOrWhiteSpace(body) ? new JsonObject() : JsonNode.Parse(body).AsObject();
 				JsonObject answer;
