@@ -84,8 +84,9 @@ namespace Host
 			}
 			// Left empty in the editor: the view makes its confirmation popup when the field is null.
 			Runtime.unwired.Add("ResetPasswordSceneController.confirmatonMessage");
-			// The rating popup's prefab holds no App (a scene object): the popup takes the running one.
+			// The rating popup's prefab and the trophy panel hold no App (a scene object): the game gives them the running one.
 			Runtime.unwired.Add("RatingMessagePopup.app");
+			Runtime.unwired.Add("TrophyDetailPanel.app");
 			// The appearance pickers' dots are linked in a ring in the scene; the view builds them.
 			foreach (string ring in new[] { "CustomizeAppearanceControl.firstDot", "CustomizeAppearanceDot.next", "CustomizeAppearanceDot.prev" })
 				Runtime.unwired.Add(ring);

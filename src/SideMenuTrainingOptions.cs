@@ -13,6 +13,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
 
     public tk2dUIItem energyButton;
     public tk2dUIItem rankingsButton;
+    public tk2dUIItem trophiesButton;
     public tk2dUIItem racquetButton;
     public tk2dUIItem shoeButton;
     public tk2dUIItem customizeButton;
@@ -50,6 +51,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
         menuSideBar.setBackMenu(SideBarBackMenu.None);
         energyButton.OnClick += onEnergyButtonPressed;
         rankingsButton.OnClick += onRankingsButtonPressed;
+        trophiesButton.OnClick += onTrophiesButtonPressed;
         racquetButton.OnClick += onRacquetButtonPressed;
         shoeButton.OnClick += onShoeButtonPressed;
         customizeButton.OnClick += onCustomizeButtonPressed;
@@ -76,6 +78,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
             }
             
             rankingsButton.gameObject.SetActive(false);
+            trophiesButton.gameObject.SetActive(false);
             energyButton.gameObject.SetActive(isPreMatch && !isExhibition);
 
             if(isPreMatch && !isExhibition)
@@ -87,6 +90,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
     {
         energyButton.OnClick -= onEnergyButtonPressed;
         rankingsButton.OnClick -= onRankingsButtonPressed;
+        trophiesButton.OnClick -= onTrophiesButtonPressed;
         racquetButton.OnClick -= onRacquetButtonPressed;
         shoeButton.OnClick -= onShoeButtonPressed;
         customizeButton.OnClick -= onCustomizeButtonPressed;
@@ -123,6 +127,11 @@ public class SideMenuTrainingOptions : MonoBehaviour
     private void onRankingsButtonPressed()
     {
         app.pushView("RankingScene");
+    }
+
+    private void onTrophiesButtonPressed()
+    {
+        app.pushView("TrophyCabinet");
     }
 
     private void animteToLeft()

@@ -18,6 +18,7 @@ public class TrophyCabinetController : ViewContainer
 		base.prepare();
 		detailPanel.trophyCabinet = this;
 		detailPanel.app = app;
+		detailPanel.backButton = backButton.transform;
 		detailPanel.gameObject.SetActive(false);
 		trophyList = new CenteredList(scroller, 1);
 		trophyList.setData(trophies(app.storeManager, -1).ToArray());

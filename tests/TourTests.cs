@@ -208,7 +208,8 @@ public class TourTests
 			app.storeManager.progressStore.storeTournamentResults(new List<TournamentResult> {
 				new TournamentResult { seasonId = 1, tournamentId = 2, result = 5, points = 360, cumlativePoints = 360, rank = 20, time = 1700049600 },
 				new TournamentResult { seasonId = 1, tournamentId = 1, result = 3, points = 90, cumlativePoints = 90, rank = 30 } });
-			app.pushView("TrophyCabinet");
+			run.Do("tap MenuSideBar/openButton");
+			run.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/trophiesButton");
 			Shown(run);
 			run.Do("tap TrophyCabinetController/scroller/contentContainer/TrophyTile(Clone)");
 			Assert.Contains("trophyEvent: Harbour Classic", Texts(run, "detailPanel"));
