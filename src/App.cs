@@ -496,6 +496,8 @@ public class App : MonoBehaviour {
         ViewContainer newViewContainer = getViewContainer(view);
 
         while (newViewContainer == null || !newViewContainer.prepared) {
+            if(newViewContainer == null)
+                newViewContainer = getViewContainer(view);
             yield return null;
         }
     }
@@ -1452,9 +1454,9 @@ public class App : MonoBehaviour {
         if(pushNotificationData != null)
             isTherePushNotification = true;
 
-        // The check on storeManager comes after it is already used above. pushNotificationData is
-        // indexed without a null check.
-        if(storeManager != null)
+        // The check on storeManager comes after it is already used above. Without a notification
+        // there is nothing to handle.
+        if(storeManager != null && pushNotificationData != null)
             handlePushNotification(pushNotificationData[0], false);
     }
 

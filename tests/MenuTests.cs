@@ -46,6 +46,10 @@ public class MenuTests
 			Assert.Contains("at Splash.appReady()", Assert.Single(Runtime.exceptions).StackTrace);
 			Do(run, "wait 1", "tap FriendsSceneController/backButton", "wait 3");
 			Assert.True(On("MainMenu"));
+			// The device's plug-in calls with no notification left to read: nothing is routed.
+			App.Instance().gameObject.SendMessage("pushNotificationOnInvokeRecieved", string.Empty);
+			Assert.Single(Runtime.exceptions);
+			Assert.True(On("MainMenu"));
 		}
 	}
 
