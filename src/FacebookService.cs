@@ -109,8 +109,7 @@ public class FacebookService : SocialService {
     public virtual void authenticateLoginResponse(int result)
     {
         settingsStore.store("facebookLogoutInProgress", 0);
-        // Stored as 1 even when result is not success, while isPlayerloggedIn follows result.
-        settingsStore.store("isFacebookLogin", 1);
+        settingsStore.store("isFacebookLogin", result == SocialService.loginSuccess ? 1 : 0);
         isPlayerloggedIn = (result == SocialService.loginSuccess);
         onLogin.dispatch(result);
     }
@@ -190,11 +189,10 @@ public class FacebookService : SocialService {
 
     public virtual void postScreenshotToFB(string message, string url, string callbackGameObjectName, string callbackMethodName)
     {
-        screenshot = ScreenCaptureService.Capture();
-        // Only one post popup can be open; a second call while one is open still replaces
-        // screenshot with a new capture.
+        // Only one post popup can be open; a second call while one is open keeps its screenshot.
         if (facebookPostPopup == null)
         {
+            screenshot = ScreenCaptureService.Capture();
             facebookPostPopup = FacebookPostPopup.create(message, screenshot);
             facebookPostPopup.dismissed.add(new PostPopupDismissedHandler(this));
             facebookPostPopup.show();

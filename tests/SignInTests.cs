@@ -242,4 +242,16 @@ public class SignInTests
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
+
+	[Fact]
+	public void AFailedFacebookLoginIsNotSignedInAfterARestart()
+	{
+		using (var run = new GameRun())
+		{
+			Assert.True(run.WaitFor(() => Shown("TutorialGameView")));
+			App.Instance().storeManager.facebookService.authenticateLoginResponse(SocialService.loginCancelled);
+			run.StartAgain("TutorialGameView");
+			Assert.False(App.Instance().storeManager.facebookService.isLoggedIn());
+		}
+	}
 }
