@@ -105,9 +105,9 @@ public static class GAManager {
 
   public static void logPurchase(String purchasedSource, String purchasedItemType, String inAppId, float value){
     // Reads purchaseManager with no null check, so it must be set before any purchase is logged.
-    // The amount is truncated to int when it is cast.
+    // The amount is given in cents.
     GameAnalyticsSDK.GameAnalytics.NewBusinessEvent(purchaseManager.getLocalizedProductCurrency(inAppId),
-                                                    (int)purchaseManager.getLocalizedProductAmount(inAppId),
+                                                    (int)Math.Round(purchaseManager.getLocalizedProductAmount(inAppId) * 100),
                                                     purchasedItemType,
                                                     inAppId,
                                                     purchasedSource);

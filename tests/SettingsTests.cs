@@ -50,6 +50,13 @@ public class SettingsTests
 			Assert.Equal(PurchaseManager.PurchaseState.Success, states[1]);
 			Assert.True(purchases.isPurchased("cheetah") && purchases.isPurchased("stickReact") && purchases.isPurchased("M_4"));
 			Assert.False(purchases.isPurchased("ultimaGS5"));
+			// A purchase of an item at 0.99 is reported to analytics as 99 cents.
+			PurchasableItem propack = Unibiller.GetPurchasableItemById((string)AppConfig.IAPIds["M_Propack"]);
+			propack.isoCurrencySymbol = "USD";
+			propack.priceInLocalCurrency = 0.99m;
+			try { GAManager.logPurchase("MainMenu", "Promotion", propack.Id); }
+			finally { propack.isoCurrencySymbol = null; propack.priceInLocalCurrency = 0; }
+			Assert.Contains("GameAnalytics: business Promotion:" + propack.Id + " 99 USD from MainMenu", Runtime.log);
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
