@@ -372,6 +372,10 @@ public class PurchaseManager
 			itemIds.Clear();
 			itemIds = null;
 		}
+		else
+		{
+			isSilentVerificationInProgress = false;
+		}
 	}
 
 	private void unlockAvatarItemSuccessCallback(PurchaseEvent purchaseEvent)
