@@ -70,13 +70,13 @@ public class SocialController {
                     selectedService.login();
                 }
                 else {
-                    // Handlers are attached before authenticate() so that a result raised during
-                    // the call is still received.
+                    // Handlers are attached and the wait indicator shown before authenticate() so
+                    // that a result raised during the call is still received and hides it.
                     selectedService.onAuthError.add(onAuthError);
                     selectedService.onAuthConflict.add(onAuthConflict);
                     selectedService.onServiceAdded.add(onServiceAdded);
-                    selectedService.authenticate();
                     app.showServerWaitIndicator();
+                    selectedService.authenticate();
                 }
             } catch (Exception e) {
                 Debug.LogError(e);
@@ -101,9 +101,9 @@ public class SocialController {
             selectedService.onAuthError.add(onAuthError);
             selectedService.onAuthConflict.add(onAuthConflict);
             selectedService.onServiceAdded.add(onServiceAdded);
-            selectedService.authenticate();
             if (selectedService != app.storeManager.garteNoService)
                 app.showServerWaitIndicator();
+            selectedService.authenticate();
         } else if (result == SocialService.loginError) {
             app.hideServerWaitIndicator();
             app.messagePopup.show(StringsStore.Get("loginFailedError"));
