@@ -89,6 +89,7 @@ public class Splash : ViewContainer {
         disclaimer.text = StringsStore.Get("disclaimerMessage");
         part1Complete = true;
         app.log("Splash.part1Complete = true");
+        checkPrepare();
         yield return 0;
         part2Complete = true;
         app.log("Splash.part2Complete = true");
@@ -96,8 +97,8 @@ public class Splash : ViewContainer {
     }
 
     /// <summary>
-    /// Can be reached from appStarted or setGameUpgraderCompleted, and may run more than once if
-    /// both arrive after part1.
+    /// Can be reached from part1, appStarted or setGameUpgraderCompleted, and may run more than
+    /// once if a later one of them arrives after it has run.
     /// </summary>
     public override void checkPrepare() {
         if (part1Complete && appIsStarted) {
