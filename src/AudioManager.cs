@@ -107,6 +107,7 @@ public class AudioManager : MonoBehaviour
 
 	public virtual void stopWithFadeOut()
 	{
+		fadeIn = false;
 		fadeOut = true;
 	}
 }
