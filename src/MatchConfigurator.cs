@@ -261,7 +261,7 @@ public class MatchConfigurator
 		// With a stored match, replays the saved engine state over an engine already built from
 		// the restored config; the config must be applied first or the decoded state has nothing
 		// to land on.
-		if (this.restoreData == null && this.hasStoredMatch() == false)
+		if (this.restoreData == null || this.hasStoredMatch() == false)
 		{
 			return;
 		}
@@ -573,6 +573,10 @@ public class MatchConfigurator
 	/// </summary>
 	private MatchConfig configureDailyChallengeMatch(DailyMatchChallenge dailyMatch)
 	{
+		if (dailyMatch == null)
+		{
+			return null;
+		}
 		MatchConfig match = new MatchConfig();
 		match.id = dailyMatch.matchId;
 		match.gameMode = "daily";
@@ -592,6 +596,10 @@ public class MatchConfigurator
 	
 	public virtual MatchConfig configureExhibitionMatch(ExhibitionMatch @event)
 	{
+		if (@event == null)
+		{
+			return null;
+		}
 		MatchConfig match = new MatchConfig();
 		match.id = @event.matchId;
 		match.gameMode = "exhibition";
@@ -614,6 +622,10 @@ public class MatchConfigurator
 	/// </summary>
 	public virtual MatchConfig configureTutorialMatch(MatchConfig match)
 	{
+		if (match == null)
+		{
+			return null;
+		}
 		match.gameMode = "tutorial";
 		match.player = this.app.storeManager.accountStore.retrievePlayer().toPlayerConfig();
 		match.isDaily = false;

@@ -237,4 +237,27 @@ public class FinishTests
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
+
+	/// <summary>A match cut off mid-way whose tutorial match, exhibition or daily challenge is no
+	/// longer there restores as nothing.</summary>
+	[Fact]
+	public void AStoredMatchNoLongerThereRestoresAsNothing()
+	{
+		using (var run = new GameRun())
+		{
+			run.server.files["exhibitionMatches.json"] = "{\"matches\":[]}";
+			Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<App>() is App app && app.storeManager != null));
+			StoreManager stores = App.Instance().storeManager;
+			// The exhibitions are fetched again: the server has none now.
+			stores.exhibitionService.retrieveUserExhibitionMatch();
+			run.Do("wait 1");
+			Assert.Null(stores.exhibitionService.retrieveUserExhibitionMatch());
+			foreach (string mode in new[] { "tutorial", "exhibition", "daily" })
+			{
+				stores.matchConfigurator.clearMatch();
+				stores.currentMatchStore.storeMatch(new CurrentMatchData { matchId = "gone", matchGameMode = mode, matchEngineState = "{}" });
+				Assert.Null(stores.matchConfigurator.restoreMatchConfig());
+			}
+		}
+	}
 }
