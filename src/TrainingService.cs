@@ -79,11 +79,9 @@ public class TrainingService
             return;
         try{
             Boolean isPlayerFemale = App.Instance().storeManager.accountStore.isLoggedIn().female;
-            // One instance is reused for every result, so stars from an earlier result carry over
-            // when a later one has a null score.
-            BestResultPractice defRes = new BestResultPractice();
             foreach(TrainingResult res in list)
             {
+                BestResultPractice defRes = new BestResultPractice();
                 //if matchid is finalboss and female then update all other match status
                 defRes.matchId = res.matchId;
                 defRes.complete = true;

@@ -118,4 +118,24 @@ public class NetTests
 			assertNoFaultIn("Server", "OfflineSyncService", "EnergyManagerService");
 		}
 	}
+
+	/// <summary>Results kept on the server come back at the next fetch each with its own stars: one
+	/// with no score after a won one gets none of the won one's.</summary>
+	[Fact]
+	public void TrainingResultsFetchedFromTheServerKeepTheirOwnStars()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StoreManager storeManager = signIn(run);
+			run.Do("wait 1");
+			Server.submitTrainingResult(new TrainingResult { matchId = "timing-novice", result = "complete", playerScore = new Score { sets = 1, won = true }, opponentScore = new Score() }, new JsonRequest());
+			Server.submitTrainingResult(new TrainingResult { matchId = "timing-novice-2", result = "complete" }, new JsonRequest());
+			run.Do("wait 1");
+			storeManager.trainingService.fetchProgress();
+			run.Do("wait 1");
+			Assert.Equal(3, storeManager.progressStore.retrievePractice("timing-novice").stars);
+			Assert.Equal(0, storeManager.progressStore.retrievePractice("timing-novice-2").stars);
+			assertNoFaultIn("Server", "TrainingService", "ProgressStore");
+		}
+	}
 }
