@@ -33,14 +33,11 @@ public class Venues
 				venue = park;
 				break;
 			
-			// "parkgrass" currently resolves to park rather than parkGrass.
 			case "parkgrass":
-				venue = park;
+				venue = parkGrass;
 				break;
 			
-			// Matches "standardCourt" with a capital C, while the config's own id is
-			// "standardcourt".
-			case "standardCourt":
+			case "standardcourt":
 				venue = standardCourt;
 				break;
 		}

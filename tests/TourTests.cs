@@ -141,6 +141,8 @@ public class TourTests
 			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("RacquetRacquetUpsell"), run.Do("show"));
 			Assert.Equal(1, app.storeManager.settingsStore.retrieve("exhibitionMatchCount"));
 			Assert.NotEqual(offered.matchId, app.storeManager.exhibitionService.retrieveUserExhibitionMatch().matchId);
+			// The next one is on grass.
+			Assert.Equal(Surfaces.grass, app.storeManager.exhibitionService.retrieveUserExhibitionMatch().venueConfig.surface);
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
