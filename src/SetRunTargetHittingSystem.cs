@@ -253,7 +253,7 @@ public class SetRunTargetHittingSystem : MonoBehaviour {
 				// If the first window opens only after the first bounce, the second window's start
 				// is used instead; the end is picked the same way against the second bounce.
 				range.min = range1.min >= this.timeToFirstBounce ? range2.min : range1.min;
-				range.max = range2.max <= this.timeToSecondBounce ? range1.max : range2.max;
+				range.max = range2.max >= this.timeToSecondBounce ? range1.max : range2.max;
 			}
 		}
 
@@ -555,6 +555,7 @@ public class SetRunTargetHittingSystem : MonoBehaviour {
 		catch ( Exception ) {
 			running = node.player.gameObject.AddComponent<Running>();
 			running.target.assign ( target );
+			running.isRunning = true;
 		}
 	}
 }

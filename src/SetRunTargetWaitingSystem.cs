@@ -36,6 +36,7 @@ public class SetRunTargetWaitingSystem : MonoBehaviour {
 				}
 				else {
 					_running = gameObject.AddComponent<Running>();
+					_running.isRunning = true;
 				}
 			}
 			else {
