@@ -38,9 +38,6 @@ public class AssetBundleDownLoader
 	private static List<String> cacheStandardBundles = new List<String>();
 
 	[NonSerialized]
-	private static bool downloadInterrupted;
-
-	[NonSerialized]
 	public static String standardCourtOriginalVenueName = "cincinnati";
 
 	[NonSerialized]
@@ -73,7 +70,7 @@ public class AssetBundleDownLoader
 		// Created lazily and kept across scene loads so coroutines started here are not stopped by
 		// a scene change.
 		if ( _gameObject == null ) {
-			_gameObject = new GameObject( "AssetBundleDownloader" ).AddComponent<MonoBehaviour>();
+			_gameObject = new GameObject( "AssetBundleDownloader" ).AddComponent<CoroutineRunner>();
 			GameObject.DontDestroyOnLoad( _gameObject );
 		}
 		return _gameObject;
@@ -116,8 +113,9 @@ public class AssetBundleDownLoader
 		// instead of attempting the download.
 		if (!NetAvailabiltyService.isAvailable() && !exists(url) && !isLocalUrl(url))
 		{
-			// This path is not added to requests, so repeated offline loads of the same URL each
-			// start their own fallback coroutine.
+			// Held in requests like a download, so a repeated offline load of the same URL waits for
+			// this fallback instead of starting its own.
+			requests.Add( url, null );
 			loadStandardAssetBundle(url);
 		}
 		else
@@ -182,7 +180,7 @@ public class AssetBundleDownLoader
 
 	private static IEnumerator assetBundleRequest( String url, String realUrl ) {
 		while ( !Caching.ready ) yield return 0;
-		downloadInterrupted = false;
+		bool downloadInterrupted = false;
 		// Makes life easier for the client (doesn't need to pass the diffrent urls)
 		// When trying to acces the standard assetbundle this parameter is the assetBundleName
 		// While on the normal flow it is the AssetBundle full url
@@ -200,7 +198,9 @@ public class AssetBundleDownLoader
     	// 1) Load an asset bundle from disk or memory.
     	// 2) Load assets that you need from the bundle.
     	// 3) Dispose of the AssetBundle. 
-        www = WWW.LoadFromCacheOrDownload( realUrl, 0 );
+        // Each load watches its own download; the shared one only reports the latest's progress.
+        WWW www = WWW.LoadFromCacheOrDownload( realUrl, 0 );
+        AssetBundleDownLoader.www = www;
         // Send Asset Bundle Start Log
         
         if ( isStandardBundle ) GAManager.logAssetBundleLoaderStandard("Start");
@@ -233,8 +233,8 @@ public class AssetBundleDownLoader
 			{
 				if (standardAssetAvailable)
 				{
+					if ( AssetBundleDownLoader.www == www ) AssetBundleDownLoader.www = null;
 					www.Dispose();
-					www = null;
 					
 					loadStandardAssetBundle(url);
 					// requests still holds this URL here, so later load calls for it return early
@@ -271,8 +271,8 @@ public class AssetBundleDownLoader
 			unload( url );
 		}
 
+		if ( AssetBundleDownLoader.www == www ) AssetBundleDownLoader.www = null;
 		www.Dispose ();
-		www = null;
 		// Removed last so load keeps refusing duplicates until the coroutine has fully finished.
 		requests.Remove( key );
 	}

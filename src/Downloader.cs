@@ -28,7 +28,7 @@ public class Downloader
 			// scene loads. The PNG cache directory is created the first time it is made.
 			if ((UnityEngine.Object)Downloader._gameObject == (UnityEngine.Object)null)
 			{
-				Downloader._gameObject = new GameObject("Downloader").AddComponent<MonoBehaviour>();
+				Downloader._gameObject = new GameObject("Downloader").AddComponent<CoroutineRunner>();
 				UnityEngine.Object.DontDestroyOnLoad(Downloader._gameObject);
 				if (!Directory.Exists(AppConfig.pngCachePath))
 				{

@@ -71,7 +71,8 @@ public class GameUpgraderService
 			app.storeManager.buildVersionService.updateBuildVersion();
 			bool flag = true;
 			// Tour downloads are switched off only for a user who finished the tutorial on 2.1.0
-			// or earlier. In that case the local data files are cleared instead of refreshed.
+			// or earlier. In that case the local data files are kept and refreshed, tours aside;
+			// otherwise they are cleared back to the bundled copies and downloaded anew.
 			if (shouldToursDownloadBeDisabled(text))
 			{
 				flag = false;
@@ -277,9 +278,9 @@ public class GameUpgraderService
 					int num2 = 1000;
 					foreach (string item in allPlayerIdsFromTourStats)
 					{
-						// An exact match needs no fix and is skipped, so an id with an exact match
-						// can still be remapped to a near one.
-						if (item == key)
+						// A current player's own id needs no fix and is never remapped, so no
+						// player's stats are merged into another's.
+						if (opponents.ContainsKey(item))
 						{
 							continue;
 						}
@@ -399,7 +400,7 @@ public class GameUpgraderService
 		{
 			UnityEngine.Debug.Log("User did not played old tutorial and it is not coming from an older build as well.");
 		}
-		else if (app.storeManager.configStore.retrieve("receivedUpdate" + "2.1.1") == 1.0)
+		else if (app.storeManager.settingsStore.retrieve("receivedUpdate" + "2.1.1") == 1.0)
 		{
 			UnityEngine.Debug.Log("User already received upgrades from this version: " + "2.1.1");
 		}

@@ -55,7 +55,7 @@ public class MinVersionService
 		// Listeners are removed before the reference is cleared, since removeListeners does
 		// nothing once it is null.
 		this.removeListeners();
-		JSONArray minVersionsJsonArray = ((JSONArray) SimpleJSON.JSON.Parse(minVersionsDetails));
+		JSONArray minVersionsJsonArray = SimpleJSON.JSON.Parse(minVersionsDetails) as JSONArray;
 		JSONClass minVersionsJson = null;
 		JSONClass minVersionJson = null;
 		if (minVersionsJsonArray != null)

@@ -31,7 +31,7 @@ public class NetAvailabiltyService {
 	private static MonoBehaviour gameObject {
 		get { 
 			if(_gameObject == null) {
-				_gameObject = new GameObject("NetAvailabilityService").AddComponent<MonoBehaviour>();
+				_gameObject = new GameObject("NetAvailabilityService").AddComponent<CoroutineRunner>();
 				Object.DontDestroyOnLoad(_gameObject);
 			}
 			return _gameObject;

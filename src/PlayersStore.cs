@@ -323,7 +323,7 @@ public class PlayersStore : System.Object
 		// passes 87400.
 		if (num2 > ((long)((int)num + PlayersStore.playersDbUpdatePeriod)))
 		{
-			DateTime dateToDownloadFrom = timestamp.unixTimeStampToDateTime(num * 1000);
+			DateTime dateToDownloadFrom = timestamp.unixTimeStampToDateTime(num);
 			this.downloader = new Downloader();
 			// Each handler starts with removeDownloadListeners, so every download reports exactly
 			// one outcome and leaves downloader null afterwards.
@@ -399,6 +399,8 @@ public class PlayersStore : System.Object
 			{
 				Debug.Log(ex);
 				GAManager.logError(ex.ToString());
+				// The stamp is left as it was, so the next check tries again.
+				return;
 			}
 			// Closing the cached connection makes the next use of the connection property reopen
 			// the file, so queries read the new data.
@@ -560,10 +562,13 @@ public class MatchStoreItem : System.Object
 		this.numberOfSets = RuntimeServices.UnboxInt32(row["numberOfSets"]);
 		this.runSpeed = RuntimeServices.UnboxDouble(row["runSpeed"]);
 		this.serveSpeed = RuntimeServices.UnboxDouble(row["serveSpeed"]);
+		this.smashSpeed = RuntimeServices.UnboxDouble(row["smashSpeed"]);
 		this.forehandSpeed = RuntimeServices.UnboxDouble(row["forehandSpeed"]);
 		this.backhandSpeed = RuntimeServices.UnboxDouble(row["backhandSpeed"]);
+		this.followThroughTime = RuntimeServices.UnboxDouble(row["followThroughTime"]);
 		this.reactionTime = RuntimeServices.UnboxDouble(row["reactionTime"]);
 		this.accuracy = RuntimeServices.UnboxDouble(row["accuracy"]);
+		this.netApproachProbability = RuntimeServices.UnboxDouble(row["netApproachProbability"]);
 		return this;
 	}
 

@@ -165,6 +165,7 @@ public class PromoStore
 			sQLStatement.sqlConnection = sQLConnection;
 			sQLStatement.text = createScript;
 			sQLStatement.execute();
+			sQLConnection.close();
 		}
 		catch (Exception e)
 		{

@@ -91,7 +91,7 @@ public class SettingsStore
             this.cache[id] = value;
             try
             {
-                this.connection.ExecuteQuery("REPLACE INTO settings (id, value) VALUES ('" + escapeSql(id) + "'," + value + ")");
+                this.connection.ExecuteQuery("REPLACE INTO settings (id, value) VALUES ('" + escapeSql(id) + "'," + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
             }
             catch (SqliteException ex)
             {

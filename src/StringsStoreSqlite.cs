@@ -90,7 +90,7 @@ public class StringsStoreSqlite : StringsStore
             // The timestamp is stored before the download starts, so a failed download is not
             // retried until the period has passed again.
             this.settingsStore.store("languageDownloaded" + language, (double)timestamp.forDate(DateTime.UtcNow));
-            DateTime lastModified = timestamp.unixTimeStampToDateTime((uint)(lastDownload * 1000L));
+            DateTime lastModified = timestamp.unixTimeStampToDateTime(lastDownload);
             this.downloader = new Downloader();
             this.downloader.complete.@add(new CompilerGenerated.gs(this.finishDownload));
             this.downloader.notChanged.@add(new CompilerGenerated.fw(this.downloadNotChanged));
@@ -181,6 +181,7 @@ public class StringsStoreSqlite : StringsStore
 
     public virtual void initialise()
     {
+        this.dispose();
         this.currentLanguage = this.getLanguage();
         this.init();
     }

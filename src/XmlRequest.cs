@@ -33,15 +33,15 @@ public class XmlRequest {
         Hashtable headers = new Hashtable();
         headers["User-Agent"] = "StickTennis " + AppConfig.platform + " " + "2.1.1";
         headers["Accept"] = "application/xml,text/xml";
-        // DateTime is a value type, so this comparison with null does not skip the header;
-        // If-Modified-Since is sent for every time passed in, including the default value.
-        if (time.CompareTo(null) != 0)
+        // The default value means no cached copy, so a full download with no conditional header.
+        if (time.CompareTo(default(DateTime)) != 0)
             headers["If-Modified-Since"] = httpDate.mt(time);
         SSDownloadManager.Instance().Download(url, finishLoad, headers);
     }
 
     void finishLoad(WWW www)
     {
+        httpStatus(www);
         // Ignores the download once a status check has already settled the request as not changed
         // or failed.
         if (!done)
@@ -74,9 +74,9 @@ public class XmlRequest {
     {
         XmlRequest _self_ = this;
         // The STATUS header holds the status line, such as "HTTP/1.1 304 Not Modified", so the
-        // code sits in the second space-separated field; a missing field leaves result at 0 and
-        // counts as a failure.
-        string[] array = www.responseHeaders["STATUS"].Split(" "[0]);
+        // code sits in the second space-separated field; a missing header or field leaves result at
+        // 0 and counts as a failure.
+        string[] array = (www.responseHeaders.ContainsKey("STATUS") ? www.responseHeaders["STATUS"] : string.Empty).Split(" "[0]);
         int result = 0;
         if (array.Length > 1)
             int.TryParse(array[1], out result);

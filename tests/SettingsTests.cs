@@ -170,13 +170,20 @@ public class SettingsTests
 	{
 		using (var run = new GameRun())
 		{
-			App app = AtMainMenu(run, stores => stores.settingsStore.storeString("userBuildVersion", "2.0.2"));
+			App app = AtMainMenu(run, stores =>
+			{
+				stores.settingsStore.storeString("userBuildVersion", "2.0.2");
+				stores.progressStore.storeTournamentResults(new System.Collections.Generic.List<TournamentResult> {
+					new TournamentResult { playerId = "m01", seasonId = 1, tournamentId = 1 }, new TournamentResult { playerId = "m02", seasonId = 1, tournamentId = 1 } });
+			});
 			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("freeDrinksOnUpdateMsg").Replace("%%NUM%%", "2"), run.Do("show"));
 			// The first main menu's free drink and the upgrade's two.
 			Assert.Equal(3, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
 			Assert.Equal("2.1.1", app.storeManager.settingsStore.retrieveString("userBuildVersion"));
 			Assert.True(run.WaitFor(() => (run.server.Player(app.storeManager.accountStore.retrievePlayer().playerId) ?? "").Contains("\"buildVersion\":\"2.1.1\""), 5));
 			Assert.Equal(1, app.storeManager.settingsStore.retrieve("toursDownloadDisabled"));
+			// Two tour players' stats stay their own through the upgrade's id repair.
+			Assert.Equal(new[] { "m01", "m02" }, app.storeManager.progressStore.getAllPlayerIdsFromTourStats().Where(id => id.StartsWith("m0")).OrderBy(id => id));
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
@@ -217,6 +224,60 @@ public class SettingsTests
 			Assert.True(On("MainMenu") && GameObject.Find("Scroller/contentContainer/menuPromo"));
 			Assert.Contains("spring.png", run.server.requests);
 			Assert.Empty(Runtime.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AMinVersionsAnswerThatIsNoListKeepsTheVersionsAndTheNextIsFetched()
+	{
+		using (var run = new GameRun())
+		{
+			run.server.files["minVersions.json"] = "{\"store\":\"google\"}";
+			MinVersionService service = new MinVersionService(new MinVersionStore(null));
+			int completed = 0;
+			service.minVersionsDownloadComplete.add((Action)(() => completed++));
+			service.getMinVersionDetails();
+			Assert.True(run.WaitFor(() => completed == 1, 5));
+			service.getMinVersionDetails();
+			Assert.True(run.WaitFor(() => completed == 2, 5));
+		}
+	}
+
+	[Fact]
+	public void ADueDownloadAsksOnlyForWhatChangedSinceTheLastOne()
+	{
+		using (var run = new GameRun())
+		{
+			Assert.True(run.WaitFor(() => On("TutorialGameView")));
+			StoreManager stores = App.Instance().storeManager;
+			// The served players and English strings are older than the last download, a day and more ago.
+			foreach (string file in new[] { "players.db.sql", "en.db.sql" })
+				System.IO.File.SetLastWriteTimeUtc(System.IO.Path.Combine(Application.streamingAssetsPath, file), DateTime.UtcNow.AddDays(-10));
+			stores.settingsStore.store("playersDownloaded", timestamp.now() - 2 * 86400);
+			stores.settingsStore.store("languageDownloadeden", timestamp.now() - 2 * 86400);
+			stores.playersStore.downloadPlayersIfDue();
+			stores.stringsStore.downloadLanguageIfDue();
+			foreach (string url in new[] { "players.db?q=1399468450", "languages/en.db" })
+				Assert.True(run.WaitFor(() => Runtime.log.Contains("File not modified status after download failed: " + AppConfig.staticConfigsDomain() + url), 5), url);
+		}
+	}
+
+	[Fact]
+	public void AnXmlRequestReportsAMissingFileFailedAndAnUnchangedOneNotChanged()
+	{
+		using (var run = new GameRun())
+		{
+			bool failed = false, completed = false, notChanged = false;
+			XmlRequest missing = new XmlRequest();
+			missing.failed.add((Action)(() => failed = true));
+			missing.complete.add((Action<object>)(o => completed = true));
+			missing.load(AppConfig.staticConfigsDomain() + "missing.xml", "GET", default(DateTime));
+			XmlRequest unchanged = new XmlRequest();
+			unchanged.complete.add((Action<object>)(o => completed = true));
+			unchanged.notChanged.add((Action)(() => notChanged = true));
+			unchanged.load(AppConfig.staticConfigsDomain() + "ratings.json", "GET", DateTime.UtcNow);
+			Assert.True(run.WaitFor(() => failed && notChanged, 5));
+			Assert.False(completed);
 		}
 	}
 }

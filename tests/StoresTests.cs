@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -115,5 +116,33 @@ public class StoresTests
 		{
 			EncryptionHelper.DecryptionFailed -= onFailure;
 		}
+	}
+
+	[Fact]
+	public void AFractionIsKeptUnderALocaleWithADecimalComma()
+	{
+		freshDataFolder();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			openSettings().store("soundVolume", 0.5);
+			Assert.Equal(0.5, openSettings().retrieve("soundVolume"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void APracticeMatchReadsEveryAttributeItAdds()
+	{
+		freshDataFolder();
+		PlayersStore players = new PlayersStore(null);
+		MatchConfig timing = players.retrievePartialMatch("practice", "youMale")[0];
+		Assert.Equal("timing-novice", timing.id);
+		Assert.Equal(0.5, timing.smashSpeed);
+		players.dispose();
 	}
 }
