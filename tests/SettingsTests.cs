@@ -174,7 +174,7 @@ public class SettingsTests
 			{
 				stores.settingsStore.storeString("userBuildVersion", "2.0.2");
 				stores.progressStore.storeTournamentResults(new System.Collections.Generic.List<TournamentResult> {
-					new TournamentResult { playerId = "m01", seasonId = 1, tournamentId = 1 }, new TournamentResult { playerId = "m02", seasonId = 1, tournamentId = 1 } });
+					new TournamentResult { playerId = "m01", seasonId = 1, tournamentId = 1 }, new TournamentResult { playerId = "m02", seasonId = 1, tournamentId = 2 } });
 			});
 			Assert.Contains("EmailMessagePopup(Clone)/messageText: " + StringsStore.Get("freeDrinksOnUpdateMsg").Replace("%%NUM%%", "2"), run.Do("show"));
 			// The first main menu's free drink and the upgrade's two.
