@@ -160,6 +160,9 @@ public class BlackFadeTransition : MonoBehaviour {
 
 	IEnumerator begin1()
 	{
+		// An instance placed in the scene got no collider from Instance(): it takes its own or a new one.
+		if (boxCollider == null)
+			boxCollider = GetComponent<BoxCollider>() != null ? GetComponent<BoxCollider>() : gameObject.AddComponent<BoxCollider>();
 		boxCollider.enabled = true;
 		
 		if (begin != null)

@@ -70,9 +70,10 @@ public class InterstitialAdView : ViewContainer
 
 	public override void prepareAd(string gameMode)
 	{
-		// Clear the ready flag and drop any earlier ad before asking for a new one, so a stale ad
-		// is never shown.
+		// Clear the ready and failed flags and drop any earlier ad before asking for a new one, so
+		// a stale ad is never shown and an earlier failure does not count against this request.
 		_ready = false;
+		_failed = false;
 		MoPubInterstitial.forgetCurrentAds();
 
 		if(tk2dSystem.CurrentPlatform == "4x"){
@@ -147,8 +148,7 @@ public class InterstitialAdView : ViewContainer
 	public override void interstitialFailed()
 	{
 		GAManager.logInterstitial("Interstitial_RequestFailed", (int)(Time.time - requestAdTime));
-		// _failed is never reset in this class, so after one failure failed() stays true for later
-		// requests.
+		// prepareAd clears it again for the next request.
 		_failed = true;
 		onInterstitialStatusCompleted.dispatch();
 	}

@@ -107,4 +107,26 @@ public class StartTests
 			Assert.True(run.WaitFor(NetAvailabiltyService.isAvailable));
 		}
 	}
+
+	/// <summary>A fade transition placed in the scene, not built by BlackFadeTransition.Instance(),
+	/// is the one the game uses and runs a view change to its end.</summary>
+	[Fact]
+	public void AFadeTransitionPlacedInTheSceneRunsAViewChange()
+	{
+		Runtime.Reset();
+		try
+		{
+			var fade = new GameObject("BlackFadeTransition").AddComponent<BlackFadeTransition>();
+			string prepared = null;
+			fade.newViewPrepared.add(new Action<object>(view => prepared = (string)view));
+			fade.midPoint = new object[0].GetEnumerator();
+			fade.complete = new object[0].GetEnumerator();
+			Assert.Same(fade, BlackFadeTransition.Instance());
+			fade.transit("MainMenu", "Settings");
+			Runtime.Frames(60);
+			Assert.Equal("Settings", prepared);
+			Assert.Empty(Runtime.exceptions);
+		}
+		finally { Runtime.Reset(); }
+	}
 }
