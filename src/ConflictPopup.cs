@@ -30,8 +30,8 @@ public class ConflictPopup {
 		string messageKey = string.Empty;
 		// Message text and player names are filled in by replacing the #player1 and #player2
 		// placeholders.
-		if (app.storeManager.accountStore.retrievePlayer().isAnonymous) messageKey = StringsStore.Get("loginConflict");
-		else messageKey = StringsStore.Get("loginConflictAnonymous");
+		if (app.storeManager.accountStore.retrievePlayer().isAnonymous) messageKey = StringsStore.Get("loginConflictAnonymous");
+		else messageKey = StringsStore.Get("loginConflict");
 		string message = messageKey.Replace("#player1", app.storeManager.accountStore.retrievePlayer().displayName);
 		message = message.Replace("#player2", otherPlayer.displayName);
 		string title = StringsStore.Get("signinConflictMessage");

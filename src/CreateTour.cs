@@ -70,6 +70,7 @@ public class CreateTour : UnityEngine.MonoBehaviour {
 
 	public virtual void hidePopup() {
 		this.StopCoroutine(this.addDotsInText());
+		CharacterModel.modelCreated.remove(new SignalCallable(new Action<CharacterModel>(this.characterLoaded)));
 		UnityEngine.Object.Destroy(this.gameObject);
 	}
 }

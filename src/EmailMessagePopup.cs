@@ -53,14 +53,14 @@ public class EmailMessagePopup : MonoBehaviour {
 			
 		// Make sure the Z value for the next button is below the previous one, so that the new buttons are clickable.
 		Vector3 localPos = popup.transform.localPosition;
-		// The first popup takes its prefab z. Each later popup goes one unit higher, for example
-		// -5, -4, -3. depth is never reset, so it keeps climbing for the whole session.
+		// The first popup takes its prefab z. Each later popup goes one unit lower, for example
+		// -5, -6, -7. depth is never reset, so it keeps falling for the whole session.
 		if (!(depth > -1000)) {
 			depth = localPos.z;
 		}
 		localPos.z = depth;
 		popup.transform.localPosition = localPos;
-		depth++;
+		depth--;
 		popup.popUp.show();
 		popup.start();
 		return popup;

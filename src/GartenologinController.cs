@@ -82,10 +82,12 @@ public class GartenologinController : ViewContainer
 
     /// <summary>
     /// Unlike account creation, the buttons stay attached here, so repeated taps send repeated
-    /// requests, each with its own signals.
+    /// requests, each with its own signals; only the latest request's reply is handled.
     /// </summary>
     public override void OnLoginButtonClick()
     {
+        if (successHandler != null)
+            removeListeners();
         app.showServerWaitIndicator();
         string email = emailInput.Text;
         string password = passwordInput.Text;

@@ -108,6 +108,7 @@ public class ResetPasswordSceneController : ViewContainer
 	public override void dispose()
 	{
 		base.dispose();
+		removeListeners();
 		
 		if(success != null)
 			success = null;

@@ -82,6 +82,7 @@ public class SearchFriendsPopup : MonoBehaviour
   public virtual void sendSearchRequest()
   {
     // Fresh signals for each request so a late reply to an earlier search reaches no handlers.
+    this.removeListeners();
     this.success = new Signal1(typeof(Hashtable));
     this.failure = new Signal1(typeof(string));
     ((SignalBase)this.success).add((ICallable)new HashtableCallable(this.searchSuccessFriendsCallback));

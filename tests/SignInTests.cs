@@ -172,7 +172,7 @@ public class SignInTests
 			run.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/rankingsButton");
 			Assert.True(run.WaitFor(() => Shown("RankingScene")));
 			run.Do("tap RankingSceneController/facebookButton");
-			Assert.True(run.WaitFor(() => Texts().Contains("Player p2, this account belongs to Face Book.")));
+			Assert.True(run.WaitFor(() => Texts().Contains("This account belongs to Face Book.")));
 			Runtime.exceptions.Clear();
 			run.Do("tap OkContinue(Clone)/" + choice);
 			run.Do("wait 3");
