@@ -47,7 +47,7 @@ public class ImageDownloader
 		loading.Add(id);
 		if ((UnityEngine.Object)runner == (UnityEngine.Object)null)
 		{
-			runner = new GameObject("ImageDownloader").AddComponent<MonoBehaviour>();
+			runner = new GameObject("ImageDownloader").AddComponent<CoroutineRunner>();
 			UnityEngine.Object.DontDestroyOnLoad(runner);
 		}
 		runner.StartCoroutine(download(url, id));

@@ -363,8 +363,8 @@ public class PreMatchView : ViewContainer
 	
 	private void onEnergyDrinkButtonPressed()
 	{
-		int currentUserEnergyDrinkCount = this.energyManagerService.getCurrentUserEnergyDrinkCount ();
-		if(currentUserEnergyDrinkCount >= 100)
+		double currentUserEnergy = this.energyManagerService.getCurrentUserEnergy ();
+		if(currentUserEnergy >= 100)
 			return;
 		double previousEnergyValue = this.app.storeManager.energyManagerService.getCurrentUserEnergy ();
 		ConsumeEnergyDrinkStatus drinkStatus = this.energyManagerService.ConsumeEnergyDrink ();

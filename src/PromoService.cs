@@ -28,7 +28,7 @@ public class PromoService
 	{
 		if ((UnityEngine.Object)runner == (UnityEngine.Object)null)
 		{
-			runner = new GameObject("PromoService").AddComponent<MonoBehaviour>();
+			runner = new GameObject("PromoService").AddComponent<CoroutineRunner>();
 			UnityEngine.Object.DontDestroyOnLoad(runner);
 		}
 		runner.StartCoroutine(download(since));

@@ -18,7 +18,7 @@ public class RedirectUrlFetcher
 	{
 		if ((UnityEngine.Object)runner == (UnityEngine.Object)null)
 		{
-			runner = new GameObject("RedirectUrlFetcher").AddComponent<MonoBehaviour>();
+			runner = new GameObject("RedirectUrlFetcher").AddComponent<CoroutineRunner>();
 			UnityEngine.Object.DontDestroyOnLoad(runner);
 		}
 		runner.StartCoroutine(follow(url, defaultUrl));

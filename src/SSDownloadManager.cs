@@ -26,7 +26,7 @@ public class SSDownloadManager
 	{
 		if ((UnityEngine.Object)runner == (UnityEngine.Object)null)
 		{
-			runner = new GameObject("SSDownloadManager").AddComponent<MonoBehaviour>();
+			runner = new GameObject("SSDownloadManager").AddComponent<CoroutineRunner>();
 			UnityEngine.Object.DontDestroyOnLoad(runner);
 		}
 		runner.StartCoroutine(fetch(url, done, headers));

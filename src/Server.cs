@@ -43,7 +43,7 @@ public class Server
 		{
 			if ((UnityEngine.Object)_runner == (UnityEngine.Object)null)
 			{
-				_runner = new GameObject("Server").AddComponent<MonoBehaviour>();
+				_runner = new GameObject("Server").AddComponent<CoroutineRunner>();
 				UnityEngine.Object.DontDestroyOnLoad(_runner);
 			}
 			return _runner;

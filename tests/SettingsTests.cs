@@ -258,14 +258,24 @@ public class SettingsTests
 			Assert.True(run.WaitFor(() => On("TutorialGameView")));
 			StoreManager stores = App.Instance().storeManager;
 			// The served players and English strings are older than the last download, a day and more ago.
-			foreach (string file in new[] { "players.db.sql", "en.db.sql" })
-				System.IO.File.SetLastWriteTimeUtc(System.IO.Path.Combine(Application.streamingAssetsPath, file), DateTime.UtcNow.AddDays(-10));
-			stores.settingsStore.store("playersDownloaded", timestamp.now() - 2 * 86400);
-			stores.settingsStore.store("languageDownloadeden", timestamp.now() - 2 * 86400);
-			stores.playersStore.downloadPlayersIfDue();
-			stores.stringsStore.downloadLanguageIfDue();
-			foreach (string url in new[] { "players.db?q=1399468450", "languages/en.db" })
-				Assert.True(run.WaitFor(() => Runtime.log.Contains("File not modified status after download failed: " + AppConfig.staticConfigsDomain() + url), 5), url);
+			string[] files = { "players.db.sql", "en.db.sql" };
+			DateTime[] written = Array.ConvertAll(files, file => System.IO.File.GetLastWriteTimeUtc(System.IO.Path.Combine(Application.streamingAssetsPath, file)));
+			try
+			{
+				foreach (string file in files)
+					System.IO.File.SetLastWriteTimeUtc(System.IO.Path.Combine(Application.streamingAssetsPath, file), DateTime.UtcNow.AddDays(-10));
+				stores.settingsStore.store("playersDownloaded", timestamp.now() - 2 * 86400);
+				stores.settingsStore.store("languageDownloadeden", timestamp.now() - 2 * 86400);
+				stores.playersStore.downloadPlayersIfDue();
+				stores.stringsStore.downloadLanguageIfDue();
+				foreach (string url in new[] { "players.db?q=1399468450", "languages/en.db" })
+					Assert.True(run.WaitFor(() => Runtime.log.Contains("File not modified status after download failed: " + AppConfig.staticConfigsDomain() + url), 5), url);
+			}
+			finally
+			{
+				for (int i = 0; i < files.Length; i++)
+					System.IO.File.SetLastWriteTimeUtc(System.IO.Path.Combine(Application.streamingAssetsPath, files[i]), written[i]);
+			}
 		}
 	}
 
