@@ -135,9 +135,8 @@ public class ClothesPanel : SideViewContainer {
 	}
 
 	/// <summary>
-	/// Rebuilds the bought and inUse flags from the store on every read, but only fills the cached
-	/// list on the first read. Later reads set flags on fresh objects that are not added, so the
-	/// cached items keep their first-read flags.
+	/// Rebuilds the bought and inUse flags from the store on every read; the cached list is filled
+	/// on the first read and later reads set the flags of its items.
 	/// </summary>
 	public virtual List<ClotheTileData> menuItems {
 		get {
@@ -150,7 +149,7 @@ public class ClothesPanel : SideViewContainer {
 				firstTime = true;
 			}
 			for (int c = 0; c < clothes.Count; c++) {
-				var item = new ClotheTileData(clothes[c]);
+				var item = firstTime ? new ClotheTileData(clothes[c]) : this._menuItems[c];
 				if (firstTime) this._menuItems.Add(item);
 				// The equipped item counts as bought even when the purchase store has no record of
 				// it.
@@ -244,7 +243,7 @@ public class ClothesPanel : SideViewContainer {
 		while(true) {
 			if (i >= this.menu.itemRenderers.Count) break;
 			ClotheItemRenderer _itemRenderer = ((object) this.menu.itemRenderers[i]) as ClotheItemRenderer;
-			// Items already bought are skipped; only newly restored ones are marked and redrawn.
+			// Items already bought are skipped; only newly bought or restored ones are marked and redrawn.
 			if (_itemRenderer.tileData.bought) {
 				i = i + 1;
 				continue;
@@ -261,10 +260,11 @@ public class ClothesPanel : SideViewContainer {
 	private void onClothesPurchaseCallBack(PurchaseManager.PurchaseState status, string IapId) {
 		UnityEngine.Debug.Log("onClothesPurchaseCallBack: " + IapId + " - restoreInProgress: " + this.restoreInProgress);
 		if (status == PurchaseManager.PurchaseState.Success) {
-			// Successes during a restore only refresh the list; the achievement and purchase log
-			// are for direct buys.
+			// Successes refresh the list, so a bought item can be selected; the achievement and
+			// purchase log are for direct buys.
 			if (this.restoreInProgress) this.refreshAfterRestoredItem();
 			else {
+				this.refreshAfterRestoredItem();
 				this.app.storeManager.achievementService.achievementComplete("com.garteno.sticktennistour.keeping");
 				this.logPurchase("Clothes", IapId);
 			}

@@ -275,8 +275,8 @@ public class RacquetPanel : SideViewContainer
 
   /// <summary>
   /// Rebuilt flags on every read: the equipped racquet is bought and in use, others are bought only
-  /// if the store reports them purchased. The list is filled only on first read, so later reads
-  /// update the flags of fresh tiles not kept in it and return the stored list.
+  /// if the store reports them purchased. The list is filled on first read; later reads update the
+  /// flags of the tiles kept in it and return it.
   /// </summary>
   public virtual System.Collections.Generic.List<RacquetTileData> menuItems
   {
@@ -293,7 +293,7 @@ public class RacquetPanel : SideViewContainer
       }
       for (int i = 0; i < items.Count; i++)
       {
-        RacquetTileData dTile = RacquetTileData.racquetToRacquetTile(items[i]);
+        RacquetTileData dTile = isInitialMenu ? RacquetTileData.racquetToRacquetTile(items[i]) : this._menuItems[i];
         if (isInitialMenu) this._menuItems.Add(dTile);
         if (dTile.id.Equals(playerAvatar.racquet))
         {
@@ -383,6 +383,7 @@ public class RacquetPanel : SideViewContainer
       if (this.restoreInProgress) panel.refreshAfterRestoredItem();
       else
       {
+        this.selectedItemData.bought = true;
         panel.selectRacquet();
         app.storeManager.achievementService.achievementComplete("com.garteno.sticktennistour.swag");
         this.logPurchase("Racquet", IapId);

@@ -28,22 +28,26 @@ public class RankItemRenderer : ItemRenderer {
 
         //set rank
         displayName.text    = !string.IsNullOrEmpty(tileData.name) ? tileData.name: "PLAYER" + tileData.playerId;
-        // A negative rank leaves the rank and points text as they were, so a reused tile can keep
-        // the values of its previous row.
+        // A negative rank shows no rank or points, so a reused tile keeps none of its previous row.
         if (tileData.rankInt >= 0)
         {
             // Ranks above 999,999,999 show a fixed label instead of the formatted number; "n0"
             // adds group separators, e.g. 1234567 becomes "1,234,567".
-            rank.text = tileData.rankInt <= 999999999 ? tileData.rankInt.ToString("n0") : "10,000,000,000+";
+            rank.text = tileData.rankInt <= 999999999 ? tileData.rankInt.ToString("n0") : "1,000,000,000+";
             points.text = string.Format("{0} {1}", tileData.pointInt.ToString("n0"), StringsStore.Get("pts"));
+        }
+        else
+        {
+            rank.text = points.text = string.Empty;
         }
         
         //set arrow
         if (tileData.previousRank > 0){
-            // An improved rank leaves the arrow's rotation unchanged; a worse rank turns it 180
-            // degrees and no change or no previous rank turns it 270.
+            // An improved rank puts the arrow upright; a worse rank turns it 180 degrees and no
+            // change or no previous rank turns it 270.
             if (tileData.rankInt <tileData.previousRank)
             {
+                arrow.transform.localRotation = Quaternion.Euler(0, 0, 0);
             }
             else if (tileData.rankInt >tileData.previousRank)
             {

@@ -83,6 +83,8 @@ public class RankingSceneController : ViewContainer
 		
 		if ( this.helpButton != null )
 		{
+			// start runs again after each share attempt; removed first so one click opens one popup.
+			this.helpButton.OnClick -= new Action( helpButtonClick );
 			this.helpButton.OnClick += new Action( helpButtonClick );
 		}
 	}

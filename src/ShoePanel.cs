@@ -260,7 +260,7 @@ public class ShoePanel : SideViewContainer
             }
             for(int i = 0; i < shoes.Count; i++)
             {
-                var data = ShoeTileData.shoeToShoeTile(shoes[i]);
+                var data = shoesAdded ? ShoeTileData.shoeToShoeTile(shoes[i]) : _menuItems[i];
                 if(shoesAdded) _menuItems.Add(data);
                 
                 // The equipped shoe counts as bought even when the purchase store has no record of
@@ -362,7 +362,8 @@ public class ShoePanel : SideViewContainer
             else
             {
                 // This selects selectedItemData, the tile last clicked, not the IapId that was
-                // reported.
+                // reported; it is owned from now on.
+                selectedItemData.bought = true;
                 selectShoe();
                 GAManager.logPurchase(viewData["gaMode"] as string, "Shoes", IapId);
             }

@@ -80,8 +80,9 @@ public class TourItemRenderer : ItemRenderer {
 		}
 		else if (state == TourTileData.State.PresentSynced) preparePresentSyncedTile();
         setBars();
-        // Like the buy handler elsewhere, this is added on every prepareTile, and prepareTile runs
-        // again after sync, conflict and timeup.
+        // prepareTile runs again after sync, conflict and timeup, so the handler is removed first
+        // to keep one signal a tap.
+        buttonUIItem.OnClick -= OnTileClick;
         buttonUIItem.OnClick += OnTileClick;
     }
 	

@@ -132,4 +132,45 @@ public class MenuTests
 			Assert.Equal(new[] { 9.4, 10.6, 4.7 }, new[] { Math.Round(player.runSpeed, 6), Math.Round(player.reactionTime, 6), Math.Round(player.accuracy, 6) });
 		}
 	}
+
+	/// <summary>Kit bought while its panel is open is put on; then the kit worn before, and the bought
+	/// one again, are each put on from the same panel (the racquet and shoe lists opened scrolled).</summary>
+	[Fact]
+	public void KitBoughtInItsPanelAndTheKitWornBeforeArePutOnInTurn()
+	{
+		using (var run = new GameRun())
+		{
+			StoreManager stores = run.StartSignedIn();
+			stores.settingsStore.store("racquetMenuPosition", 1);
+			stores.settingsStore.store("shoesMenuPosition", 1);
+			STAvatar first = stores.accountStore.retrievePlayerAvatar();
+			const string bar = "MenuSideBar/", menu = bar + "SideMenuTrainingOptions(Clone)/";
+			Func<string> worn = null;
+			Action<string, string, string, string> buyAndSwap = (panel, tap, item, before) =>
+			{
+				string tile = bar + panel + "(Clone)/ScrollArea/contentContainer/";
+				Do(run, "tap " + tile + item + tap);
+				Unibill.Unibiller.recordPurchaseForTest((string)AppConfig.IAPIds[item], "{\"json\":\"paid\",\"signature\":\"signed\"}");
+				Assert.True(run.WaitFor(() => stores.purchaseStore.isPurchased(item)));
+				if (tap == "/button") Do(run, "tap " + tile + item + tap);
+				Assert.Equal(item, worn());
+				Do(run, "tap " + tile + before + tap);
+				Assert.Equal(before, worn());
+				Do(run, "tap " + tile + item + tap);
+				Assert.Equal(item, worn());
+				Do(run, "tap " + bar + "closeButton", "wait 1");
+			};
+			Do(run, "tap " + bar + "openButton", "tap " + menu + "racquetButton", "wait 1");
+			worn = () => stores.accountStore.retrievePlayerAvatar().racquet;
+			buyAndSwap("RacquetPanel", "/buyButton", "cheetah", first.racquet);
+			Do(run, "tap " + menu + "shoeButton", "wait 1");
+			worn = () => stores.accountStore.retrievePlayerAvatar().shoes;
+			buyAndSwap("ShoePanel", "/buyButton", "stickSpeed", first.shoes);
+			Do(run, "tap " + menu + "customizeButton", "wait 1", "tap " + bar + "ChangeAppearancePanel(Clone)/clothesButton", "wait 1");
+			worn = () => stores.accountStore.retrievePlayerAvatar().clothes;
+			buyAndSwap("ClothesPanel", "/button", "M_2", first.clothes);
+			Assert.DoesNotContain(StringsStore.Get("restorePurchasedItemOnBuyPressed"), run.Do("show"));
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
 }
