@@ -135,8 +135,9 @@ public class ClothesPanel : SideViewContainer {
 	}
 
 	/// <summary>
-	/// Rebuilds the bought and inUse flags from the store on every read; the cached list is filled
-	/// on the first read and later reads set the flags of its items.
+	/// Rebuilds the bought and inUse flags from the store on every read, but only fills the cached
+	/// list on the first read. Later reads set flags on fresh objects that are not added, so the
+	/// cached items keep their first-read flags.
 	/// </summary>
 	public virtual List<ClotheTileData> menuItems {
 		get {
@@ -149,7 +150,7 @@ public class ClothesPanel : SideViewContainer {
 				firstTime = true;
 			}
 			for (int c = 0; c < clothes.Count; c++) {
-				var item = firstTime ? new ClotheTileData(clothes[c]) : this._menuItems[c];
+				var item = new ClotheTileData(clothes[c]);
 				if (firstTime) this._menuItems.Add(item);
 				// The equipped item counts as bought even when the purchase store has no record of
 				// it.

@@ -331,4 +331,23 @@ public class TourTests
 			Assert.Contains("EmailMessagePopup(Clone)/messageText: A new season has started.", run.Do("show"));
 		}
 	}
+
+	/// <summary>A share that cannot post puts the rankings back as they were: one help click, one popup.</summary>
+	[Fact]
+	public void AfterAShareAttemptTheRankingsHelpOpensOnePopup()
+	{
+		using (var run = new GameRun())
+		{
+			AtMainMenu(run);
+			run.Do("tap MenuSideBar/openButton");
+			run.Do("tap MenuSideBar/SideMenuTrainingOptions(Clone)/rankingsButton");
+			Shown(run);
+			run.Do("tap RankingSceneController/twitterButton");
+			run.Do("wait 1");
+			Assert.Contains("MessagePopup(Clone)/message: " + StringsStore.Get("cannotPostScreenshot"), run.Do("show"));
+			run.Do("tap HelpButton");
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<BlueHelpPopUp>());
+			Assert.Empty(Runtime.exceptions);
+		}
+	}
 }
