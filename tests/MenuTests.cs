@@ -162,13 +162,13 @@ public class MenuTests
 			};
 			Do(run, "tap " + bar + "openButton", "tap " + menu + "racquetButton", "wait 1");
 			worn = () => stores.accountStore.retrievePlayerAvatar().racquet;
-			buyAndSwap("RacquetPanel", "/buyButton", "cheetah", first.racquet);
+			buyAndSwap("RacquetPanel", "/buyButton", "proPower", first.racquet);
 			Do(run, "tap " + menu + "shoeButton", "wait 1");
 			worn = () => stores.accountStore.retrievePlayerAvatar().shoes;
-			buyAndSwap("ShoePanel", "/buyButton", "stickSpeed", first.shoes);
+			buyAndSwap("ShoePanel", "/buyButton", "stickReact", first.shoes);
 			Do(run, "tap " + menu + "customizeButton", "wait 1", "tap " + bar + "ChangeAppearancePanel(Clone)/clothesButton", "wait 1");
 			worn = () => stores.accountStore.retrievePlayerAvatar().clothes;
-			buyAndSwap("ClothesPanel", "/button", "M_2", first.clothes);
+			buyAndSwap("ClothesPanel", "/button", "M_4", first.clothes);
 			Assert.DoesNotContain(StringsStore.Get("restorePurchasedItemOnBuyPressed"), run.Do("show"));
 			Assert.Empty(Runtime.exceptions);
 		}
