@@ -244,7 +244,7 @@ public class ClothesPanel : SideViewContainer {
 		while(true) {
 			if (i >= this.menu.itemRenderers.Count) break;
 			ClotheItemRenderer _itemRenderer = ((object) this.menu.itemRenderers[i]) as ClotheItemRenderer;
-			// Items already bought are skipped; only newly restored ones are marked and redrawn.
+			// Items already bought are skipped; only newly bought or restored ones are marked and redrawn.
 			if (_itemRenderer.tileData.bought) {
 				i = i + 1;
 				continue;
@@ -261,10 +261,11 @@ public class ClothesPanel : SideViewContainer {
 	private void onClothesPurchaseCallBack(PurchaseManager.PurchaseState status, string IapId) {
 		UnityEngine.Debug.Log("onClothesPurchaseCallBack: " + IapId + " - restoreInProgress: " + this.restoreInProgress);
 		if (status == PurchaseManager.PurchaseState.Success) {
-			// Successes during a restore only refresh the list; the achievement and purchase log
-			// are for direct buys.
+			// Successes refresh the list, so a bought item can be selected; the achievement and
+			// purchase log are for direct buys.
 			if (this.restoreInProgress) this.refreshAfterRestoredItem();
 			else {
+				this.refreshAfterRestoredItem();
 				this.app.storeManager.achievementService.achievementComplete("com.garteno.sticktennistour.keeping");
 				this.logPurchase("Clothes", IapId);
 			}
