@@ -147,33 +147,37 @@ public class MenuTests
 			StoreManager stores = run.StartSignedIn();
 			stores.settingsStore.store("racquetMenuPosition", 1);
 			stores.settingsStore.store("shoesMenuPosition", 1);
-			STAvatar first = stores.accountStore.retrievePlayerAvatar();
-			const string bar = "MenuSideBar/", menu = bar + "SideMenuTrainingOptions(Clone)/";
-			Func<string> worn = null;
-			Action<string, string, string, string> buyAndSwap = (panel, tap, item, before) =>
+			try
 			{
-				string tile = bar + panel + "(Clone)/ScrollArea/contentContainer/";
-				Do(run, "tap " + tile + item + tap);
-				Unibill.Unibiller.recordPurchaseForTest((string)AppConfig.IAPIds[item], "{\"json\":\"paid\",\"signature\":\"signed\"}");
-				Assert.True(run.WaitFor(() => stores.purchaseStore.isPurchased(item)));
-				if (tap == "/button") Do(run, "tap " + tile + item + tap);
-				Assert.Equal(item, worn());
-				Do(run, "tap " + tile + before + tap);
-				Assert.Equal(before, worn());
-				Do(run, "tap " + tile + item + tap);
-				Assert.Equal(item, worn());
-				Do(run, "tap " + bar + "closeButton", "wait 1");
-			};
-			Do(run, "tap " + bar + "openButton", "tap " + menu + "racquetButton", "wait 1");
-			worn = () => stores.accountStore.retrievePlayerAvatar().racquet;
-			buyAndSwap("RacquetPanel", "/buyButton", "proPower", first.racquet);
-			Do(run, "tap " + menu + "shoeButton", "wait 1");
-			worn = () => stores.accountStore.retrievePlayerAvatar().shoes;
-			buyAndSwap("ShoePanel", "/buyButton", "stickReact", first.shoes);
-			Do(run, "tap " + menu + "customizeButton", "wait 1", "tap " + bar + "ChangeAppearancePanel(Clone)/clothesButton", "wait 1");
-			worn = () => stores.accountStore.retrievePlayerAvatar().clothes;
-			buyAndSwap("ClothesPanel", "/button", "M_4", first.clothes);
-			Assert.DoesNotContain(StringsStore.Get("restorePurchasedItemOnBuyPressed"), run.Do("show"));
+				STAvatar first = stores.accountStore.retrievePlayerAvatar();
+				const string bar = "MenuSideBar/", menu = bar + "SideMenuTrainingOptions(Clone)/";
+				Func<string> worn = null;
+				Action<string, string, string, string> buyAndSwap = (panel, tap, item, before) =>
+				{
+					string tile = bar + panel + "(Clone)/ScrollArea/contentContainer/";
+					Do(run, "tap " + tile + item + tap);
+					Unibill.Unibiller.recordPurchaseForTest((string)AppConfig.IAPIds[item], "{\"json\":\"paid\",\"signature\":\"signed\"}");
+					Assert.True(run.WaitFor(() => stores.purchaseStore.isPurchased(item)));
+					if (tap == "/button") Do(run, "tap " + tile + item + tap);
+					Assert.Equal(item, worn());
+					Do(run, "tap " + tile + before + tap);
+					Assert.Equal(before, worn());
+					Do(run, "tap " + tile + item + tap);
+					Assert.Equal(item, worn());
+					Do(run, "tap " + bar + "closeButton", "wait 1");
+				};
+				Do(run, "tap " + bar + "openButton", "tap " + menu + "racquetButton", "wait 1");
+				worn = () => stores.accountStore.retrievePlayerAvatar().racquet;
+				buyAndSwap("RacquetPanel", "/buyButton", "proPower", first.racquet);
+				Do(run, "tap " + menu + "shoeButton", "wait 1");
+				worn = () => stores.accountStore.retrievePlayerAvatar().shoes;
+				buyAndSwap("ShoePanel", "/buyButton", "stickReact", first.shoes);
+				Do(run, "tap " + menu + "customizeButton", "wait 1", "tap " + bar + "ChangeAppearancePanel(Clone)/clothesButton", "wait 1");
+				worn = () => stores.accountStore.retrievePlayerAvatar().clothes;
+				buyAndSwap("ClothesPanel", "/button", "M_4", first.clothes);
+				Assert.DoesNotContain(StringsStore.Get("restorePurchasedItemOnBuyPressed"), run.Do("show"));
+			}
+			finally { Unibill.Unibiller.clearTransactions(); }
 			Assert.Empty(Runtime.exceptions);
 		}
 	}
