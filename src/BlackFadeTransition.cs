@@ -162,7 +162,9 @@ public class BlackFadeTransition : MonoBehaviour {
 	{
 		// An instance placed in the scene got no collider from Instance(): it takes its own or a new one.
 		if (boxCollider == null)
-			boxCollider = GetComponent<BoxCollider>() != null ? GetComponent<BoxCollider>() : gameObject.AddComponent<BoxCollider>();
+			boxCollider = GetComponent<BoxCollider>();
+		if (boxCollider == null)
+			boxCollider = gameObject.AddComponent<BoxCollider>();
 		boxCollider.enabled = true;
 		
 		if (begin != null)

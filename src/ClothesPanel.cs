@@ -263,9 +263,8 @@ public class ClothesPanel : SideViewContainer {
 		if (status == PurchaseManager.PurchaseState.Success) {
 			// Successes refresh the list, so a bought item can be selected; the achievement and
 			// purchase log are for direct buys.
-			if (this.restoreInProgress) this.refreshAfterRestoredItem();
-			else {
-				this.refreshAfterRestoredItem();
+			this.refreshAfterRestoredItem();
+			if (!this.restoreInProgress) {
 				this.app.storeManager.achievementService.achievementComplete("com.garteno.sticktennistour.keeping");
 				this.logPurchase("Clothes", IapId);
 			}

@@ -258,12 +258,12 @@ public class SettingsTests
 			Assert.True(run.WaitFor(() => On("TutorialGameView")));
 			StoreManager stores = App.Instance().storeManager;
 			// The served players and English strings are older than the last download, a day and more ago.
-			string[] files = { "players.db.sql", "en.db.sql" };
-			DateTime[] written = Array.ConvertAll(files, file => System.IO.File.GetLastWriteTimeUtc(System.IO.Path.Combine(Application.streamingAssetsPath, file)));
+			string[] files = Array.ConvertAll(new[] { "players.db.sql", "en.db.sql" }, file => System.IO.Path.Combine(Application.streamingAssetsPath, file));
+			DateTime[] written = Array.ConvertAll(files, System.IO.File.GetLastWriteTimeUtc);
 			try
 			{
 				foreach (string file in files)
-					System.IO.File.SetLastWriteTimeUtc(System.IO.Path.Combine(Application.streamingAssetsPath, file), DateTime.UtcNow.AddDays(-10));
+					System.IO.File.SetLastWriteTimeUtc(file, DateTime.UtcNow.AddDays(-10));
 				stores.settingsStore.store("playersDownloaded", timestamp.now() - 2 * 86400);
 				stores.settingsStore.store("languageDownloadeden", timestamp.now() - 2 * 86400);
 				stores.playersStore.downloadPlayersIfDue();
@@ -274,7 +274,7 @@ public class SettingsTests
 			finally
 			{
 				for (int i = 0; i < files.Length; i++)
-					System.IO.File.SetLastWriteTimeUtc(System.IO.Path.Combine(Application.streamingAssetsPath, files[i]), written[i]);
+					System.IO.File.SetLastWriteTimeUtc(files[i], written[i]);
 			}
 		}
 	}
