@@ -7,8 +7,8 @@ using UnityStandIn;
 using Xunit;
 using static GameRun;
 
-/// <summary>Job 11 (a boss training match and its finish screens), job 12's end (PreMatch, play,
-/// finish screens, scorecard, back to the menu) and job 13 (a match cut off mid-way resumes at its
+/// <summary>A boss training match and its finish screens, a match from PreMatch to its end (play,
+/// finish screens, scorecard, back to the menu), a match cut off mid-way (it resumes at its
 /// score), and each mode's result reaching its store.</summary>
 public class FinishTests
 {

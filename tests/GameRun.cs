@@ -9,7 +9,7 @@ using UnityStandIn;
 /// One run of the game as the host starts it: its own data folder, its own game-server stand-in
 /// on a free loopback port (serving the bundled data, keeping its state in its own file), the
 /// host's scenes, "Splash" loaded.
-/// Tests that drive a job derive from it or make one.
+/// Tests that drive the game as the host does make one.
 /// </summary>
 public class GameRun : IDisposable
 {

@@ -5,8 +5,8 @@ using UnityStandIn;
 using Xunit;
 using static GameRun;
 
-/// <summary>Job 8 (the main menu: tiles, side bar, energy display, push-notification routing),
-/// job 17 (customising the player) and job 18 (energy).</summary>
+/// <summary>The main menu (tiles, side bar, energy display, push-notification routing),
+/// customising the player, and energy.</summary>
 public class MenuTests
 {
 	static void Do(GameRun run, params string[] commands)

@@ -7,8 +7,7 @@ using UnityStandIn;
 using Xunit;
 using static GameRun;
 
-/// <summary>Job 9 (the tutorial: the tutorial matches) and job 10
-/// (the practice drills), run from the host.</summary>
+/// <summary>The tutorial (its matches) and the practice drills, run from the host.</summary>
 public class PracticeTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }

@@ -6,7 +6,7 @@ using UnityStandIn;
 using Xunit;
 using static GameRun;
 
-/// <summary>Jobs 19 and 23 to 27: purchases over the unpaid billing stand-in, settings and
+/// <summary>Purchases over the unpaid billing stand-in, settings and
 /// language, coach messages, update checks, ads and downloads.</summary>
 public class SettingsTests
 {

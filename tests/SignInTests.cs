@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>Jobs 2 to 7: anonymous play, e-mail accounts, password reset, social sign-in with the
+/// <summary>Anonymous play, e-mail accounts, password reset, social sign-in with the
 /// account conflict, sign-out and the forced sign-out, each from the sign-in screen on a first run.</summary>
 public class SignInTests
 {

@@ -4,8 +4,8 @@ using UnityStandIn;
 using Xunit;
 using static GameRun;
 
-/// <summary>Job 1 (the start: splash, then the first-run view or the main menu, a later run's
-/// server knowing the player) and job 28 (going to the background and back).</summary>
+/// <summary>The start (splash, then the first-run view or the main menu, a later run's
+/// server knowing the player) and going to the background and back.</summary>
 public class StartTests
 {
 	[Fact]
