@@ -12,7 +12,6 @@ using static GameRun;
 /// score), and each mode's result reaching its store.</summary>
 public class FinishTests
 {
-	/// <summary>The view is on screen: loaded, prepared and started by the view transition.</summary>
 	/// <summary>Signs in a player the server made, with a look, done with the tutorial and with the
 	/// first six drills (the novice boss comes next), then starts again.</summary>
 	static void StartSignedIn(GameRun run)

@@ -396,8 +396,6 @@ namespace UnityStandIn
 			return go;
 		}
 
-		/// <summary>Fills each still-null public or [SerializeField] field of Component or GameObject
-		/// type with a blank child named after the field, carrying that component.</summary>
 		/// <summary>Fields ("Class.field") the editor left empty because the game fills them itself
 		/// (a popup it makes from its prefab when the field is null); the host names them.</summary>
 		public static readonly HashSet<string> unwired = new HashSet<string>();
@@ -410,6 +408,8 @@ namespace UnityStandIn
 		/// makes them. Each entry is wired as the component is, under the component's object.</summary>
 		public static readonly Dictionary<string, Func<Array>> placeholderData = new Dictionary<string, Func<Array>>();
 
+		/// <summary>Fills each still-null public or [SerializeField] field of Component or GameObject
+		/// type with a blank child named after the field, carrying that component.</summary>
 		static void Wire(Component c, List<Component> built, int depth)
 		{
 			if (depth > 3 || c is Transform) return;
