@@ -66,7 +66,7 @@ public class Facebook : MonoBehaviour
 			return;
 		}
 		Debug.Log("Facebook stand-in: posted screenshot" + (post != null && post.ContainsKey("message") ? " with message: " + post["message"] : ""));
-		Answer(postTarget, "screenshotPostedResponse", (string)null);
+		Answer(postTarget, "screenshotPostedResponse", null);
 	}
 
 	/// <summary>The granted permissions are already known, so there is nothing to fetch.</summary>

@@ -316,12 +316,11 @@ namespace GameServerStandIn
 					if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) return Error("invalidEmail", "This is not an e-mail address.");
 					if (Text(q, "password") == "") return Error("emptyPassword", "Please enter a password.");
 					if (accounts.ContainsKey(email)) return Error("emailTaken", "This e-mail address is already registered.");
-					bool link = known;
-					string id = link ? me : NewPlayer(false, "", "");
+					string id = known ? me : NewPlayer(false, "", "");
 					accounts[email] = new Account { password = Text(q, "password"), playerId = id };
 					players[id]["email"] = email;
 					players[id]["isAnonymous"] = false;
-					return link ? new JsonObject { ["linked"] = true } : PlayerAnswer(id);
+					return known ? new JsonObject { ["linked"] = true } : PlayerAnswer(id);
 				}
 				case "resetPassword":
 				{

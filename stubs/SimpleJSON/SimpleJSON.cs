@@ -27,7 +27,7 @@ namespace SimpleJSON
 
 		public virtual int AsInt
 		{
-			get { double d = AsDouble; return (int)d; }
+			get { return (int)AsDouble; }
 			set { Value = value.ToString(CultureInfo.InvariantCulture); }
 		}
 		public virtual float AsFloat
