@@ -55,7 +55,7 @@ namespace Host
 		/// <summary>Objects of a scene that the game finds by name, beside its root.</summary>
 		static readonly Dictionary<string, Dictionary<string, Type[]>> sceneObjects = new Dictionary<string, Dictionary<string, Type[]>>
 		{
-			// The start component lives beside the splash, not on it: App destroys the splash's object.
+			// StickTennis, which starts the game, lives beside the splash, not on it: App destroys the splash's object.
 			{ "Splash", new Dictionary<string, Type[]> { { "StickTennis", new[] { typeof(StickTennis) } } } },
 			{ "MainMenu", new Dictionary<string, Type[]> { { "MenuSideBar", new[] { typeof(MenuSideBar) } }, { "Scroller", new Type[0] }, { "CharacterTransform", new Type[0] } } },
 			{ "PreMatch", new Dictionary<string, Type[]> { { "MenuSideBar", new[] { typeof(MenuSideBar) } } } },

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>Flurry: the start component carries it; its calls are static.</summary>
+/// <summary>Flurry: StickTennis carries it; its calls are static.</summary>
 public class FlurryManager : MonoBehaviour
 {
 	public static void initFlurryAgent(string apiKey, string androidApiKey, string secondaryApiKey) { Debug.Log("Flurry: init"); }
