@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TennisAI = AIConfig;
 
 [System.Serializable]
 public class SetRunTargetWaitingSystem : MonoBehaviour {
@@ -49,11 +48,11 @@ public class SetRunTargetWaitingSystem : MonoBehaviour {
 
 	private double m_netApproachProbability = 0.5f;
 	public virtual double atNetY {
-		get { return TennisAI.atNetY; }
+		get { return AIConfig.atNetY; }
 	}
 
 	public virtual double nearNetY {
-		get { return TennisAI.nearNetY; }
+		get { return AIConfig.nearNetY; }
 	}
 
 	public virtual double netApproachProbability {
@@ -124,8 +123,8 @@ public class SetRunTargetWaitingSystem : MonoBehaviour {
 				}
 			}
 
-			double targetX = 0, targetY = approachNet ? TennisAI.netPositionY * player.courtSide : TennisAI.baselinePositionY * player.courtSide;
-			double dx = approachNet ? TennisAI.netPositionVariation : TennisAI.baselinePositionVariation;
+			double targetX = 0, targetY = approachNet ? AIConfig.netPositionY * player.courtSide : AIConfig.baselinePositionY * player.courtSide;
+			double dx = approachNet ? AIConfig.netPositionVariation : AIConfig.baselinePositionVariation;
 			double dy = dx;
 
 			dx *= random.NextDouble();
