@@ -13,26 +13,19 @@ public class UserKeyboardControl : UserSwipeControl
 	[NonSerialized]
 	public const float swipeLength = 100;
 
-	// The arrow keys by their key codes, which the engine stand-in's KeyCode does not name.
-	private const KeyCode upArrow = (KeyCode)273;
-	private const KeyCode downArrow = (KeyCode)274;
-	private const KeyCode rightArrow = (KeyCode)275;
-	private const KeyCode leftArrow = (KeyCode)276;
-
-
 	public virtual void Update()
 	{
 		if (!attached)
 			return;
 		if (Input.GetKeyDown(KeyCode.Space))
 			touched = true;
-		if (Input.GetKeyDown(leftArrow))
+		if (Input.GetKeyDown(KeyCode.LeftArrow))
 			swipe(new Vector2(-1, 0));
-		else if (Input.GetKeyDown(rightArrow))
+		else if (Input.GetKeyDown(KeyCode.RightArrow))
 			swipe(new Vector2(1, 0));
-		else if (Input.GetKeyDown(upArrow))
+		else if (Input.GetKeyDown(KeyCode.UpArrow))
 			swipe(new Vector2(0, 1));
-		else if (Input.GetKeyDown(downArrow))
+		else if (Input.GetKeyDown(KeyCode.DownArrow))
 			swipe(new Vector2(0, -1));
 	}
 
