@@ -85,18 +85,17 @@ public class MatchConfigurator
 	/// </summary>
 	public virtual void storeMatch(MatchConfig config, TennisGame game)
 	{
-		CurrentMatchData lresult2 = new CurrentMatchData();
-		lresult2.matchId = config.id;
-		lresult2.matchGameMode = config.gameMode;
-		lresult2.matchGameLevel = config.gameLevel;
-		lresult2.matchPlayerId = config.player.id;
-		lresult2.matchOpponentId = config.opponent.id;
-		lresult2.matchStartTime = game.getMatchStartTime();
-		lresult2.seasonId = config.seasonId;
-		CurrentMatchData lresult = lresult2;
-		lresult.matchEngineState = ((string) Boo.Lang.Runtime.RuntimeServices.Coerce(this.engineCodec.encodeEngine(game.getEngine()), typeof(string)));
-		this._restoreData = lresult;
-		this.storeManager.currentMatchStore.storeMatch(lresult);
+		CurrentMatchData data = new CurrentMatchData();
+		data.matchId = config.id;
+		data.matchGameMode = config.gameMode;
+		data.matchGameLevel = config.gameLevel;
+		data.matchPlayerId = config.player.id;
+		data.matchOpponentId = config.opponent.id;
+		data.matchStartTime = game.getMatchStartTime();
+		data.seasonId = config.seasonId;
+		data.matchEngineState = this.engineCodec.encodeEngine(game.getEngine());
+		this._restoreData = data;
+		this.storeManager.currentMatchStore.storeMatch(data);
 		// Forces a collection after encoding the whole engine, which can leave large temporary
 		// strings.
 		System.GC.Collect();
@@ -111,20 +110,20 @@ public class MatchConfigurator
 		bool result;
 		if (this.restoreData != null)
 		{
-			bool lifTest65 = this.restoreData.matchId != string.Empty;
-			if (lifTest65)
+			bool stored = this.restoreData.matchId != string.Empty;
+			if (stored)
 			{
-				lifTest65 = this.restoreData.matchId != null;
+				stored = this.restoreData.matchId != null;
 			}
-			if (lifTest65)
+			if (stored)
 			{
-				lifTest65 = this.restoreData.matchEngineState != string.Empty;
+				stored = this.restoreData.matchEngineState != string.Empty;
 			}
-			if (lifTest65)
+			if (stored)
 			{
-				lifTest65 = this.restoreData.matchEngineState != null;
+				stored = this.restoreData.matchEngineState != null;
 			}
-			result = lifTest65;
+			result = stored;
 		}
 		else
 		{
@@ -144,100 +143,99 @@ public class MatchConfigurator
 		{
 			return null;
 		}
-		RestoredMatchData lresult15 = new RestoredMatchData();
-		lresult15.matchStartTime = this.restoreData.matchStartTime;
-		string lsourceExpression7 = this.restoreData.matchGameMode;
-		if (lsourceExpression7 == "tutorial")
+		RestoredMatchData result = new RestoredMatchData();
+		result.matchStartTime = this.restoreData.matchStartTime;
+		string gameMode = this.restoreData.matchGameMode;
+		if (gameMode == "tutorial")
 		{
 			// Tutorial matches are looked up in the players store, as practice ones are, then
 			// given tutorial settings.
-			lresult15.match = this.configureTutorialMatch(this.storeManager.playersStore.retrieveMatch(this.restoreData.matchId));
-			if (lresult15.match == null)
+			result.match = this.configureTutorialMatch(this.storeManager.playersStore.retrieveMatch(this.restoreData.matchId));
+			if (result.match == null)
 			{
 				return null;
 			}
-			lresult15.oldView = "MainMenu";
+			result.oldView = "MainMenu";
 		}
-		else if (lsourceExpression7 == "practice")
+		else if (gameMode == "practice")
 		{
-			lresult15.match = this.storeManager.playersStore.retrieveMatch(this.restoreData.matchId);
-			if (lresult15.match == null)
+			result.match = this.storeManager.playersStore.retrieveMatch(this.restoreData.matchId);
+			if (result.match == null)
 			{
 				return null;
 			}
 			// Practice matches restored here skip configureMatch's practice branch, so the finish
 			// system and score handler are set directly; boss drills get their own pair.
-			lresult15.match.celebrationLevel = 1;
-			lresult15.match.finishComponent = new FinishTraining();
-			if (GameModes.isBoss(lresult15.match.id))
+			result.match.celebrationLevel = 1;
+			result.match.finishComponent = new FinishTraining();
+			if (GameModes.isBoss(result.match.id))
 			{
-				lresult15.match.finishSystem = typeof(FinishBossTrainingSystem);
-				lresult15.match.postMatchScoreHandler = new PostBossPracticeScoreHandler(this.storeManager, ((FinishTraining) lresult15.match.finishComponent));
+				result.match.finishSystem = typeof(FinishBossTrainingSystem);
+				result.match.postMatchScoreHandler = new PostBossPracticeScoreHandler(this.storeManager, ((FinishTraining) result.match.finishComponent));
 			}
 			else
 			{
-				lresult15.match.finishSystem = typeof(FinishTrainingSystem);
-				lresult15.match.postMatchScoreHandler = new PostPracticeScoreHandler(this.storeManager, ((FinishTraining) lresult15.match.finishComponent));
+				result.match.finishSystem = typeof(FinishTrainingSystem);
+				result.match.postMatchScoreHandler = new PostPracticeScoreHandler(this.storeManager, ((FinishTraining) result.match.finishComponent));
 			}
-			lresult15.match.pracometer = true;
+			result.match.pracometer = true;
 			// Training level 0 goes back to the main menu instead of the practice menu.
-			int lsourceExpression8 = (int) this.storeManager.progressStore.getCurrentTrainingLevel();
-			if (lsourceExpression8 != 0)
+			int trainingLevel = (int) this.storeManager.progressStore.getCurrentTrainingLevel();
+			if (trainingLevel != 0)
 			{
-				lresult15.oldView = "PracticeMenu";
+				result.oldView = "PracticeMenu";
 			}
 			else
 			{
-				lresult15.oldView = "MainMenu";
+				result.oldView = "MainMenu";
 			}
 		}
-		else if (lsourceExpression7 == "tour")
+		else if (gameMode == "tour")
 		{
-			lresult15.match = this.storeManager.tourStore.retrieveMatch(this.restoreData.seasonId, this.restoreData.matchId, this.restoreData.matchOpponentId);
-			if (lresult15.match == null)
+			result.match = this.storeManager.tourStore.retrieveMatch(this.restoreData.seasonId, this.restoreData.matchId, this.restoreData.matchOpponentId);
+			if (result.match == null)
 			{
 				return null;
 			}
 			// The tour is looked up by the match id and its seasonId is set from the match before
 			// the draw status is fetched, since the lookup depends on the season.
-			Tour ltour = this.storeManager.tourStore.retrieveTour(lresult15.match.seasonId, lresult15.match.id);
-			ltour.seasonId = lresult15.match.seasonId;
-			TourDrawStatus ldrawStatus = this.storeManager.tourStore.retrieveDrawStatus(ltour);
-			if (ldrawStatus == null)
+			Tour tour = this.storeManager.tourStore.retrieveTour(result.match.seasonId, result.match.id);
+			tour.seasonId = result.match.seasonId;
+			TourDrawStatus drawStatus = this.storeManager.tourStore.retrieveDrawStatus(tour);
+			if (drawStatus == null)
 			{
 				// A tour match cannot finish without a draw status, so a missing one fails here
 				// instead of later.
 				throw new NullReferenceException();
 			}
-			this.configureTourMatch(lresult15.match, ltour, ldrawStatus);
-			RestoredMatchData lresult16 = lresult15;
+			this.configureTourMatch(result.match, tour, drawStatus);
 			// The tour and draw status travel with the result so the draw view can be rebuilt on
 			// return.
-			Boo.Lang.Hash ladditionalData = new Boo.Lang.Hash();
-			ladditionalData.Add("tour", ltour);
-			ladditionalData.Add("drawStatus", ldrawStatus);
-			lresult16.additionalData = ladditionalData;
-			lresult15.oldView = "DrawView";
+			Boo.Lang.Hash additionalData = new Boo.Lang.Hash();
+			additionalData.Add("tour", tour);
+			additionalData.Add("drawStatus", drawStatus);
+			result.additionalData = additionalData;
+			result.oldView = "DrawView";
 		}
-		else if (lsourceExpression7 == "exhibition")
+		else if (gameMode == "exhibition")
 		{
-			lresult15.match = this.configureExhibitionMatch(this.storeManager.exhibitionService.retrieveUserExhibitionMatch());
-			if (lresult15.match == null)
+			result.match = this.configureExhibitionMatch(this.storeManager.exhibitionService.retrieveUserExhibitionMatch());
+			if (result.match == null)
 			{
 				return null;
 			}
-			lresult15.oldView = "MainMenu";
+			result.oldView = "MainMenu";
 		}
-		else if (lsourceExpression7 == "daily")
+		else if (gameMode == "daily")
 		{
-			lresult15.match = this.configureDailyChallengeMatch(this.storeManager.dailyStore.retrieveDailyEvent(this.restoreData.matchId));
-			if (lresult15.match == null)
+			result.match = this.configureDailyChallengeMatch(this.storeManager.dailyStore.retrieveDailyEvent(this.restoreData.matchId));
+			if (result.match == null)
 			{
 				return null;
 			}
-			lresult15.oldView = "MainMenu";
+			result.oldView = "MainMenu";
 		}
-		return lresult15;
+		return result;
 	}
 	
 	/// <summary>
@@ -245,15 +243,7 @@ public class MatchConfigurator
 	/// </summary>
 	public virtual RestoredMatchData getRestartMatchData()
 	{
-		RestoredMatchData restoredMatch = this.restoreMatchConfig();
-		if (restoredMatch != null)
-		{
-			return restoredMatch;
-		}
-		else
-		{
-			return null;
-		}
+		return this.restoreMatchConfig();
 	}
 	
 	public virtual void overlayRestoredState(TennisGame tennis)
@@ -319,31 +309,31 @@ public class MatchConfigurator
 		}
 		match.player.userControlled = true;
 		match.opponent.userControlled = false;
-		string lsourceExpression2 = match.gameMode;
+		string gameMode = match.gameMode;
 		// Each mode sets its own forfeit text; exhibition and daily keep the gameType already
 		// assigned from their event.
-		if (lsourceExpression2 == "practice")
+		if (gameMode == "practice")
 		{
 			match.gameType = new GameType(match.numberOfSets);
 			this.configurePracticeMatch(match);
 			match.forfeitDialogue.message.Text = StringsStore.Get("trainingForfeitMessage");
 		}
-		else if (lsourceExpression2 == "tour")
+		else if (gameMode == "tour")
 		{
 			match.gameType = new GameType(match.numberOfSets);
 			match.forfeitDialogue.message.Text = StringsStore.Get("tourForfeitMessage");
 		}
-		else if (lsourceExpression2 == "tutorial")
+		else if (gameMode == "tutorial")
 		{
 			match.gameType = new GameType(match.numberOfSets);
 			match.gameType.scoreType = "games";
 			match.forfeitDialogue.message.Text = StringsStore.Get("trainingForfeitMessage");
 		}
-		else if (lsourceExpression2 == "exhibition")
+		else if (gameMode == "exhibition")
 		{
 			match.forfeitDialogue.message.Text = StringsStore.Get("exhibitionForfeitMessage");
 		}
-		else if (lsourceExpression2 == "daily")
+		else if (gameMode == "daily")
 		{
 			match.forfeitDialogue.message.Text = StringsStore.Get("dailyForfeitMessage");
 		}
