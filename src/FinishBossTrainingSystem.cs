@@ -55,13 +55,13 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		// Disabled until the character model has loaded, so the sequence never runs against a null
 		// person channel; characterLoaded re-enables it.
 		enabled = false;
-		FinishComponentWrapper wrapper = (FinishComponentWrapper)(object)UnityEngine.Object.FindObjectOfType(typeof(FinishComponentWrapper));
-		FinishTraining finish = (object)wrapper.GetComponent<FinishComponentWrapper>().finish as FinishTraining;
+		FinishComponentWrapper wrapper = (FinishComponentWrapper)UnityEngine.Object.FindObjectOfType(typeof(FinishComponentWrapper));
+		FinishTraining finish = wrapper.GetComponent<FinishComponentWrapper>().finish as FinishTraining;
 		Participants participants = wrapper.GetComponent<Participants>();
 		Audio audio = wrapper.GetComponent<Audio>();
 		MatchConfig matchConfig = wrapper.GetComponent<MatchConfigComponent>().matchConfig;
 		// If any piece is missing, node stays unset and initializeMessages below will fail on it.
-		if (finish != null && (bool)participants && (bool)audio && matchConfig != null)
+		if (finish != null && participants && audio && matchConfig != null)
 			node = new FinishTrainingNode(finish, participants, audio, matchConfig);
 		// endStates is the list object itself, not a copy, so the forfeit shift and the AddRange
 		// in initializeMessages change endStatesNoBragg.
@@ -73,7 +73,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		Vector3 localPosition = finishMessage.transform.localPosition;
 		localPosition.z = (float)GameDisplayDepths.scoreCard;
 		finishMessage.transform.localPosition = localPosition;
-		initializeMessages((FinishTrainingNode)(object)node);
+		initializeMessages(node);
 	}
 	
 	public override void init(StoreManager storeManager, MessageBus messageBus, Messenger messenger)
@@ -110,27 +110,27 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		}
 		PlayerConfig config = node.participants.player1.config;
 		// Subscribed before createAsync so the load event cannot be missed.
-		CharacterModel.modelCreated.add((ICallable)new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.add(new CompilerGenerated.hq(characterLoaded));
 		if (node.finish.won)
 		{
-			finishMessage.message = (object)StringsStore.Get("endClubWon1");
+			finishMessage.message = StringsStore.Get("endClubWon1");
 			// Level 7 gets its own practice text only when not a replay.
-			finishMessage.subMessage = (object)((!(!node.config.isReplay && node.config.gameLevel == 7)) ? StringsStore.Get("endClubWon2") : StringsStore.Get("practiceSuccess7"));
-			CharacterModel.createAsync((CommonPlayerConfig)config, CharacterModel.model4);
+			finishMessage.subMessage = (!(!node.config.isReplay && node.config.gameLevel == 7)) ? StringsStore.Get("endClubWon2") : StringsStore.Get("practiceSuccess7");
+			CharacterModel.createAsync(config, CharacterModel.model4);
 		}
 		else
 		{
 			if (GameModes.isFinalBoss(node.config.id))
 			{
-				finishMessage.message = (object)StringsStore.Get("endFinalClubLost1");
-				finishMessage.subMessage = (object)StringsStore.Get("endFinalClubLost2");
+				finishMessage.message = StringsStore.Get("endFinalClubLost1");
+				finishMessage.subMessage = StringsStore.Get("endFinalClubLost2");
 			}
 			else
 			{
-				finishMessage.message = (object)StringsStore.Get("endClubLost1");
-				finishMessage.subMessage = (object)((!(!node.config.isReplay && node.config.gameLevel == 7)) ? StringsStore.Get("endClubLost2") : StringsStore.Get("practiceFail7"));
+				finishMessage.message = StringsStore.Get("endClubLost1");
+				finishMessage.subMessage = (!(!node.config.isReplay && node.config.gameLevel == 7)) ? StringsStore.Get("endClubLost2") : StringsStore.Get("practiceFail7");
 			}
-			CharacterModel.createAsync((CommonPlayerConfig)config, CharacterModel.model5);
+			CharacterModel.createAsync(config, CharacterModel.model5);
 		}
 		message = finishMessage.messageAlpha;
 		subMessage = finishMessage.subMessageAlpha;
@@ -146,9 +146,9 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 			finishMessage.continueToScorecardText.Text = "replay";
 		}
 		continueToMatchExit.OnClick += new System.Action(exitOrSkipToLevelProgress);
-		buttons.alpha = (float)0;
-		message.alpha = (float)0;
-		subMessage.alpha = (float)0;
+		buttons.alpha = 0;
+		message.alpha = 0;
+		subMessage.alpha = 0;
 		// Only milestone levels 7, 14, 21 and 22 raise the level; any other level stays Novice,
 		// which shows no promotion and exits directly in showLevelProgress.
 		if (!node.config.isReplay && node.finish.won)
@@ -161,19 +161,19 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 				trainingLevel = ProgressStore.TrainingLevel.Pro;
 			else if (node.config.gameLevel == 22)
 				trainingLevel = ProgressStore.TrainingLevel.SuperStar;
-			string str = null;
+			string promotionKey = null;
 			if (trainingLevel == ProgressStore.TrainingLevel.Intermediate)
-				str = "propackPromotion";
+				promotionKey = "propackPromotion";
 			else if (trainingLevel == ProgressStore.TrainingLevel.Advance)
-				str = "elitePackPromotion";
+				promotionKey = "elitePackPromotion";
 			else if (trainingLevel == ProgressStore.TrainingLevel.Pro)
-				str = "dominatorPackPromotion";
+				promotionKey = "dominatorPackPromotion";
 			else if (trainingLevel == ProgressStore.TrainingLevel.SuperStar)
-				str = "beacherPackPromotion";
+				promotionKey = "beacherPackPromotion";
 			// Counts how many times each pack promotion was reached; the daily screen reads
 			// "dominatorPackPromotion" to cap its own offer.
-			if (str != null)
-				App.Instance().storeManager.settingsStore.store(str, App.Instance().storeManager.settingsStore.retrieve(str) + 1);
+			if (promotionKey != null)
+				App.Instance().storeManager.settingsStore.store(promotionKey, App.Instance().storeManager.settingsStore.retrieve(promotionKey) + 1);
 		}
 	}
 	
@@ -182,13 +182,13 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		// Unsubscribed first so a second click cannot start a second replay.
 		continueToScorecard.OnClick -= new System.Action(replay);
 		replayMatch();
-		FinishTrainingNode node = (FinishTrainingNode)(object)this.node;
+		FinishTrainingNode node = this.node;
 		GAManager.logTrainingProgress(node.config.id, "replay");
 	}
 	
 	public override void dispose()
 	{
-		if ((bool)finishMessage && (bool)finishMessage.gameObject)
+		if (finishMessage && finishMessage.gameObject)
 			UnityEngine.Object.Destroy(finishMessage.gameObject);
 		endStates.Clear();
 	}
@@ -198,11 +198,11 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	/// </summary>
 	private void characterLoaded(CharacterModel character)
 	{
-		CharacterModel.modelCreated.remove((ICallable)new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.remove(new CompilerGenerated.hq(characterLoaded));
 		this.character = character;
 		finishMessage.person = character;
 		person = finishMessage.personAlpha;
-		person.alpha = (float)0;
+		person.alpha = 0;
 		enabled = true;
 	}
 	
@@ -258,8 +258,8 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 			Vector3 localPosition = scorecard.transform.localPosition;
 			localPosition.z = (float)GameDisplayDepths.finalScoreCard;
 			scorecard.transform.localPosition = localPosition;
-			scorecard.person = (object)finishMessage.person;
-			scorecard.alpha = (float)0;
+			scorecard.person = finishMessage.person;
+			scorecard.alpha = 0;
 		}
 		scorecard.alpha = (float)(time * 5);
 	}
@@ -267,9 +267,9 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	protected override void exitOrSkipToLevelProgress()
 	{
 		// Unsubscribed so a repeated click cannot run exit or the skip twice.
-		if ((bool)continueToMatchExit)
+		if (continueToMatchExit)
 			continueToMatchExit.OnClick -= new System.Action(exitOrSkipToLevelProgress);
-		FinishTrainingNode node = (FinishTrainingNode)(object)this.node;
+		FinishTrainingNode node = this.node;
 		if (!node.config.isReplay && node.finish.won)
 			skipToLevelProgress();
 		else
@@ -279,8 +279,8 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	protected override void waitAtEnd(FinishTrainingNode node, double time)
 	{
 		// Reached only at the end of the sequence, so the scorecard already exists here.
-		scorecard.alpha = (float)1;
-		person.alpha = (float)1;
+		scorecard.alpha = 1;
+		person.alpha = 1;
 		// Same condition as the level-progress states appended in initializeMessages; a continue
 		// there must lead to those states, not exit.
 		if (!node.config.isReplay && node.finish.won)
@@ -313,7 +313,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		if (node.finish.won)
 		{
 			attributeEnhanced = AttributeEnhanced.create(App.Instance(), node.config.id, App.Instance().storeManager.playersStore.retrieveInitialMatchIds("practice", !App.Instance().storeManager.accountStore.isLoggedIn().female ? "youMale" : "youFemale"));
-			((SignalBase)attributeEnhanced.continueClicked).addOnce((ICallable)new CompilerGenerated.fw(() => showLevelProgress(node, time)));
+			attributeEnhanced.continueClicked.addOnce(new CompilerGenerated.fw(() => showLevelProgress(node, time)));
 		}
 		else
 			showLevelProgress(node, time);
@@ -329,7 +329,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 			App.Instance().killInterstitialAd();
 			promotionBundle = PromotionBundle.create(PromotionBundle.PromotionName.Propack, "TrainingMenu");
 			if (promotionBundle != null)
-				((SignalBase)promotionBundle.promotionClosed).addOnce((ICallable)new CompilerGenerated.fw(() =>
+				promotionBundle.promotionClosed.addOnce(new CompilerGenerated.fw(() =>
 				{
 					exit();
 				}));
@@ -347,7 +347,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 				promotionName = PromotionBundle.PromotionName.Beacher;
 			promotionBundle = PromotionBundle.create(promotionName, "TrainingMenu");
 			if (promotionBundle != null)
-				((SignalBase)promotionBundle.promotionClosed).addOnce((ICallable)new CompilerGenerated.fw(exit));
+				promotionBundle.promotionClosed.addOnce(new CompilerGenerated.fw(exit));
 			else
 				exit();
 		}
@@ -363,8 +363,8 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	{
 		if (levelProgress != null)
 		{
-			levelProgress.alpha = (float)1;
-			((SignalBase)levelProgress.ok).add((ICallable)new CompilerGenerated.fw(exit));
+			levelProgress.alpha = 1;
+			levelProgress.ok.add(new CompilerGenerated.fw(exit));
 		}
 	}
 	
@@ -372,7 +372,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	{
 		get
 		{
-			return ((object)node as FinishTrainingNode).finish.won;
+			return node.finish.won;
 		}
 	}
 	
@@ -386,19 +386,19 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	
 	protected override string formattedLocalizationStr(string localizedText)
 	{
-		string text = string.Empty;
-		FinishTrainingNode node = (FinishTrainingNode)(object)this.node;
+		string bossLabel = string.Empty;
+		FinishTrainingNode node = this.node;
 		if (GameModes.isNovice(node.config.id))
-			text = RuntimeServices.op_Addition(StringsStore.Get("boss"), "1");
+			bossLabel = StringsStore.Get("boss") + "1";
 		else if (GameModes.isIntermediate(node.config.id))
-			text = RuntimeServices.op_Addition(StringsStore.Get("boss"), "2");
+			bossLabel = StringsStore.Get("boss") + "2";
 		else if (GameModes.isAdvance(node.config.id))
-			text = RuntimeServices.op_Addition(StringsStore.Get("boss"), "3");
+			bossLabel = StringsStore.Get("boss") + "3";
 		else if (GameModes.isFinalBoss(node.config.id))
-			text = StringsStore.Get("superBoss");
-		// Fills the boss label into "Level /#" and the opponent name; text stays empty for ids
+			bossLabel = StringsStore.Get("superBoss");
+		// Fills the boss label into "Level /#" and the opponent name; bossLabel stays empty for ids
 		// matching no boss group.
-		localizedText = localizedText.Replace("Level /#", RuntimeServices.op_Addition("Level #", text)).Replace("[PLAYER NAME]", node.config.opponent.fullName);
+		localizedText = localizedText.Replace("Level /#", "Level #" + bossLabel).Replace("[PLAYER NAME]", node.config.opponent.fullName);
 		return localizedText;
 	}
 	

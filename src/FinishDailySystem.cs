@@ -38,12 +38,12 @@ public class FinishDailySystem : FinishBaseSystem
 	public override void Awake()
 	{
 		enabled = false;
-		FinishComponentWrapper wrapper = (FinishComponentWrapper)(object)UnityEngine.Object.FindObjectOfType(typeof(FinishComponentWrapper));
-		FinishDaily finish = (object)wrapper.GetComponent<FinishComponentWrapper>().finish as FinishDaily;
+		FinishComponentWrapper wrapper = (FinishComponentWrapper)UnityEngine.Object.FindObjectOfType(typeof(FinishComponentWrapper));
+		FinishDaily finish = wrapper.GetComponent<FinishComponentWrapper>().finish as FinishDaily;
 		Participants participants = wrapper.GetComponent<Participants>();
 		Audio audio = wrapper.GetComponent<Audio>();
 		MatchConfig matchConfig = wrapper.GetComponent<MatchConfigComponent>().matchConfig;
-		if (finish != null && (bool)participants && (bool)audio && matchConfig != null)
+		if (finish != null && participants && audio && matchConfig != null)
 			node = new FinishDailyNode(finish, participants, audio, matchConfig);
 		endStates = endStatesNoBragg;
 		// Matches hideMessage in the bragging list; with the no-bragg list no state starts at this
@@ -53,7 +53,7 @@ public class FinishDailySystem : FinishBaseSystem
 		Vector3 localPosition = finishMessage.transform.localPosition;
 		localPosition.z = (float)GameDisplayDepths.scoreCard;
 		finishMessage.transform.localPosition = localPosition;
-		initializeMessages((FinishDailyNode)(object)node);
+		initializeMessages((FinishDailyNode)node);
 	}
 	
 	public override void init(StoreManager storeManager, MessageBus messageBus, Messenger messenger)
@@ -80,18 +80,18 @@ public class FinishDailySystem : FinishBaseSystem
 			scorecardTime -= 2f;
 		}
 		PlayerConfig config = node.participants.player1.config;
-		CharacterModel.modelCreated.add((ICallable)new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.add(new CompilerGenerated.hq(characterLoaded));
 		if (node.finish.won)
 		{
-			finishMessage.message = (object)StringsStore.Get("endDailyWon1");
-			finishMessage.subMessage = (object)StringsStore.Get("endDailyWon2");
-			CharacterModel.createAsync((CommonPlayerConfig)config, CharacterModel.model4);
+			finishMessage.message = StringsStore.Get("endDailyWon1");
+			finishMessage.subMessage = StringsStore.Get("endDailyWon2");
+			CharacterModel.createAsync(config, CharacterModel.model4);
 		}
 		else
 		{
-			finishMessage.message = (object)StringsStore.Get("endDailyLost1");
-			finishMessage.subMessage = (object)StringsStore.Get("endDailyLost2");
-			CharacterModel.createAsync((CommonPlayerConfig)config, CharacterModel.model5);
+			finishMessage.message = StringsStore.Get("endDailyLost1");
+			finishMessage.subMessage = StringsStore.Get("endDailyLost2");
+			CharacterModel.createAsync(config, CharacterModel.model5);
 		}
 		message = finishMessage.messageAlpha;
 		subMessage = finishMessage.subMessageAlpha;
@@ -111,22 +111,22 @@ public class FinishDailySystem : FinishBaseSystem
 		else
 			continueToMatchExit.OnClick += new System.Action(exit);
 		continueToScorecard.OnClick += new System.Action(skipToScorecard);
-		buttons.alpha = (float)0;
-		message.alpha = (float)0;
-		subMessage.alpha = (float)0;
+		buttons.alpha = 0;
+		message.alpha = 0;
+		subMessage.alpha = 0;
 	}
 	
 	private void continueButtonPressed()
 	{
-		if ((bool)continueToMatchExit)
+		if (continueToMatchExit)
 			continueToMatchExit.OnClick -= new System.Action(continueButtonPressed);
 		MatchConfig matchConfig = UnityEngine.Object.FindObjectOfType<MatchConfigComponent>().matchConfig;
 		PromotionBundle promotionBundle = null;
 		PromotionBundle.PromotionName promotionName = PromotionBundle.PromotionName.None;
-		string text = "dailyChallengeMatchCount";
-		double num = App.Instance().storeManager.settingsStore.retrieve(text);
+		string matchCountKey = "dailyChallengeMatchCount";
+		double matchCount = App.Instance().storeManager.settingsStore.retrieve(matchCountKey);
 		// The name compare always holds; the promotion depends only on the count being 4 here.
-		if (num == 4 && text.Equals("dailyChallengeMatchCount"))
+		if (matchCount == 4 && matchCountKey.Equals("dailyChallengeMatchCount"))
 		{
 			promotionName = PromotionBundle.PromotionName.Dominator;
 			// Incremented per showing, so the offer stops once this reaches 3.
@@ -138,7 +138,7 @@ public class FinishDailySystem : FinishBaseSystem
 		{
 			promotionBundle = PromotionBundle.create(promotionName, "Daily");
 			if (promotionBundle != null)
-				((SignalBase)promotionBundle.promotionClosed).add((ICallable)new CompilerGenerated.fw(exit));
+				promotionBundle.promotionClosed.add(new CompilerGenerated.fw(exit));
 			else
 				exit();
 		}
@@ -146,10 +146,10 @@ public class FinishDailySystem : FinishBaseSystem
 	
 	private void characterLoaded(CharacterModel character)
 	{
-		CharacterModel.modelCreated.remove((ICallable)new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.remove(new CompilerGenerated.hq(characterLoaded));
 		finishMessage.person = character;
 		person = finishMessage.personAlpha;
-		person.alpha = (float)0;
+		person.alpha = 0;
 		enabled = true;
 	}
 	
@@ -201,8 +201,8 @@ public class FinishDailySystem : FinishBaseSystem
 			Vector3 localPosition = scorecard.transform.localPosition;
 			localPosition.z = (float)GameDisplayDepths.finalScoreCard;
 			scorecard.transform.localPosition = localPosition;
-			scorecard.person = (object)finishMessage.person;
-			scorecard.alpha = (float)0;
+			scorecard.person = finishMessage.person;
+			scorecard.alpha = 0;
 			// The scorecard continue button also opens the promotion when one is due.
 			if (showPromotionAd)
 			{
@@ -216,7 +216,7 @@ public class FinishDailySystem : FinishBaseSystem
 	{
 		get
 		{
-			return ((object)node as FinishDailyNode).finish.won;
+			return node.finish.won;
 		}
 	}
 	
@@ -230,7 +230,7 @@ public class FinishDailySystem : FinishBaseSystem
 	
 	protected override string formattedLocalizationStr(string localizedText)
 	{
-		FinishDailyNode node = (FinishDailyNode)(object)this.node;
+		FinishDailyNode node = (FinishDailyNode)this.node;
 		// Fills the event title and opponent name into the localized text.
 		localizedText = localizedText.Replace("[EVENT NAME]", node.config.title).Replace("[PLAYER NAME]", node.config.opponent.fullName);
 		return localizedText;
