@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// How a exhibition match ended.
+/// How an exhibition match ended.
 /// </summary>
 [Serializable]
 public class FinishExhibition : FinishBase
