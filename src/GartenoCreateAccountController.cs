@@ -62,7 +62,6 @@ public class GartenoCreateAccountController : ViewContainer {
     }
 
     public override void onCreateAccountSuccess(object obj) {
-        GartenoCreateAccountController _gartenoCreateAccountController = this;
         app.hideServerWaitIndicator();
         // onPostLogin fires first, which also lets a pending SocialController dispose itself.
         app.storeManager.garteNoService.onPostLogin.dispatch();
@@ -88,24 +87,22 @@ public class GartenoCreateAccountController : ViewContainer {
                 app.storeManager.accountStore.markPlayerOfflineAnonymous(false, false, true);
             app.replaceView(app.getPostSignInView());
         }
-        _gartenoCreateAccountController.removeListeners();
+        removeListeners();
         FlurryManager.logEvent("Created_GarteNo_account");
     }
 
     public override void onCreateAccountError(object error) {
-        GartenoCreateAccountController _gartenoCreateAccountController = this;
         app.hideServerWaitIndicator();
         start();
         app.messagePopup.show(error.ToString());
-        _gartenoCreateAccountController.removeListeners();
+        removeListeners();
     }
 
     public override void onCreateAccountFailed(string error) {
-        GartenoCreateAccountController _gartenoCreateAccountController = this;
         app.hideServerWaitIndicator();
         start();
         app.messagePopup.show(StringsStore.Get("ssAccountCreationError") + " " + error);
-        _gartenoCreateAccountController.removeListeners();
+        removeListeners();
     }
 
     private void removeListeners() {

@@ -102,7 +102,6 @@ public class GartenologinController : ViewContainer
 
     public override void onLoginSuccess(object obj)
     {
-        GartenologinController _gartenologinController = this;
         app.storeManager.garteNoService.onPostLogin.dispatch();
         app.hideServerWaitIndicator();
         // app is fetched again from App.Instance() before the rest of this handler uses it.
@@ -135,21 +134,19 @@ public class GartenologinController : ViewContainer
         }
 
         ((SocialService)app.storeManager.garteNoService).logLogin(SocialService.loginSuccess);
-        _gartenologinController.removeListeners();
+        removeListeners();
     }
 
     public override void onLoginError(string error)
     {
-        GartenologinController _gartenologinController = this;
         app.hideServerWaitIndicator();
         app.messagePopup.show(error);
         UnityEngine.Debug.LogError(error);
-        _gartenologinController.removeListeners();
+        removeListeners();
     }
 
     public override void onLoginFailed(object error)
     {
-        GartenologinController _gartenologinController = this;
         app.hideServerWaitIndicator();
         string text = null;
         app.storeManager.garteNoService.loginEmail = emailInput.Text;
@@ -168,7 +165,7 @@ public class GartenologinController : ViewContainer
             app.messagePopup.show(text);
         }
 
-        _gartenologinController.removeListeners();
+        removeListeners();
     }
 
     private void removeListeners()

@@ -161,7 +161,6 @@ public class InterstitialAdView : ViewContainer
 
 	public override void start()
 	{
-		InterstitialAdView self = this;
 		base.start();
 
 		// Expired takes priority over ready; each branch that does not show an ad goes straight
@@ -169,7 +168,7 @@ public class InterstitialAdView : ViewContainer
 		if (_expired)
 		{
 			GAManager.logInterstitial("Interstitial_Show_FailedExpired");
-			self.continueToMenu();
+			continueToMenu();
 		}
 		else if (_ready)
 		{
@@ -181,13 +180,13 @@ public class InterstitialAdView : ViewContainer
 			else
 			{
 				GAManager.logInterstitial("Interstitial_Show_FailedNotReady");
-				self.continueToMenu();
+				continueToMenu();
 			}
 		}
 		else
 		{
 			GAManager.logInterstitial("Interstitial_Show_FailedNotReady");
-			self.continueToMenu();
+			continueToMenu();
 		}
 	}
 
@@ -199,18 +198,16 @@ public class InterstitialAdView : ViewContainer
 	
 	public override void interstitialExpiredOnShow()
 	{
-		InterstitialAdView self = this;
 		GAManager.logInterstitial("Interstitial_Show_Failed");
 		// Marking expired makes the next start() skip the show and go on.
 		_expired = true;
-		self.continueToMenu();
+		continueToMenu();
 	}
 
 	public override void interstitialClosing()
 	{
-		InterstitialAdView self = this;
 		GAManager.logInterstitial("Interstitial_Show_Success");
-		self.continueToMenu();
+		continueToMenu();
 	}
 
 	private void continueToMenu()

@@ -104,10 +104,9 @@ public class LoginSelection : ViewContainer
 		if(!checkInternetAvailability())
 			return;
 		stop();
-		var n = app.storeManager.garteNoService.onPostLogin;
 		// Account logins clear their own handlers through onPostLogin, which is why dispose skips
 		// them.
-		n.add(removeSocialServiceHandlers);
+		app.storeManager.garteNoService.onPostLogin.add(removeSocialServiceHandlers);
 		socialService = app.storeManager.garteNoService;
 		onServiceClicked();
 	}
@@ -146,8 +145,7 @@ public class LoginSelection : ViewContainer
 	
 	private void offlineSignIn()
 	{
-		var self = this;
-		self.removeErrorPopupListeners();
+		removeErrorPopupListeners();
 		
 		app.offlineSignIn();
 	}
@@ -288,14 +286,13 @@ public class LoginSelection : ViewContainer
 
 	public override void dispose()
 	{ 
-		var self = this;
 		// Account handlers are left alone here; they remove themselves on post-login.
 		if(socialService != null && socialService.GetType() != typeof(GarteNoService))
-			self.removeSocialServiceHandlers();
+			removeSocialServiceHandlers();
 		successHandler=null;
 		failure=null;
 		stfailure=null;
-		self.removeErrorPopupListeners();
+		removeErrorPopupListeners();
 	}
 	
 	public override bool checkInternetAvailability()
