@@ -63,11 +63,11 @@ public class ClothesPanel : SideViewContainer {
 		// same set.
 		while(true) {
 			if (!(i < this.menu.itemRenderers.Count)) break;
-			if ((((object) this.menu.itemRenderers[i]) as ClotheItemRenderer).tileData._id.Equals(lastAvatar.clothes)) {
-				this._currentInUseItem = ((object) this.menu.itemRenderers[i]) as ClotheItemRenderer;
+			if ((this.menu.itemRenderers[i] as ClotheItemRenderer).tileData._id.Equals(lastAvatar.clothes)) {
+				this._currentInUseItem = this.menu.itemRenderers[i] as ClotheItemRenderer;
 				this._currentInUseItem.selectItem();
 			}
-			this.addListener(((object) this.menu.itemRenderers[i]) as ClotheItemRenderer);
+			this.addListener(this.menu.itemRenderers[i] as ClotheItemRenderer);
 			i = i + 1;
 		}
 		this.menu.itemRendererChanged.add(new SignalCallable(new Action<ClotheItemRenderer, ClotheItemRenderer>(this.displayClothInfo)));
@@ -81,7 +81,7 @@ public class ClothesPanel : SideViewContainer {
 		int i = 0;
 		while(true) {
 			if (!(i < this.menu.itemRenderers.Count)) break;
-			this.removeListener(((object) this.menu.itemRenderers[i]) as ClotheItemRenderer);
+			this.removeListener(this.menu.itemRenderers[i] as ClotheItemRenderer);
 			i = i + 1;
 		}
 		// A new wrapper is enough for removal because SignalCallable compares by the wrapped
@@ -195,8 +195,8 @@ public class ClothesPanel : SideViewContainer {
 		int i = 0;
 		while(true) {
 			if (i >= menuItems.Count) break;
-			ClotheTileData _data = menuItems[i];
-			if (_data.id.Equals((object)id)) return _data.position;
+			ClotheTileData data = menuItems[i];
+			if (data.id.Equals(id)) return data.position;
 			i = i + 1;
 		}
 		// Falls back to 0 when the equipped id is not in the list.

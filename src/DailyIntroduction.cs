@@ -41,7 +41,7 @@ public class DailyIntroduction : UnityEngine.MonoBehaviour {
 		this.matchConfig = matchConfig;
 		this.title.text = this.data.title;
 		// A null description keeps the text already in the prefab.
-		if (this.data.description != (string)null) this.description.text = this.data.description;
+		if (this.data.description != null) this.description.text = this.data.description;
 	}
 
 	/// <summary>

@@ -211,8 +211,8 @@ public class DrawPanel : MonoBehaviour {
 	private void enableButtons() {
 		// enableButtons adds handlers without removing them first. Calling it twice would fire
 		// each click twice.
-		saveButton.OnClick += new Action(onSaveButtonClick);
-		play.OnClick += new Action(onPlayButtonClick);
+		saveButton.OnClick += onSaveButtonClick;
+		play.OnClick += onPlayButtonClick;
 		nextRound.OnClick += onNextRoundClicked;
 		prevRound.OnClick += onPrevRoundClicked;
 	}

@@ -28,12 +28,12 @@ public class GartenoCreateAccountController : ViewContainer {
 
     public override void start() {
         base.start();
-        if ((bool)createAccountBtn)
+        if (createAccountBtn)
             createAccountBtn.OnClick += onCreateAccountBtnClick;
     }
 
     public override void stop() {
-        if ((bool)createAccountBtn)
+        if (createAccountBtn)
             createAccountBtn.OnClick -= onCreateAccountBtnClick;
         base.stop();
     }

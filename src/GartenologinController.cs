@@ -133,7 +133,7 @@ public class GartenologinController : ViewContainer
             app.replaceView(app.getPostSignInView());
         }
 
-        ((SocialService)app.storeManager.garteNoService).logLogin(SocialService.loginSuccess);
+        app.storeManager.garteNoService.logLogin(SocialService.loginSuccess);
         removeListeners();
     }
 

@@ -101,7 +101,7 @@ public class MainMenu : ViewContainer
 		}
 		
 		CharacterModel.modelCreated.add(characterLoaded);
-		CharacterModel.createAsync((CommonPlayerConfig)((STPlayer)app.storeManager.accountStore.retrievePlayer()).avatar, characterModelId);
+		CharacterModel.createAsync(app.storeManager.accountStore.retrievePlayer().avatar, characterModelId);
 
 		// Tournament
 		updateToursData();
@@ -459,9 +459,9 @@ public class MainMenu : ViewContainer
 		Vector2 anchor = Vector2.zero;
 		
 		if (tutorial == true)
-			anchor = new Vector2((float)0.5, (float)0.0);
+			anchor = new Vector2(0.5f, 0f);
 		else
-			anchor = new Vector2((float)0.65, (float)(-0.04) );
+			anchor = new Vector2(0.65f, -0.04f);
 		
 		STUtils.AddChild(GameObject.Find("CharacterTransform"), this.character);
 		this.character.transform.localPosition = Vector3.zero;
@@ -962,7 +962,7 @@ public class MainMenu : ViewContainer
 	//Set the preferred training config as preferred for training
 	private void setUserTrainingData()
 	{
-		STPlayer storePlayer = (STPlayer)app.storeManager.accountStore.retrievePlayer();
+		STPlayer storePlayer = app.storeManager.accountStore.retrievePlayer();
 		bool isFemale = storePlayer.avatar.female;
 		
 		//get practices
@@ -1006,7 +1006,7 @@ public class MainMenu : ViewContainer
 	
 	private void getNextAttributeEnhancingTrainingLevel()
 	{
-		STPlayer storePlayer = (STPlayer)app.storeManager.accountStore.retrievePlayer();
+		STPlayer storePlayer = app.storeManager.accountStore.retrievePlayer();
 		bool isFemale = storePlayer.avatar.female;
 		
 		List<string> attributeEnhancingMatches = app.storeManager.playersStore.retrieveAttributeEnhacingMatcheslist("practice", !isFemale ? "youMale" : "youFemale");
