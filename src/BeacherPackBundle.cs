@@ -14,7 +14,7 @@ public class BeacherPackBundle : PromotionBundleBase
 	{
 		BeacherPackBundle pack = (BeacherPackBundle)STUtils.createObject("Components/BeacherPackBundle", typeof(BeacherPackBundle));
 		pack.popUp = (PopUp)STUtils.AddComponentIfNotAdded(pack.gameObject, typeof(PopUp));
-		pack.popUp.intensity = 3;
+		pack.popUp.intensity = PopUp.Intensity.FULL;
 		pack.popUp.show();
 		pack.start();
 		return pack;

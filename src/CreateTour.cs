@@ -20,7 +20,7 @@ public class CreateTour : UnityEngine.MonoBehaviour {
 	public static CreateTour create(PlayerConfig playerConfig) {
 		var createTour = STUtils.createObject("Components/CreateTour", typeof (CreateTour)) as CreateTour;
 		createTour.popUp = (PopUp)STUtils.AddComponentIfNotAdded(createTour.gameObject, typeof(PopUp));
-		createTour.popUp.intensity = 3f;
+		createTour.popUp.intensity = PopUp.Intensity.FULL;
 		// Subscribes before createAsync so a model created straight away is not missed.
 		CharacterModel.modelCreated.add(new SignalCallable(new Action<CharacterModel>(createTour.characterLoaded)));
 		CharacterModel.createAsync(playerConfig, CharacterModel.model4);

@@ -14,7 +14,7 @@ public class DominatorBundle : PromotionBundleBase {
 	public static DominatorBundle create() {
 	var pack = STUtils.createObject("Components/DominatorBundle", typeof(DominatorBundle)) as DominatorBundle;
 	pack.popUp = (PopUp)STUtils.AddComponentIfNotAdded(pack.gameObject, typeof(PopUp));
-	pack.popUp.intensity = 3f;
+	pack.popUp.intensity = PopUp.Intensity.FULL;
 	pack.popUp.show();
 	pack.start();
 	return pack;

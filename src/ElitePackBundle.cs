@@ -10,7 +10,7 @@ public class ElitePackBundle : PromotionBundleBase{
 		
 		ElitePackBundle thisPackBundle = (ElitePackBundle)STUtils.createObject("Components/ElitePackBundle", typeof(ElitePackBundle));
 		thisPackBundle.popUp = (PopUp)STUtils.AddComponentIfNotAdded(thisPackBundle.gameObject, typeof(PopUp));
-		thisPackBundle.popUp.intensity = 3;
+		thisPackBundle.popUp.intensity = PopUp.Intensity.FULL;
 		thisPackBundle.popUp.show();
 
 		thisPackBundle.start();

@@ -21,7 +21,7 @@ public class EmailMessagePopup : MonoBehaviour {
 	public static EmailMessagePopup create(string emailFrom, string emailTo, string message, string emailAction, bool closeButton) {
 		EmailMessagePopup popup = (EmailMessagePopup)STUtils.createObject ("Components/EmailMessagePopup", typeof(EmailMessagePopup));
 		popup.popUp = (PopUp)STUtils.AddComponentIfNotAdded (popup.gameObject, typeof(PopUp));
-		popup.popUp.intensity = 3;
+		popup.popUp.intensity = PopUp.Intensity.FULL;
 
 		popup.fromText.text = emailFrom;
 		popup.toText.text = emailTo;

@@ -23,7 +23,7 @@ public class EnergyWarningPopup : UnityEngine.MonoBehaviour {
     public static EnergyWarningPopup create() {
         EnergyWarningPopup popup = (EnergyWarningPopup)STUtils.createObject("Components/EnergyWarningPopup", typeof(EnergyWarningPopup));
         popup.popUp = (PopUp)STUtils.AddComponentIfNotAdded(popup.gameObject, typeof(PopUp));
-        popup.popUp.intensity = 2;
+        popup.popUp.intensity = PopUp.Intensity.MEDIUM;
         popup.start();
         popup.minRecommendedEnergyToPlayTour = App.Instance().storeManager.configStore.retrieve("minRecommendedEnergyToPlayTour");
         popup.setDataAndShow("0");
@@ -32,7 +32,7 @@ public class EnergyWarningPopup : UnityEngine.MonoBehaviour {
 
     public virtual void initialize(string tourId) {
         popUp = (PopUp)STUtils.AddComponentIfNotAdded(gameObject, typeof(PopUp));
-        popUp.intensity = 2;
+        popUp.intensity = PopUp.Intensity.MEDIUM;
         start();
         minRecommendedEnergyToPlayTour = App.Instance().storeManager.configStore.retrieve("minRecommendedEnergyToPlayTour");
         setDataAndShow(tourId);

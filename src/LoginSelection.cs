@@ -135,7 +135,7 @@ public class LoginSelection : ViewContainer
 		else
 		{
 			var pop = app.messagePopup.GetComponent<PopUp>();
-			pop.intensity = 3;
+			pop.intensity = PopUp.Intensity.FULL;
 			app.messagePopup.show(StringsStore.Get("networkUnavailableWarning"));
 			// OK on the warning goes on offline; the handler is removed again in offlineSignIn and
 			// dispose.
