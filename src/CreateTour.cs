@@ -36,17 +36,14 @@ public class CreateTour : UnityEngine.MonoBehaviour {
 		STUtils.AddChild(this.characterTransform, character);
 		// Scaled to 0.6 and set at a fixed offset to fit the popup frame.
 		character.transform.localScale = new UnityEngine.Vector3(scaleFactor, scaleFactor, scaleFactor);
-		var t = -10.51f;
 		var pos = character.transform.localPosition;
-		pos.x = t;
+		pos.x = -10.51f;
 		character.transform.localPosition = pos;
-		t = -9.63f;
 		pos = character.transform.localPosition;
-		pos.y = t;
+		pos.y = -9.63f;
 		character.transform.localPosition = pos;
-		t = -10.75f;
 		pos = character.transform.localPosition;
-		pos.z = t;
+		pos.z = -10.75f;
 		character.transform.localPosition = pos;
 		character.gameObject.GetComponent<AnchorPoint>().anchor = new UnityEngine.Vector2(0.5f, 0f);
 	}

@@ -53,10 +53,9 @@ public class EnergyDrinkPanel : SideViewContainer {
 	}
 	
 	private void onSideCloseButtonPressed() {
-		string targetMethodName = "menuAnimationCompleted";
 		// The animation calls menuAnimationCompleted by name, so renaming that method breaks
 		// closing.
-		animateOutOfSidebar(39, targetMethodName);
+		animateOutOfSidebar(39, "menuAnimationCompleted");
 	}
 	
 	private void menuAnimationCompleted() {
