@@ -27,12 +27,12 @@ public class ConflictPopup {
 		this.otherPlayer = otherPlayer;
 		this.cancelFunction = cancelFunction;
 		this.selectedSocialService = selectedSocialService;
-		string messageKey = string.Empty;
+		string messageTemplate = string.Empty;
 		// Message text and player names are filled in by replacing the #player1 and #player2
 		// placeholders.
-		if (app.storeManager.accountStore.retrievePlayer().isAnonymous) messageKey = StringsStore.Get("loginConflictAnonymous");
-		else messageKey = StringsStore.Get("loginConflict");
-		string message = messageKey.Replace("#player1", app.storeManager.accountStore.retrievePlayer().displayName);
+		if (app.storeManager.accountStore.retrievePlayer().isAnonymous) messageTemplate = StringsStore.Get("loginConflictAnonymous");
+		else messageTemplate = StringsStore.Get("loginConflict");
+		string message = messageTemplate.Replace("#player1", app.storeManager.accountStore.retrievePlayer().displayName);
 		message = message.Replace("#player2", otherPlayer.displayName);
 		string title = StringsStore.Get("signinConflictMessage");
 		this.conflictPopup.show(title, message);
@@ -50,9 +50,9 @@ public class ConflictPopup {
 	/// On success the chosen service keeps its player id; GarteNoService also fires its post-login
 	/// signal.
 	/// </summary>
-	private void onLogoutStatusUpdated(bool b) {
+	private void onLogoutStatusUpdated(bool success) {
 		this.app.onlogoutStatusUpdate.remove(new SignalCallable(new Action<bool>(this.onLogoutStatusUpdated)));
-		if (b) {
+		if (success) {
 			this.selectedSocialService.savePlayerId();
 			if (this.selectedSocialService.GetType() == typeof(GarteNoService)) this.app.storeManager.garteNoService.onPostLogin.dispatch();
 		}

@@ -99,21 +99,21 @@ public class DrawPanel : MonoBehaviour {
 		
 		int i=0;
 		DrawPanelItemData dpid = null;
-		int maxi = 0;
+		int starti = 0;
 		
 		// From R1 through QF, only the player's half of the draw is listed, in items of four
 		// nodes. With 16 nodes in the lower half, i runs 8 and 12, giving items 0 and 1.
 		if (currentRound >= TourProgress.Round.R1(drawStatus.totalRounds) && 
 		    currentRound <= TourProgress.Round.QF(drawStatus.totalRounds)) {
 	
-			maxi = 0;
+			starti = 0;
 			
 			int endi = 0;
 			if (drawStatus.isPlayerInUpperHalf) {
-				maxi = 0;
+				starti = 0;
 				endi = nodes.Count/2;
 			} else {
-				maxi = nodes.Count/2;
+				starti = nodes.Count/2;
 				endi = nodes.Count;
 			}
 			
@@ -132,16 +132,16 @@ public class DrawPanel : MonoBehaviour {
 				
 				// i is reset to the start of the player's half, so the check below looks at that
 				// half's first four nodes.
-				i = maxi;
+				i = starti;
 				if (nodes[i].player.isYou || nodes[i+1].player.isYou || nodes[i+2].player.isYou || nodes[i+3].player.isYou) {
-					// With i equal to maxi this is always 0, because the quarter-final has a
+					// With i equal to starti this is always 0, because the quarter-final has a
 					// single item.
-					playerPosition = (i-maxi)/4;
+					playerPosition = (i-starti)/4;
 				}
 				
 			}
 			else {
-				i = maxi;
+				i = starti;
 				for (; i<endi-0; i+=4) {
 					
 					dpid = new DrawPanelItemData(nodes[i+0],nodes[i+1],nodes[i+2],nodes[i+3], drawStatus.totalRounds);
@@ -153,7 +153,7 @@ public class DrawPanel : MonoBehaviour {
 					if (nodes[i].player.isYou || nodes[i+1].player.isYou || nodes[i+2].player.isYou || nodes[i+3].player.isYou) {
 						// This is the index of the item in the scroller, counted from the start of
 						// the player's half. It is 0-based and steps by one per four nodes.
-						playerPosition = (i-maxi)/4;
+						playerPosition = (i-starti)/4;
 					}
 					
 				}
@@ -170,9 +170,9 @@ public class DrawPanel : MonoBehaviour {
 				dpid.currentRound = currentRound;
 				drawPanelItemData.Add(dpid);
 				
-				i = maxi;
+				i = starti;
 				if (nodes[i].player.isYou || nodes[i+1].player.isYou || nodes[i+2].player.isYou || nodes[i+3].player.isYou) {
-					playerPosition = (i-maxi)/4;
+					playerPosition = (i-starti)/4;
 				}
 				
 		} else {
