@@ -113,7 +113,7 @@ public class EnergyWarningPopup : UnityEngine.MonoBehaviour {
         radialEnergyBar.gameObject.SetActive(true);
         radialEnergyBar.setEnergyValue(userEnergy);
         // At 100 or more energy no countdown is shown.
-        if (userEnergy < 100) {
+        if (userEnergy < EnergyManagerService.fullEnergy) {
             energyTimer.gameObject.SetActive(true);
             uint remainingTime = App.Instance().storeManager.energyManagerService.getNextEnergyRegenerateRemainingTime();
             uint regenerationTime = (uint)App.Instance().storeManager.energyManagerService.getEnergyRegenerationTime();

@@ -15,8 +15,8 @@ public class HeartEnergyBar : MonoBehaviour
 
 	public virtual void setEnergyValue(double value)
 	{
-		energy = Math.Max(0, Math.Min(100, value));
-		fill.Value = (float)(energy / 100);
+		energy = Math.Max(0, Math.Min(EnergyManagerService.fullEnergy, value));
+		fill.Value = (float)(energy / EnergyManagerService.fullEnergy);
 		valueText.text = Math.Floor(energy).ToString();
 	}
 }

@@ -226,7 +226,7 @@ public class MainMenu : ViewContainer
 		updateEnergyCount();
 		// Energy below 100 counts down to the next regeneration. At 100 or more the timer is
 		// paused and hidden.
-		if (energy < 100)
+		if (energy < EnergyManagerService.fullEnergy)
 		{
 			energyTimer.gameObject.SetActive(true);
 			uint energyRemainingTime = app.storeManager.energyManagerService.getNextEnergyRegenerateRemainingTime ();
