@@ -16,7 +16,7 @@ public class SettingsStore
     public static string createScript = "CREATE TABLE IF NOT EXISTS settings ( " + "id TEXT PRIMARY KEY, " + "value NUMERIC )";
 
     [NonSerialized]
-    public static string createScript2 = "CREATE TABLE IF NOT EXISTS textSettings ( " + "id TEXT PRIMARY KEY, " + "value TEXT )";
+    public static string createTextScript = "CREATE TABLE IF NOT EXISTS textSettings ( " + "id TEXT PRIMARY KEY, " + "value TEXT )";
 
     public SqliteDatabase connection;
 
@@ -42,20 +42,20 @@ public class SettingsStore
         {
             DataTable dataTable = this.connection.ExecuteQuery("SELECT id, value FROM settings");
             // A null Rows collection is treated as an empty table, so the loop is skipped.
-            int num = (dataTable.Rows != null) ? dataTable.Rows.Count : 0;
-            int num2 = 0;
-            while (num2 < num)
+            int rowCount = (dataTable.Rows != null) ? dataTable.Rows.Count : 0;
+            int i = 0;
+            while (i < rowCount)
             {
-                this.cache[dataTable.Rows[num2]["id"]] = dataTable.Rows[num2]["value"];
-                num2++;
+                this.cache[dataTable.Rows[i]["id"]] = dataTable.Rows[i]["value"];
+                i++;
             }
             dataTable = this.connection.ExecuteQuery("SELECT id, value FROM textSettings");
-            num = ((dataTable.Rows != null) ? dataTable.Rows.Count : 0);
-            num2 = 0;
-            while (num2 < num)
+            rowCount = ((dataTable.Rows != null) ? dataTable.Rows.Count : 0);
+            i = 0;
+            while (i < rowCount)
             {
-                this.cache[dataTable.Rows[num2]["id"]] = dataTable.Rows[num2]["value"];
-                num2++;
+                this.cache[dataTable.Rows[i]["id"]] = dataTable.Rows[i]["value"];
+                i++;
             }
         }
         catch (SqliteException arg)
@@ -239,16 +239,16 @@ public class SettingsStore
     {
         try
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            System.Text.StringBuilder stringBuilder2 = new System.Text.StringBuilder();
+            System.Text.StringBuilder cases = new System.Text.StringBuilder();
+            System.Text.StringBuilder idList = new System.Text.StringBuilder();
             for (int i = 0; i < ids.Length; i++)
             {
                 // Builds one CASE branch per id so a single UPDATE writes every value.
-                stringBuilder.Append(" WHEN ").Append("'" + escapeSql(ids[i]) + "'").Append(" THEN ").Append("'" + escapeSql(value[i]) + "' ");
-                stringBuilder2.Append("'").Append(escapeSql(ids[i])).Append("'");
+                cases.Append(" WHEN ").Append("'" + escapeSql(ids[i]) + "'").Append(" THEN ").Append("'" + escapeSql(value[i]) + "' ");
+                idList.Append("'").Append(escapeSql(ids[i])).Append("'");
                 if (i < ids.Length - 1)
                 {
-                    stringBuilder2.Append(",");
+                    idList.Append(",");
                 }
                 if (!RuntimeServices.EqualityOperator(this.cache[ids[i]], value[i]))
                 {
@@ -257,7 +257,7 @@ public class SettingsStore
             }
             // UPDATE only changes rows that already exist; ids missing from textSettings are not
             // inserted even though the cache now holds them.
-            this.connection.ExecuteQuery("UPDATE textSettings set value = CASE id " + stringBuilder.ToString() + " END WHERE id in (" + stringBuilder2.ToString() + ")");
+            this.connection.ExecuteQuery("UPDATE textSettings set value = CASE id " + cases.ToString() + " END WHERE id in (" + idList.ToString() + ")");
         }
         catch (SqliteException arg)
         {
@@ -295,19 +295,19 @@ public class SettingsStore
                     this.cache[text] = Defaults.settings[text];
                 }
             }
-            foreach (object obj3 in Defaults.textSettings.Keys)
+            foreach (object key in Defaults.textSettings.Keys)
             {
-                if (!this.cache.Contains(obj3))
+                if (!this.cache.Contains(key))
                 {
                     this.connection.ExecuteQuery(string.Concat(new string[]
                     {
                         "INSERT INTO textSettings (id, value) VALUES ('",
-                        escapeSql(obj3),
+                        escapeSql(key),
                         "','",
-                        escapeSql(Defaults.textSettings[obj3]),
+                        escapeSql(Defaults.textSettings[key]),
                         "')"
                     }));
-                    this.cache[obj3] = Defaults.textSettings[obj3];
+                    this.cache[key] = Defaults.textSettings[key];
                 }
             }
             // Runs after the defaults are merged so deviceId is present in the cache whenever a
@@ -342,7 +342,7 @@ public class SettingsStore
                 SqliteDatabase sqliteDatabase = new SqliteDatabase();
                 sqliteDatabase.Open(text);
                 sqliteDatabase.ExecuteQuery(SettingsStore.createScript);
-                sqliteDatabase.ExecuteQuery(SettingsStore.createScript2);
+                sqliteDatabase.ExecuteQuery(SettingsStore.createTextScript);
                 sqliteDatabase.Close();
                 sqliteDatabase = null;
             }
@@ -359,14 +359,14 @@ public class SettingsStore
 
     private void initializeAppLanguage()
     {
-        int num = (int)this.retrieve("appLanguageIndex");
+        int languageIndex = (int)this.retrieve("appLanguageIndex");
         // Detects the language again when no index is stored, when the index is negative, or when
         // the default-set flag is not exactly 1.
-        if (!this.Contains("appLanguageIndex") || num < 0 || this.retrieve("appLanguageDefaultSet") != 1.0)
+        if (!this.Contains("appLanguageIndex") || languageIndex < 0 || this.retrieve("appLanguageDefaultSet") != 1.0)
         {
             this.store("appLanguageDefaultSet", 1);
             string languageCodeFor = GarteNo.Localisation.LocalisationHelper.GetLanguageCodeFor(Application.systemLanguage);
-            bool flag = false;
+            bool supported = false;
             for (int i = 0; i < AppConfig.availableLanguages.length; i++)
             {
                 object obj = AppConfig.availableLanguages[i];
@@ -377,31 +377,31 @@ public class SettingsStore
                 string text = (string)obj;
                 if (text == languageCodeFor)
                 {
-                    num = i;
-                    flag = true;
+                    languageIndex = i;
+                    supported = true;
                     break;
                 }
             }
-            if (flag)
+            if (supported)
             {
-                Debug.Log(string.Format("Language set for system language: {0}", AppConfig.availableLanguages[num]));
+                Debug.Log(string.Format("Language set for system language: {0}", AppConfig.availableLanguages[languageIndex]));
                 GAManager.logLocalisation("LanguageSupported", languageCodeFor);
             }
             else
             {
                 // Falls back to index 0, the first available language, which StringsStoreSqlite
                 // also uses as its fallback.
-                num = 0;
+                languageIndex = 0;
                 GAManager.logLocalisation("LanguageNotSupported", languageCodeFor);
-                Debug.Log(string.Format("Language could not be set for system language: {0}. Forcing default: {1}", languageCodeFor, AppConfig.availableLanguages[num]));
+                Debug.Log(string.Format("Language could not be set for system language: {0}. Forcing default: {1}", languageCodeFor, AppConfig.availableLanguages[languageIndex]));
             }
         }
         else
         {
             // A stored index past the end of the list is clamped to 0.
-            num = ((num >= AppConfig.availableLanguages.length) ? 0 : num);
+            languageIndex = ((languageIndex >= AppConfig.availableLanguages.length) ? 0 : languageIndex);
         }
-        App.Instance().updateAppLanguage((App.SupportedLanguage)num);
+        App.Instance().updateAppLanguage((App.SupportedLanguage)languageIndex);
     }
 
     /// <summary>
