@@ -37,12 +37,7 @@ public class StringsStoreSqliteProcessed : StringsStoreSqlite
             // An empty stored translation counts as missing and the key is returned instead.
             if (!string.IsNullOrEmpty((string)obj))
             {
-                object obj2 = dataTable.Rows[0][dataTable.Columns[0]];
-                if (!(obj2 is string))
-                {
-                    obj2 = (string)RuntimeServices.Coerce(obj2, typeof(string));
-                }
-                return (string)obj2;
+                return (string)obj;
             }
             return id;
         }
