@@ -101,13 +101,13 @@ public class PlayersStore : System.Object
 			// Results are ordered by level, so the list runs from the lowest level to the highest.
 			// When there are no matches the method returns null, not an empty list.
 			DataTable table = connection.ExecuteQuery(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SELECT * FROM matches WHERE gameMode='", escapeSql(gameMode)), "' ORDER BY level"));
-			int num = table.Rows != null ? table.Rows.Count : 0;
-			if (num == 0)
+			int rowCount = table.Rows != null ? table.Rows.Count : 0;
+			if (rowCount == 0)
 			{
 				return null;
 			}
 			List<MatchConfig> list = new List<MatchConfig>();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < rowCount; i++)
 			{
 				MatchStoreItem matchStoreItem = new MatchStoreItem(table.Rows[i]);
 				MatchConfig matchConfig = new MatchConfig();
@@ -148,13 +148,13 @@ public class PlayersStore : System.Object
 		try
 		{
 			DataTable table = connection.ExecuteQuery(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SELECT * FROM matches WHERE gameMode='", escapeSql(gameMode)), "' AND playerId = '"), escapeSql(player)), "' ORDER BY level"));
-			int num = table.Rows != null ? table.Rows.Count : 0;
-			if (num == 0)
+			int rowCount = table.Rows != null ? table.Rows.Count : 0;
+			if (rowCount == 0)
 			{
 				return null;
 			}
 			List<MatchConfig> list = new List<MatchConfig>();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < rowCount; i++)
 			{
 				MatchStoreItem matchStoreItem = new MatchStoreItem(table.Rows[i]);
 				MatchConfig matchConfig = new MatchConfig();
@@ -196,8 +196,8 @@ public class PlayersStore : System.Object
 			// The attribute name is placed into the SQL as a column expression, not as a quoted
 			// literal.
 			DataTable table = connection.ExecuteQuery(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SELECT sum(", attributeName), ") as attributeSum FROM matches WHERE gameMode = '"), escapeSql(gameMode)), "' AND playerId = '"), escapeSql(player)), "'"));
-			int num = table.Rows != null ? table.Rows.Count : 0;
-			if (num == 0)
+			int rowCount = table.Rows != null ? table.Rows.Count : 0;
+			if (rowCount == 0)
 			{
 				// No rows gives 0.
 				return  0;
@@ -222,13 +222,13 @@ public class PlayersStore : System.Object
 		try
 		{
 			DataTable table = connection.ExecuteQuery(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SELECT * FROM matches WHERE gameMode='", escapeSql(gameMode)), "' AND playerId = '"), escapeSql(player)), "' ORDER BY level"));
-			int num = table.Rows != null ? table.Rows.Count : 0;
-			if (num == 0)
+			int rowCount = table.Rows != null ? table.Rows.Count : 0;
+			if (rowCount == 0)
 			{
 				return null;
 			}
 			List<MatchConfig> list = new List<MatchConfig>();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < rowCount; i++)
 			{
 				MatchStoreItem matchStoreItem = new MatchStoreItem(table.Rows[i]);
 				MatchConfig matchConfig = new MatchConfig();
@@ -263,13 +263,13 @@ public class PlayersStore : System.Object
 		{
 			// Only matches at level 7 or below are included. Every id found maps to true.
 			DataTable table = connection.ExecuteQuery(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SELECT * FROM matches WHERE gameMode='", escapeSql(gameMode)), "' AND playerId = '"), escapeSql(player)), "' AND level<=7 ORDER BY level"));
-			int num = table.Rows != null ? table.Rows.Count : 0;
-			if (num == 0)
+			int rowCount = table.Rows != null ? table.Rows.Count : 0;
+			if (rowCount == 0)
 			{
 				return null;
 			}
 			Dictionary<string, bool> dictionary = new Dictionary<string, bool>();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < rowCount; i++)
 			{
 				dictionary.Add(((string)table.Rows[i]["id"]), true);
 			}
@@ -289,13 +289,13 @@ public class PlayersStore : System.Object
 		{
 			// These ids are ordered by position, not by level.
 			DataTable table = connection.ExecuteQuery(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("SELECT * FROM matches WHERE gameMode='", escapeSql(gameMode)), "' AND playerId = '"), escapeSql(player)), "' ORDER BY position"));
-			int num = table.Rows != null ? table.Rows.Count : 0;
-			if (num == 0)
+			int rowCount = table.Rows != null ? table.Rows.Count : 0;
+			if (rowCount == 0)
 			{
 				return null;
 			}
 			List<string> list = new List<string>();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < rowCount; i++)
 			{
 				list.Add(((string)table.Rows[i]["id"]));
 			}
@@ -316,14 +316,14 @@ public class PlayersStore : System.Object
 
 	public virtual void downloadPlayersIfDue()
 	{
-		uint num = (uint)this.settingsStore.retrieve("playersDownloaded");
-		uint num2 = timestamp.forDate(DateTime.UtcNow);
+		uint lastDownload = (uint)this.settingsStore.retrieve("playersDownloaded");
+		uint now = timestamp.forDate(DateTime.UtcNow);
 		// Due only once more than playersDbUpdatePeriod seconds (one day) have passed since the
 		// stored stamp. For example, a stamp of 1000 makes the download due once the current time
 		// passes 87400.
-		if (num2 > ((long)((int)num + PlayersStore.playersDbUpdatePeriod)))
+		if (now > ((long)((int)lastDownload + PlayersStore.playersDbUpdatePeriod)))
 		{
-			DateTime dateToDownloadFrom = timestamp.unixTimeStampToDateTime(num);
+			DateTime dateToDownloadFrom = timestamp.unixTimeStampToDateTime(lastDownload);
 			this.downloader = new Downloader();
 			// Each handler starts with removeDownloadListeners, so every download reports exactly
 			// one outcome and leaves downloader null afterwards.
@@ -370,14 +370,14 @@ public class PlayersStore : System.Object
 	private void finishDownload(byte[] bytes)
 	{
 		this.removeDownloadListeners();
-		string text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(STCommon.connectionString, "temp."), "players.db");
+		string tempFile = RuntimeServices.op_Addition(RuntimeServices.op_Addition(STCommon.connectionString, "temp."), "players.db");
 		// An unreadable download is deleted and the current database is kept. The stamp is not
 		// updated, so the next check tries again.
-		if (!STUtils.IsDatabaseIntegrityOk(text))
+		if (!STUtils.IsDatabaseIntegrityOk(tempFile))
 		{
 			try
 			{
-				File.Delete(text);
+				File.Delete(tempFile);
 			}
 			catch (Exception ex)
 			{
@@ -386,13 +386,13 @@ public class PlayersStore : System.Object
 		}
 		else
 		{
-			string text2 = RuntimeServices.op_Addition(STCommon.connectionString, "players.db");
+			string dbFile = RuntimeServices.op_Addition(STCommon.connectionString, "players.db");
 			try
 			{
 				// Overwrite is true because players.db normally exists already. The temp file is
 				// only deleted once the copy has succeeded.
-				File.Copy(text, text2, true);
-				File.Delete(text);
+				File.Copy(tempFile, dbFile, true);
+				File.Delete(tempFile);
 				Debug.Log("Players table downloaded and copied.");
 			}
 			catch (Exception ex)
@@ -479,13 +479,13 @@ public class PlayersStore : System.Object
 			// Gives the tutorial match ids at or above the level of matchId, the given id
 			// included. An unknown matchId matches nothing and returns null.
 			DataTable table = connection.ExecuteQuery(RuntimeServices.op_Addition(RuntimeServices.op_Addition("select id from matches where gameMode = 'tutorial' and level >= (select n.level from matches as n where n.id = '", escapeSql(matchId)), "')"));
-			int num = table.Rows != null ? table.Rows.Count : 0;
-			if (num == 0)
+			int rowCount = table.Rows != null ? table.Rows.Count : 0;
+			if (rowCount == 0)
 			{
 				return null;
 			}
 			List<string> list = new List<string>();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < rowCount; i++)
 			{
 				list.Add(((string)table.Rows[i]["id"]));
 			}
