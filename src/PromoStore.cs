@@ -55,23 +55,23 @@ public class PromoStore
 			sqlStatement.itemClass = typeof(Promo);
 			// The UTC timestamp is cast to int to match the INTEGER columns; both bounds take the
 			// same value, so a promo is current when startTime <= now <= endTime.
-			int val = (int)timestamp.forDate(DateTime.UtcNow);
-			sqlStatement.parameters[":time1"] = val;
-			sqlStatement.parameters[":time2"] = val;
+			int now = (int)timestamp.forDate(DateTime.UtcNow);
+			sqlStatement.parameters[":time1"] = now;
+			sqlStatement.parameters[":time2"] = now;
 			sqlStatement.execute();
 			DataTable result = sqlStatement.getResult();
-			int num = (result.Rows == null) ? 0 : result.Rows.Count;
-			if (num == 0)
+			int rowCount = (result.Rows == null) ? 0 : result.Rows.Count;
+			if (rowCount == 0)
 			{
 				return null;
 			}
-			if (num == 1)
+			if (rowCount == 1)
 			{
 				return new Promo(result.Rows[0]);
 			}
 			// Random.Range with int arguments excludes the upper bound, so the index always falls
-			// in 0..num-1.
-			return new Promo(result.Rows[Random.Range(0, num)]);
+			// in 0..rowCount-1.
+			return new Promo(result.Rows[Random.Range(0, rowCount)]);
 		}
 		catch (Exception e)
 		{
@@ -100,10 +100,10 @@ public class PromoStore
 	public virtual void downloadPromosIfDue()
 	{
 		uint lastPromosUpdate = (uint)settingsStore.retrieve("promosDownloaded");
-		uint num = timestamp.forDate(DateTime.UtcNow);
+		uint now = timestamp.forDate(DateTime.UtcNow);
 		// Widened to long so a stored time near the uint maximum plus the period cannot wrap
 		// before the comparison.
-		if (num > (long)lastPromosUpdate + promosDbUpdatePeriod)
+		if (now > (long)lastPromosUpdate + promosDbUpdatePeriod)
 		{
 			downloadPromos(timestamp.unixTimeStampToDateTime(lastPromosUpdate));
 		}
@@ -159,13 +159,13 @@ public class PromoStore
 		try
 		{
 			databasePath = STCommon.connectionString + "settings.db";
-			SQLConnection sQLConnection = new SQLConnection();
-			sQLConnection.open(databasePath);
-			SQLStatement sQLStatement = new SQLStatement();
-			sQLStatement.sqlConnection = sQLConnection;
-			sQLStatement.text = createScript;
-			sQLStatement.execute();
-			sQLConnection.close();
+			SQLConnection sqlConnection = new SQLConnection();
+			sqlConnection.open(databasePath);
+			SQLStatement sqlStatement = new SQLStatement();
+			sqlStatement.sqlConnection = sqlConnection;
+			sqlStatement.text = createScript;
+			sqlStatement.execute();
+			sqlConnection.close();
 		}
 		catch (Exception e)
 		{
