@@ -39,7 +39,7 @@ public class RankUpdated : MonoBehaviour
     var popup = ((RankUpdated)(STUtils.createObject("Components/RankUpdated", typeof(RankUpdated))));
     if (!RuntimeServices.EqualityOperator(playerConfig, null))
     {
-      ((SignalBase)CharacterModel.modelCreated).add((ICallable)new CharacterModelCallable(popup.characterLoaded));
+      CharacterModel.modelCreated.add(new CharacterModelCallable(popup.characterLoaded));
       CharacterModel.createAsync(playerConfig, CharacterModel.model4);
     }
     popup.title = title;
@@ -54,9 +54,8 @@ public class RankUpdated : MonoBehaviour
 
   private void characterLoaded(CharacterModel character)
   {
-    var popup = this;
     float scale = 1.0f;
-    ((SignalBase)CharacterModel.modelCreated).remove((ICallable)new CharacterModelCallable(this.characterLoaded));
+    CharacterModel.modelCreated.remove(new CharacterModelCallable(this.characterLoaded));
     STUtils.AddChild(this.characterTransform, character);
     character.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
     float xPos = -2.14f;
@@ -71,8 +70,8 @@ public class RankUpdated : MonoBehaviour
     position.z = -10.75f;
     character.transform.localPosition = position;
     // Anchors the model at bottom centre.
-    character.gameObject.GetComponent<AnchorPoint>().anchor = new Vector2(0.5f, (float)0);
-    popup.setText();
+    character.gameObject.GetComponent<AnchorPoint>().anchor = new Vector2(0.5f, 0f);
+    this.setText();
   }
 
   public virtual void start()
