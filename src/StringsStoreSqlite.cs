@@ -135,17 +135,17 @@ public class StringsStoreSqlite : StringsStore
         }
         else
         {
-            string str = (!this.downloadingCurrent) ? this.getFallbackLanguage() : this.currentLanguage;
-            string destFileName = STCommon.connectionString + str + ".db";
+            string language = (!this.downloadingCurrent) ? this.getFallbackLanguage() : this.currentLanguage;
+            string destFileName = STCommon.connectionString + language + ".db";
             try
             {
                 System.IO.File.Copy(file, destFileName, true);
                 System.IO.File.Delete(file);
             }
-            catch (System.Exception ex2)
+            catch (System.Exception ex)
             {
-                Debug.Log(ex2);
-                GAManager.logError(ex2.ToString());
+                Debug.Log(ex);
+                GAManager.logError(ex.ToString());
             }
             // Connections are closed and reopened so the copied file is read on the next retrieve.
             this.dispose();
@@ -190,19 +190,19 @@ public class StringsStoreSqlite : StringsStore
     {
         Debug.Log("Deleting old database files for languages.");
         this.dispose();
-        string text = null;
+        string fileName = null;
         for (int i = 0; i < AppConfig.availableLanguages.length; i++)
         {
-            text = AppConfig.availableLanguages[i] + ".db";
+            fileName = AppConfig.availableLanguages[i] + ".db";
             try
             {
-                System.IO.File.Delete(STCommon.connectionString + text);
+                System.IO.File.Delete(STCommon.connectionString + fileName);
             }
             catch (System.Exception)
             {
-                Debug.LogError("Exception trying to delete localisation file: " + text);
+                Debug.LogError("Exception trying to delete localisation file: " + fileName);
             }
-            DBScript.DBCopy(text);
+            DBScript.DBCopy(fileName);
         }
         // Sets both download stamps to a fixed past time so the next due check treats the bundled
         // copies as stale and fetches them.
