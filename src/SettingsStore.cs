@@ -58,9 +58,9 @@ public class SettingsStore
                 i++;
             }
         }
-        catch (SqliteException arg)
+        catch (SqliteException ex)
         {
-            Debug.LogError("primeCache: " + arg);
+            Debug.LogError("primeCache: " + ex);
         }
     }
 
@@ -259,9 +259,9 @@ public class SettingsStore
             // inserted even though the cache now holds them.
             this.connection.ExecuteQuery("UPDATE textSettings set value = CASE id " + cases.ToString() + " END WHERE id in (" + idList.ToString() + ")");
         }
-        catch (SqliteException arg)
+        catch (SqliteException ex)
         {
-            Debug.LogError(arg);
+            Debug.LogError(ex);
         }
     }
 
@@ -281,18 +281,18 @@ public class SettingsStore
                 {
                     obj = RuntimeServices.Coerce(obj, typeof(string));
                 }
-                string text = (string)obj;
-                if (!this.cache.Contains(text))
+                string id = (string)obj;
+                if (!this.cache.Contains(id))
                 {
                     this.connection.ExecuteQuery(string.Concat(new string[]
                     {
                         "INSERT INTO settings (id, value) VALUES ('",
-                        escapeSql(text),
+                        escapeSql(id),
                         "',",
-                        Defaults.settings[text].ToString(),
+                        Defaults.settings[id].ToString(),
                         ")"
                     }));
-                    this.cache[text] = Defaults.settings[text];
+                    this.cache[id] = Defaults.settings[id];
                 }
             }
             foreach (object key in Defaults.textSettings.Keys)
@@ -314,9 +314,9 @@ public class SettingsStore
             // default for it exists.
             this.checkDeviceId();
         }
-        catch (SqliteException arg)
+        catch (SqliteException ex)
         {
-            Debug.LogError(arg);
+            Debug.LogError(ex);
         }
     }
 
@@ -336,24 +336,23 @@ public class SettingsStore
         {
             // On first run the schema is created in a separate short-lived connection before the
             // long-lived one is opened.
-            string text = STCommon.connectionString + "settings.db";
-            if (!System.IO.File.Exists(text))
+            string dbFile = STCommon.connectionString + "settings.db";
+            if (!System.IO.File.Exists(dbFile))
             {
                 SqliteDatabase sqliteDatabase = new SqliteDatabase();
-                sqliteDatabase.Open(text);
+                sqliteDatabase.Open(dbFile);
                 sqliteDatabase.ExecuteQuery(SettingsStore.createScript);
                 sqliteDatabase.ExecuteQuery(SettingsStore.createTextScript);
                 sqliteDatabase.Close();
-                sqliteDatabase = null;
             }
             this.connection = new SqliteDatabase();
-            this.connection.Open(text);
+            this.connection.Open(dbFile);
         }
-        catch (SqliteException arg)
+        catch (SqliteException ex)
         {
             // On failure connection stays null, so later queries on it will throw.
             this.connection = null;
-            Debug.LogError("dbexception: " + arg);
+            Debug.LogError("dbexception: " + ex);
         }
     }
 
@@ -374,8 +373,8 @@ public class SettingsStore
                 {
                     obj = RuntimeServices.Coerce(obj, typeof(string));
                 }
-                string text = (string)obj;
-                if (text == languageCodeFor)
+                string language = (string)obj;
+                if (language == languageCodeFor)
                 {
                     languageIndex = i;
                     supported = true;
