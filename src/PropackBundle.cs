@@ -13,7 +13,7 @@ public class PropackBundle : PromotionBundleBase
     {
         PropackBundle popup = STUtils.createObject("Components/PropackBundle", typeof(PropackBundle)) as PropackBundle;
         popup.popUp = STUtils.AddComponentIfNotAdded(popup.gameObject, typeof(PopUp)) as PopUp;
-        popup.popUp.intensity = 3;	// Full darkness
+        popup.popUp.intensity = PopUp.Intensity.FULL;
         popup.popUp.show();
         popup.start();
         return popup;

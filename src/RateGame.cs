@@ -32,7 +32,7 @@ public class RateGame : PopUp
 		cancel = (tk2dUIItem)gameObject.transform.FindChild("CancelButton").GetComponent<tk2dUIItem>();
 		rate = (tk2dUIItem)gameObject.transform.FindChild("OkButton").GetComponent<tk2dUIItem>();	
 
-		intensity = 3;
+		intensity = Intensity.FULL;
 	}
 	
 	public override void Start()

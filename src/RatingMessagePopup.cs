@@ -37,7 +37,7 @@ public class RatingMessagePopup : MonoBehaviour
 		result.app = app;
 		
 		result.popUp = STUtils.AddComponentIfNotAdded(result.gameObject, typeof(PopUp)) as PopUp;
-		result.popUp.intensity = 3;
+		result.popUp.intensity = PopUp.Intensity.FULL;
 		
 		result.fromText.Text = App.Instance().storeManager.coachService.getCurrentCoach().name;
 		// With no last name the display name is shown instead of a "first last" pair.

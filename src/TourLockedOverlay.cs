@@ -30,7 +30,7 @@ public class TourLockedOverlay : MonoBehaviour
     public virtual void Awake()
     {
         popUp = (PopUp)STUtils.AddComponentIfNotAdded(gameObject, typeof(PopUp));
-        popUp.intensity = 3;
+        popUp.intensity = PopUp.Intensity.FULL;
         // Buttons are attached only after the show animation and removed when hiding begins, so
         // taps during animations do nothing and a single tap cannot fire twice.
         popUp.hideBegin.add(delegate
