@@ -46,8 +46,6 @@ public class RacquetPanel : SideViewContainer
 
   public override void prepare()
   {
-    var panel = this;
-
     base.prepare();
     // The store manager is read just below, so the app is initialised first when it is still
     // missing.
@@ -84,13 +82,11 @@ public class RacquetPanel : SideViewContainer
     this.menu = new CenteredList(((UnityEngine.Component)this.scrollArea).gameObject);
     // Runs after the menu exists because setMenuData fills it and may scroll it to the saved
     // index.
-    panel.setMenuData();
+    this.setMenuData();
   }
 
   public override void start()
   {
-    var panel = this;
-
     base.start();
     ((SignalBase)this.menu.itemRendererChanged).add((ICallable)new RacquetRendererPairCallable(this.displayRacquetInfo));
     ((SignalBase)this.menuSideBar.onSideBarClosePressed).add((ICallable)new VoidCallable(this.onSideCloseButtonPressed));
@@ -103,7 +99,7 @@ public class RacquetPanel : SideViewContainer
     }
     // Slides the list in to x 12.35 with the attribute panel moving to the origin; false makes the
     // tween end in menuAnimationCompleted.
-    panel.animateObjects(UnityEngine.Vector3.zero, new UnityEngine.Vector3(12.35f, (float)0, (float)0), false);
+    this.animateObjects(UnityEngine.Vector3.zero, new UnityEngine.Vector3(12.35f, (float)0, (float)0), false);
     if ((bool)this.restorePurchasesButton) this.restorePurchasesButton.OnClick += this.onRestorePurchasesButtonPress;
     // Cleared on every start so a restore begun in an earlier session does not make purchases look
     // like restores.
@@ -218,13 +214,12 @@ public class RacquetPanel : SideViewContainer
   /// </summary>
   private void onPurchasesRestoredCallBack(bool success)
   {
-    var panel = this;
     UnityEngine.Debug.Log(RuntimeServices.op_Addition("onPurchasesRestoredCallBack success: ", success));
     ((SignalBase)app.storeManager.purchaseStore.onPurchasesRestored).remove((ICallable)new BoolCallable(onPurchasesRestoredCallBack));
-    if (success) panel.refreshAfterRestoredItem();
+    if (success) this.refreshAfterRestoredItem();
     else
     {
-      panel.setErrorPopupBgElements();
+      this.setErrorPopupBgElements();
       app.messagePopup.show(StringsStore.Get("iapPurchasesNotRestored"));
     }
   }
@@ -255,7 +250,6 @@ public class RacquetPanel : SideViewContainer
   /// </summary>
   private void onSideCloseButtonPressed()
   {
-    var panel = this;
     var playerRacquet = app.storeManager.configStore.retrieveRacquet(app.storeManager.accountStore.retrievePlayerAvatar().racquet);
     ((UnityEngine.Component)this).gameObject.transform.parent = ((UnityEngine.Component)GameObject.FindObjectOfType<ViewContainer>()).gameObject.transform;
     ((UnityEngine.Component)this.arrowIcon).gameObject.SetActive(false);
@@ -270,7 +264,7 @@ public class RacquetPanel : SideViewContainer
     }
     this.attributePanel.setData(RacquetTileData.racquetToRacquetTile(playerRacquet));
     scrollAreaPosition.x = 40;
-    panel.animateObjects(attributePanelPosition, scrollAreaPosition, true);
+    this.animateObjects(attributePanelPosition, scrollAreaPosition, true);
   }
 
   /// <summary>
@@ -376,15 +370,14 @@ public class RacquetPanel : SideViewContainer
   /// </summary>
   private void onRacquetPurchaseCallBack(PurchaseManager.PurchaseState status, string IapId)
   {
-    var panel = this;
     UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("onRacquetPurchaseCallBack: ", IapId), " - restoreInProgress: "), this.restoreInProgress));
     if (status == PurchaseManager.PurchaseState.Success)
     {
-      if (this.restoreInProgress) panel.refreshAfterRestoredItem();
+      if (this.restoreInProgress) this.refreshAfterRestoredItem();
       else
       {
         this.selectedItemData.bought = true;
-        panel.selectRacquet();
+        this.selectRacquet();
         app.storeManager.achievementService.achievementComplete("com.garteno.sticktennistour.swag");
         this.logPurchase("Racquet", IapId);
       }
@@ -392,7 +385,7 @@ public class RacquetPanel : SideViewContainer
     else
     {
       this.logPurchaseFailed("Racquet", IapId, status);
-      panel.setErrorPopupBgElements();
+      this.setErrorPopupBgElements();
       if (status == PurchaseManager.PurchaseState.Failed) app.messagePopup.show(StringsStore.Get("iapFailedError"));
       else if (status == PurchaseManager.PurchaseState.Item_Not_Found) app.messagePopup.show(StringsStore.Get("iapItemNotFoundError"));
       else if (status == PurchaseManager.PurchaseState.Error) app.messagePopup.show(StringsStore.Get("iapInternalError"));
@@ -410,11 +403,10 @@ public class RacquetPanel : SideViewContainer
   /// </summary>
   public virtual void buyButtonPressed(RacquetItemRenderer racquetItemRenderer)
   {
-    var panel = this;
     var racquetTile = racquetItemRenderer.tileData;
     this.selectedItemData = racquetTile;
     if (racquetTile.bought && racquetTile.inUse) return;
-    if (racquetTile.bought) panel.selectRacquet();
+    if (racquetTile.bought) this.selectRacquet();
     else
     {
       // A direct buy is not a restore, so success must equip the racquet.

@@ -23,14 +23,12 @@ public class RepeatingScrollingBackground : MonoBehaviour
   {
     if (scroller.isXAxis)
     {
-      RepeatingScrollingBackground background = this;
       // Content moves left as the view scrolls right, so x is negated; y is used as it is.
-      background.scroll(-scroller.contentContainer.transform.localPosition.x, 0);
+      this.scroll(-scroller.contentContainer.transform.localPosition.x, 0);
     }
     else
     {
-      RepeatingScrollingBackground background = this;
-      background.scroll(0, scroller.contentContainer.transform.localPosition.y);
+      this.scroll(0, scroller.contentContainer.transform.localPosition.y);
     }
   }
 

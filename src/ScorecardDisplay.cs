@@ -84,7 +84,6 @@ public class ScorecardDisplay : MonoBehaviour
     /// </summary>
     public virtual void  setScore(Participants participants, string gameModeLogoName, string gameType)
     {
-        ScorecardDisplay __this = this;
         first.text = StringsStore.Get("scorecardFirstServe");
         winner.text = StringsStore.Get("scorecardWinners");
         total.text = StringsStore.Get("scorecardTotalPointsWon");
@@ -246,7 +245,7 @@ public class ScorecardDisplay : MonoBehaviour
         }
 
         // The opponent is always player2.
-        __this.setupGameplayStyle(participants.player2.config);
+        setupGameplayStyle(participants.player2.config);
     }
 
 
@@ -290,12 +289,11 @@ public class ScorecardDisplay : MonoBehaviour
     /// </summary>
     void setupGameplayStyle(PlayerConfig opponentPlayerConfig)
     {
-        ScorecardDisplay __this = this;
         if (opponentStyle == null) return;
         opponentStyle.text = StringsStore.Get(AIConfig.getNameForStyle(AIConfig.getStyleForNetProbability(opponentPlayerConfig.netApproachProbability)));
         // The stored setting is a double and is cast to an int index in the range 0 to 2.
         m_selectedStyle = (int) App.Instance().storeManager.settingsStore.retrieve("aiConfigStyle");
-        __this.updatePlayerStyleName();
+        updatePlayerStyleName();
     }
 
     void updatePlayerStyleName()
@@ -305,9 +303,8 @@ public class ScorecardDisplay : MonoBehaviour
 
     void saveStyleAndUpdateName()
     {
-        ScorecardDisplay __this = this;
         App.Instance().storeManager.settingsStore.store("aiConfigStyle", (double) m_selectedStyle);
-        __this.updatePlayerStyleName();
+        updatePlayerStyleName();
     }
 
     /// <summary>
@@ -315,7 +312,6 @@ public class ScorecardDisplay : MonoBehaviour
     /// </summary>
     void onPreviousStyleClicked()
     {
-        ScorecardDisplay __this = this;
         if (m_selectedStyle > 0)
         {
             --m_selectedStyle;
@@ -324,12 +320,11 @@ public class ScorecardDisplay : MonoBehaviour
         {
             m_selectedStyle = 2;
         }
-        __this.saveStyleAndUpdateName();
+        saveStyleAndUpdateName();
     }
 
     void onNextStyleClicked()
     {
-        ScorecardDisplay __this = this;
         if (m_selectedStyle == 2)
         {
             m_selectedStyle = 0;
@@ -338,6 +333,6 @@ public class ScorecardDisplay : MonoBehaviour
         {
             ++m_selectedStyle;
         }
-        __this.saveStyleAndUpdateName();
+        saveStyleAndUpdateName();
     }
 }

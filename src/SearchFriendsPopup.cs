@@ -70,8 +70,7 @@ public class SearchFriendsPopup : MonoBehaviour
 
   public virtual void showBegin()
   {
-    var popup = this;
-    popup.setInternalControlActive(true);
+    this.setInternalControlActive(true);
   }
 
   public virtual void showComplete()
@@ -94,8 +93,7 @@ public class SearchFriendsPopup : MonoBehaviour
 
   private void searchSuccessFriendsCallback(Hashtable friends)
   {
-    var popup = this;
-    popup.removeListeners();
+    this.removeListeners();
     if ((UnityEngine.Object)this.friendsTable == (UnityEngine.Object)null)
     {
       this.friendsTable = FriendsTablePopup.create();
@@ -118,15 +116,14 @@ public class SearchFriendsPopup : MonoBehaviour
     // shown.
     if (counter > 0) this.friendsTable.menuItems[counter - 1].hideLine = true;
     this.friendsTable.show();
-    popup.setInternalControlActive(false);
+    this.setInternalControlActive(false);
     App.Instance().hideServerWaitIndicator();
   }
 
   private void searchFailedFriendsCallback(string error)
   {
-    var popup = this;
     App.Instance().hideServerWaitIndicator();
-    popup.removeListeners();
+    this.removeListeners();
     App.Instance().messagePopup.show(StringsStore.Get("fetchFriendsError"));
   }
 
@@ -189,9 +186,8 @@ public class SearchFriendsPopup : MonoBehaviour
 
   public virtual void OnDestroy()
   {
-    var popup = this;
     if ((UnityEngine.Object)this.searchButtonClicked != (UnityEngine.Object)null) this.searchButtonClicked = null;
-    popup.removeListeners();
+    this.removeListeners();
     if ((UnityEngine.Object)this.friendsTable != (UnityEngine.Object)null)
     {
       this.friendsTable.clearMenuItems();

@@ -133,7 +133,6 @@ public class SocialController {
     /// treated as a successful add.
     /// </summary>
     public virtual void onAuthConflict(STPlayer otherPlayer) {
-        SocialController _socialController = this;
         Debug.Log(string.Format("SocialController.onAuthConflict. selectedService: {0} - samePlayerId: {1}",
                                 new object[2] {
                 selectedService.GetType(),
@@ -141,7 +140,7 @@ public class SocialController {
             }));
         onStart.dispatch();
         if (otherPlayer.playerId == Server.playerId)
-            _socialController.onServiceAdded(true);
+            onServiceAdded(true);
         else {
             this.otherPlayer = otherPlayer;
             selectedService.onAuthError.remove(onAuthError);
