@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class PreMatchView : ViewContainer
@@ -56,7 +55,7 @@ public class PreMatchView : ViewContainer
 		this.matchConfig.player = this.app.storeManager.accountStore.playerAccount.toPlayerConfig();
 		this.setBackgroundColour( bgColour );
 		string id = Venues.training.id;
-		if ( !RuntimeServices.EqualityOperator( this.matchConfig.venue, null ) )
+		if ( this.matchConfig.venue != null )
 		{
 			id = this.matchConfig.venue.id;
 		}
@@ -221,7 +220,7 @@ public class PreMatchView : ViewContainer
     /// </summary>
     private void courtLoaded(object court)
 	{
-		if ( RuntimeServices.EqualityOperator( court, null ) )
+		if ( court == null )
 		{
 			Debug.LogWarning("Got error whilst trying to download court. Will fallback to the default one.");
             this.loadStandardCourt();

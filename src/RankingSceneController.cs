@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Rankings screen. It shows the tour rank table, the progress graph popup, help popups and
@@ -68,7 +67,7 @@ public class RankingSceneController : ViewContainer
 		UnityScript.Lang.Array scripts = new UnityScript.Lang.Array();
 		this.detailsButton.OnClick += new Action( createGraphPopUp );
 		this.tourRanks = ( this.app.storeManager.tourService.fetchTourRanks() );
-		if ( !RuntimeServices.EqualityOperator( this.tourRanks, null ) && ( this.tourRanks.Count > 0 ) )
+		if ( this.tourRanks != null && ( this.tourRanks.Count > 0 ) )
 		{
 			this.scroller.SetActive( true );
 			this.setMenuItems();
@@ -105,13 +104,13 @@ public class RankingSceneController : ViewContainer
 	/// </summary>
 	public override void facebookButtonPressed()
 	{
-		if ( RuntimeServices.EqualityOperator( this.facebookService, null ) )
+		if ( this.facebookService == null )
 		{	
 			this.app.messagePopup.show(StringsStore.Get("serviceNotSupportedError"));
 		}
 		else
 		{
-			if ( RuntimeServices.EqualityOperator( this.socialController, null ) )
+			if ( this.socialController == null )
 			{
 				this.socialController = new SocialController();
 			}
@@ -137,14 +136,14 @@ public class RankingSceneController : ViewContainer
 		this.app.hideServerWaitIndicator();
 		bool isAnonymous = false;
 		// Any result that is not an STPlayer skips sign-in and still proceeds to share.
-		if ( RuntimeServices.EqualityOperator( obj.GetType(), typeof(STPlayer) ) )
+		if ( obj.GetType() == typeof(STPlayer) )
 		{
 			STPlayer player = (STPlayer)obj;
 				
 			if (player.playerId != this.app.storeManager.accountStore.retrievePlayer().playerId)
 			{
 
-				isAnonymous = RuntimeServices.EqualityOperator( player.avatar, null );
+				isAnonymous = player.avatar == null;
 	            this.app.signInCompletedSuccessfully( player, isAnonymous );
 			}
 			else
@@ -196,7 +195,7 @@ public class RankingSceneController : ViewContainer
 	}
 	public override void twitterButtonPressed()
 	{
-		if ( RuntimeServices.EqualityOperator( this.twitterService, null ) )
+		if ( this.twitterService == null )
 		{
 			this.app.messagePopup.show( StringsStore.Get( "serviceNotSupportedError" ) );
 			this.start();
@@ -320,7 +319,7 @@ public class RankingSceneController : ViewContainer
 	}
 	private void populatePlayerRanks( UnityScript.Lang.Array players, int week )
 	{
-		if ( RuntimeServices.EqualityOperator( players, null ) || ( players.Count == 0) )
+		if ( players == null || ( players.Count == 0) )
 		{
 			this.scroller.SetActive( false );
 		}

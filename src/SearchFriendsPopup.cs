@@ -65,7 +65,7 @@ public class SearchFriendsPopup : MonoBehaviour
     ((SignalBase)this.transition.complete).addOnce((ICallable)new VoidCallable(this.showComplete));
     // Fades in over 0.1 s; the search button is wired only once the fade completes, so it cannot
     // be pressed mid-fade.
-    this.StartCoroutine_Auto(this.transition.transit((float)0, (float)1, 0.1f, false));
+    this.StartCoroutine_Auto(this.transition.transit(0, 1, 0.1f, false));
   }
 
   public virtual void showBegin()
@@ -75,7 +75,7 @@ public class SearchFriendsPopup : MonoBehaviour
 
   public virtual void showComplete()
   {
-    ((this.searchButtonClicked)).OnClick += this.sendSearchRequest;
+    this.searchButtonClicked.OnClick += this.sendSearchRequest;
   }
 
   public virtual void sendSearchRequest()
@@ -94,13 +94,13 @@ public class SearchFriendsPopup : MonoBehaviour
   private void searchSuccessFriendsCallback(Hashtable friends)
   {
     this.removeListeners();
-    if ((UnityEngine.Object)this.friendsTable == (UnityEngine.Object)null)
+    if (this.friendsTable == null)
     {
       this.friendsTable = FriendsTablePopup.create();
-      ((UnityEngine.Component)this.friendsTable).gameObject.transform.parent = ((UnityEngine.Component)this).gameObject.transform;
+      this.friendsTable.gameObject.transform.parent = this.gameObject.transform;
     }
     // The table is reused across searches; its list is created once and then cleared.
-    if (RuntimeServices.EqualityOperator(this.friendsTable.menuItems, null)) this.friendsTable.menuItems = new System.Collections.Generic.List<FriendTileData>();
+    if (this.friendsTable.menuItems == null) this.friendsTable.menuItems = new System.Collections.Generic.List<FriendTileData>();
     else this.friendsTable.clearMenuItems();
     int counter = 0;
     IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(friends.Keys);
@@ -129,12 +129,12 @@ public class SearchFriendsPopup : MonoBehaviour
 
   private void removeListeners()
   {
-    if (!RuntimeServices.EqualityOperator(this.success, null))
+    if (this.success != null)
     {
       ((SignalBase)this.success).remove((ICallable)new HashtableCallable(this.searchSuccessFriendsCallback));
       this.success = null;
     }
-    if (!RuntimeServices.EqualityOperator(this.failure, null))
+    if (this.failure != null)
     {
       ((SignalBase)this.failure).remove((ICallable)new StringCallable(this.searchFailedFriendsCallback));
       this.failure = null;
@@ -145,16 +145,16 @@ public class SearchFriendsPopup : MonoBehaviour
   {
     ((SignalBase)this.transition.begin).addOnce((ICallable)new VoidCallable(this.hideBegin));
     ((SignalBase)this.transition.complete).addOnce((ICallable)new VoidCallable(this.hideComplete));
-    this.StartCoroutine_Auto(this.transition.transit((float)1, (float)0, 0.1f, false));
+    this.StartCoroutine_Auto(this.transition.transit(1, 0, 0.1f, false));
     // Hides the results table only when it is currently showing.
-    if ((UnityEngine.Object)this.friendsTable != (UnityEngine.Object)null && ((UnityEngine.Component)this.friendsTable).gameObject.active) this.friendsTable.hide();
+    if (this.friendsTable != null && this.friendsTable.gameObject.active) this.friendsTable.hide();
   }
 
   public virtual void hideAndDestroy()
   {
     ((SignalBase)this.transition.begin).addOnce((ICallable)new VoidCallable(this.hideBegin));
     ((SignalBase)this.transition.complete).addOnce((ICallable)new VoidCallable(this.hideCompleteAndDestroy));
-    this.StartCoroutine_Auto(this.transition.transit((float)1, (float)0, 0.1f, false));
+    this.StartCoroutine_Auto(this.transition.transit(1, 0, 0.1f, false));
   }
 
   /// <summary>
@@ -162,7 +162,7 @@ public class SearchFriendsPopup : MonoBehaviour
   /// </summary>
   public virtual void hideBegin()
   {
-    ((this.searchButtonClicked)).OnClick -= this.sendSearchRequest;
+    this.searchButtonClicked.OnClick -= this.sendSearchRequest;
   }
 
   public virtual void hideComplete()
@@ -174,24 +174,24 @@ public class SearchFriendsPopup : MonoBehaviour
   public virtual void hideCompleteAndDestroy()
   {
     // Destroys without raising hideCompleted.
-    if ((UnityEngine.Object)this.friendsTable != (UnityEngine.Object)null && ((UnityEngine.Component)this.friendsTable).gameObject.active) this.friendsTable.hide();
-    UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+    if (this.friendsTable != null && this.friendsTable.gameObject.active) this.friendsTable.hide();
+    UnityEngine.Object.Destroy(this.gameObject);
   }
 
   private void setInternalControlActive(bool setActive)
   {
-    ((UnityEngine.Component)this.login).gameObject.SetActive(setActive);
-    ((UnityEngine.Component)this.searchButtonClicked).gameObject.SetActive(setActive);
+    this.login.gameObject.SetActive(setActive);
+    this.searchButtonClicked.gameObject.SetActive(setActive);
   }
 
   public virtual void OnDestroy()
   {
-    if ((UnityEngine.Object)this.searchButtonClicked != (UnityEngine.Object)null) this.searchButtonClicked = null;
+    if (this.searchButtonClicked != null) this.searchButtonClicked = null;
     this.removeListeners();
-    if ((UnityEngine.Object)this.friendsTable != (UnityEngine.Object)null)
+    if (this.friendsTable != null)
     {
       this.friendsTable.clearMenuItems();
-      this.friendsTable.menuItems = (System.Collections.Generic.List<FriendTileData>)null;
+      this.friendsTable.menuItems = null;
     }
     ((SignalBase)this.hideCompleted).removeAll();
   }
