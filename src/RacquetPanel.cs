@@ -49,37 +49,37 @@ public class RacquetPanel : SideViewContainer
     base.prepare();
     // The store manager is read just below, so the app is initialised first when it is still
     // missing.
-    if (RuntimeServices.EqualityOperator(app.storeManager, null)) app.init();
+    if (app.storeManager == null) app.init();
     this.menuSideBar.setBackMenu(SideBarBackMenu.MainMenu);
     this.runBasicAnimation = false;
-    this.scrollArea = ((tk2dUIScrollableArea)(STUtils.createObject("Components/ScrollArea", typeof(tk2dUIScrollableArea))));
-    ((UnityEngine.Object)((UnityEngine.Component)this.scrollArea).gameObject).name = "ScrollArea";
-    ((UnityEngine.Component)this.scrollArea).transform.parent = ((UnityEngine.Component)this).gameObject.transform;
-    ((UnityEngine.Component)this.restorePurchasesButton).transform.parent = ((UnityEngine.Component)this.scrollArea).transform;
-    ((UnityEngine.Component)this.restorePurchasesButton).transform.localPosition = new UnityEngine.Vector3((float)1, ((float)-13.21f), (float)-5);
+    this.scrollArea = (tk2dUIScrollableArea)STUtils.createObject("Components/ScrollArea", typeof(tk2dUIScrollableArea));
+    this.scrollArea.gameObject.name = "ScrollArea";
+    this.scrollArea.transform.parent = this.gameObject.transform;
+    this.restorePurchasesButton.transform.parent = this.scrollArea.transform;
+    this.restorePurchasesButton.transform.localPosition = new UnityEngine.Vector3(1, -13.21f, -5);
     // When more than one AttributePanel exists in the scene, this panel's own pair is hidden and
     // the second one found is used instead; with the background cleared, later code skips its
     // placement and animation.
-    var _racquetPanelTransitionPanelsArray = UnityEngine.Object.FindObjectsOfType<AttributePanel>();
-    if (!RuntimeServices.EqualityOperator(_racquetPanelTransitionPanelsArray, null) && _racquetPanelTransitionPanelsArray.Length > 1)
+    var attributePanels = UnityEngine.Object.FindObjectsOfType<AttributePanel>();
+    if (attributePanels != null && attributePanels.Length > 1)
     {
       this.attributePanelWithBackground.SetActive(false);
-      ((UnityEngine.Component)this.attributePanel).gameObject.SetActive(false);
+      this.attributePanel.gameObject.SetActive(false);
       this.attributePanelWithBackground = null;
-      this.attributePanel = _racquetPanelTransitionPanelsArray[1];
+      this.attributePanel = attributePanels[1];
     }
-    var scrollAreaPosition = ((UnityEngine.Component)this.scrollArea).transform.localPosition;
+    var scrollAreaPosition = this.scrollArea.transform.localPosition;
     // Scroll area y drops 15 units per saved menu position, so position 0 gives 135 and position 3
     // gives 90.
-    scrollAreaPosition.y = ((float)(135 - app.storeManager.settingsStore.retrieve("racquetMenuPosition") * 15));
-    ((UnityEngine.Component)this.scrollArea).transform.localPosition = scrollAreaPosition;
-    if ((UnityEngine.Object)this.attributePanelWithBackground != (UnityEngine.Object)null)
+    scrollAreaPosition.y = (float)(135 - app.storeManager.settingsStore.retrieve("racquetMenuPosition") * 15);
+    this.scrollArea.transform.localPosition = scrollAreaPosition;
+    if (this.attributePanelWithBackground != null)
     {
       scrollAreaPosition = this.attributePanelWithBackground.transform.localPosition;
       scrollAreaPosition.x = this.attributePanelInitialPosition;
       this.attributePanelWithBackground.transform.localPosition = scrollAreaPosition;
     }
-    this.menu = new CenteredList(((UnityEngine.Component)this.scrollArea).gameObject);
+    this.menu = new CenteredList(this.scrollArea.gameObject);
     // Runs after the menu exists because setMenuData fills it and may scroll it to the saved
     // index.
     this.setMenuData();
@@ -99,7 +99,7 @@ public class RacquetPanel : SideViewContainer
     }
     // Slides the list in to x 12.35 with the attribute panel moving to the origin; false makes the
     // tween end in menuAnimationCompleted.
-    this.animateObjects(UnityEngine.Vector3.zero, new UnityEngine.Vector3(12.35f, (float)0, (float)0), false);
+    this.animateObjects(UnityEngine.Vector3.zero, new UnityEngine.Vector3(12.35f, 0, 0), false);
     if ((bool)this.restorePurchasesButton) this.restorePurchasesButton.OnClick += this.onRestorePurchasesButtonPress;
     // Cleared on every start so a restore begun in an earlier session does not make purchases look
     // like restores.
@@ -155,7 +155,7 @@ public class RacquetPanel : SideViewContainer
   public virtual void displayRacquetInfo(RacquetItemRenderer oldRenderer, RacquetItemRenderer newRenderer)
   {
     var tileData = (RacquetTileData)newRenderer.getData();
-    if ((UnityEngine.Object)this.character != (UnityEngine.Object)null)
+    if (this.character != null)
     {
       this.character.batHighColor = tileData.highColor;
       this.character.batLowColor = tileData.lowColor;
@@ -169,31 +169,29 @@ public class RacquetPanel : SideViewContainer
   /// </summary>
   private void animateObjects(UnityEngine.Vector3 attributePanelPosition, UnityEngine.Vector3 scrollAreaPosition, bool isCloseAnimation)
   {
-    if ((UnityEngine.Object)this.attributePanelWithBackground != (UnityEngine.Object)null)
+    if (this.attributePanelWithBackground != null)
     {
-      Hashtable parametrs = new Hash();
-      parametrs.Add("position", attributePanelPosition);
-      parametrs.Add("time", MenuSideBar.animationDuration);
-      parametrs.Add("delay", MenuSideBar.animationDelay);
-      parametrs.Add("islocal", true);
-      parametrs.Add("easetype", "linear");
-      parametrs.Add("looptype", "none");
-      var hashtable = (Hashtable)parametrs;
-      iTween.MoveTo(this.attributePanelWithBackground, hashtable);
+      Hashtable panelParameters = new Hash();
+      panelParameters.Add("position", attributePanelPosition);
+      panelParameters.Add("time", MenuSideBar.animationDuration);
+      panelParameters.Add("delay", MenuSideBar.animationDelay);
+      panelParameters.Add("islocal", true);
+      panelParameters.Add("easetype", "linear");
+      panelParameters.Add("looptype", "none");
+      iTween.MoveTo(this.attributePanelWithBackground, panelParameters);
     }
-    var scrollAreaObject = ((UnityEngine.Component)this.scrollArea).gameObject;
-    Hashtable paramPara = new Hash();
-    paramPara.Add("position", scrollAreaPosition);
-    paramPara.Add("time", MenuSideBar.animationDuration);
-    paramPara.Add("delay", MenuSideBar.animationDelay);
-    paramPara.Add("islocal", true);
-    paramPara.Add("oncompletetarget", ((UnityEngine.Component)this).gameObject);
+    var scrollAreaObject = this.scrollArea.gameObject;
+    Hashtable scrollParameters = new Hash();
+    scrollParameters.Add("position", scrollAreaPosition);
+    scrollParameters.Add("time", MenuSideBar.animationDuration);
+    scrollParameters.Add("delay", MenuSideBar.animationDelay);
+    scrollParameters.Add("islocal", true);
+    scrollParameters.Add("oncompletetarget", this.gameObject);
     // These strings are method names; renaming either method breaks the tween callback.
-    paramPara.Add("oncomplete", !isCloseAnimation ? "menuAnimationCompleted" : "loadPreviousMenu");
-    paramPara.Add("easetype", "linear");
-    paramPara.Add("looptype", "none");
-    var hashtablePara = (Hashtable)paramPara;
-    iTween.MoveTo(scrollAreaObject, hashtablePara);
+    scrollParameters.Add("oncomplete", !isCloseAnimation ? "menuAnimationCompleted" : "loadPreviousMenu");
+    scrollParameters.Add("easetype", "linear");
+    scrollParameters.Add("looptype", "none");
+    iTween.MoveTo(scrollAreaObject, scrollParameters);
   }
 
   /// <summary>
@@ -202,7 +200,7 @@ public class RacquetPanel : SideViewContainer
   private void loadPreviousMenu()
   {
     this.menuSideBar.loadPreviousMenu();
-    UnityEngine.Object.Destroy((UnityEngine.Object)((UnityEngine.Component)this).gameObject);
+    UnityEngine.Object.Destroy(this.gameObject);
   }
 
   private void menuAnimationCompleted()
@@ -251,13 +249,13 @@ public class RacquetPanel : SideViewContainer
   private void onSideCloseButtonPressed()
   {
     var playerRacquet = app.storeManager.configStore.retrieveRacquet(app.storeManager.accountStore.retrievePlayerAvatar().racquet);
-    ((UnityEngine.Component)this).gameObject.transform.parent = ((UnityEngine.Component)GameObject.FindObjectOfType<ViewContainer>()).gameObject.transform;
-    ((UnityEngine.Component)this.arrowIcon).gameObject.SetActive(false);
+    this.gameObject.transform.parent = GameObject.FindObjectOfType<ViewContainer>().gameObject.transform;
+    this.arrowIcon.gameObject.SetActive(false);
     this.character.batHighColor = playerRacquet.highlightColour;
     this.character.batLowColor = playerRacquet.lowlightColour;
-    var scrollAreaPosition = ((UnityEngine.Component)this.scrollArea).transform.localPosition;
+    var scrollAreaPosition = this.scrollArea.transform.localPosition;
     var attributePanelPosition = UnityEngine.Vector3.zero;
-    if ((UnityEngine.Object)this.attributePanelWithBackground != (UnityEngine.Object)null)
+    if (this.attributePanelWithBackground != null)
     {
       attributePanelPosition = this.attributePanelWithBackground.transform.localPosition;
       attributePanelPosition.x = this.attributePanelInitialPosition;
