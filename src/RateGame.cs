@@ -29,8 +29,8 @@ public class RateGame : PopUp
 	{
 		base.Awake();
 		
-		cancel = (tk2dUIItem)gameObject.transform.FindChild("CancelButton").GetComponent<tk2dUIItem>();
-		rate = (tk2dUIItem)gameObject.transform.FindChild("OkButton").GetComponent<tk2dUIItem>();	
+		cancel = gameObject.transform.FindChild("CancelButton").GetComponent<tk2dUIItem>();
+		rate = gameObject.transform.FindChild("OkButton").GetComponent<tk2dUIItem>();	
 
 		intensity = Intensity.FULL;
 	}

@@ -39,11 +39,11 @@ public class RepeatingScrollingBackground : MonoBehaviour
     float xAmount = (float)(xUnits / (ScreenSize.nativeWidth / ScreenSize.ppm));
     float yAmount = (float)(yUnits / (ScreenSize.nativeHeight / ScreenSize.ppm));
     // Changes the shared material, so every renderer using it scrolls together.
-    Vector2 offset = ((UnityEngine.Component)this).gameObject.renderer.sharedMaterial.mainTextureOffset;
+    Vector2 offset = gameObject.renderer.sharedMaterial.mainTextureOffset;
     offset.x = xAmount;
-    ((UnityEngine.Component)this).gameObject.renderer.sharedMaterial.mainTextureOffset = offset;
-    offset = ((UnityEngine.Component)this).gameObject.renderer.sharedMaterial.mainTextureOffset;
+    gameObject.renderer.sharedMaterial.mainTextureOffset = offset;
+    offset = gameObject.renderer.sharedMaterial.mainTextureOffset;
     offset.y = yAmount;
-    ((UnityEngine.Component)this).gameObject.renderer.sharedMaterial.mainTextureOffset = offset;
+    gameObject.renderer.sharedMaterial.mainTextureOffset = offset;
   }
 }

@@ -20,7 +20,7 @@ public class ResetPasswordSceneController : ViewContainer
 		// Looked up by scene object name, so renaming EmailInput or ResetPasswordButton breaks
 		// this.
 		username = GameObject.Find("EmailInput").GetComponent<tk2dUITextInput>();
-		resetPassword = GameObject.Find("ResetPasswordButton").GetComponent<tk2dUIItem>() as tk2dUIItem;
+		resetPassword = GameObject.Find("ResetPasswordButton").GetComponent<tk2dUIItem>();
 		
 		username.emptyDisplayText = StringsStore.Get("emailOrUsername");
 		username.emptyDisplayLabel.text = username.emptyDisplayText;

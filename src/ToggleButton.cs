@@ -5,7 +5,7 @@ using UnityEngine;
 public class ToggleButton
 {
     public GameObject go;
-    public tk2dUIToggleControl toogle;
+    public tk2dUIToggleControl toggle;
 
     /// <summary>
     /// The toggle control is cast to tk2dUIToggleButton to set the on and off objects and the
@@ -14,19 +14,19 @@ public class ToggleButton
     public ToggleButton(string name, GameObject onStateGO, GameObject offStateGO, bool isOn)
     {
         go = new GameObject(name);
-        toogle = go.AddComponent<tk2dUIToggleControl>() as tk2dUIToggleControl;
-        ((tk2dUIToggleButton)toogle).onStateGO = onStateGO;
-        ((tk2dUIToggleButton)toogle).offStateGO = offStateGO;
-        ((tk2dUIToggleButton)toogle).IsOn = isOn;
+        toggle = go.AddComponent<tk2dUIToggleControl>();
+        ((tk2dUIToggleButton)toggle).onStateGO = onStateGO;
+        ((tk2dUIToggleButton)toggle).offStateGO = offStateGO;
+        ((tk2dUIToggleButton)toggle).IsOn = isOn;
     }
 
     public virtual void setOn()
     {
-        ((tk2dUIToggleButton)toogle).IsOn = true;
+        ((tk2dUIToggleButton)toggle).IsOn = true;
     }
 
     public virtual void setOff()
     {
-        ((tk2dUIToggleButton)toogle).IsOn = false;
+        ((tk2dUIToggleButton)toggle).IsOn = false;
     }
 }
