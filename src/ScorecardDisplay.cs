@@ -72,10 +72,10 @@ public class ScorecardDisplay : MonoBehaviour
         string prefabName = endgame ? "Components/ScorecardEndFiveSet" : "Components/ScorecardFiveSet";
         GameObject prefab = (GameObject)Resources.Load(prefabName, typeof(GameObject));
         GameObject instance = (GameObject)GameObject.Instantiate(prefab);
-        ScorecardDisplay obj = instance.GetComponent<ScorecardDisplay>();
-        obj.numberOfSets = numberOfSets;
+        ScorecardDisplay scorecard = instance.GetComponent<ScorecardDisplay>();
+        scorecard.numberOfSets = numberOfSets;
 
-        return obj;
+        return scorecard;
     }
 
     /// <summary>
@@ -224,23 +224,20 @@ public class ScorecardDisplay : MonoBehaviour
 
         if (gameModeLogoName == "exhibition")
         {
-            var scale = -0.66f;
             var pos = logo.gameObject.transform.localPosition;
-            pos.y = scale;
+            pos.y = -0.66f;
             logo.gameObject.transform.localPosition = pos;
         }
         else if (gameModeLogoName == "daily")
         {
             // The daily logo is moved on both x and y. The second read picks up the x already
             // written.
-            var offset = 3;
             var pos = logo.gameObject.transform.localPosition;
-            pos.x = offset;
+            pos.x = 3;
             logo.gameObject.transform.localPosition = pos;
 
-            var offset2 = 0.5f;
             var pos2 = logo.gameObject.transform.localPosition;
-            pos2.y = offset2;
+            pos2.y = 0.5f;
             logo.gameObject.transform.localPosition = pos2;
         }
 

@@ -47,7 +47,7 @@ public class SettingPopupController : MonoBehaviour
 	private void aboutUsButtonPress()
 	{
 		// The About popup is spawned before this one is destroyed.
-		var aboutPopup = (GameObject)Instantiate(Resources.Load("Components/AboutPopup", typeof(GameObject)));
+		Instantiate(Resources.Load("Components/AboutPopup", typeof(GameObject)));
 		Destroy(gameObject);
 	}
 	

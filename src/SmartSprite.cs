@@ -67,8 +67,7 @@ public class SmartSprite : MonoBehaviour
         if( tk2dSystem.CurrentPlatform == "4x" )
             pixelRatioDivider = 40.0f;
         
-        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), anchorPoint, pixelRatioDivider);
-        return sprite;
+        return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), anchorPoint, pixelRatioDivider);
     }
     
     public virtual void OnDestroy() {

@@ -35,10 +35,9 @@ public class Spinner : MonoBehaviour
     /// </summary>
     public virtual void OnDisable()
     {
-        float angle = 0;
         Vector3 angles = transform.eulerAngles;
 
-        angles.z = angle;
+        angles.z = 0;
         transform.eulerAngles = angles;
     }
 }

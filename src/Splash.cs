@@ -28,13 +28,12 @@ public class Splash : ViewContainer {
     public override tk2dUIProgressBar progressBar {
         get {
             if (!(bool)_progressBar) {
-                GameObject temp = (GameObject)Instantiate(Resources.Load("Components/LoadingBar", typeof(GameObject)));
-                _progressBar = temp.GetComponentsInChildren<tk2dUIProgressBar>()[0];
-                STUtils.AddChild(gameObject, temp);
-                int num = 0;
-                Vector3 vector = temp.transform.localPosition;
-                vector.z = num;
-                temp.transform.localPosition = vector;
+                GameObject loadingBar = (GameObject)Instantiate(Resources.Load("Components/LoadingBar", typeof(GameObject)));
+                _progressBar = loadingBar.GetComponentsInChildren<tk2dUIProgressBar>()[0];
+                STUtils.AddChild(gameObject, loadingBar);
+                Vector3 position = loadingBar.transform.localPosition;
+                position.z = 0;
+                loadingBar.transform.localPosition = position;
                 _progressBar.Value = 0;
             }
             return _progressBar;

@@ -12,8 +12,7 @@ public class UniSwfSprite : Disposable
     public UniSwfSprite(pumpkin.display.MovieClip displayObject, string name)
     {
         if (displayObject != null) {
-            double scale = 1;
-            init(displayObject, scale, name);
+            init(displayObject, 1, name);
         }
     }
 
