@@ -48,8 +48,7 @@ public class PreMatchView : ViewContainer
         this.energyManagerService = this.app.storeManager.energyManagerService;
 		Hashtable viewData = ( this.app.getCurrentViewData() as Hashtable ) ;
 		this.matchConfig = ( viewData["matchConfig"] as MatchConfig );
-		Color colour = (Color)( (!viewData.ContainsKey( "bgColour" ))?(ColourConfig.blue):( viewData["bgColour"] ) );
-		Color bgColour = ( colour );
+		Color bgColour = (Color)( (!viewData.ContainsKey( "bgColour" ))?(ColourConfig.blue):( viewData["bgColour"] ) );
 		// The player side is always rebuilt from the stored account rather than taken from the
 		// caller's config.
 		this.matchConfig.player = this.app.storeManager.accountStore.playerAccount.toPlayerConfig();
@@ -95,13 +94,12 @@ public class PreMatchView : ViewContainer
 		}
 		// A "MenuSideBar" object must exist in the scene, otherwise GetComponent is called on
 		// null.
-		GameObject gameObject = GameObject.Find( "MenuSideBar" );
-		MenuSideBar component = ( ( MenuSideBar )( gameObject.GetComponent( typeof( MenuSideBar ) ) ) );
-		Boo.Lang.Hash hashtable = new Boo.Lang.Hash();
-		hashtable.Add( "Game Mode", location );
-		hashtable.Add( "gaMode", nav );
-		Boo.Lang.Hash sideBarData = hashtable;
-		component.viewData = ( sideBarData );
+		GameObject sideBarObject = GameObject.Find( "MenuSideBar" );
+		MenuSideBar sideBar = ( ( MenuSideBar )( sideBarObject.GetComponent( typeof( MenuSideBar ) ) ) );
+		Boo.Lang.Hash sideBarData = new Boo.Lang.Hash();
+		sideBarData.Add( "Game Mode", location );
+		sideBarData.Add( "gaMode", nav );
+		sideBar.viewData = ( sideBarData );
 		this.playerName.text = this.matchConfig.player.shortName;
 		this.opponentName.text = this.matchConfig.opponent.shortName;
 		// With no game type the label falls back to the set count. A score type outside sets,
@@ -298,11 +296,11 @@ public class PreMatchView : ViewContainer
 		this.playerCharacter = character[0];
 		for ( int i = 0 ; i < character.Length ; i++ )
 		{
-			float num = ( i == 0 ? 1.4f : 1 );
+			float scale = ( i == 0 ? 1.4f : 1 );
 			CharacterModel characterModel = character[i];
 			STUtils.AddChild( ( i == 0 ) ? this.playerTransform : this.opponentTransform, characterModel );
 			characterModel.transform.localPosition = Vector3.zero;
-			characterModel.transform.localScale = new Vector3( num, num, num );
+			characterModel.transform.localScale = new Vector3( scale, scale, scale );
 			characterModel.gameObject.GetComponent<AnchorPoint>().anchor = new Vector2( 0.5f, 0 );
 		}
 	}

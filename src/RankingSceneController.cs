@@ -18,7 +18,7 @@ public class RankingSceneController : ViewContainer
 	public tk2dUIItem detailsButton;
 	private Server stickTennisScript;
 	private STPlayerLocalizedRank playerLocalizedRank;
-	private CenteredList _CenteredList;
+	private CenteredList rankList;
 	
 	private List<RankTileData> _menuItems;
 	
@@ -62,9 +62,8 @@ public class RankingSceneController : ViewContainer
 		this.activeFacebookButton = this.facebookButton;
 		this.activeTwitterButton = this.twitterButton;
 	
-		this._CenteredList = new CenteredList( this.scroller );
+		this.rankList = new CenteredList( this.scroller );
 		this.scroller.SetActive( false );
-		UnityScript.Lang.Array scripts = new UnityScript.Lang.Array();
 		this.detailsButton.OnClick += new Action( createGraphPopUp );
 		this.tourRanks = ( this.app.storeManager.tourService.fetchTourRanks() );
 		if ( this.tourRanks != null && ( this.tourRanks.Count > 0 ) )
@@ -340,7 +339,7 @@ public class RankingSceneController : ViewContainer
 		if ( this.graphPopup == null )
 		{
 			this.graphPopup = GraphPopup.create( true, this.app.storeManager.progressStore.getPlayerLastTwoSeasonsStats(), app.storeManager.tourService.getCurrentSeasonId() );
-			this.graphPopup.helpButtonPressed += this.helpButtonClick2;
+			this.graphPopup.helpButtonPressed += this.showHelpPopup;
 		}
 		else
 		{
@@ -365,10 +364,10 @@ public class RankingSceneController : ViewContainer
 	public override void dispose()
 	{
 		base.dispose();
-		if ( this._CenteredList != null )
+		if ( this.rankList != null )
 		{
-			this._CenteredList.dispose();
-			this._CenteredList = null;
+			this.rankList.dispose();
+			this.rankList = null;
 		}
 		if ( this._menuItems != null )
 		{
@@ -401,10 +400,10 @@ public class RankingSceneController : ViewContainer
 	/// </summary>
 	private void setMenuData()
 	{
-		this._CenteredList.setData( this._menuItems.ToArray() );
+		this.rankList.setData( this._menuItems.ToArray() );
 		if ( position > 0 && position < this._menuItems.Count )
 		{
-			_CenteredList.autoScrollToIndex( position - 3 );
+			rankList.autoScrollToIndex( position - 3 );
 		}
 	}
 	public override void setMenuItems()
@@ -437,14 +436,14 @@ public class RankingSceneController : ViewContainer
 
 	private void helpButtonClick()
 	{
-		this.helpButtonClick2( "pointsPopupTitle", "pointsPopupMessage");
+		this.showHelpPopup( "pointsPopupTitle", "pointsPopupMessage");
 	}
 
 	/// <summary>
 	/// popupDismissed clears the flag and the reference once, so the back button closes only a
 	/// popup that is still open.
 	/// </summary>
-	private void helpButtonClick2(string title,string description)
+	private void showHelpPopup(string title,string description)
 	{
 		this.isPopupShowing = true;
 		this.blueHelpPopup = BlueHelpPopUp.create( StringsStore.Get( title ), StringsStore.Get( description ) );

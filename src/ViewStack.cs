@@ -62,9 +62,9 @@ public class ViewStack
 			GAManager.logError("Not enough views when tried to popToRoot");
 		else
 		{
-			ViewData temp = stack[0];
+			ViewData root = stack[0];
 			stack.Clear();
-			stack.Add(temp);
+			stack.Add(root);
 		}
 	}
 
