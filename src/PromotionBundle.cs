@@ -268,16 +268,16 @@ public class PromotionBundle : MonoBehaviour
     {
     	// Loads the prefab and returns its PromotionBundle component; PopUp is added at runtime if
     	// the prefab does not already have one.
-    	PromotionBundle promotioBundle = (PromotionBundle)STUtils.createObject("Components/PromotionBundle", typeof(PromotionBundle));
+    	PromotionBundle promotionBundle = (PromotionBundle)STUtils.createObject("Components/PromotionBundle", typeof(PromotionBundle));
     	//Try to find the pop up component and add if missing
-		promotioBundle.popUp = (PopUp)STUtils.AddComponentIfNotAdded(promotioBundle.gameObject, typeof(PopUp));
-        promotioBundle.popUp.intensity = PopUp.Intensity.MEDIUM;
+		promotionBundle.popUp = (PopUp)STUtils.AddComponentIfNotAdded(promotionBundle.gameObject, typeof(PopUp));
+        promotionBundle.popUp.intensity = PopUp.Intensity.MEDIUM;
         
     	// start() must run before show() so the labels, colours and price are filled in before the
     	// popup animates in.
-    	promotioBundle.start(promotionName);        
-	    promotioBundle.popUp.show();
-	    return promotioBundle;
+    	promotionBundle.start(promotionName);        
+	    promotionBundle.popUp.show();
+	    return promotionBundle;
     }
     
     private void start(PromotionName promotionName)

@@ -296,16 +296,16 @@ public class ShoePanel : SideViewContainer
 
     private void selectShoe()
     {
-        var shoesId = selectedItemData;
+        var selectedShoe = selectedItemData;
         var position = menu.currentPosition;
         
         // If the centred tile is not the selected shoe, the stored position moves back one. Index
         // 0 is never reduced below zero.
         if(position > 0)
-            position -= ((menu.currentItem as ShoeItemRenderer).tileData.id.Equals(shoesId.id)) ? 0 : 1;
+            position -= ((menu.currentItem as ShoeItemRenderer).tileData.id.Equals(selectedShoe.id)) ? 0 : 1;
                     
         var avatar = App.Instance().storeManager.accountStore.retrievePlayerAvatar();
-        avatar.shoes = shoesId.id as string;
+        avatar.shoes = selectedShoe.id as string;
         avatar.syncRequired = true;
         
         app.storeManager.settingsStore.store("shoesMenuPosition", position);
@@ -314,7 +314,7 @@ public class ShoePanel : SideViewContainer
         
         // This assumes inUseData was set by menuItems, meaning the avatar's shoe was found.
         inUseData.inUse = false;
-        shoesId.inUse = true;
+        selectedShoe.inUse = true;
         
         for(int i = 0; i < menu.itemRenderers.Count; i++)
         {
@@ -323,10 +323,10 @@ public class ShoePanel : SideViewContainer
             // only swapped after this loop, because the loop still needs the old value.
             if(itemRenderer.tileData.id.Equals(inUseData.id))
                 itemRenderer.price.text = StringsStore.Get("fcSelectButton");
-            else if(itemRenderer.tileData.id.Equals(shoesId.id))
+            else if(itemRenderer.tileData.id.Equals(selectedShoe.id))
                 itemRenderer.price.text = StringsStore.Get("inUse");
         }
-        inUseData = shoesId;
+        inUseData = selectedShoe;
     }
     
     private void setErrorPopupBgElements()

@@ -105,15 +105,15 @@ public class SideMenuTrainingOptions : MonoBehaviour
     /// </summary>
     private void swapButtonPositionsForPreMatch()
     {
-        Vector3 lastPos = friendsButton.gameObject.transform.localPosition;
-        Vector3 prevPos = customizeButton.gameObject.transform.localPosition;
-        Vector3 shoePos = racquetButton.gameObject.transform.localPosition;
-        Vector3 racquetPos = shoeButton.gameObject.transform.localPosition;
+        Vector3 friendsPos = friendsButton.gameObject.transform.localPosition;
+        Vector3 customizePos = customizeButton.gameObject.transform.localPosition;
+        Vector3 racquetPos = racquetButton.gameObject.transform.localPosition;
+        Vector3 shoePos = shoeButton.gameObject.transform.localPosition;
                 
-        customizeButton.gameObject.transform.localPosition = lastPos;
-        shoeButton.gameObject.transform.localPosition = prevPos;
-        racquetButton.gameObject.transform.localPosition = racquetPos;
-        energyButton.gameObject.transform.localPosition = shoePos;
+        customizeButton.gameObject.transform.localPosition = friendsPos;
+        shoeButton.gameObject.transform.localPosition = customizePos;
+        racquetButton.gameObject.transform.localPosition = shoePos;
+        energyButton.gameObject.transform.localPosition = racquetPos;
         
         friendsButton.gameObject.SetActive(false);
     }
@@ -121,7 +121,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
     private void onEnergyButtonPressed()
     {
         selectedOption = SideMenuOptions.Energy;
-        animteToLeft();
+        animateToLeft();
     }
     
     private void onRankingsButtonPressed()
@@ -134,7 +134,7 @@ public class SideMenuTrainingOptions : MonoBehaviour
         app.pushView("TrophyCabinet");
     }
 
-    private void animteToLeft()
+    private void animateToLeft()
     {
         //this line of code may need to be dynamic eventually to adjust for play on different screen sizes
         Hashtable parameters = new Hashtable()
@@ -175,8 +175,8 @@ public class SideMenuTrainingOptions : MonoBehaviour
     {
         if(selectedOption == SideMenuOptions.Energy)
         {
-            var options = (EnergyPanel)STUtils.createObject("Components/EnergyPanel", typeof(EnergyPanel));
-            menuSideBar.pushSideView(options, this, viewData);          
+            var energyPanel = (EnergyPanel)STUtils.createObject("Components/EnergyPanel", typeof(EnergyPanel));
+            menuSideBar.pushSideView(energyPanel, this, viewData);          
         }
         else if(selectedOption == SideMenuOptions.Racquets)
         {
@@ -205,19 +205,19 @@ public class SideMenuTrainingOptions : MonoBehaviour
     private void onRacquetButtonPressed()
     {
         selectedOption = SideMenuOptions.Racquets;
-        animteToLeft();
+        animateToLeft();
     }
     
     private void onShoeButtonPressed()
     {
         selectedOption = SideMenuOptions.Shoes;
-        animteToLeft();
+        animateToLeft();
     }
     
     private void onCustomizeButtonPressed()
     {
         selectedOption = SideMenuOptions.Customize;
-        animteToLeft();
+        animateToLeft();
     }
 
     private void onFriendsButtonPressed()
