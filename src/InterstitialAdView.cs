@@ -234,7 +234,7 @@ public class InterstitialAdView : ViewContainer
 		Destroy(gameObject);
 	}
 
-	public override void initalized(){
+	public override void initialized(){
 		Debug.Log("InterstiVIEW initilazed");
 	}
 }

@@ -39,7 +39,7 @@ public class LoginSelection : ViewContainer
 		base.start ();
 		facebookButton.OnClick += OnFacebookButtonClick;
 		gameCenterButton.OnClick += OnGameCenterButtonClick;
-		googlePlusButton.OnClick += OnGoolgePlusButtonClick;
+		googlePlusButton.OnClick += OnGooglePlusButtonClick;
 		garteNoButton.OnClick += OnGarteNoButtonClick;
 		anonymousButton.OnClick += OnAnonymousButtonClick;
 	}
@@ -48,7 +48,7 @@ public class LoginSelection : ViewContainer
 	{
 		facebookButton.OnClick -= OnFacebookButtonClick;
 		gameCenterButton.OnClick -= OnGameCenterButtonClick;
-		googlePlusButton.OnClick -= OnGoolgePlusButtonClick;
+		googlePlusButton.OnClick -= OnGooglePlusButtonClick;
 		garteNoButton.OnClick -= OnGarteNoButtonClick;
 		anonymousButton.OnClick -= OnAnonymousButtonClick;
 
@@ -77,7 +77,7 @@ public class LoginSelection : ViewContainer
 		onServiceClicked();
 	}
 	
-	public override void OnGoolgePlusButtonClick()
+	public override void OnGooglePlusButtonClick()
 	{
 		if(!checkInternetAvailability())
 			return;

@@ -244,7 +244,7 @@ public class ViewContainer : MonoBehaviour
 	{
 	}
 
-	public virtual void OnGoolgePlusButtonClick()
+	public virtual void OnGooglePlusButtonClick()
 	{
 	}
 
@@ -373,7 +373,7 @@ public class ViewContainer : MonoBehaviour
 	{
 	}
 
-	public virtual void initalized()
+	public virtual void initialized()
 	{
 	}
 
