@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Rankings screen. It shows the tour rank table, the progress graph popup, help popups and
@@ -19,7 +18,7 @@ public class RankingSceneController : ViewContainer
 	public tk2dUIItem detailsButton;
 	private Server stickTennisScript;
 	private STPlayerLocalizedRank playerLocalizedRank;
-	private CenteredList _CenteredList;
+	private CenteredList rankList;
 	
 	private List<RankTileData> _menuItems;
 	
@@ -63,12 +62,11 @@ public class RankingSceneController : ViewContainer
 		this.activeFacebookButton = this.facebookButton;
 		this.activeTwitterButton = this.twitterButton;
 	
-		this._CenteredList = new CenteredList( this.scroller );
+		this.rankList = new CenteredList( this.scroller );
 		this.scroller.SetActive( false );
-		UnityScript.Lang.Array scripts = new UnityScript.Lang.Array();
 		this.detailsButton.OnClick += new Action( createGraphPopUp );
 		this.tourRanks = ( this.app.storeManager.tourService.fetchTourRanks() );
-		if ( !RuntimeServices.EqualityOperator( this.tourRanks, null ) && ( this.tourRanks.Count > 0 ) )
+		if ( this.tourRanks != null && ( this.tourRanks.Count > 0 ) )
 		{
 			this.scroller.SetActive( true );
 			this.setMenuItems();
@@ -105,13 +103,13 @@ public class RankingSceneController : ViewContainer
 	/// </summary>
 	public override void facebookButtonPressed()
 	{
-		if ( RuntimeServices.EqualityOperator( this.facebookService, null ) )
+		if ( this.facebookService == null )
 		{	
 			this.app.messagePopup.show(StringsStore.Get("serviceNotSupportedError"));
 		}
 		else
 		{
-			if ( RuntimeServices.EqualityOperator( this.socialController, null ) )
+			if ( this.socialController == null )
 			{
 				this.socialController = new SocialController();
 			}
@@ -137,14 +135,14 @@ public class RankingSceneController : ViewContainer
 		this.app.hideServerWaitIndicator();
 		bool isAnonymous = false;
 		// Any result that is not an STPlayer skips sign-in and still proceeds to share.
-		if ( RuntimeServices.EqualityOperator( obj.GetType(), typeof(STPlayer) ) )
+		if ( obj.GetType() == typeof(STPlayer) )
 		{
 			STPlayer player = (STPlayer)obj;
 				
 			if (player.playerId != this.app.storeManager.accountStore.retrievePlayer().playerId)
 			{
 
-				isAnonymous = RuntimeServices.EqualityOperator( player.avatar, null );
+				isAnonymous = player.avatar == null;
 	            this.app.signInCompletedSuccessfully( player, isAnonymous );
 			}
 			else
@@ -196,7 +194,7 @@ public class RankingSceneController : ViewContainer
 	}
 	public override void twitterButtonPressed()
 	{
-		if ( RuntimeServices.EqualityOperator( this.twitterService, null ) )
+		if ( this.twitterService == null )
 		{
 			this.app.messagePopup.show( StringsStore.Get( "serviceNotSupportedError" ) );
 			this.start();
@@ -320,7 +318,7 @@ public class RankingSceneController : ViewContainer
 	}
 	private void populatePlayerRanks( UnityScript.Lang.Array players, int week )
 	{
-		if ( RuntimeServices.EqualityOperator( players, null ) || ( players.Count == 0) )
+		if ( players == null || ( players.Count == 0) )
 		{
 			this.scroller.SetActive( false );
 		}
@@ -341,7 +339,7 @@ public class RankingSceneController : ViewContainer
 		if ( this.graphPopup == null )
 		{
 			this.graphPopup = GraphPopup.create( true, this.app.storeManager.progressStore.getPlayerLastTwoSeasonsStats(), app.storeManager.tourService.getCurrentSeasonId() );
-			this.graphPopup.helpButtonPressed += this.helpButtonClick2;
+			this.graphPopup.helpButtonPressed += this.showHelpPopup;
 		}
 		else
 		{
@@ -366,10 +364,10 @@ public class RankingSceneController : ViewContainer
 	public override void dispose()
 	{
 		base.dispose();
-		if ( this._CenteredList != null )
+		if ( this.rankList != null )
 		{
-			this._CenteredList.dispose();
-			this._CenteredList = null;
+			this.rankList.dispose();
+			this.rankList = null;
 		}
 		if ( this._menuItems != null )
 		{
@@ -402,10 +400,10 @@ public class RankingSceneController : ViewContainer
 	/// </summary>
 	private void setMenuData()
 	{
-		this._CenteredList.setData( this._menuItems.ToArray() );
+		this.rankList.setData( this._menuItems.ToArray() );
 		if ( position > 0 && position < this._menuItems.Count )
 		{
-			_CenteredList.autoScrollToIndex( position - 3 );
+			rankList.autoScrollToIndex( position - 3 );
 		}
 	}
 	public override void setMenuItems()
@@ -438,14 +436,14 @@ public class RankingSceneController : ViewContainer
 
 	private void helpButtonClick()
 	{
-		this.helpButtonClick2( "pointsPopupTitle", "pointsPopupMessage");
+		this.showHelpPopup( "pointsPopupTitle", "pointsPopupMessage");
 	}
 
 	/// <summary>
 	/// popupDismissed clears the flag and the reference once, so the back button closes only a
 	/// popup that is still open.
 	/// </summary>
-	private void helpButtonClick2(string title,string description)
+	private void showHelpPopup(string title,string description)
 	{
 		this.isPopupShowing = true;
 		this.blueHelpPopup = BlueHelpPopUp.create( StringsStore.Get( title ), StringsStore.Get( description ) );

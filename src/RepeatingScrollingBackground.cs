@@ -23,14 +23,12 @@ public class RepeatingScrollingBackground : MonoBehaviour
   {
     if (scroller.isXAxis)
     {
-      RepeatingScrollingBackground background = this;
       // Content moves left as the view scrolls right, so x is negated; y is used as it is.
-      background.scroll(-scroller.contentContainer.transform.localPosition.x, 0);
+      this.scroll(-scroller.contentContainer.transform.localPosition.x, 0);
     }
     else
     {
-      RepeatingScrollingBackground background = this;
-      background.scroll(0, scroller.contentContainer.transform.localPosition.y);
+      this.scroll(0, scroller.contentContainer.transform.localPosition.y);
     }
   }
 
@@ -41,11 +39,11 @@ public class RepeatingScrollingBackground : MonoBehaviour
     float xAmount = (float)(xUnits / (ScreenSize.nativeWidth / ScreenSize.ppm));
     float yAmount = (float)(yUnits / (ScreenSize.nativeHeight / ScreenSize.ppm));
     // Changes the shared material, so every renderer using it scrolls together.
-    Vector2 offset = ((UnityEngine.Component)this).gameObject.renderer.sharedMaterial.mainTextureOffset;
+    Vector2 offset = gameObject.renderer.sharedMaterial.mainTextureOffset;
     offset.x = xAmount;
-    ((UnityEngine.Component)this).gameObject.renderer.sharedMaterial.mainTextureOffset = offset;
-    offset = ((UnityEngine.Component)this).gameObject.renderer.sharedMaterial.mainTextureOffset;
+    gameObject.renderer.sharedMaterial.mainTextureOffset = offset;
+    offset = gameObject.renderer.sharedMaterial.mainTextureOffset;
     offset.y = yAmount;
-    ((UnityEngine.Component)this).gameObject.renderer.sharedMaterial.mainTextureOffset = offset;
+    gameObject.renderer.sharedMaterial.mainTextureOffset = offset;
   }
 }

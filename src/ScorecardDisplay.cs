@@ -72,10 +72,10 @@ public class ScorecardDisplay : MonoBehaviour
         string prefabName = endgame ? "Components/ScorecardEndFiveSet" : "Components/ScorecardFiveSet";
         GameObject prefab = (GameObject)Resources.Load(prefabName, typeof(GameObject));
         GameObject instance = (GameObject)GameObject.Instantiate(prefab);
-        ScorecardDisplay obj = instance.GetComponent<ScorecardDisplay>();
-        obj.numberOfSets = numberOfSets;
+        ScorecardDisplay scorecard = instance.GetComponent<ScorecardDisplay>();
+        scorecard.numberOfSets = numberOfSets;
 
-        return obj;
+        return scorecard;
     }
 
     /// <summary>
@@ -84,7 +84,6 @@ public class ScorecardDisplay : MonoBehaviour
     /// </summary>
     public virtual void  setScore(Participants participants, string gameModeLogoName, string gameType)
     {
-        ScorecardDisplay __this = this;
         first.text = StringsStore.Get("scorecardFirstServe");
         winner.text = StringsStore.Get("scorecardWinners");
         total.text = StringsStore.Get("scorecardTotalPointsWon");
@@ -225,28 +224,25 @@ public class ScorecardDisplay : MonoBehaviour
 
         if (gameModeLogoName == "exhibition")
         {
-            var scale = -0.66f;
             var pos = logo.gameObject.transform.localPosition;
-            pos.y = scale;
+            pos.y = -0.66f;
             logo.gameObject.transform.localPosition = pos;
         }
         else if (gameModeLogoName == "daily")
         {
             // The daily logo is moved on both x and y. The second read picks up the x already
             // written.
-            var offset = 3;
             var pos = logo.gameObject.transform.localPosition;
-            pos.x = offset;
+            pos.x = 3;
             logo.gameObject.transform.localPosition = pos;
 
-            var offset2 = 0.5f;
             var pos2 = logo.gameObject.transform.localPosition;
-            pos2.y = offset2;
+            pos2.y = 0.5f;
             logo.gameObject.transform.localPosition = pos2;
         }
 
         // The opponent is always player2.
-        __this.setupGameplayStyle(participants.player2.config);
+        setupGameplayStyle(participants.player2.config);
     }
 
 
@@ -290,12 +286,11 @@ public class ScorecardDisplay : MonoBehaviour
     /// </summary>
     void setupGameplayStyle(PlayerConfig opponentPlayerConfig)
     {
-        ScorecardDisplay __this = this;
         if (opponentStyle == null) return;
         opponentStyle.text = StringsStore.Get(AIConfig.getNameForStyle(AIConfig.getStyleForNetProbability(opponentPlayerConfig.netApproachProbability)));
         // The stored setting is a double and is cast to an int index in the range 0 to 2.
         m_selectedStyle = (int) App.Instance().storeManager.settingsStore.retrieve("aiConfigStyle");
-        __this.updatePlayerStyleName();
+        updatePlayerStyleName();
     }
 
     void updatePlayerStyleName()
@@ -305,9 +300,8 @@ public class ScorecardDisplay : MonoBehaviour
 
     void saveStyleAndUpdateName()
     {
-        ScorecardDisplay __this = this;
         App.Instance().storeManager.settingsStore.store("aiConfigStyle", (double) m_selectedStyle);
-        __this.updatePlayerStyleName();
+        updatePlayerStyleName();
     }
 
     /// <summary>
@@ -315,7 +309,6 @@ public class ScorecardDisplay : MonoBehaviour
     /// </summary>
     void onPreviousStyleClicked()
     {
-        ScorecardDisplay __this = this;
         if (m_selectedStyle > 0)
         {
             --m_selectedStyle;
@@ -324,12 +317,11 @@ public class ScorecardDisplay : MonoBehaviour
         {
             m_selectedStyle = 2;
         }
-        __this.saveStyleAndUpdateName();
+        saveStyleAndUpdateName();
     }
 
     void onNextStyleClicked()
     {
-        ScorecardDisplay __this = this;
         if (m_selectedStyle == 2)
         {
             m_selectedStyle = 0;
@@ -338,6 +330,6 @@ public class ScorecardDisplay : MonoBehaviour
         {
             ++m_selectedStyle;
         }
-        __this.saveStyleAndUpdateName();
+        saveStyleAndUpdateName();
     }
 }
