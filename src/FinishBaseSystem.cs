@@ -262,7 +262,7 @@ public class FinishBaseSystem : MonoBehaviour
 	/// <summary>What the scorecard's continue button does.</summary>
 	protected virtual ICallable continueButtonCallback
 	{
-		get { return new CompilerGenerated.fw(exit); }
+		get { return new CompilerGenerated.VoidCallable(exit); }
 	}
 
 	/// <summary>

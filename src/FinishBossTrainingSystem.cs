@@ -313,7 +313,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		if (node.finish.won)
 		{
 			attributeEnhanced = AttributeEnhanced.create(App.Instance(), node.config.id, App.Instance().storeManager.playersStore.retrieveInitialMatchIds("practice", !App.Instance().storeManager.accountStore.isLoggedIn().female ? "youMale" : "youFemale"));
-			((SignalBase)attributeEnhanced.continueClicked).addOnce((ICallable)new CompilerGenerated.fw(() => showLevelProgress(node, time)));
+			((SignalBase)attributeEnhanced.continueClicked).addOnce((ICallable)new CompilerGenerated.VoidCallable(() => showLevelProgress(node, time)));
 		}
 		else
 			showLevelProgress(node, time);
@@ -329,7 +329,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 			App.Instance().killInterstitialAd();
 			promotionBundle = PromotionBundle.create(PromotionBundle.PromotionName.Propack, "TrainingMenu");
 			if (promotionBundle != null)
-				((SignalBase)promotionBundle.promotionClosed).addOnce((ICallable)new CompilerGenerated.fw(() =>
+				((SignalBase)promotionBundle.promotionClosed).addOnce((ICallable)new CompilerGenerated.VoidCallable(() =>
 				{
 					exit();
 				}));
@@ -347,7 +347,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 				promotionName = PromotionBundle.PromotionName.Beacher;
 			promotionBundle = PromotionBundle.create(promotionName, "TrainingMenu");
 			if (promotionBundle != null)
-				((SignalBase)promotionBundle.promotionClosed).addOnce((ICallable)new CompilerGenerated.fw(exit));
+				((SignalBase)promotionBundle.promotionClosed).addOnce((ICallable)new CompilerGenerated.VoidCallable(exit));
 			else
 				exit();
 		}
@@ -364,7 +364,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		if (levelProgress != null)
 		{
 			levelProgress.alpha = (float)1;
-			((SignalBase)levelProgress.ok).add((ICallable)new CompilerGenerated.fw(exit));
+			((SignalBase)levelProgress.ok).add((ICallable)new CompilerGenerated.VoidCallable(exit));
 		}
 	}
 	
@@ -414,7 +414,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	{
 		get
 		{
-			return new CompilerGenerated.fw(skipToLevelProgress);
+			return new CompilerGenerated.VoidCallable(skipToLevelProgress);
 		}
 	}
 }

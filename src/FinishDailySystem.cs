@@ -138,7 +138,7 @@ public class FinishDailySystem : FinishBaseSystem
 		{
 			promotionBundle = PromotionBundle.create(promotionName, "Daily");
 			if (promotionBundle != null)
-				((SignalBase)promotionBundle.promotionClosed).add((ICallable)new CompilerGenerated.fw(exit));
+				((SignalBase)promotionBundle.promotionClosed).add((ICallable)new CompilerGenerated.VoidCallable(exit));
 			else
 				exit();
 		}

@@ -328,8 +328,8 @@ public class PlayersStore : System.Object
 			// Each handler starts with removeDownloadListeners, so every download reports exactly
 			// one outcome and leaves downloader null afterwards.
 			this.downloader.complete.add(new CompilerGenerated.gs(this.finishDownload));
-			this.downloader.notChanged.add(new CompilerGenerated.fw(this.downloadNotChanged));
-			this.downloader.failed.add(new CompilerGenerated.fw(this.downloadFailed));
+			this.downloader.notChanged.add(new CompilerGenerated.VoidCallable(this.downloadNotChanged));
+			this.downloader.failed.add(new CompilerGenerated.VoidCallable(this.downloadFailed));
 			// The download goes to a separate "temp." file so the live players.db stays open and
 			// unchanged until finishDownload has checked the new copy.
 			this.downloader.download(RuntimeServices.op_Addition(AppConfig.staticConfigsDomain(), "players.db?q=1399468450"), RuntimeServices.op_Addition(RuntimeServices.op_Addition(STCommon.connectionString, "temp."), "players.db"), dateToDownloadFrom, true);
@@ -362,8 +362,8 @@ public class PlayersStore : System.Object
 	private void removeDownloadListeners()
 	{
 		this.downloader.complete.remove(new CompilerGenerated.gs(this.finishDownload));
-		this.downloader.notChanged.remove(new CompilerGenerated.fw(this.downloadNotChanged));
-		this.downloader.failed.remove(new CompilerGenerated.fw(this.downloadFailed));
+		this.downloader.notChanged.remove(new CompilerGenerated.VoidCallable(this.downloadNotChanged));
+		this.downloader.failed.remove(new CompilerGenerated.VoidCallable(this.downloadFailed));
 		this.downloader = null;
 	}
 

@@ -93,8 +93,8 @@ public class StringsStoreSqlite : StringsStore
             DateTime lastModified = timestamp.unixTimeStampToDateTime(lastDownload);
             this.downloader = new Downloader();
             this.downloader.complete.@add(new CompilerGenerated.gs(this.finishDownload));
-            this.downloader.notChanged.@add(new CompilerGenerated.fw(this.downloadNotChanged));
-            this.downloader.failed.@add(new CompilerGenerated.fw(this.downloadFailed));
+            this.downloader.notChanged.@add(new CompilerGenerated.VoidCallable(this.downloadNotChanged));
+            this.downloader.failed.@add(new CompilerGenerated.VoidCallable(this.downloadFailed));
             // Downloads to a temp file first so a bad download never replaces a working language
             // database.
             this.downloader.download(AppConfig.staticConfigsDomain() + "languages/" + language + ".db", STCommon.connectionString + language + "-temp." + "strings.db", lastModified, true);
@@ -104,8 +104,8 @@ public class StringsStoreSqlite : StringsStore
     private void removeDownloadListeners()
     {
         this.downloader.complete.@remove(new CompilerGenerated.gs(this.finishDownload));
-        this.downloader.notChanged.@remove(new CompilerGenerated.fw(this.downloadNotChanged));
-        this.downloader.failed.@remove(new CompilerGenerated.fw(this.downloadFailed));
+        this.downloader.notChanged.@remove(new CompilerGenerated.VoidCallable(this.downloadNotChanged));
+        this.downloader.failed.@remove(new CompilerGenerated.VoidCallable(this.downloadFailed));
         this.downloader = null;
         // Chains exactly one fallback download after the current language; downloadingCurrent is
         // cleared first so the chain stops there.

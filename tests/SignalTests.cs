@@ -17,7 +17,7 @@ public class SignalTests {
 		Signal0 closed = new Signal0();
 		Recorder recorder = new Recorder();
 		closed.addOnce(() => recorder.ok());
-		((SignalBase)closed).addOnce((ICallable)new CompilerGenerated.fw(recorder.ok));
+		((SignalBase)closed).addOnce((ICallable)new CompilerGenerated.VoidCallable(recorder.ok));
 		closed.dispatch();
 		closed.dispatch();
 		Assert.Equal(new[] { "ok", "ok" }, recorder.calls);
@@ -31,10 +31,10 @@ public class SignalTests {
 		Recorder recorder = new Recorder();
 		synced.add(new SignalCallable(new Action<bool>(recorder.status)));
 		synced.add(recorder.status);
-		failed.add(new CompilerGenerated.fw(recorder.ok));
+		failed.add(new CompilerGenerated.VoidCallable(recorder.ok));
 		synced.remove(new SignalCallable(new Action<bool>(recorder.status)));
 		synced.remove(recorder.status);
-		failed.remove(new CompilerGenerated.fw(recorder.ok));
+		failed.remove(new CompilerGenerated.VoidCallable(recorder.ok));
 		synced.dispatch(true);
 		failed.dispatch();
 		Assert.Empty(recorder.calls);
