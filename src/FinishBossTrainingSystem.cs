@@ -110,7 +110,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		}
 		PlayerConfig config = node.participants.player1.config;
 		// Subscribed before createAsync so the load event cannot be missed.
-		CharacterModel.modelCreated.add((ICallable)new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.add((ICallable)new CompilerGenerated.CharacterModelCallable(characterLoaded));
 		if (node.finish.won)
 		{
 			finishMessage.message = (object)StringsStore.Get("endClubWon1");
@@ -198,7 +198,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	/// </summary>
 	private void characterLoaded(CharacterModel character)
 	{
-		CharacterModel.modelCreated.remove((ICallable)new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.remove((ICallable)new CompilerGenerated.CharacterModelCallable(characterLoaded));
 		this.character = character;
 		finishMessage.person = character;
 		person = finishMessage.personAlpha;

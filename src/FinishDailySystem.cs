@@ -80,7 +80,7 @@ public class FinishDailySystem : FinishBaseSystem
 			scorecardTime -= 2f;
 		}
 		PlayerConfig config = node.participants.player1.config;
-		CharacterModel.modelCreated.add((ICallable)new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.add((ICallable)new CompilerGenerated.CharacterModelCallable(characterLoaded));
 		if (node.finish.won)
 		{
 			finishMessage.message = (object)StringsStore.Get("endDailyWon1");
@@ -146,7 +146,7 @@ public class FinishDailySystem : FinishBaseSystem
 	
 	private void characterLoaded(CharacterModel character)
 	{
-		CharacterModel.modelCreated.remove((ICallable)new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.remove((ICallable)new CompilerGenerated.CharacterModelCallable(characterLoaded));
 		finishMessage.person = character;
 		person = finishMessage.personAlpha;
 		person.alpha = (float)0;
