@@ -64,7 +64,7 @@ public class FinishBaseSystem : MonoBehaviour
 	{
 		FinishComponentWrapper wrapper = (FinishComponentWrapper)UnityEngine.Object.FindObjectOfType(typeof(FinishComponentWrapper));
 		node = new FinishTrainingNode(wrapper.finish, wrapper.GetComponent<Participants>(), wrapper.GetComponent<Audio>(), wrapper.GetComponent<MatchConfigComponent>().matchConfig);
-		endStates = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9, new CompilerGenerated.ie(blurCourtStep), false), new SequenceState(2, new CompilerGenerated.ie(showScorecardStep), true), new SequenceState(2.2, new CompilerGenerated.ie(waitAtEnd), false)});
+		endStates = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9, new CompilerGenerated.FinishStepCallable(blurCourtStep), false), new SequenceState(2, new CompilerGenerated.FinishStepCallable(showScorecardStep), true), new SequenceState(2.2, new CompilerGenerated.FinishStepCallable(waitAtEnd), false)});
 		scorecardTime = 2;
 		if (node.finish.forfeit)
 		{

@@ -327,7 +327,7 @@ public class PlayersStore : System.Object
 			this.downloader = new Downloader();
 			// Each handler starts with removeDownloadListeners, so every download reports exactly
 			// one outcome and leaves downloader null afterwards.
-			this.downloader.complete.add(new CompilerGenerated.gs(this.finishDownload));
+			this.downloader.complete.add(new CompilerGenerated.BytesCallable(this.finishDownload));
 			this.downloader.notChanged.add(new CompilerGenerated.VoidCallable(this.downloadNotChanged));
 			this.downloader.failed.add(new CompilerGenerated.VoidCallable(this.downloadFailed));
 			// The download goes to a separate "temp." file so the live players.db stays open and
@@ -361,7 +361,7 @@ public class PlayersStore : System.Object
 
 	private void removeDownloadListeners()
 	{
-		this.downloader.complete.remove(new CompilerGenerated.gs(this.finishDownload));
+		this.downloader.complete.remove(new CompilerGenerated.BytesCallable(this.finishDownload));
 		this.downloader.notChanged.remove(new CompilerGenerated.VoidCallable(this.downloadNotChanged));
 		this.downloader.failed.remove(new CompilerGenerated.VoidCallable(this.downloadFailed));
 		this.downloader = null;

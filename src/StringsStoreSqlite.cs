@@ -92,7 +92,7 @@ public class StringsStoreSqlite : StringsStore
             this.settingsStore.store("languageDownloaded" + language, (double)timestamp.forDate(DateTime.UtcNow));
             DateTime lastModified = timestamp.unixTimeStampToDateTime(lastDownload);
             this.downloader = new Downloader();
-            this.downloader.complete.@add(new CompilerGenerated.gs(this.finishDownload));
+            this.downloader.complete.@add(new CompilerGenerated.BytesCallable(this.finishDownload));
             this.downloader.notChanged.@add(new CompilerGenerated.VoidCallable(this.downloadNotChanged));
             this.downloader.failed.@add(new CompilerGenerated.VoidCallable(this.downloadFailed));
             // Downloads to a temp file first so a bad download never replaces a working language
@@ -103,7 +103,7 @@ public class StringsStoreSqlite : StringsStore
 
     private void removeDownloadListeners()
     {
-        this.downloader.complete.@remove(new CompilerGenerated.gs(this.finishDownload));
+        this.downloader.complete.@remove(new CompilerGenerated.BytesCallable(this.finishDownload));
         this.downloader.notChanged.@remove(new CompilerGenerated.VoidCallable(this.downloadNotChanged));
         this.downloader.failed.@remove(new CompilerGenerated.VoidCallable(this.downloadFailed));
         this.downloader = null;

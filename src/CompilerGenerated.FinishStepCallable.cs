@@ -8,10 +8,10 @@ namespace CompilerGenerated {
 	/// here.
 	/// </summary>
 	[Serializable]
-	public sealed class ie : Boo.Lang.ICallable {
+	public sealed class FinishStepCallable : Boo.Lang.ICallable {
 		private readonly Delegate method;
 
-		public ie(Delegate method) {
+		public FinishStepCallable(Delegate method) {
 			this.method = method;
 		}
 
@@ -21,7 +21,7 @@ namespace CompilerGenerated {
 		}
 
 		public override bool Equals(object obj) {
-			ie other = obj as ie;
+			FinishStepCallable other = obj as FinishStepCallable;
 			return other != null && this.method.Equals(other.method);
 		}
 

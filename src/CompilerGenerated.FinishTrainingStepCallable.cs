@@ -8,10 +8,10 @@ namespace CompilerGenerated {
 	/// signal.
 	/// </summary>
 	[Serializable]
-	public sealed class ic : Boo.Lang.ICallable {
+	public sealed class FinishTrainingStepCallable : Boo.Lang.ICallable {
 		private readonly Action<FinishTrainingNode, double> method;
 
-		public ic(Action<FinishTrainingNode, double> method) {
+		public FinishTrainingStepCallable(Action<FinishTrainingNode, double> method) {
 			this.method = method;
 		}
 
@@ -21,7 +21,7 @@ namespace CompilerGenerated {
 		}
 
 		public override bool Equals(object obj) {
-			ic other = obj as ic;
+			FinishTrainingStepCallable other = obj as FinishTrainingStepCallable;
 			return other != null && this.method.Equals(other.method);
 		}
 

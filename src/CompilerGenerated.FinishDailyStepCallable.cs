@@ -7,10 +7,10 @@ namespace CompilerGenerated {
 	/// the same method on the same target, so a fresh one removes an earlier one from a signal.
 	/// </summary>
 	[Serializable]
-	public sealed class ig : Boo.Lang.ICallable {
+	public sealed class FinishDailyStepCallable : Boo.Lang.ICallable {
 		private readonly Action<FinishDailyNode, double> method;
 
-		public ig(Action<FinishDailyNode, double> method) {
+		public FinishDailyStepCallable(Action<FinishDailyNode, double> method) {
 			this.method = method;
 		}
 
@@ -20,7 +20,7 @@ namespace CompilerGenerated {
 		}
 
 		public override bool Equals(object obj) {
-			ig other = obj as ig;
+			FinishDailyStepCallable other = obj as FinishDailyStepCallable;
 			return other != null && this.method.Equals(other.method);
 		}
 

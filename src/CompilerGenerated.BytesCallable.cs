@@ -6,10 +6,10 @@ namespace CompilerGenerated {
 	/// method on the same target, so a fresh one removes an earlier one from a signal.
 	/// </summary>
 	[Serializable]
-	public sealed class gs : Boo.Lang.ICallable {
+	public sealed class BytesCallable : Boo.Lang.ICallable {
 		private readonly Action<byte[]> method;
 
-		public gs(Action<byte[]> method) {
+		public BytesCallable(Action<byte[]> method) {
 			this.method = method;
 		}
 
@@ -19,7 +19,7 @@ namespace CompilerGenerated {
 		}
 
 		public override bool Equals(object obj) {
-			gs other = obj as gs;
+			BytesCallable other = obj as BytesCallable;
 			return other != null && this.method.Equals(other.method);
 		}
 
