@@ -57,10 +57,10 @@ public class GameUpgraderService
 		{
 			// Empty or missing on a fresh install. "2.1.1" below is this build's version and must
 			// match the receivedUpdate key suffix.
-			string text = app.storeManager.settingsStore.retrieveString("userBuildVersion");
-			if (text == "2.1.1")
+			string userBuildVersion = app.storeManager.settingsStore.retrieveString("userBuildVersion");
+			if (userBuildVersion == "2.1.1")
 			{
-				UnityEngine.Debug.Log(string.Format("Game version is the same from before. currentBuildVersion: {0} - BuildSettings: {1}", text, "2.1.1"));
+				UnityEngine.Debug.Log(string.Format("Game version is the same from before. currentBuildVersion: {0} - BuildSettings: {1}", userBuildVersion, "2.1.1"));
 				updateDatabaseFiles(false);
 				onFinishedUpgrading();
 				return;
@@ -69,23 +69,23 @@ public class GameUpgraderService
 			// this method still counts the upgrade as done and it is not retried on the next
 			// launch.
 			app.storeManager.buildVersionService.updateBuildVersion();
-			bool flag = true;
+			bool clearFiles = true;
 			// Tour downloads are switched off only for a user who finished the tutorial on 2.1.0
 			// or earlier. In that case the local data files are kept and refreshed, tours aside;
 			// otherwise they are cleared back to the bundled copies and downloaded anew.
-			if (shouldToursDownloadBeDisabled(text))
+			if (shouldToursDownloadBeDisabled(userBuildVersion))
 			{
-				flag = false;
+				clearFiles = false;
 			}
-			updateDatabaseFiles(flag);
-			if (string.IsNullOrEmpty(text))
+			updateDatabaseFiles(clearFiles);
+			if (string.IsNullOrEmpty(userBuildVersion))
 			{
 				UnityEngine.Debug.Log(string.Format("Game version could not be found stored. Will treat as new install. BuildSettings: {0}", "2.1.1"));
 				onFinishedUpgrading();
 				return;
 			}
-			GAManager.logStartupProcess("VersionUpgraded", text + "_" + "2.1.1");
-			UnityEngine.Debug.Log(string.Format("Game version changed from {0} to {1}", text, "2.1.1"));
+			GAManager.logStartupProcess("VersionUpgraded", userBuildVersion + "_" + "2.1.1");
+			UnityEngine.Debug.Log(string.Format("Game version changed from {0} to {1}", userBuildVersion, "2.1.1"));
 			checkAndFixPlayerAccount();
 			checkAndUpgradeIfOlderUser();
 			// The tutorial state is read after checkAndUpgradeIfOlderUser, which may have just
@@ -130,27 +130,27 @@ public class GameUpgraderService
 			UnityEngine.Debug.LogWarning("PlayerAccount was null when running GameUpgraderService. Will ignore any fix to it.");
 			return;
 		}
-		string text = app.storeManager.accountStore.playerAccount.playerGender;
-		if (string.IsNullOrEmpty(text))
+		string gender = app.storeManager.accountStore.playerAccount.playerGender;
+		if (string.IsNullOrEmpty(gender))
 		{
 			// With no gender stored, the male avatar row decides. If it exists the gender becomes
 			// male and switchAvatar(false) is called; otherwise the gender becomes female and
 			// switchAvatar(true) is called.
-			text = "female";
+			gender = "female";
 			bool switchMale = true;
 			STAvatar sTAvatar = app.storeManager.accountStore.loadAvatarFromDb("male");
 			if (sTAvatar != null)
 			{
 				switchMale = false;
-				text = "male";
+				gender = "male";
 			}
-			UnityEngine.Debug.Log("Player gender was empty. Based on avatar will update to " + text);
+			UnityEngine.Debug.Log("Player gender was empty. Based on avatar will update to " + gender);
 			app.storeManager.accountStore.switchAvatar(switchMale);
 			GAManager.logStartupProcess("VersionUpgraded", "GenderFixed");
 		}
 		// The gender is rewritten in all tables even when it was already set.
 		UnityEngine.Debug.Log("Fixing gender in all tables");
-		app.storeManager.progressStore.updateGenderInAllTables(text);
+		app.storeManager.progressStore.updateGenderInAllTables(gender);
 	}
 
 	private void checkForTourDrawError()
@@ -188,17 +188,17 @@ public class GameUpgraderService
 		bool erasedTourAfterDownload = false;
 		try
 		{
-			List<Tour> list = app.storeManager.tourStore.retrieveTours();
-			if (list != null && list.Count > 0)
+			List<Tour> tours = app.storeManager.tourStore.retrieveTours();
+			if (tours != null && tours.Count > 0)
 			{
 				fixTourStatsPlayerIds();
-				using (List<Tour>.Enumerator enumerator = list.GetEnumerator())
+				using (List<Tour>.Enumerator enumerator = tours.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						Tour vitem = enumerator.Current;
+						Tour tour = enumerator.Current;
 						bool shouldSkipTour = false;
-						TourDrawStatus tourDrawStatus = app.storeManager.tourStore.retrieveDrawStatus(vitem);
+						TourDrawStatus tourDrawStatus = app.storeManager.tourStore.retrieveDrawStatus(tour);
 						if (tourDrawStatus != null)
 						{
 							int currentRound = tourDrawStatus.currentRound;
@@ -219,7 +219,7 @@ public class GameUpgraderService
 											UnityEngine.Debug.Log("Player from draw not found anymore.");
 											shouldSkipTour = true;
 											erasedTourAfterDownload = true;
-											eraseTourDraw(vitem, currentRound);
+											eraseTourDraw(tour, currentRound);
 											break;
 										}
 									}
@@ -263,19 +263,19 @@ public class GameUpgraderService
 	private void fixTourStatsPlayerIds()
 	{
 		UnityEngine.Debug.Log("Will try to fix player ids on tour stats");
-		int num = 0;
+		int fixedCount = 0;
 		Dictionary<string, PlayerConfig> opponents = app.storeManager.tourStore.opponents;
 		if (opponents != null && opponents.Count > 0)
 		{
 			List<string> allPlayerIdsFromTourStats = app.storeManager.progressStore.getAllPlayerIdsFromTourStats();
 			if (allPlayerIdsFromTourStats != null && allPlayerIdsFromTourStats.Count > 0)
 			{
-				string text = app.storeManager.settingsStore.retrieveString("opponentsUsedIn5RoundedTours");
+				string opponentsUsedIn5RoundedTours = app.storeManager.settingsStore.retrieveString("opponentsUsedIn5RoundedTours");
 				foreach (string key in opponents.Keys)
 				{
-					string text2 = null;
+					string bestMatch = null;
 					// Acts as "no match yet" and is larger than any realistic edit distance.
-					int num2 = 1000;
+					int bestDistance = 1000;
 					foreach (string item in allPlayerIdsFromTourStats)
 					{
 						// A current player's own id needs no fix and is never remapped, so no
@@ -286,41 +286,41 @@ public class GameUpgraderService
 						}
 						// Dashes are removed only from stored ids, and both sides are lowercased.
 						// For example, "ab-cd" against "ABCE" gives distance 1.
-						int num3 = LevenshteinDistance.Compute(item.Replace("-", string.Empty).ToLower(), key.ToLower());
-						if (num2 > num3)
+						int distance = LevenshteinDistance.Compute(item.Replace("-", string.Empty).ToLower(), key.ToLower());
+						if (bestDistance > distance)
 						{
-							text2 = item;
-							num2 = num3;
+							bestMatch = item;
+							bestDistance = distance;
 						}
 					}
-					if (text2 != null && num2 >= 0)
+					if (bestMatch != null && bestDistance >= 0)
 					{
 						// A distance of 0 to 2 is renamed. A distance of 3 to 4 is only reported.
 						// A distance of 5 or more is ignored.
-						if (num2 < 3)
+						if (bestDistance < 3)
 						{
-							UnityEngine.Debug.Log(string.Format("bestMatchResult: {0} - bestMatch: {1} - playerId: {2}", num2, text2, key));
-							app.storeManager.progressStore.updatePlayerIdFromTourStats(text2, key);
-							// A plain substring replace, so any other id containing text2 is
+							UnityEngine.Debug.Log(string.Format("bestMatchResult: {0} - bestMatch: {1} - playerId: {2}", bestDistance, bestMatch, key));
+							app.storeManager.progressStore.updatePlayerIdFromTourStats(bestMatch, key);
+							// A plain substring replace, so any other id containing bestMatch is
 							// changed as well.
-							if (text.Contains(text2))
+							if (opponentsUsedIn5RoundedTours.Contains(bestMatch))
 							{
-								text = text.Replace(text2, key);
+								opponentsUsedIn5RoundedTours = opponentsUsedIn5RoundedTours.Replace(bestMatch, key);
 								UnityEngine.Debug.Log("PlayerId fixed on used in 5 rounds string");
 							}
-							num++;
+							fixedCount++;
 						}
-						else if (num2 < 5)
+						else if (bestDistance < 5)
 						{
-							UnityEngine.Debug.LogError(string.Format("PlayerID not changed due to name difference. bestMatchResult: {0} - bestMatch: {1} - playerId: {2}", num2, text2, key));
+							UnityEngine.Debug.LogError(string.Format("PlayerID not changed due to name difference. bestMatchResult: {0} - bestMatch: {1} - playerId: {2}", bestDistance, bestMatch, key));
 						}
 					}
 				}
-				if (num > 0)
+				if (fixedCount > 0)
 				{
 					GAManager.logStartupProcess("VersionUpgraded", (!m_upgradeRunning) ? "PlayerIdsFixedAfterDownload" : "PlayerIdsFixed");
-					app.storeManager.settingsStore.storeString("opponentsUsedIn5RoundedTours", text);
-					UnityEngine.Debug.Log("Number of players fixed: " + num);
+					app.storeManager.settingsStore.storeString("opponentsUsedIn5RoundedTours", opponentsUsedIn5RoundedTours);
+					UnityEngine.Debug.Log("Number of players fixed: " + fixedCount);
 				}
 			}
 		}
@@ -342,16 +342,16 @@ public class GameUpgraderService
 	private void giveFreeDrinksForTourErase()
 	{
 		// A value of zero or below in config turns this reward off.
-		int num = (int)app.storeManager.configStore.retrieve("freeDrinksOnTourErase");
-		if (num <= 0)
+		int freeDrinks = (int)app.storeManager.configStore.retrieve("freeDrinksOnTourErase");
+		if (freeDrinks <= 0)
 		{
 			UnityEngine.Debug.Log("Database is setup to not give any free drinks when erase tour draws.");
 			return;
 		}
-		app.storeManager.energyManagerService.AwardEnergyDrinks(num);
+		app.storeManager.energyManagerService.AwardEnergyDrinks(freeDrinks);
 		app.storeManager.settingsStore.store("showFreeDrinksTourDrawMessage", 1.0);
-		GAManager.logEnergyAwarded("TourDrawErased", num);
-		UnityEngine.Debug.Log("Gave " + num + " free drinks to user for erasing tour draw. Now he has " + app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+		GAManager.logEnergyAwarded("TourDrawErased", freeDrinks);
+		UnityEngine.Debug.Log("Gave " + freeDrinks + " free drinks to user for erasing tour draw. Now he has " + app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
 	}
 
 	private void giveFreeDrinksForUpgradingUser()
@@ -359,44 +359,44 @@ public class GameUpgraderService
 		// Players still in the tutorial get nothing here.
 		if (app.tutorialService.isTutorialCompleted())
 		{
-			int num = (int)app.storeManager.configStore.retrieve("freeDrinksOnUpdate");
-			if (num <= 0)
+			int freeDrinks = (int)app.storeManager.configStore.retrieve("freeDrinksOnUpdate");
+			if (freeDrinks <= 0)
 			{
 				UnityEngine.Debug.Log("Database is setup to not give any free drinks to upgrading users.");
 				return;
 			}
-			app.storeManager.energyManagerService.AwardEnergyDrinks(num);
+			app.storeManager.energyManagerService.AwardEnergyDrinks(freeDrinks);
 			app.storeManager.settingsStore.store("showFreeDrinksMessage", 1.0);
-			GAManager.logEnergyAwarded("Update", num);
-			UnityEngine.Debug.Log("Gave " + num + " free drinks to upgrading user. Now he has " + app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+			GAManager.logEnergyAwarded("Update", freeDrinks);
+			UnityEngine.Debug.Log("Gave " + freeDrinks + " free drinks to upgrading user. Now he has " + app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
 		}
 	}
 
 	private void checkAndUpgradeIfOlderUser()
 	{
-		bool flag = false;
-		bool flag2 = false;
-		Hashtable hashtable = app.storeManager.progressStore.retrieveAllPractice();
-		// flag2 is set when any stored practice result refers to a match that no longer exists,
-		// which marks progress from an older build. flag is set when that missing match was a
+		bool completedOldBoss = false;
+		bool hasOldProgress = false;
+		Hashtable practiceResults = app.storeManager.progressStore.retrieveAllPractice();
+		// hasOldProgress is set when any stored practice result refers to a match that no longer exists,
+		// which marks progress from an older build. completedOldBoss is set when that missing match was a
 		// completed boss match.
-		foreach (string key in hashtable.Keys)
+		foreach (string key in practiceResults.Keys)
 		{
-			BestResultPractice bestResultPractice = (BestResultPractice)hashtable[key];
+			BestResultPractice bestResultPractice = (BestResultPractice)practiceResults[key];
 			MatchConfig matchConfig = app.storeManager.playersStore.retrieveMatch(bestResultPractice.matchId);
 			if (matchConfig == null)
 			{
-				flag2 = true;
+				hasOldProgress = true;
 				if (bestResultPractice.complete && GameModes.isBoss(bestResultPractice.matchId))
 				{
-					flag = true;
+					completedOldBoss = true;
 					break;
 				}
 			}
 		}
 		// The update is applied if old progress exists or the install is 2.0.2 or older. It is
 		// never applied twice per version.
-		if (!flag2 && !isInstalledVersionOlderThan(maxVersionToReceiveUpgrade, app.storeManager.settingsStore.retrieveString("installedVersion")))
+		if (!hasOldProgress && !isInstalledVersionOlderThan(maxVersionToReceiveUpgrade, app.storeManager.settingsStore.retrieveString("installedVersion")))
 		{
 			UnityEngine.Debug.Log("User did not played old tutorial and it is not coming from an older build as well.");
 		}
@@ -408,8 +408,8 @@ public class GameUpgraderService
 		{
 			UnityEngine.Debug.Log("User will receive changes due to game version being upgraded.");
 			app.storeManager.settingsStore.store("receivedUpdate" + "2.1.1", 1.0);
-			bool flag3 = app.tutorialService.isTutorialCompleted();
-			if (!flag3)
+			bool tutorialCompleted = app.tutorialService.isTutorialCompleted();
+			if (!tutorialCompleted)
 			{
 				UnityEngine.Debug.Log("Setting tutorial as completed.");
 				app.tutorialService.setTutorialAsCompleted();
@@ -418,7 +418,7 @@ public class GameUpgraderService
 			giveFreeDrinksForOlderUser();
 			// The coach message is shown only to users who had not finished the tutorial and had
 			// not beaten an old boss match.
-			if (!flag && !flag3)
+			if (!completedOldBoss && !tutorialCompleted)
 			{
 				if (app.storeManager.matchConfigurator.hasStoredMatch())
 				{
@@ -435,16 +435,16 @@ public class GameUpgraderService
 
 	private void giveFreeDrinksForOlderUser()
 	{
-		int num = (int)app.storeManager.configStore.retrieve("freeDrinksOnUpdateFrom202");
-		if (num <= 0)
+		int freeDrinks = (int)app.storeManager.configStore.retrieve("freeDrinksOnUpdateFrom202");
+		if (freeDrinks <= 0)
 		{
 			UnityEngine.Debug.Log("Database is setup to not give any free drinks to old users.");
 			return;
 		}
-		app.storeManager.energyManagerService.AwardEnergyDrinks(num);
-		UnityEngine.Debug.Log("Gave " + num + " free drinks to old user. Now he has " + app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+		app.storeManager.energyManagerService.AwardEnergyDrinks(freeDrinks);
+		UnityEngine.Debug.Log("Gave " + freeDrinks + " free drinks to old user. Now he has " + app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
 		app.storeManager.settingsStore.store("freeDrinksOnUpdateFrom202Msg", 1.0);
-		GAManager.logEnergyAwarded("gaUpdateOldUsers", num);
+		GAManager.logEnergyAwarded("gaUpdateOldUsers", freeDrinks);
 	}
 
 	private void setAllTrainingAsCompleted()
