@@ -56,8 +56,7 @@ public class FacebookService : SocialService {
 
     public override bool isLoggedIn()
     {
-        FacebookService _self_ = this;
-        if ((bool)_self_.facebookService)
+        if ((bool)facebookService)
         {
             // The permission that is needed depends on the current scene, so whether the player
             // counts as logged in can differ from one scene to another.
@@ -76,25 +75,23 @@ public class FacebookService : SocialService {
 
     public override void login()
     {
-        FacebookService _self_ = this;
-        _self_.facebookService.SendMessage("onLoginCallback", this);
+        facebookService.SendMessage("onLoginCallback", this);
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
         dictionary["screen"] = Application.loadedLevelName;
         // Passes the pending-logout flag to the prefab as text, "1" or "0".
         dictionary["logout"] = settingsStore.retrieve("facebookLogoutInProgress").ToString();
-        _self_.facebookService.SendMessage("login", dictionary);
+        facebookService.SendMessage("login", dictionary);
     }
 
     public override void logout()
     {
-        FacebookService _self_ = this;
         if (isPlayerloggedIn)
         {
             // Marked before LogOut is sent so that a later login can see that a logout had not
             // finished; authenticateLoginResponse clears the mark.
             settingsStore.store("facebookLogoutInProgress", 1);
-            _self_.facebookService.SendMessage("onLogOutCallBack", this);
-            _self_.facebookService.SendMessage("LogOut");
+            facebookService.SendMessage("onLogOutCallBack", this);
+            facebookService.SendMessage("LogOut");
             isPlayerloggedIn = false;
             base.logout();
         }
@@ -138,9 +135,8 @@ public class FacebookService : SocialService {
 
     public virtual void screenshotPostedResponse(string error)
     {
-        FacebookService _self_ = this;
-        _self_.removePostingHandlers();
-        _self_.disposeScreenShot();
+        removePostingHandlers();
+        disposeScreenShot();
         if (!string.IsNullOrEmpty(error))
             if (error == "FBPublishPermissionsNotGranted")
                 App.Instance().messagePopup.show(StringsStore.Get("FBPublishPermissionsNotGranted"));
@@ -151,10 +147,9 @@ public class FacebookService : SocialService {
 
     public override void authenticate()
     {
-        FacebookService _self_ = this;
         Hashtable hashtable = new Hashtable();
         List<string> list = new List<string>();
-        _self_.facebookService.SendMessage("SetPlayerData", list);
+        facebookService.SendMessage("SetPlayerData", list);
         // Depends on SetPlayerData filling the list in place, in the order id, first name, last
         // name, email; with fewer than four entries the indexing throws.
         hashtable.Add("facebookId", list[0]);
@@ -168,16 +163,14 @@ public class FacebookService : SocialService {
 
     public override void fetchFriends()
     {
-        FacebookService _self_ = this;
-        _self_.facebookService.SendMessage("onFriendsCallback", this);
-        _self_.facebookService.SendMessage("fetchFriends");
+        facebookService.SendMessage("onFriendsCallback", this);
+        facebookService.SendMessage("fetchFriends");
     }
 
     public virtual void takeScreenshotAndPostToFB()
     {
-        FacebookService _self_ = this;
-        _self_.facebookService.SendMessage("onScreenshotPostedCallback", this);
-        _self_.facebookService.SendMessage("TakeScreenshotAndPost");
+        facebookService.SendMessage("onScreenshotPostedCallback", this);
+        facebookService.SendMessage("TakeScreenshotAndPost");
     }
 
     public virtual bool canPostScreenshotToFB()
@@ -201,28 +194,27 @@ public class FacebookService : SocialService {
 
     void onPostPopupDismissed(bool postPicture, string updatedMessage)
     {
-        FacebookService _self_ = this;
         if (facebookPostPopup != null)
         {
             // Removal works because PostPopupDismissedHandler compares equal by owner, so a new
             // instance matches the one that was added.
-            facebookPostPopup.dismissed.remove(new PostPopupDismissedHandler(_self_));
+            facebookPostPopup.dismissed.remove(new PostPopupDismissedHandler(this));
         }
         if (postPicture)
         {
-            _self_.facebookService.SendMessage("onScreenshotPostedCallback", this);
+            facebookService.SendMessage("onScreenshotPostedCallback", this);
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dictionary["message"] = updatedMessage;
             // The screenshot stays alive here, because the prefab uses it; it is destroyed in
             // screenshotPostedResponse.
             dictionary["url"] = null;
             dictionary["screenshot"] = screenshot;
-            _self_.facebookService.SendMessage("TakeScreenshotAndPost", dictionary);
+            facebookService.SendMessage("TakeScreenshotAndPost", dictionary);
         }
         else
         {
-            _self_.disposeScreenShot();
-            _self_.removePostingHandlers();
+            disposeScreenShot();
+            removePostingHandlers();
             onScreenshotPosted.dispatch(null, true);
         }
     }
@@ -248,28 +240,24 @@ public class FacebookService : SocialService {
 
     public override void dispose()
     {
-        FacebookService _self_ = this;
         base.dispose();
-        _self_.removePostingHandlers();
-        _self_.disposeScreenShot();
+        removePostingHandlers();
+        disposeScreenShot();
     }
 
     public virtual void fetchPermissions()
     {
-        FacebookService _self_ = this;
-        _self_.facebookService.SendMessage("getPermissions");
+        facebookService.SendMessage("getPermissions");
     }
 
     public virtual void requestPublishPermissions()
     {
-        FacebookService _self_ = this;
-        _self_.facebookService.SendMessage("requestPublishPermissions");
+        facebookService.SendMessage("requestPublishPermissions");
     }
 
     public virtual void requestUserFriendsPermissions()
     {
-        FacebookService _self_ = this;
-        _self_.facebookService.SendMessage("requestUserFriendsPermissions");
+        facebookService.SendMessage("requestUserFriendsPermissions");
     }
 
     /// <summary>

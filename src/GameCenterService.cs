@@ -72,7 +72,6 @@ public class GameCenterService : SocialService {
 
     public override void login()
     {
-        GameCenterService _self_ = this;
         if (isLoggedIn())
         {
             Debug.Log("GameCenterService.login. User is already logged in. Calling callback.");
@@ -89,14 +88,14 @@ public class GameCenterService : SocialService {
             Debug.Log("GameCenterService.login");
             // Stored before Authenticate so that an attempt which never calls back still blocks
             // later logins.
-            _self_.storeGameCenterAttempt(gcLoginAttemptValueWait);
+            storeGameCenterAttempt(gcLoginAttemptValueWait);
             GAManager.logGameCenterAttempt("GameCenter", "Attempt");
             GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);
             Social.localUser.Authenticate(delegate(bool success) {
                 Debug.Log("GameCenterService.login response: " + success);
                 // Marked as returned on failure as well as on success, so only an attempt that
                 // never answers blocks later logins.
-                _self_.storeGameCenterAttempt(gcLoginAttemptValueReturned);
+                storeGameCenterAttempt(gcLoginAttemptValueReturned);
                 GAManager.logGameCenterAttempt("GameCenter", "Result");
                 if (success)
                 {

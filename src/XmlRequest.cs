@@ -72,7 +72,6 @@ public class XmlRequest {
 
     void httpStatus(WWW www)
     {
-        XmlRequest _self_ = this;
         // The STATUS header holds the status line, such as "HTTP/1.1 304 Not Modified", so the
         // code sits in the second space-separated field; a missing header or field leaves result at
         // 0 and counts as a failure.
@@ -81,9 +80,9 @@ public class XmlRequest {
         if (array.Length > 1)
             int.TryParse(array[1], out result);
         if (result == 304)
-            _self_.fileNotChanged();
+            fileNotChanged();
         else if (result < 200 || result >= 300)
-            _self_.loadFailed(www);
+            loadFailed(www);
     }
 
     void fileNotChanged()
