@@ -53,8 +53,8 @@ public class XmlRequest {
             {
                 try
                 {
-                    XMLParser xMLParser = new XMLParser();
-                    Boo.Lang.Hash hash = xMLParser.Parse(www.data);
+                    XMLParser parser = new XMLParser();
+                    Boo.Lang.Hash hash = parser.Parse(www.data);
                     complete.dispatch(hash);
                 }
                 catch (Exception e)
@@ -73,15 +73,15 @@ public class XmlRequest {
     void httpStatus(WWW www)
     {
         // The STATUS header holds the status line, such as "HTTP/1.1 304 Not Modified", so the
-        // code sits in the second space-separated field; a missing header or field leaves result at
+        // code sits in the second space-separated field; a missing header or field leaves statusCode at
         // 0 and counts as a failure.
-        string[] array = (www.responseHeaders.ContainsKey("STATUS") ? www.responseHeaders["STATUS"] : string.Empty).Split(" "[0]);
-        int result = 0;
-        if (array.Length > 1)
-            int.TryParse(array[1], out result);
-        if (result == 304)
+        string[] statusFields = (www.responseHeaders.ContainsKey("STATUS") ? www.responseHeaders["STATUS"] : string.Empty).Split(' ');
+        int statusCode = 0;
+        if (statusFields.Length > 1)
+            int.TryParse(statusFields[1], out statusCode);
+        if (statusCode == 304)
             fileNotChanged();
-        else if (result < 200 || result >= 300)
+        else if (statusCode < 200 || statusCode >= 300)
             loadFailed(www);
     }
 
