@@ -117,14 +117,14 @@ public class FacebookService : SocialService {
         // followed.
         if (!RuntimeServices.EqualityOperator(friendsList, null))
         {
-            List<string> list = new List<string>();
+            List<string> friendIds = new List<string>();
             for (int i = 0; i < friendsList.Count; i++)
             {
-                list.Add(friendsList[i].ToString());
+                friendIds.Add(friendsList[i].ToString());
             }
             friendsList.Clear();
             friendsList = null;
-            followFriends(list);
+            followFriends(friendIds);
         }
         else
         {
@@ -147,18 +147,18 @@ public class FacebookService : SocialService {
 
     public override void authenticate()
     {
-        Hashtable hashtable = new Hashtable();
-        List<string> list = new List<string>();
-        facebookService.SendMessage("SetPlayerData", list);
+        Hashtable loginData = new Hashtable();
+        List<string> playerData = new List<string>();
+        facebookService.SendMessage("SetPlayerData", playerData);
         // Depends on SetPlayerData filling the list in place, in the order id, first name, last
         // name, email; with fewer than four entries the indexing throws.
-        hashtable.Add("facebookId", list[0]);
-        hashtable.Add("firstName", list[1]);
-        hashtable.Add("lastName", list[2]);
-        hashtable.Add("email", list[3]);
-        loginEmail = list[3];
+        loginData.Add("facebookId", playerData[0]);
+        loginData.Add("firstName", playerData[1]);
+        loginData.Add("lastName", playerData[2]);
+        loginData.Add("email", playerData[3]);
+        loginEmail = playerData[3];
         addListeners();
-        Server.sendFacebookLogin(hashtable, successHandler, failure, stfailure);
+        Server.sendFacebookLogin(loginData, successHandler, failure, stfailure);
     }
 
     public override void fetchFriends()

@@ -55,11 +55,11 @@ public class GameCenterService : SocialService {
     /// </summary>
     public static bool canTryGameCenterLogin()
     {
-        string text = App.Instance().storeManager.settingsStore.retrieveString(gcLoginAttemptKey);
-        bool result = string.IsNullOrEmpty(text);
+        string attempt = App.Instance().storeManager.settingsStore.retrieveString(gcLoginAttemptKey);
+        bool result = string.IsNullOrEmpty(attempt);
         if (!result)
         {
-            result = (text == gcLoginAttemptValueReturned);
+            result = (attempt == gcLoginAttemptValueReturned);
         }
         return result;
     }
@@ -131,16 +131,16 @@ public class GameCenterService : SocialService {
     /// </summary>
     void HandleFriendsLoaded(bool success)
     {
-        List<string> list = new List<string>();
-        int num = 0;
-        IUserProfile[] array = Social.localUser.friends;
-        int length = array.Length;
-        while (num < length)
+        List<string> friendIds = new List<string>();
+        int i = 0;
+        IUserProfile[] friends = Social.localUser.friends;
+        int length = friends.Length;
+        while (i < length)
         {
-            list.Add(array[num].id);
-            num++;
+            friendIds.Add(friends[i].id);
+            i++;
         }
-        followFriends(list);
+        followFriends(friendIds);
     }
 
     public override void dispose()

@@ -115,16 +115,16 @@ public class GooglePlayService : SocialService {
     /// </summary>
     void HandleFriendsLoaded(bool success)
     {
-        List<string> list = new List<string>();
-        int num = 0;
-        IUserProfile[] array = gpgPlatform.localUser.friends;
-        int length = array.Length;
-        while (num < length)
+        List<string> friendIds = new List<string>();
+        int i = 0;
+        IUserProfile[] friends = gpgPlatform.localUser.friends;
+        int length = friends.Length;
+        while (i < length)
         {
-            list.Add(array[num].id);
-            num++;
+            friendIds.Add(friends[i].id);
+            i++;
         }
-        followFriends(list);
+        followFriends(friendIds);
     }
 
     public override void dispose()
