@@ -81,8 +81,8 @@ public class AudioManager : MonoBehaviour
 	{
 		// Music starts only when the stored soundToggle setting equals exactly 1; any other value
 		// leaves the source silent and playing false.
-		double num = App.Instance().storeManager.settingsStore.retrieve("soundToggle");
-		if (num == 1)
+		double soundToggle = App.Instance().storeManager.settingsStore.retrieve("soundToggle");
+		if (soundToggle == 1)
 		{
 			AudioClip audioClip = Resources.Load("Audio/" + fileName) as AudioClip;
 			if (audioClip != null)

@@ -61,28 +61,28 @@ public class StickTennis : MonoBehaviour
 
 	public static bool isMobile()
 	{
-		int num;
+		int mobile;
 		// Any device type other than Desktop counts as mobile.
 		if (SystemInfo.deviceType == DeviceType.Desktop)
 		{
-			num = 0;
+			mobile = 0;
 		}
 		else
 		{
-			num = 1;
+			mobile = 1;
 		}
-		return num != 0;
+		return mobile != 0;
 	}
 
 	public virtual void initExtensions()
 	{
 		FlurryManager.initFlurryAgent("YOUR_FLURRY_API_KEY", "YOUR_FLURRY_API_KEY", "YOUR_FLURRY_SECONDARY_API_KEY");
 		string eventName = "Screen resolution";
-		Hashtable hashtable = new Hashtable();
+		Hashtable eventParameters = new Hashtable();
 		// Reports the stage size as "width x height" together with the screen dpi.
-		hashtable.Add("size", ScreenSize.stageWidth + " x " + ScreenSize.stageHeight);
-		hashtable.Add("dpi", Screen.dpi);
-		FlurryManager.logEvent(eventName, hashtable);
+		eventParameters.Add("size", ScreenSize.stageWidth + " x " + ScreenSize.stageHeight);
+		eventParameters.Add("dpi", Screen.dpi);
+		FlurryManager.logEvent(eventName, eventParameters);
 	}
 
 	public virtual void OnApplicationPause(bool pause)
