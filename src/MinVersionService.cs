@@ -62,19 +62,19 @@ public class MinVersionService
 		{
 			try
 			{
-				System.Collections.IEnumerator enumerator10 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(minVersionsJsonArray);
-				while (enumerator10.MoveNext())
+				System.Collections.IEnumerator entries = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(minVersionsJsonArray);
+				while (entries.MoveNext())
 				{
-					object current = (object) enumerator10.Current;
+					object current = entries.Current;
 					// Entries that are not objects are coerced; a failure is logged and leaves any
 					// versions already stored untouched.
 					minVersionJson = ((JSONClass) ((current is JSONClass) ? current : Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(JSONClass))));
 					string tmpStore = (string) minVersionJson["store"];
-					UnityScript.Lang.UnityRuntimeServices.Update(enumerator10, minVersionJson);
+					UnityScript.Lang.UnityRuntimeServices.Update(entries, minVersionJson);
 					if (tmpStore == "google")
 					{
 						minVersionsJson = ((JSONClass) minVersionJson["minVersion"]);
-						UnityScript.Lang.UnityRuntimeServices.Update(enumerator10, minVersionJson);
+						UnityScript.Lang.UnityRuntimeServices.Update(entries, minVersionJson);
 						break;
 					}
 				}
@@ -90,12 +90,12 @@ public class MinVersionService
 		if (minVersionsJsonArray != null && minVersionsJson != null)
 		{
 			this.store.clear();
-			System.Collections.IEnumerator enumerator11 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(minVersionsJson);
-			while (enumerator11.MoveNext())
+			System.Collections.IEnumerator versions = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(minVersionsJson);
+			while (versions.MoveNext())
 			{
-				System.Collections.Generic.KeyValuePair<string, JSONNode> item = (System.Collections.Generic.KeyValuePair<string, JSONNode>) enumerator11.Current;
+				System.Collections.Generic.KeyValuePair<string, JSONNode> item = (System.Collections.Generic.KeyValuePair<string, JSONNode>) versions.Current;
 				this.store.store(item.Key, ((string) item.Value));
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator11, item);
+				UnityScript.Lang.UnityRuntimeServices.Update(versions, item);
 			}
 		}
 		this.minVersionsRequest = null;
@@ -121,8 +121,7 @@ public class MinVersionService
 	
 	private void removeListeners()
 	{
-		bool lopEquality30 = Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.minVersionsRequest, null);
-		if (lopEquality30)
+		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.minVersionsRequest, null))
 		{
 			return;
 		}
