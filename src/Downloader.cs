@@ -19,23 +19,23 @@ public class Downloader
 	private string url;
 	public string file;
 	[NonSerialized]
-	private static MonoBehaviour _gameObject;
-	private static MonoBehaviour gameObject
+	private static MonoBehaviour _runner;
+	private static MonoBehaviour runner
 	{
 		get
 		{
 			// One hidden MonoBehaviour shared by all instances runs the coroutines and survives
 			// scene loads. The PNG cache directory is created the first time it is made.
-			if ((UnityEngine.Object)Downloader._gameObject == (UnityEngine.Object)null)
+			if (Downloader._runner == null)
 			{
-				Downloader._gameObject = new GameObject("Downloader").AddComponent<CoroutineRunner>();
-				UnityEngine.Object.DontDestroyOnLoad(Downloader._gameObject);
+				Downloader._runner = new GameObject("Downloader").AddComponent<CoroutineRunner>();
+				UnityEngine.Object.DontDestroyOnLoad(Downloader._runner);
 				if (!Directory.Exists(AppConfig.pngCachePath))
 				{
 					Directory.CreateDirectory(AppConfig.pngCachePath);
 				}
 			}
-			return Downloader._gameObject;
+			return Downloader._runner;
 		}
 	}
 
@@ -74,7 +74,7 @@ public class Downloader
 		}
 		try
 		{
-			Downloader.gameObject.StartCoroutine(this.sendGetRequest(url, headers, saveAsFile));
+			Downloader.runner.StartCoroutine(this.sendGetRequest(url, headers, saveAsFile));
 		}
 		catch (Exception error)
 		{
@@ -99,7 +99,7 @@ public class Downloader
 		{
 			// Exceptions here come only from starting the coroutine. Request errors are reported
 			// inside it.
-			Downloader.gameObject.StartCoroutine(this.sendGetRequestOrLoadFromCache(file, url));
+			Downloader.runner.StartCoroutine(this.sendGetRequestOrLoadFromCache(file, url));
 		}
 		catch (Exception ignored)
 		{
@@ -221,7 +221,7 @@ public class Downloader
 		this.downloadFailed(null);
 	}
 
-	private void downloadFailed(WWW @event)
+	private void downloadFailed(WWW www)
 	{
 		this.failed.dispatch();
 		// failed always fires. Logging happens only while online, and 304 responses are not logged
@@ -230,28 +230,28 @@ public class Downloader
 		{
 			return;
 		}
-		if (@event != null)
+		if (www != null)
 		{
-			if (this.getStatusCodeForWWW(@event) == 304)
+			if (this.getStatusCodeForWWW(www) == 304)
 			{
-				Debug.Log("File not modified status after download failed: " + @event.url);
+				Debug.Log("File not modified status after download failed: " + www.url);
 			}
 			else
 			{
-				GAManager.logError(@event.url, @event.text, @event.error);
+				GAManager.logError(www.url, www.text, www.error);
 			}
 		}
 	}
 
-	private bool httpStatus(WWW @event)
+	private bool httpStatus(WWW www)
 	{
 		// An empty body is treated as "not modified" before the status is read.
-		if (string.IsNullOrEmpty(@event.text))
+		if (string.IsNullOrEmpty(www.text))
 		{
 			this.fileNotChanged();
 			return false;
 		}
-		int statusCode = this.getStatusCodeForWWW(@event);
+		int statusCode = this.getStatusCodeForWWW(www);
 		// -1 means no status header was present, and is accepted like 200.
 		if (statusCode == -1 || statusCode == 200)
 		{
@@ -263,28 +263,28 @@ public class Downloader
 		}
 		else
 		{
-			this.downloadFailed(@event);
+			this.downloadFailed(www);
 		}
 		return false;
 	}
 
-	private int getStatusCodeForWWW(WWW @event)
+	private int getStatusCodeForWWW(WWW www)
 	{
-		if (@event == null)
+		if (www == null)
 		{
 			return -1;
 		}
-		if (@event.error != null && @event.error.Contains("304"))
+		if (www.error != null && www.error.Contains("304"))
 		{
 			return 304;
 		}
-		if (@event.responseHeaders == null || !@event.responseHeaders.ContainsKey("STATUS"))
+		if (www.responseHeaders == null || !www.responseHeaders.ContainsKey("STATUS"))
 		{
 			return -1;
 		}
 		// The status line is split on spaces. For example, "HTTP/1.1 304 Not Modified" gives 304.
 		// A line without a second field gives 0.
-		string[] statusArray = @event.responseHeaders["STATUS"].Split(" "[0]);
+		string[] statusArray = www.responseHeaders["STATUS"].Split(' ');
 		int statusCode = 0;
 		if (statusArray.Length > 1)
 		{
