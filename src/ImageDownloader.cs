@@ -45,7 +45,7 @@ public class ImageDownloader
 		if (loading.Contains(id))
 			return;
 		loading.Add(id);
-		if ((UnityEngine.Object)runner == (UnityEngine.Object)null)
+		if (runner == null)
 		{
 			runner = new GameObject("ImageDownloader").AddComponent<CoroutineRunner>();
 			UnityEngine.Object.DontDestroyOnLoad(runner);

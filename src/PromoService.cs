@@ -26,7 +26,7 @@ public class PromoService
 
 	public virtual void getPromos(DateTime since)
 	{
-		if ((UnityEngine.Object)runner == (UnityEngine.Object)null)
+		if (runner == null)
 		{
 			runner = new GameObject("PromoService").AddComponent<CoroutineRunner>();
 			UnityEngine.Object.DontDestroyOnLoad(runner);

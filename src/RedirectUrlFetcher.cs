@@ -16,7 +16,7 @@ public class RedirectUrlFetcher
 
 	public virtual void fetch(string url, string defaultUrl)
 	{
-		if ((UnityEngine.Object)runner == (UnityEngine.Object)null)
+		if (runner == null)
 		{
 			runner = new GameObject("RedirectUrlFetcher").AddComponent<CoroutineRunner>();
 			UnityEngine.Object.DontDestroyOnLoad(runner);

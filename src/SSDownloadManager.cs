@@ -24,7 +24,7 @@ public class SSDownloadManager
 
 	public virtual void Download(string url, Action<WWW> done, Hashtable headers)
 	{
-		if ((UnityEngine.Object)runner == (UnityEngine.Object)null)
+		if (runner == null)
 		{
 			runner = new GameObject("SSDownloadManager").AddComponent<CoroutineRunner>();
 			UnityEngine.Object.DontDestroyOnLoad(runner);

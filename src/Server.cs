@@ -41,7 +41,7 @@ public class Server
 	{
 		get
 		{
-			if ((UnityEngine.Object)_runner == (UnityEngine.Object)null)
+			if (_runner == null)
 			{
 				_runner = new GameObject("Server").AddComponent<CoroutineRunner>();
 				UnityEngine.Object.DontDestroyOnLoad(_runner);
