@@ -30,6 +30,6 @@ public class EnergyImpactManager
 	{
 		// The factors are 1.1 − 1 and 1 − 0.9. At energy 40, a base of 10 becomes 9.4 (decreasing)
 		// or 10.6 (increasing). At energy 100 there is no change.
-		return isIncreasingValue ? (baseValue + 0.10000000000000009 * baseValue * (100 - energyValue) / 100) : (baseValue - baseValue * 0.09999999999999998 * (100 - energyValue) / 100);
+		return isIncreasingValue ? (baseValue + (maxChangeForIncreasingValues - 1) * baseValue * (100 - energyValue) / 100) : (baseValue - baseValue * (1 - maxChangeForDecreasingValues) * (100 - energyValue) / 100);
 	}
 }
