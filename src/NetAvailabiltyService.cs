@@ -15,7 +15,7 @@ public class NetAvailabiltyService {
 	[System.NonSerialized]
 	static private int PingTimeoutSeconds = 5;
 	[System.NonSerialized]
-	static private MonoBehaviour _gameObject;
+	static private MonoBehaviour _runner;
 	private double m_lastPingTime;
 	private double m_pingTimeStarted;
 
@@ -28,13 +28,13 @@ public class NetAvailabiltyService {
 		return _isInitialized;
 	}
 
-	private static MonoBehaviour gameObject {
+	private static MonoBehaviour runner {
 		get { 
-			if(_gameObject == null) {
-				_gameObject = new GameObject("NetAvailabilityService").AddComponent<CoroutineRunner>();
-				Object.DontDestroyOnLoad(_gameObject);
+			if(_runner == null) {
+				_runner = new GameObject("NetAvailabilityService").AddComponent<CoroutineRunner>();
+				Object.DontDestroyOnLoad(_runner);
 			}
-			return _gameObject;
+			return _runner;
 		}
 	}
 
@@ -70,7 +70,7 @@ public class NetAvailabiltyService {
 
         m_lastPingTime = Time.realtimeSinceStartup;
         pingInProgress = true;
-		gameObject.StartCoroutine(sendGetRequest());
+		runner.StartCoroutine(sendGetRequest());
 	}
 
 	private IEnumerator sendGetRequest() {
