@@ -12,7 +12,7 @@ using UnityEngine;
 public class AssetBundleDownLoader
 {
 	[NonSerialized]
-	private static MonoBehaviour _gameObject;
+	private static MonoBehaviour _runner;
 
 	[NonSerialized]
 	private static Dictionary<String, IEnumerator> requests = new Dictionary<String, IEnumerator>();
@@ -66,14 +66,14 @@ public class AssetBundleDownLoader
 
 	// #endregion
 
-	public static MonoBehaviour gameObject() {
+	public static MonoBehaviour runner() {
 		// Created lazily and kept across scene loads so coroutines started here are not stopped by
 		// a scene change.
-		if ( _gameObject == null ) {
-			_gameObject = new GameObject( "AssetBundleDownloader" ).AddComponent<CoroutineRunner>();
-			GameObject.DontDestroyOnLoad( _gameObject );
+		if ( _runner == null ) {
+			_runner = new GameObject( "AssetBundleDownloader" ).AddComponent<CoroutineRunner>();
+			GameObject.DontDestroyOnLoad( _runner );
 		}
-		return _gameObject;
+		return _runner;
 	}
 	
 	public static Signal1 onBundleLoaded( String url ) {
@@ -122,7 +122,7 @@ public class AssetBundleDownLoader
 		{
 	        IEnumerator request = assetBundleRequest(url, url);
 			requests.Add( url, request );
-			gameObject().StartCoroutine( request );
+			runner().StartCoroutine( request );
 		}	
 	}
 	
@@ -175,7 +175,7 @@ public class AssetBundleDownLoader
 
 		IEnumerator request = assetBundleRequest(url, assetBundlePath);
 		
-		gameObject().StartCoroutine( request );
+		runner().StartCoroutine( request );
 	}
 
 	private static IEnumerator assetBundleRequest( String url, String realUrl ) {
