@@ -92,13 +92,13 @@ public class DailyService
 		// fetch.
 		if (nextDailyStartTimestamp == 0 && !fetchNow)
 		{
-			if (!fetchNow && !timestamp.secondsPassedSince(fetchEventsAfterSeconds, (uint)this.settingsStore.retrieve("dailyEventsFetchTimeStamp")))
+			if (!timestamp.secondsPassedSince(fetchEventsAfterSeconds, (uint)this.settingsStore.retrieve("dailyEventsFetchTimeStamp")))
 			{
 				return;
 			}
 		}
 		// With a known start time, wait until it has passed.
-		if ((int)nextDailyStartTimestamp > 0 && !fetchNow && !fetchNow && !timestamp.secondsPassedSince(0u, nextDailyStartTimestamp))
+		if ((int)nextDailyStartTimestamp > 0 && !fetchNow && !timestamp.secondsPassedSince(0u, nextDailyStartTimestamp))
 		{
 			return;
 		}
@@ -137,7 +137,6 @@ public class DailyService
 	{
 		// Stored as an absolute timestamp. For example, now 1000 plus 3600 remaining stores 4600.
 		this.settingsStore.store("nextDailyStartTime", timestamp.now() + remainingTime);
-		DateTime nextDailyStartTime = timestamp.unixTimeStampToDateTime(timestamp.now() + remainingTime);
 		this.removeFetchListListeners();
 	}
 
@@ -172,7 +171,7 @@ public class DailyService
 	public virtual DailyMatchChallenge getActiveDailyEvent()
 	{
 		// A pending start time means no challenge is active yet.
-		if ((double)0 < (double)this.settingsStore.retrieve("nextDailyStartTime"))
+		if (0 < this.settingsStore.retrieve("nextDailyStartTime"))
 		{
 			return null;
 		}
