@@ -187,8 +187,7 @@ public class TrainingService
 
     public virtual void dispose()
     {
-        TrainingService _service = this;
-        _service.removeListeners();
+        removeListeners();
     }
 
     /// <summary>
@@ -240,37 +239,37 @@ public class TrainingService
         PlayerConfig enhancedPlayer = m_playersStore.retrievePlayer(!isPlayerFemale ? "youMale" : "youFemale");
         
         // Tutorial matches are always read for youMale, whatever the player's gender.
-        TrainingAttributesSum tuToralSum = enhancePlayerAttributes(filterMatchIds, "tutorial", "youMale");
-        TrainingAttributesSum traToralSum = enhancePlayerAttributes(filterMatchIds, "practice", !isPlayerFemale ? "youMale" : "youFemale");
+        TrainingAttributesSum tutorialSum = enhancePlayerAttributes(filterMatchIds, "tutorial", "youMale");
+        TrainingAttributesSum trainingSum = enhancePlayerAttributes(filterMatchIds, "practice", !isPlayerFemale ? "youMale" : "youFemale");
 
-        if(tuToralSum.sumOfRunSpeed > 0 || traToralSum.sumOfRunSpeed> 0)
-            enhancedPlayer.runSpeed = enhancedPlayer.runSpeed * (1 + (tuToralSum.sumOfRunSpeed + traToralSum.sumOfRunSpeed) / 100);
+        if(tutorialSum.sumOfRunSpeed > 0 || trainingSum.sumOfRunSpeed> 0)
+            enhancedPlayer.runSpeed = enhancedPlayer.runSpeed * (1 + (tutorialSum.sumOfRunSpeed + trainingSum.sumOfRunSpeed) / 100);
 
-        if(tuToralSum.sumOfServeSpeed > 0 || traToralSum.sumOfServeSpeed> 0)
-            enhancedPlayer.serveSpeed = enhancedPlayer.serveSpeed * (1 + (tuToralSum.sumOfServeSpeed + traToralSum.sumOfServeSpeed) / 100);
+        if(tutorialSum.sumOfServeSpeed > 0 || trainingSum.sumOfServeSpeed> 0)
+            enhancedPlayer.serveSpeed = enhancedPlayer.serveSpeed * (1 + (tutorialSum.sumOfServeSpeed + trainingSum.sumOfServeSpeed) / 100);
 
-        if(tuToralSum.sumOfSmashSpeed > 0 || traToralSum.sumOfSmashSpeed > 0)
-            enhancedPlayer.smashSpeed = enhancedPlayer.smashSpeed * (1 + (tuToralSum.sumOfSmashSpeed + traToralSum.sumOfSmashSpeed) / 100);
+        if(tutorialSum.sumOfSmashSpeed > 0 || trainingSum.sumOfSmashSpeed > 0)
+            enhancedPlayer.smashSpeed = enhancedPlayer.smashSpeed * (1 + (tutorialSum.sumOfSmashSpeed + trainingSum.sumOfSmashSpeed) / 100);
 
-        if(tuToralSum.sumofForehandSpeed > 0 || traToralSum.sumofForehandSpeed > 0)
-            enhancedPlayer.forehandSpeed = enhancedPlayer.forehandSpeed * (1 + (tuToralSum.sumofForehandSpeed + traToralSum.sumofForehandSpeed) / 100);
+        if(tutorialSum.sumofForehandSpeed > 0 || trainingSum.sumofForehandSpeed > 0)
+            enhancedPlayer.forehandSpeed = enhancedPlayer.forehandSpeed * (1 + (tutorialSum.sumofForehandSpeed + trainingSum.sumofForehandSpeed) / 100);
 
-        if(tuToralSum.sumofBackhandSpeed > 0 || traToralSum.sumofBackhandSpeed > 0)
-            enhancedPlayer.backhandSpeed = enhancedPlayer.backhandSpeed * (1 + (tuToralSum.sumofBackhandSpeed + traToralSum.sumofBackhandSpeed) / 100);
+        if(tutorialSum.sumofBackhandSpeed > 0 || trainingSum.sumofBackhandSpeed > 0)
+            enhancedPlayer.backhandSpeed = enhancedPlayer.backhandSpeed * (1 + (tutorialSum.sumofBackhandSpeed + trainingSum.sumofBackhandSpeed) / 100);
 
-        if(tuToralSum.sumofFollowThroughTime > 0 || traToralSum.sumofFollowThroughTime > 0)
-            enhancedPlayer.followThroughTime = enhancedPlayer.followThroughTime * (1 + (tuToralSum.sumofFollowThroughTime + traToralSum.sumofFollowThroughTime) / 100);
+        if(tutorialSum.sumofFollowThroughTime > 0 || trainingSum.sumofFollowThroughTime > 0)
+            enhancedPlayer.followThroughTime = enhancedPlayer.followThroughTime * (1 + (tutorialSum.sumofFollowThroughTime + trainingSum.sumofFollowThroughTime) / 100);
 
         // Reaction time alone checks for non-zero, so a negative sum still applies and shrinks the
         // value.
-        if(tuToralSum.sumofReactionTime != 0 || traToralSum.sumofReactionTime != 0)
-            enhancedPlayer.reactionTime = enhancedPlayer.reactionTime * (1 + (tuToralSum.sumofReactionTime + traToralSum.sumofReactionTime) / 100);
+        if(tutorialSum.sumofReactionTime != 0 || trainingSum.sumofReactionTime != 0)
+            enhancedPlayer.reactionTime = enhancedPlayer.reactionTime * (1 + (tutorialSum.sumofReactionTime + trainingSum.sumofReactionTime) / 100);
 
-        if(tuToralSum.sumofAccuracy > 0 || traToralSum.sumofAccuracy > 0)
-            enhancedPlayer.accuracy = enhancedPlayer.accuracy * (1 + (tuToralSum.sumofAccuracy + traToralSum.sumofAccuracy) / 100);
+        if(tutorialSum.sumofAccuracy > 0 || trainingSum.sumofAccuracy > 0)
+            enhancedPlayer.accuracy = enhancedPlayer.accuracy * (1 + (tutorialSum.sumofAccuracy + trainingSum.sumofAccuracy) / 100);
 
-        if(tuToralSum.sumofNetApproachProbability > 0 || traToralSum.sumofNetApproachProbability > 0)
-            enhancedPlayer.netApproachProbability = enhancedPlayer.netApproachProbability * (1 + (tuToralSum.sumofNetApproachProbability + traToralSum.sumofNetApproachProbability) / 100);
+        if(tutorialSum.sumofNetApproachProbability > 0 || trainingSum.sumofNetApproachProbability > 0)
+            enhancedPlayer.netApproachProbability = enhancedPlayer.netApproachProbability * (1 + (tutorialSum.sumofNetApproachProbability + trainingSum.sumofNetApproachProbability) / 100);
         
         return enhancedPlayer;
     }
