@@ -31,8 +31,7 @@ public class WildCardService
     /// </summary>
     public virtual void SyncWildCard()
     {
-        WildCardService _service = this;
-        _service.addListeners();
+        addListeners();
         Server.savePlayerWildCards(purchaseStore.retrieveSetting("WildCardsForTournament"), wildCardSyncSuccess, wildCardSyncFailure, wildCardSyncStFailure);
     }
 
@@ -52,8 +51,7 @@ public class WildCardService
 
     private void updateWildCardSuccess(Boolean status)
     {
-        WildCardService _service = this;
-        _service.removeListeners();
+        removeListeners();
         // A false status still dispatches but leaves the sync-required flag set for a later retry.
         if(status)
             settingsStore.store("WildCardSyncRequired", 0);
@@ -63,18 +61,16 @@ public class WildCardService
 
     private void updateWildCardFailure(String error)
     {
-        WildCardService _service = this;
         Debug.Log("UpdateTokenError: " + error);
-        _service.removeListeners();
+        removeListeners();
 
         onWildCardSynced.dispatch(false);
     }
 
     private void updateWildCardStFailure(LitJson.JsonData jsonData)
     {
-        WildCardService _service = this;
         Debug.Log("UpdateTokenStFailure: " + jsonData.ToString());
-        _service.removeListeners();
+        removeListeners();
 
         onWildCardSynced.dispatch(false);
     }
