@@ -28,7 +28,7 @@ public class CoachService
 		get
 		{
 			// The flag is stored as 1 or 0. Any other stored value reads as false.
-			return (double)1 == (double)this.settingsStore.retrieve("isCoachSyncRequired");
+			return 1 == this.settingsStore.retrieve("isCoachSyncRequired");
 		}
 	}
 	public virtual void setSyncRequired(bool status)
