@@ -1495,7 +1495,7 @@ public class App : MonoBehaviour {
 	/// </summary>
 	public static App Instance() {
         if(instance == null) {
-            instance = (App) FindObjectOfType(typeof(App)) as App;
+            instance = FindObjectOfType(typeof(App)) as App;
             if(instance == null) {            
                 UnityEngine.Debug.Log("Creating instance for App");
                 
