@@ -27,20 +27,20 @@ public class EnergyPanel : SideViewContainer {
 
     public override void start() {
         base.start();
-        menuSideBar.onSideBarClosePressed.add(new SignalCallback(new System.Action(onSideCloseButtonPressed)));
+        menuSideBar.onSideBarClosePressed.add(new SignalCallable(new System.Action(onSideCloseButtonPressed)));
         // One buy listener per renderer that exists at start; stop removes them with freshly built
-        // wrappers, which works because SignalCallback compares delegates.
+        // wrappers, which works because SignalCallable compares delegates.
         for (int i = 0; i < menu.itemRenderers.Count; i++) {
             EnergyItemRenderer itemRenderer = (EnergyItemRenderer)menu.itemRenderers[i];
-            itemRenderer.buy.add(new SignalCallback(new System.Action<EnergyItemRenderer>(buyButtonPressed)));
+            itemRenderer.buy.add(new SignalCallable(new System.Action<EnergyItemRenderer>(buyButtonPressed)));
         }
     }
 
     public override void stop() {
-        menuSideBar.onSideBarClosePressed.remove(new SignalCallback(new System.Action(onSideCloseButtonPressed)));
+        menuSideBar.onSideBarClosePressed.remove(new SignalCallable(new System.Action(onSideCloseButtonPressed)));
         for (int i = 0; i < menu.itemRenderers.Count; i++) {
             EnergyItemRenderer itemRenderer = (EnergyItemRenderer)menu.itemRenderers[i];
-            itemRenderer.buy.remove(new SignalCallback(new System.Action<EnergyItemRenderer>(buyButtonPressed)));
+            itemRenderer.buy.remove(new SignalCallable(new System.Action<EnergyItemRenderer>(buyButtonPressed)));
         }
         base.stop();
     }

@@ -98,7 +98,7 @@ public class EnergyWarningPopup : UnityEngine.MonoBehaviour {
         energyBuyButton.OnClick += buyEnergy;
         watchVideoButton.OnClick += watchRewardVideo;
         // The count-complete listener is not removed in stop; it is released only in OnDestroy.
-        energyTimer.onCountComplete.add(new SignalCallback(new System.Action(energyRegenerateTimeup)));
+        energyTimer.onCountComplete.add(new SignalCallable(new System.Action(energyRegenerateTimeup)));
     }
 
     public virtual void stop() {
@@ -156,7 +156,7 @@ public class EnergyWarningPopup : UnityEngine.MonoBehaviour {
 
     public virtual void OnDestroy() {
         if (energyTimer) {
-            energyTimer.onCountComplete.remove(new SignalCallback(new System.Action(energyRegenerateTimeup)));
+            energyTimer.onCountComplete.remove(new SignalCallable(new System.Action(energyRegenerateTimeup)));
         }
     }
 }

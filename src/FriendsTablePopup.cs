@@ -101,11 +101,11 @@ public class FriendsTablePopup : UnityEngine.MonoBehaviour {
     }
 
     public virtual void addListener(FriendItemRenderer item) {
-        item.selected.add(new SignalCallback(new System.Action<FriendTileData>(addToFollowList)));
+        item.selected.add(new SignalCallable(new System.Action<FriendTileData>(addToFollowList)));
     }
 
     public virtual void removeListener(FriendItemRenderer item) {
-        item.selected.remove(new SignalCallback(new System.Action<FriendTileData>(addToFollowList)));
+        item.selected.remove(new SignalCallable(new System.Action<FriendTileData>(addToFollowList)));
     }
 
     public virtual void clearMenuItems() {
