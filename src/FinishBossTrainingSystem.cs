@@ -45,8 +45,8 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		// Each state starts at its given time on the shared timer; 9999 and 999999 act as "never
 		// by time alone", so those states are reached only by a button jumping the timer forward.
 		// The bragging list is built but only the no-bragg list is assigned in Awake.
-		endStatesBragg = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9f, new CompilerGenerated.ic(blurCourt), false), new SequenceState(2, new CompilerGenerated.ic(showMessage1), true), new SequenceState(2.3f, new CompilerGenerated.ic(showMessage2), true), new SequenceState(2.6f, new CompilerGenerated.ic(showMessage3), true), new SequenceState(2.9f, new CompilerGenerated.ic(waitMessage), false), new SequenceState(9999, new CompilerGenerated.ic(hideMessage), true), new SequenceState(9999.3f, new CompilerGenerated.ic(showScorecard), true), new SequenceState(9999.5f, new CompilerGenerated.ie(showBragging), true), new SequenceState(10000, new CompilerGenerated.ic(waitAtEnd), false)});
-		endStatesNoBragg = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9f, new CompilerGenerated.ic(blurCourt), false), new SequenceState(2, new CompilerGenerated.ic(showMessage1), true), new SequenceState(2.3f, new CompilerGenerated.ic(showMessage2), true), new SequenceState(2.6f, new CompilerGenerated.ic(showMessage3), true), new SequenceState(2.9f, new CompilerGenerated.ic(waitMessage), false), new SequenceState(9999, new CompilerGenerated.ic(hideMessage), true), new SequenceState(9999.3f, new CompilerGenerated.ic(showScorecard), true), new SequenceState(9999.8f, new CompilerGenerated.ic(waitAtEnd), false)});
+		endStatesBragg = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9f, new CompilerGenerated.FinishTrainingStepCallable(blurCourt), false), new SequenceState(2, new CompilerGenerated.FinishTrainingStepCallable(showMessage1), true), new SequenceState(2.3f, new CompilerGenerated.FinishTrainingStepCallable(showMessage2), true), new SequenceState(2.6f, new CompilerGenerated.FinishTrainingStepCallable(showMessage3), true), new SequenceState(2.9f, new CompilerGenerated.FinishTrainingStepCallable(waitMessage), false), new SequenceState(9999, new CompilerGenerated.FinishTrainingStepCallable(hideMessage), true), new SequenceState(9999.3f, new CompilerGenerated.FinishTrainingStepCallable(showScorecard), true), new SequenceState(9999.5f, new CompilerGenerated.FinishStepCallable(showBragging), true), new SequenceState(10000, new CompilerGenerated.FinishTrainingStepCallable(waitAtEnd), false)});
+		endStatesNoBragg = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9f, new CompilerGenerated.FinishTrainingStepCallable(blurCourt), false), new SequenceState(2, new CompilerGenerated.FinishTrainingStepCallable(showMessage1), true), new SequenceState(2.3f, new CompilerGenerated.FinishTrainingStepCallable(showMessage2), true), new SequenceState(2.6f, new CompilerGenerated.FinishTrainingStepCallable(showMessage3), true), new SequenceState(2.9f, new CompilerGenerated.FinishTrainingStepCallable(waitMessage), false), new SequenceState(9999, new CompilerGenerated.FinishTrainingStepCallable(hideMessage), true), new SequenceState(9999.3f, new CompilerGenerated.FinishTrainingStepCallable(showScorecard), true), new SequenceState(9999.8f, new CompilerGenerated.FinishTrainingStepCallable(waitAtEnd), false)});
 		trainingLevel = ProgressStore.TrainingLevel.Novice;
 	}
 	
@@ -105,12 +105,12 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		// jumps straight to it.
 		if (!node.config.isReplay && node.finish.won)
 		{
-			endStates.AddRange(new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(999999f, new CompilerGenerated.ic(hideScorecard), true), new SequenceState(999999.3f, new CompilerGenerated.ic(showLevelProgress2), false), new SequenceState(999999.8f, new CompilerGenerated.ic(waitAfterLevelProgress), false)}));
+			endStates.AddRange(new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(999999f, new CompilerGenerated.FinishTrainingStepCallable(hideScorecard), true), new SequenceState(999999.3f, new CompilerGenerated.FinishTrainingStepCallable(showLevelProgress2), false), new SequenceState(999999.8f, new CompilerGenerated.FinishTrainingStepCallable(waitAfterLevelProgress), false)}));
 			levelProgressTime = 999999.3f;
 		}
 		PlayerConfig config = node.participants.player1.config;
 		// Subscribed before createAsync so the load event cannot be missed.
-		CharacterModel.modelCreated.add(new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.add(new CompilerGenerated.CharacterModelCallable(characterLoaded));
 		if (node.finish.won)
 		{
 			finishMessage.message = StringsStore.Get("endClubWon1");
@@ -198,7 +198,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	/// </summary>
 	private void characterLoaded(CharacterModel character)
 	{
-		CharacterModel.modelCreated.remove(new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.remove(new CompilerGenerated.CharacterModelCallable(characterLoaded));
 		this.character = character;
 		finishMessage.person = character;
 		person = finishMessage.personAlpha;
@@ -313,7 +313,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		if (node.finish.won)
 		{
 			attributeEnhanced = AttributeEnhanced.create(App.Instance(), node.config.id, App.Instance().storeManager.playersStore.retrieveInitialMatchIds("practice", !App.Instance().storeManager.accountStore.isLoggedIn().female ? "youMale" : "youFemale"));
-			attributeEnhanced.continueClicked.addOnce(new CompilerGenerated.fw(() => showLevelProgress(node, time)));
+			attributeEnhanced.continueClicked.addOnce(new CompilerGenerated.VoidCallable(() => showLevelProgress(node, time)));
 		}
 		else
 			showLevelProgress(node, time);
@@ -329,7 +329,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 			App.Instance().killInterstitialAd();
 			promotionBundle = PromotionBundle.create(PromotionBundle.PromotionName.Propack, "TrainingMenu");
 			if (promotionBundle != null)
-				promotionBundle.promotionClosed.addOnce(new CompilerGenerated.fw(() =>
+				promotionBundle.promotionClosed.addOnce(new CompilerGenerated.VoidCallable(() =>
 				{
 					exit();
 				}));
@@ -347,7 +347,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 				promotionName = PromotionBundle.PromotionName.Beacher;
 			promotionBundle = PromotionBundle.create(promotionName, "TrainingMenu");
 			if (promotionBundle != null)
-				promotionBundle.promotionClosed.addOnce(new CompilerGenerated.fw(exit));
+				promotionBundle.promotionClosed.addOnce(new CompilerGenerated.VoidCallable(exit));
 			else
 				exit();
 		}
@@ -364,7 +364,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 		if (levelProgress != null)
 		{
 			levelProgress.alpha = 1;
-			levelProgress.ok.add(new CompilerGenerated.fw(exit));
+			levelProgress.ok.add(new CompilerGenerated.VoidCallable(exit));
 		}
 	}
 	
@@ -414,7 +414,7 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 	{
 		get
 		{
-			return new CompilerGenerated.fw(skipToLevelProgress);
+			return new CompilerGenerated.VoidCallable(skipToLevelProgress);
 		}
 	}
 }

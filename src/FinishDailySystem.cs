@@ -29,10 +29,10 @@ public class FinishDailySystem : FinishBaseSystem
 	
 	public FinishDailySystem()
 	{
-		endStatesBragg = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9f, new CompilerGenerated.ig(blurCourt), false), new SequenceState(2, new CompilerGenerated.ig(showMessage1), true), new SequenceState(2.3f, new CompilerGenerated.ig(showMessage2), true), new SequenceState(2.6f, new CompilerGenerated.ig(showMessage3), true), new SequenceState(2.9f, new CompilerGenerated.ig(waitMessage), false), new SequenceState(10005.8f, new CompilerGenerated.ig(hideMessage), true), new SequenceState(10006, new CompilerGenerated.ig(showScorecard), true), new SequenceState(10006.2f, new CompilerGenerated.ie(showBragging), true), new SequenceState(10006.7f, new CompilerGenerated.ie(waitAtEnd), false)});
+		endStatesBragg = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9f, new CompilerGenerated.FinishDailyStepCallable(blurCourt), false), new SequenceState(2, new CompilerGenerated.FinishDailyStepCallable(showMessage1), true), new SequenceState(2.3f, new CompilerGenerated.FinishDailyStepCallable(showMessage2), true), new SequenceState(2.6f, new CompilerGenerated.FinishDailyStepCallable(showMessage3), true), new SequenceState(2.9f, new CompilerGenerated.FinishDailyStepCallable(waitMessage), false), new SequenceState(10005.8f, new CompilerGenerated.FinishDailyStepCallable(hideMessage), true), new SequenceState(10006, new CompilerGenerated.FinishDailyStepCallable(showScorecard), true), new SequenceState(10006.2f, new CompilerGenerated.FinishStepCallable(showBragging), true), new SequenceState(10006.7f, new CompilerGenerated.FinishStepCallable(waitAtEnd), false)});
 		// The no-bragg list, the one used, skips the message and goes straight from the court blur
 		// to the scorecard; the message states sit only in the bragging list.
-		endStatesNoBragg = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9f, new CompilerGenerated.ig(blurCourt), false), new SequenceState(2, new CompilerGenerated.ig(showScorecard), true), new SequenceState(2.2f, new CompilerGenerated.ie(waitAtEnd), false)});
+		endStatesNoBragg = new System.Collections.Generic.List<SequenceState>(new SequenceState[]{new SequenceState(1.9f, new CompilerGenerated.FinishDailyStepCallable(blurCourt), false), new SequenceState(2, new CompilerGenerated.FinishDailyStepCallable(showScorecard), true), new SequenceState(2.2f, new CompilerGenerated.FinishStepCallable(waitAtEnd), false)});
 	}
 	
 	public override void Awake()
@@ -80,7 +80,7 @@ public class FinishDailySystem : FinishBaseSystem
 			scorecardTime -= 2f;
 		}
 		PlayerConfig config = node.participants.player1.config;
-		CharacterModel.modelCreated.add(new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.add(new CompilerGenerated.CharacterModelCallable(characterLoaded));
 		if (node.finish.won)
 		{
 			finishMessage.message = StringsStore.Get("endDailyWon1");
@@ -138,7 +138,7 @@ public class FinishDailySystem : FinishBaseSystem
 		{
 			promotionBundle = PromotionBundle.create(promotionName, "Daily");
 			if (promotionBundle != null)
-				promotionBundle.promotionClosed.add(new CompilerGenerated.fw(exit));
+				promotionBundle.promotionClosed.add(new CompilerGenerated.VoidCallable(exit));
 			else
 				exit();
 		}
@@ -146,7 +146,7 @@ public class FinishDailySystem : FinishBaseSystem
 	
 	private void characterLoaded(CharacterModel character)
 	{
-		CharacterModel.modelCreated.remove(new CompilerGenerated.hq(characterLoaded));
+		CharacterModel.modelCreated.remove(new CompilerGenerated.CharacterModelCallable(characterLoaded));
 		finishMessage.person = character;
 		person = finishMessage.personAlpha;
 		person.alpha = 0;

@@ -55,11 +55,11 @@ public class GameCenterService : SocialService {
     /// </summary>
     public static bool canTryGameCenterLogin()
     {
-        string text = App.Instance().storeManager.settingsStore.retrieveString(gcLoginAttemptKey);
-        bool result = string.IsNullOrEmpty(text);
+        string attempt = App.Instance().storeManager.settingsStore.retrieveString(gcLoginAttemptKey);
+        bool result = string.IsNullOrEmpty(attempt);
         if (!result)
         {
-            result = (text == gcLoginAttemptValueReturned);
+            result = (attempt == gcLoginAttemptValueReturned);
         }
         return result;
     }
@@ -72,7 +72,6 @@ public class GameCenterService : SocialService {
 
     public override void login()
     {
-        GameCenterService _self_ = this;
         if (isLoggedIn())
         {
             Debug.Log("GameCenterService.login. User is already logged in. Calling callback.");
@@ -89,14 +88,14 @@ public class GameCenterService : SocialService {
             Debug.Log("GameCenterService.login");
             // Stored before Authenticate so that an attempt which never calls back still blocks
             // later logins.
-            _self_.storeGameCenterAttempt(gcLoginAttemptValueWait);
+            storeGameCenterAttempt(gcLoginAttemptValueWait);
             GAManager.logGameCenterAttempt("GameCenter", "Attempt");
             GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);
             Social.localUser.Authenticate(delegate(bool success) {
                 Debug.Log("GameCenterService.login response: " + success);
                 // Marked as returned on failure as well as on success, so only an attempt that
                 // never answers blocks later logins.
-                _self_.storeGameCenterAttempt(gcLoginAttemptValueReturned);
+                storeGameCenterAttempt(gcLoginAttemptValueReturned);
                 GAManager.logGameCenterAttempt("GameCenter", "Result");
                 if (success)
                 {
@@ -132,16 +131,16 @@ public class GameCenterService : SocialService {
     /// </summary>
     void HandleFriendsLoaded(bool success)
     {
-        List<string> list = new List<string>();
-        int num = 0;
-        IUserProfile[] array = Social.localUser.friends;
-        int length = array.Length;
-        while (num < length)
+        List<string> friendIds = new List<string>();
+        int i = 0;
+        IUserProfile[] friends = Social.localUser.friends;
+        int length = friends.Length;
+        while (i < length)
         {
-            list.Add(array[num].id);
-            num++;
+            friendIds.Add(friends[i].id);
+            i++;
         }
-        followFriends(list);
+        followFriends(friendIds);
     }
 
     public override void dispose()
