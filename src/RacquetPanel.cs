@@ -88,14 +88,14 @@ public class RacquetPanel : SideViewContainer
   public override void start()
   {
     base.start();
-    ((SignalBase)this.menu.itemRendererChanged).add((ICallable)new RacquetRendererPairCallable(this.displayRacquetInfo));
-    ((SignalBase)this.menuSideBar.onSideBarClosePressed).add((ICallable)new VoidCallable(this.onSideCloseButtonPressed));
+    this.menu.itemRendererChanged.add(new RacquetRendererPairCallable(this.displayRacquetInfo));
+    this.menuSideBar.onSideBarClosePressed.add(new VoidCallable(this.onSideCloseButtonPressed));
     // Shows the stats of the tile the list starts on before any item change has been signalled.
     this.attributePanel.setData(this.menu.currentItem.getData());
     for (int i = 0; i < this.menu.itemRenderers.Count; i++)
     {
       RacquetItemRenderer tile = (RacquetItemRenderer)this.menu.itemRenderers[i];
-      ((SignalBase)tile.buy).add((ICallable)new RacquetRendererCallable(this.buyButtonPressed));
+      tile.buy.add(new RacquetRendererCallable(this.buyButtonPressed));
     }
     // Slides the list in to x 12.35 with the attribute panel moving to the origin; false makes the
     // tween end in menuAnimationCompleted.
@@ -113,12 +113,12 @@ public class RacquetPanel : SideViewContainer
   /// </summary>
   public override void stop()
   {
-    ((SignalBase)this.menu.itemRendererChanged).remove((ICallable)new RacquetRendererPairCallable(this.displayRacquetInfo));
-    ((SignalBase)this.menuSideBar.onSideBarClosePressed).remove((ICallable)new VoidCallable(this.onSideCloseButtonPressed));
+    this.menu.itemRendererChanged.remove(new RacquetRendererPairCallable(this.displayRacquetInfo));
+    this.menuSideBar.onSideBarClosePressed.remove(new VoidCallable(this.onSideCloseButtonPressed));
     for (int i = 0; i < this.menu.itemRenderers.Count; i++)
     {
       RacquetItemRenderer tile = (RacquetItemRenderer)this.menu.itemRenderers[i];
-      ((SignalBase)tile.buy).remove((ICallable)new RacquetRendererCallable(this.buyButtonPressed));
+      tile.buy.remove(new RacquetRendererCallable(this.buyButtonPressed));
     }
     if ((bool)this.restorePurchasesButton) this.restorePurchasesButton.OnClick -= this.onRestorePurchasesButtonPress;
     base.stop();

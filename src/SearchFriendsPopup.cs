@@ -61,8 +61,8 @@ public class SearchFriendsPopup : MonoBehaviour
   public virtual void show()
   {
     this.gameObject.SetActive(true);
-    ((SignalBase)this.transition.begin).addOnce((ICallable)new VoidCallable(this.showBegin));
-    ((SignalBase)this.transition.complete).addOnce((ICallable)new VoidCallable(this.showComplete));
+    this.transition.begin.addOnce(new VoidCallable(this.showBegin));
+    this.transition.complete.addOnce(new VoidCallable(this.showComplete));
     // Fades in over 0.1 s; the search button is wired only once the fade completes, so it cannot
     // be pressed mid-fade.
     this.StartCoroutine_Auto(this.transition.transit(0, 1, 0.1f, false));
@@ -84,8 +84,8 @@ public class SearchFriendsPopup : MonoBehaviour
     this.removeListeners();
     this.success = new Signal1(typeof(Hashtable));
     this.failure = new Signal1(typeof(string));
-    ((SignalBase)this.success).add((ICallable)new HashtableCallable(this.searchSuccessFriendsCallback));
-    ((SignalBase)this.failure).add((ICallable)new StringCallable(this.searchFailedFriendsCallback));
+    this.success.add(new HashtableCallable(this.searchSuccessFriendsCallback));
+    this.failure.add(new StringCallable(this.searchFailedFriendsCallback));
     // The failure signal is passed for two error paths, so both end in the same handler.
     Server.searchFriends(this.login.Text, this.success, this.failure, this.failure);
     App.Instance().showServerWaitIndicator();
@@ -131,20 +131,20 @@ public class SearchFriendsPopup : MonoBehaviour
   {
     if (this.success != null)
     {
-      ((SignalBase)this.success).remove((ICallable)new HashtableCallable(this.searchSuccessFriendsCallback));
+      this.success.remove(new HashtableCallable(this.searchSuccessFriendsCallback));
       this.success = null;
     }
     if (this.failure != null)
     {
-      ((SignalBase)this.failure).remove((ICallable)new StringCallable(this.searchFailedFriendsCallback));
+      this.failure.remove(new StringCallable(this.searchFailedFriendsCallback));
       this.failure = null;
     }
   }
 
   public virtual void hide()
   {
-    ((SignalBase)this.transition.begin).addOnce((ICallable)new VoidCallable(this.hideBegin));
-    ((SignalBase)this.transition.complete).addOnce((ICallable)new VoidCallable(this.hideComplete));
+    this.transition.begin.addOnce(new VoidCallable(this.hideBegin));
+    this.transition.complete.addOnce(new VoidCallable(this.hideComplete));
     this.StartCoroutine_Auto(this.transition.transit(1, 0, 0.1f, false));
     // Hides the results table only when it is currently showing.
     if (this.friendsTable != null && this.friendsTable.gameObject.active) this.friendsTable.hide();
@@ -152,8 +152,8 @@ public class SearchFriendsPopup : MonoBehaviour
 
   public virtual void hideAndDestroy()
   {
-    ((SignalBase)this.transition.begin).addOnce((ICallable)new VoidCallable(this.hideBegin));
-    ((SignalBase)this.transition.complete).addOnce((ICallable)new VoidCallable(this.hideCompleteAndDestroy));
+    this.transition.begin.addOnce(new VoidCallable(this.hideBegin));
+    this.transition.complete.addOnce(new VoidCallable(this.hideCompleteAndDestroy));
     this.StartCoroutine_Auto(this.transition.transit(1, 0, 0.1f, false));
   }
 
@@ -193,6 +193,6 @@ public class SearchFriendsPopup : MonoBehaviour
       this.friendsTable.clearMenuItems();
       this.friendsTable.menuItems = null;
     }
-    ((SignalBase)this.hideCompleted).removeAll();
+    this.hideCompleted.removeAll();
   }
 }

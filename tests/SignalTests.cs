@@ -17,7 +17,7 @@ public class SignalTests {
 		Signal0 closed = new Signal0();
 		Recorder recorder = new Recorder();
 		closed.addOnce(() => recorder.ok());
-		((SignalBase)closed).addOnce((ICallable)new CompilerGenerated.VoidCallable(recorder.ok));
+		closed.addOnce(new CompilerGenerated.VoidCallable(recorder.ok));
 		closed.dispatch();
 		closed.dispatch();
 		Assert.Equal(new[] { "ok", "ok" }, recorder.calls);
